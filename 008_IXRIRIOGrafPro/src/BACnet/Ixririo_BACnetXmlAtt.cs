@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using IXRIRIO.E33_Utils;
-using IXRIRIO.E33_Utils.GrafCobj;
 using IXRIRIO.E33_Utils.GrafPro;
 
 

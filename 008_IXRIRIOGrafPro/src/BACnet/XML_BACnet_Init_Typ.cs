@@ -1,4 +1,3 @@
-using IXRIRIO.E33_Utils.GrafCobj;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils;
 

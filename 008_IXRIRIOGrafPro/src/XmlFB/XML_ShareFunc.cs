@@ -12,7 +12,6 @@ using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.Exception;
-using IXRIRIO.E33_Utils.HelpCollections;
 
 
 namespace IXRIRIO.GrafPro.XmlFB

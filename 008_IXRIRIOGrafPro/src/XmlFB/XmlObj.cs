@@ -43,6 +43,7 @@ namespace IXRIRIO.GrafPro.XmlFB
         /// Explicit values; keep them stable.
         /// </summary>
         Extern  = 0,
-        Intern  = 1
+        Intern  = 1,
+        Free    = Extern
     }
 }

@@ -1,0 +1,89 @@
+using System.Text;
+
+namespace IXRIRIO.E33_Utils.Exception
+{
+  /// <summary>
+  /// An exception that the error report shows once.
+  /// </summary>
+  public interface IGPException
+  {
+    bool ExceptionDisplayed { get; set; }
+  }
+
+  /// <summary>
+  /// The program's own exception: an error number and the texts handed to the check that failed.
+  /// Any other exception is wrapped in one by <see cref="CastException"/>.
+  /// </summary>
+  public class GPException : System.Exception, IGPException
+  {
+    public uint ErrorNr;
+    public object[] Args;
+    public bool ExceptionDisplayed { get; set; }
+
+    public GPException(uint uiErrorNr, params object[] args)
+      : base(BuildMessage(uiErrorNr, args))
+    {
+      ErrorNr = uiErrorNr;
+      Args = args ?? new object[0];
+    }
+
+    public GPException(System.Exception inner)
+      : this(inner, inner.Message)
+    {
+    }
+
+    public GPException(System.Exception inner, string strText)
+      : base(strText, inner)
+    {
+      Args = new object[0];
+    }
+
+    private static string BuildMessage(uint uiErrorNr, object[] args)
+    {
+      StringBuilder sb = new StringBuilder("Error " + uiErrorNr.ToString());
+      if (args != null)
+        foreach (object o in args)
+          sb.Append(" - ").Append(o);
+      return sb.ToString();
+    }
+
+    /// <summary>
+    /// The exception itself when it is a GPException, otherwise a GPException around it.
+    /// </summary>
+    public static GPException CastException(System.Exception e)
+    {
+      GPException gpe = e as GPException;
+      return gpe ?? new GPException(e);
+    }
+
+    /// <summary>
+    /// As <see cref="CastException(System.Exception)"/>, with a text that says what failed; a
+    /// GPException keeps its own text.
+    /// </summary>
+    public static GPException CastException(System.Exception e, string strText)
+    {
+      GPException gpe = e as GPException;
+      return gpe ?? new GPException(e, strText + ": " + e.Message);
+    }
+  }
+
+  /// <summary>
+  /// Checks that throw a <see cref="GPException"/>.
+  /// </summary>
+  public static class Func
+  {
+    /// <summary>
+    /// Throws a GPException with the error number and texts when the condition holds.
+    /// </summary>
+    public static void CHECK(bool bFailed, uint uiErrorNr, params object[] args)
+    {
+      if (bFailed)
+        throw new GPException(uiErrorNr, args);
+    }
+
+    public static void CHECK(bool bFailed, int iErrorNr, params object[] args)
+    {
+      CHECK(bFailed, unchecked((uint)iErrorNr), args);
+    }
+  }
+}

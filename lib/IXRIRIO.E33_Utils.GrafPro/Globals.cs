@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+
+namespace IXRIRIO.E33_Utils.GrafPro
+{
+  /// <summary>
+  /// What the parts of the program share at run time: the main window, the open plant's ID manager,
+  /// the replacement texts, ...
+  /// </summary>
+  public static partial class Globals
+  {
+    /// <summary>
+    /// The main window (it implements the plug-in host and form interfaces).
+    /// </summary>
+    public static object AppForm;
+
+    /// <summary>
+    /// The ID manager of the plant in work (an <see cref="ISaIdMgr"/>).
+    /// </summary>
+    public static object IdMgr;
+
+    /// <summary>
+    /// Replacement texts: 0 = plant configuration offline, 1 = online, x = system.
+    /// </summary>
+    public static List<string> Ersatztexte_0;
+    public static List<string> Ersatztexte_1;
+    public static List<string> Ersatztexte_x;
+
+    /// <summary>
+    /// The replacement texts by number (0, 1, 2 = x); null for any other number.
+    /// </summary>
+    public static object Ersatztexte(int iIndex)
+    {
+      switch (iIndex)
+      {
+        case 0: return Ersatztexte_0;
+        case 1: return Ersatztexte_1;
+        case 2: return Ersatztexte_x;
+      }
+      return null;
+    }
+  }
+
+  /// <summary>
+  /// The plant's ID manager: an ID holds its kind (<see cref="IDKenner"/>) in the top 8 bits.
+  /// </summary>
+  public interface ISaIdMgr
+  {
+    IDKenner KennerFromID(uint uiId);
+  }
+}

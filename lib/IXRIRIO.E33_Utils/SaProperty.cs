@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using System.Xml;
+
+namespace IXRIRIO.E33_Utils
+{
+  /// <summary>
+  /// One named attribute of a <see cref="SaProperty"/>.
+  /// </summary>
+  public class SaPropertyItem
+  {
+    public string Bezeichnung = "";
+    public string Wert = "";
+
+    public SaPropertyItem() { }
+
+    public SaPropertyItem(string strBezeichnung, string strWert)
+    {
+      Bezeichnung = strBezeichnung ?? "";
+      Wert = strWert ?? "";
+    }
+  }
+
+  /// <summary>
+  /// A named property with a display text (Bezeichnung), a value and a list of attributes. Its text
+  /// form is one XML element: the name is the element name, the attributes are the items (the
+  /// attribute "Bezeichnung" is the display text) and the value is the element text,
+  /// e.g. <c>&lt;ANALOG_VALUE Low_Limit="0" Units="$dim_grad-C" /&gt;</c>.
+  /// </summary>
+  public class SaProperty
+  {
+    public const string ATT_BEZEICHNUNG = "Bezeichnung";
+
+    public string Name = "";
+    public string Bezeichnung = "";
+    public string Wert = "";
+    public List<SaPropertyItem> Items = new List<SaPropertyItem>();
+
+    public SaProperty() { }
+
+    /// <summary>
+    /// A text that starts with '&lt;' is read as the XML form; any other text is the name.
+    /// </summary>
+    public SaProperty(string strXmlOrName)
+    {
+      string str = (strXmlOrName ?? "").Trim();
+      if (str.StartsWith("<"))
+        ParseXml(str);
+      else
+        Name = str;
+    }
+
+    public SaProperty(string strName, string strWert)
+    {
+      Name = strName ?? "";
+      Wert = strWert ?? "";
+    }
+
+    public SaProperty(string strName, string strBezeichnung, string strWert)
+      : this(strName, strWert)
+    {
+      Bezeichnung = strBezeichnung ?? "";
+    }
+
+    public SaProperty(XmlElement el)
+    {
+      ReadElement(el);
+    }
+
+    public SaProperty(SaProperty prop)
+    {
+      if (prop == null) return;
+      Name = prop.Name;
+      Bezeichnung = prop.Bezeichnung;
+      Wert = prop.Wert;
+      foreach (SaPropertyItem item in prop.Items)
+        Items.Add(new SaPropertyItem(item.Bezeichnung, item.Wert));
+    }
+
+    private void ParseXml(string strXml)
+    {
+      try
+      {
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml(strXml);
+        ReadElement(doc.DocumentElement);
+      }
+      catch (XmlException)
+      {
+        Name = strXml;
+      }
+    }
+
+    private void ReadElement(XmlElement el)
+    {
+      Name = el.Name == "_" ? "" : XmlConvert.DecodeName(el.Name);
+      foreach (XmlAttribute att in el.Attributes)
+      {
+        if (att.Name == ATT_BEZEICHNUNG)
+          Bezeichnung = att.Value;
+        else
+          Items.Add(new SaPropertyItem(XmlConvert.DecodeName(att.Name), att.Value));
+      }
+      Wert = el.InnerText;
+    }
+
+    public SaPropertyItem GetItem(string strBezeichnung)
+    {
+      foreach (SaPropertyItem item in Items)
+        if (item.Bezeichnung == strBezeichnung)
+          return item;
+      return null;
+    }
+
+    public string GetItemString(string strBezeichnung)
+    {
+      SaPropertyItem item = GetItem(strBezeichnung);
+      return item == null ? "" : item.Wert;
+    }
+
+    public void SetItemString(string strBezeichnung, string strWert)
+    {
+      SaPropertyItem item = GetItem(strBezeichnung);
+      if (item == null)
+        Items.Add(new SaPropertyItem(strBezeichnung, strWert));
+      else
+        item.Wert = strWert ?? "";
+    }
+
+    /// <summary>
+    /// Stores the value's text in the invariant culture.
+    /// </summary>
+    public void SetItemValue(string strBezeichnung, object oWert)
+    {
+      SetItemString(strBezeichnung, Convert.ToString(oWert, CultureInfo.InvariantCulture));
+    }
+
+    public bool RemoveItem(string strBezeichnung)
+    {
+      return Items.RemoveAll(i => i.Bezeichnung == strBezeichnung) > 0;
+    }
+
+    public string ToXmlString()
+    {
+      StringBuilder sb = new StringBuilder();
+      XmlWriterSettings set = new XmlWriterSettings { OmitXmlDeclaration = true, ConformanceLevel = ConformanceLevel.Fragment };
+      using (XmlWriter w = XmlWriter.Create(sb, set))
+        WriteElement(w);
+      return sb.ToString();
+    }
+
+    internal void WriteElement(XmlWriter w)
+    {
+      w.WriteStartElement(XmlConvert.EncodeLocalName(Name.Length > 0 ? Name : "_"));
+      if (Bezeichnung.Length > 0)
+        w.WriteAttributeString(ATT_BEZEICHNUNG, Bezeichnung);
+      foreach (SaPropertyItem item in Items)
+        w.WriteAttributeString(XmlConvert.EncodeLocalName(item.Bezeichnung), item.Wert);
+      if (Wert.Length > 0)
+        w.WriteString(Wert);
+      w.WriteEndElement();
+    }
+
+    public override string ToString()
+    {
+      return ToXmlString();
+    }
+  }
+}
