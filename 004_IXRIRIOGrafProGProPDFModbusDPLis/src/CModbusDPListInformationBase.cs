@@ -58,11 +58,11 @@ namespace IXRIRIO.GrafPro.GProPDFModbusDPList
         {
             // These defaults stay in place for every setting whose text is not recognised, so an
             // invalid value is logged and then replaced by the default. Font size stays NaN then.
-            THorizontalAlignment horizontalAligment = THorizontalAlignment.LEFT;
-            TVertikalAlignment vertikalAligment = TVertikalAlignment.CENTER;
+            THorizontalAlignment horizontalAligment = THorizontalAlignment.Left;
+            TVertikalAlignment vertikalAligment = TVertikalAlignment.Center;
             float fFontSize = float.NaN;
-            TFontFamilie tFontFamilie = TFontFamilie.NON_SERIF;
-            TFontStyle tFontStyle = TFontStyle.NORMAL;
+            TFontFamilie tFontFamilie = TFontFamilie.Arial;
+            TFontStyle tFontStyle = TFontStyle.Normal;
 
             // Default Werte setzen
             string strText = "";
@@ -110,7 +110,7 @@ namespace IXRIRIO.GrafPro.GProPDFModbusDPList
                 case "NON-SERIF":
                     break;
                 case "SERIF":
-                    tFontFamilie = TFontFamilie.SERIF;
+                    tFontFamilie = TFontFamilie.Times;
                     break;
                 default:
                     string strErrorMsg = "Fehler in Funktion makeTextElemnt():" + "\r\n" +
@@ -125,15 +125,15 @@ namespace IXRIRIO.GrafPro.GProPDFModbusDPList
                 case "NORMAL":
                     break;
                 case "BOLD":
-                    tFontStyle = TFontStyle.BOLD;
+                    tFontStyle = TFontStyle.Bold;
                     break;
                 case "UNDERLINE":
-                    tFontStyle = TFontStyle.UNDERLINE;
+                    tFontStyle = TFontStyle.Underline;
                     break;
                 // Both orders of the combined style are accepted.
                 case "UNDERLINE|BOLD":
                 case "BOLD|UNDERLINE":
-                    tFontStyle = TFontStyle.UNDERLINE_BOLD;
+                    tFontStyle = TFontStyle.UnderlineBold;
                     break;
                 default:
                     string strErrorMsg = "Fehler in Funktion makeTextElemnt():" + "\r\n" +
@@ -148,10 +148,10 @@ namespace IXRIRIO.GrafPro.GProPDFModbusDPList
                 case "LEFT":
                     break;
                 case "CENTER":
-                    horizontalAligment = THorizontalAlignment.CENTER;
+                    horizontalAligment = THorizontalAlignment.Center;
                     break;
                 case "RIGHT":
-                    horizontalAligment = THorizontalAlignment.RIGHT;
+                    horizontalAligment = THorizontalAlignment.Right;
                     break;
                 default:
                     string strErrorMsg = "Fehler in Funktion makeTextElemnt():" + "\r\n" +
@@ -164,13 +164,13 @@ namespace IXRIRIO.GrafPro.GProPDFModbusDPList
             switch (strAlignV)
             {
                 case "TOP":
-                    vertikalAligment = TVertikalAlignment.TOP;
+                    vertikalAligment = TVertikalAlignment.Top;
                     break;
                 case "CENTER":
-                    vertikalAligment = TVertikalAlignment.CENTER;
+                    vertikalAligment = TVertikalAlignment.Center;
                     break;
                 case "BOTTOM":
-                    vertikalAligment = TVertikalAlignment.BOTTOM;
+                    vertikalAligment = TVertikalAlignment.Bottom;
                     break;
                 default:
                     string strErrorMsg = "Fehler in Funktion makeTextElemnt():" + "\r\n" +

@@ -351,9 +351,9 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             SaProjektInfo projektInfo = (SaProjektInfo)Globals.ProjektInfo;
             
             //Document font
-            CPDFBaseFont defaultFont = new CPDFBaseFont(TFontFamilie.fontFamilieHelvetica, TFontStyle.fontStyleStandard, 8.0f);
+            CPDFBaseFont defaultFont = new CPDFBaseFont(TFontFamilie.Arial, TFontStyle.Normal, 8.0f);
 
-            CAssignmentListDocument doc = new CAssignmentListDocument("X", defaultFont, 8.0f, THorizontalAlignment.hAlignCenter, TVertikalAlignment.vAlignMid, 2f, new CAssignmentListiTextSharpRenderer());
+            CAssignmentListDocument doc = new CAssignmentListDocument("X", defaultFont, 8.0f, THorizontalAlignment.Center, TVertikalAlignment.Center, 2f, new CAssignmentListiTextSharpRenderer());
 
             //Make the header
             string imgPath = "";
@@ -1069,7 +1069,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             {            
                 // Only the file name goes into the footer, not the directory.
                 a_strFilePath = System.IO.Path.GetFileName(a_strFilePath);
-                CPDFBaseDocumentFooter footer = new CPDFBaseDocumentFooter("", defaultFont, THorizontalAlignment.hAlignCenter, TVertikalAlignment.vAlignMid);
+                CPDFBaseDocumentFooter footer = new CPDFBaseDocumentFooter("", defaultFont, THorizontalAlignment.Center, TVertikalAlignment.Center);
                 footer.title = CCommonManagerFunctions.makeTextElement(PL_footer.Find("Fusszeilentitel"));
 
                 footer.title.text = a_strFilePath + "                       " + projektInfo.Eigenschaften.Find("Projektname").Wert.ToString() + " / " + asInfo.m_Name.ToString() + " / " + a_CurrDevice.Name + " ";

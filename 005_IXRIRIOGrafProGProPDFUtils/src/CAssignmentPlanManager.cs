@@ -179,7 +179,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             SaPropertyList l_xmlSetup = CCommonManagerFunctions.getXmlSpezification(TXMLPropertyDocument.assignmentPlan, "Kopfzeile");
             SaPropertyList l_xmlPageFooter = CCommonManagerFunctions.getXmlSpezification(TXMLPropertyDocument.assignmentPlan, "Fusszeile");
 
-            CPDFBaseFont l_Font = new CPDFBaseFont(TFontFamilie.Helvetica, TFontStyle.Normal, 8);
+            CPDFBaseFont l_Font = new CPDFBaseFont(TFontFamilie.Arial, TFontStyle.Normal, 8);
             int nPageNumber = 1;
 
             for (int i = 0; i < a_PlanList.Count; i++)

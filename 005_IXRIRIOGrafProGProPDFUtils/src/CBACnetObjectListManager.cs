@@ -117,7 +117,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             SaPropertyList l_xmlListColumns = CCommonManagerFunctions.getXmlSpezification(TXMLPropertyDocument.BACnetObjectList, "Tabellenspalten");
             SaPropertyList l_xmlListFooter = CCommonManagerFunctions.getXmlSpezification(TXMLPropertyDocument.BACnetObjectList, "Tabellenfuss");
 
-            CPDFBaseFont l_Font = new CPDFBaseFont(TFontFamilie.Helvetica, TFontStyle.Normal, 8);
+            CPDFBaseFont l_Font = new CPDFBaseFont(TFontFamilie.Arial, TFontStyle.Normal, 8);
             CPDFBACnetObjectListDocument l_Liste =
                 new CPDFBACnetObjectListDocument("X", l_Font, 8, THorizontalAlignment.Left, TVertikalAlignment.Top, 1, new IXRIRIO.GrafPro.GProPDFBACnetObjListITextRenderer.CPDFBACnetObjListITextRenderer());
 

@@ -88,9 +88,9 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             SaPropertyList oTableColunmsProperties = CCommonManagerFunctions.getXmlSpezification(TXMLPropertyDocument.BACnetObjectPropertyList, "Tabellenspalten");
             SaPropertyList oFooterProperties = CCommonManagerFunctions.getXmlSpezification(TXMLPropertyDocument.BACnetObjectPropertyList, "Tabellenfuss");
 
-            CPDFBaseFont aGlobalFont = new CPDFBaseFont(TFontFamilie.Arial, TFontStyle.Standard);
+            CPDFBaseFont aGlobalFont = new CPDFBaseFont(TFontFamilie.Arial, TFontStyle.Normal);
             CBACnetObjectPropertyListTableDocument oD = new CBACnetObjectPropertyListTableDocument("X", aGlobalFont, 8f,
-                THorizontalAlignment.ceHorizontalAlignmentCenter, TVertikalAlignment.ceVertikalAlignmentBottom, 1.0f, new CBACnetObjectPropertyListITextRender());
+                THorizontalAlignment.Center, TVertikalAlignment.Bottom, 1.0f, new CBACnetObjectPropertyListITextRender());
             // The output name is the CSV name plus a translated suffix, made unique in the CSV's
             // folder by makeValidPath before ".pdf" is appended.
             string strPath = Path.GetDirectoryName(m_strCSVPath);
@@ -179,7 +179,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                         oDummyTableRows.Add(aRow);
                     }
                     CBACnetObjectPropertyListTable oTable = new CBACnetObjectPropertyListTable(oInfoRow, oDummyTableRows, colList,
-                            new CPDFBaseTableColumn(" ", aGlobalFont), new CPDFBaseTextElement("X", aGlobalFont, TVertikalAlignment.ceVertikalAlignmentMiddle));
+                            new CPDFBaseTableColumn(" ", aGlobalFont), new CPDFBaseTextElement("X", aGlobalFont, TVertikalAlignment.Center));
                     oD.tableList.Add(oTable);
                     objectRows.Clear();
                 }
@@ -191,8 +191,8 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 }
 
                 CPDFBaseTableRow aTableRow = new CPDFBaseTableRow(" ", aGlobalFont,
-                                        TVertikalAlignment.ceVertikalAlignmentMiddle,
-                                        THorizontalAlignment.ceHorizontalAlignmentCenter);
+                                        TVertikalAlignment.Center,
+                                        THorizontalAlignment.Center);
                 List<CPDFBaseTextElement> rowCells = new List<CPDFBaseTextElement>();
                 for (int j = 0; j < values.Length; j++)
                 {
@@ -202,8 +202,8 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     {
                         strValue = " ";
                     }
-                    rowCells.Add(new CPDFBaseTextElement(strValue, aGlobalFont, TVertikalAlignment.ceVertikalAlignmentMiddle,
-                                                                                THorizontalAlignment.ceHorizontalAlignmentCenter));
+                    rowCells.Add(new CPDFBaseTextElement(strValue, aGlobalFont, TVertikalAlignment.Center,
+                                                                                THorizontalAlignment.Center));
                 }
                 aTableRow.addCells(rowCells);
                 objectRows.Add(aTableRow);

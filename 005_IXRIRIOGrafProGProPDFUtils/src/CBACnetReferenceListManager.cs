@@ -73,9 +73,9 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             SaPropertyList oTableColunmsProperties = CCommonManagerFunctions.getXmlSpezification(TXMLPropertyDocument.BACnetReferenceList, "Tabellenspalten");
             SaPropertyList oFooterProperties = CCommonManagerFunctions.getXmlSpezification(TXMLPropertyDocument.BACnetReferenceList, "Tabellenfuss");
 
-            CPDFBaseFont aGlobalFont = new CPDFBaseFont(TFontFamilie.Arial, TFontStyle.Standard);
+            CPDFBaseFont aGlobalFont = new CPDFBaseFont(TFontFamilie.Arial, TFontStyle.Normal);
             CPDFBACnetReferenceListDocument oD = new CPDFBACnetReferenceListDocument("X", aGlobalFont, 8f,
-                THorizontalAlignment.ceHorizontalAlignmentCenter, TVertikalAlignment.ceVertikalAlignmentBottom, 1.0f, new CPDFBACnetRefListITextRenderer());
+                THorizontalAlignment.Center, TVertikalAlignment.Bottom, 1.0f, new CPDFBACnetRefListITextRenderer());
             string strPath = Path.GetDirectoryName(m_strCSVPath);
             strPath += "\\";
             string strFilename = Path.GetFileNameWithoutExtension(m_strCSVPath);
@@ -96,8 +96,8 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             List<string> csvLines = readCSV(m_strCSVPath);
 
             CPDFBACnetReferenceListTableHeader tableHeader = new CPDFBACnetReferenceListTableHeader("X", aGlobalFont,
-                                                                    THorizontalAlignment.ceHorizontalAlignmentLeft,
-                                                                    TVertikalAlignment.ceVertikalAlignmentMiddle, 1.0f);
+                                                                    THorizontalAlignment.Left,
+                                                                    TVertikalAlignment.Center, 1.0f);
             tableHeader.projectName = CCommonManagerFunctions.makeColumnElement(oProjektProperties.Find("Gerät"));
             tableHeader.projectNameValue = CCommonManagerFunctions.makeColumnElement(oProjektProperties.Find("GerätWert"));
             tableHeader.device = CCommonManagerFunctions.makeColumnElement(oProjektProperties.Find("Device"));
@@ -157,13 +157,13 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 // row, there is no previous row and indexing fails.
                 if (values[0] != "")
                 {
-                    CPDFBaseTableRow aTableRow = new CPDFBaseTableRow("X", aGlobalFont, TVertikalAlignment.ceVertikalAlignmentMiddle, THorizontalAlignment.ceHorizontalAlignmentCenter);
+                    CPDFBaseTableRow aTableRow = new CPDFBaseTableRow("X", aGlobalFont, TVertikalAlignment.Center, THorizontalAlignment.Center);
                     aTableRow.grayFill = 1.0f;
                     aTableRow.pageBreakAfterRow = false;
                     List<CPDFBaseTextElement> rowCells = new List<CPDFBaseTextElement>();
                     for (int j = 0; j < values.Length; j++)
                     {
-                        rowCells.Add(new CPDFBaseTextElement(values[j], aGlobalFont, TVertikalAlignment.ceVertikalAlignmentMiddle, THorizontalAlignment.ceHorizontalAlignmentCenter));
+                        rowCells.Add(new CPDFBaseTextElement(values[j], aGlobalFont, TVertikalAlignment.Center, THorizontalAlignment.Center));
                     }
                     aTableRow.addCells(rowCells);
                     oD.listTableRows.Add(aTableRow);

@@ -179,10 +179,10 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
         /// <returns>Beinhaltet den string und die Schrift für einen Kopfzeileneinrag (auch Titel genannt).</returns>
         internal static CPDFBaseTextElement makeTextElement(SaProperty a_Property)
         {
-            THorizontalAlignment horizontalAlignment = THorizontalAlignment.LEFT;
-            TVertikalAlignment vertikalAlignment = TVertikalAlignment.CENTER;
-            TFontFamilie fontFamilie = TFontFamilie.NONSEREIF;
-            TFontStyle fontStyle = TFontStyle.NORMAL;
+            THorizontalAlignment horizontalAlignment = THorizontalAlignment.Left;
+            TVertikalAlignment vertikalAlignment = TVertikalAlignment.Center;
+            TFontFamilie fontFamilie = TFontFamilie.Arial;
+            TFontStyle fontStyle = TFontStyle.Normal;
 
             string strInlineText = "";
             string strFontFamilie = "NON-SERIF";
@@ -224,12 +224,12 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             {
                 case "NON-SERIF":
                     {
-                        fontFamilie = TFontFamilie.NONSEREIF;
+                        fontFamilie = TFontFamilie.Arial;
                         break;
                     }
                 case "SERIF":
                     {
-                        fontFamilie = TFontFamilie.SEREIF;
+                        fontFamilie = TFontFamilie.Times;
                         break;
                     }
                 // An unknown value only produces a message. The preset from the top of the method
@@ -246,17 +246,17 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             {
                 case "NORMAL":
                     {
-                        fontStyle = TFontStyle.NORMAL;
+                        fontStyle = TFontStyle.Normal;
                         break;
                     }
                 case "BOLD":
                     {
-                        fontStyle = TFontStyle.BOLD;
+                        fontStyle = TFontStyle.Bold;
                         break;
                     }
                 case "UNDERLINE":
                     {
-                        fontStyle = TFontStyle.UNDERLINE;
+                        fontStyle = TFontStyle.Underline;
                         break;
                     }
                 // An unknown style falls back to the preset NORMAL.
@@ -272,17 +272,17 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             {
                 case "LEFT":
                     {
-                        horizontalAlignment = THorizontalAlignment.LEFT;
+                        horizontalAlignment = THorizontalAlignment.Left;
                         break;
                     }
                 case "CENTER":
                     {
-                        horizontalAlignment = THorizontalAlignment.CENTER;
+                        horizontalAlignment = THorizontalAlignment.Center;
                         break;
                     }
                 case "RIGHT":
                     {
-                        horizontalAlignment = THorizontalAlignment.RIGHT;
+                        horizontalAlignment = THorizontalAlignment.Right;
                         break;
                     }
                 // An unknown horizontal value falls back to the preset LEFT.
@@ -298,17 +298,17 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             {
                 case "TOP":
                     {
-                        vertikalAlignment = TVertikalAlignment.TOP;
+                        vertikalAlignment = TVertikalAlignment.Top;
                         break;
                     }
                 case "CENTER":
                     {
-                        vertikalAlignment = TVertikalAlignment.CENTER;
+                        vertikalAlignment = TVertikalAlignment.Center;
                         break;
                     }
                 case "BOTTOM":
                     {
-                        vertikalAlignment = TVertikalAlignment.BOTTOM;
+                        vertikalAlignment = TVertikalAlignment.Bottom;
                         break;
                     }
                 // An unknown vertical value falls back to the preset CENTER.

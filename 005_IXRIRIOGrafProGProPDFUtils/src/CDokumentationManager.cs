@@ -432,7 +432,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
 			CPDFDocumentationDocument documentationDoc =
 				new CPDFDocumentationDocument("",
 					defaultFont,
-					THorizontalAlignment.left,
+					THorizontalAlignment.Left,
 					TVertikalAlignment.Top,
 					new GProPDFDocumentationITextRenderer.CPDFDocumentITextRenderer());
 
@@ -1340,7 +1340,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
 				//Footer setzen
 				CPDFBaseDocumentFooter documentFooter = 
 					new CPDFBaseDocumentFooter("", defaultFont, 
-					THorizontalAlignment.left, 
+					THorizontalAlignment.Left, 
 					TVertikalAlignment.Bottom);
 				documentFooter.title = CCommonManagerFunctions.makeTextElement(spezFooter.Find("Fusszeilentitel"));
 				documentFooter.title.text = a_strFilePath;

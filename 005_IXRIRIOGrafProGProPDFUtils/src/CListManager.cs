@@ -1157,8 +1157,8 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             if (a == null) return null;
 
             //Einfache Formatierung
-            CPDFBaseFont normalFont = new CPDFBaseFont(TFontFamilie.Helvetica, TFontStyle.Regular, 8);
-            CPDFBaseFont normalBoldFont = new CPDFBaseFont(TFontFamilie.Helvetica, TFontStyle.Bold, 8);
+            CPDFBaseFont normalFont = new CPDFBaseFont(TFontFamilie.Arial, TFontStyle.Normal, 8);
+            CPDFBaseFont normalBoldFont = new CPDFBaseFont(TFontFamilie.Arial, TFontStyle.Bold, 8);
 
             //Setup holen
             SaPropertyList xmlSetup = CCommonManagerFunctions.getXmlSpezification(TXMLPropertyDocument.List, "Setup");
@@ -1289,7 +1289,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             {
                 // Only the file name, without its directory, goes into the footer title.
                 a_strFilePath = Path.GetFileName(a_strFilePath);
-                footer = new CPDFBaseDocumentFooter("", normalFont, THorizontalAlignment.right, TVertikalAlignment.bottom);
+                footer = new CPDFBaseDocumentFooter("", normalFont, THorizontalAlignment.Right, TVertikalAlignment.Bottom);
                 footer.title = CCommonManagerFunctions.makeTextElement(xmlFooter.Find("Fusszeilentitel"));
                 footer.title.text = a_strFilePath;
                 footer.page = CCommonManagerFunctions.makeTextElement(xmlFooter.Find("Seite"));

@@ -422,13 +422,13 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             #region header
             string strLogo = "";
 
-            CPDFBaseFont baseFontList = new CPDFBaseFont(TFontFamilie.times, TFontStyle.normal, 8);
+            CPDFBaseFont baseFontList = new CPDFBaseFont(TFontFamilie.Times, TFontStyle.Normal, 8);
 
             // The document is created before the header is read, so the later header, table and
             // footer sections all fill this one object.
             CModbusDPListDocument docModbusList = new CModbusDPListDocument("X",
                 baseFontList,
-                8, THorizontalAlignment.left, TVertikalAlignment.top, 2, new CModbusDPListITextRenderer(), lstCurrentProjectinformationTranslated);
+                8, THorizontalAlignment.Left, TVertikalAlignment.Top, 2, new CModbusDPListITextRenderer(), lstCurrentProjectinformationTranslated);
 
             // A missing logo entry is reported but does not stop the list. The path then ends in
             // the image folder with no file name.
@@ -914,7 +914,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 a_strFilePath = Path.GetFileName(a_strFilePath);
 
                 CPDFBaseDocumentFooter footer =
-                    new CPDFBaseDocumentFooter("", baseFontList, THorizontalAlignment.left, TVertikalAlignment.top);
+                    new CPDFBaseDocumentFooter("", baseFontList, THorizontalAlignment.Left, TVertikalAlignment.Top);
 
                 footer.title =
                     CCommonManagerFunctions.makeTextElement(lstCurrentTableFooterTranslated.Find("Fusszeilentitel"));
@@ -993,11 +993,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             #region header
             string strLogo = "";
 
-            CPDFBaseFont baseFontList = new CPDFBaseFont(TFontFamilie.times, TFontStyle.normal, 8);
+            CPDFBaseFont baseFontList = new CPDFBaseFont(TFontFamilie.Times, TFontStyle.Normal, 8);
 
             CModbusDPListDocument docModbusList = new CModbusDPListDocument("X",
                 baseFontList,
-                8, THorizontalAlignment.left, TVertikalAlignment.top, 2, new CModbusDPListITextRenderer(), lstCurrentProjectinformationTranslated);
+                8, THorizontalAlignment.Left, TVertikalAlignment.Top, 2, new CModbusDPListITextRenderer(), lstCurrentProjectinformationTranslated);
             try
             {
                 strLogo = lstCurrentHeaderTranslated.Find("Logo").GetItemString("Pfad");
@@ -1400,7 +1400,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 a_strFilePath = Path.GetFileName(a_strFilePath);
 
                 CPDFBaseDocumentFooter footer =
-                    new CPDFBaseDocumentFooter("", baseFontList, THorizontalAlignment.left, TVertikalAlignment.top);
+                    new CPDFBaseDocumentFooter("", baseFontList, THorizontalAlignment.Left, TVertikalAlignment.Top);
 
                 footer.title =
                     CCommonManagerFunctions.makeTextElement(lstCurrentTableFooterTranslated.Find("Fusszeilentitel"));

@@ -55,6 +55,14 @@ namespace IXRIRIO.E33_Utils
     }
 
     /// <summary>
+    /// The program's images (e.g. the logos of the PDF lists), without a trailing separator.
+    /// </summary>
+    public static string IMGPfad()
+    {
+      return Path.Combine(ProgrammPfad(), "IMG");
+    }
+
+    /// <summary>
     /// The user's own application library; "" when none is set.
     /// </summary>
     public static string UserBibPfad()

@@ -114,9 +114,15 @@ namespace IXRIRIO.E33_Utils
       return null;
     }
 
+    /// <summary>
+    /// The item's value, or ""; "Bezeichnung" (the XML attribute of the display text) gives the
+    /// display text.
+    /// </summary>
     public string GetItemString(string strBezeichnung)
     {
       SaPropertyItem item = GetItem(strBezeichnung);
+      if (item == null && strBezeichnung == ATT_BEZEICHNUNG)
+        return Bezeichnung;
       return item == null ? "" : item.Wert;
     }
 

@@ -1,0 +1,7 @@
+namespace IXRIRIO.GrafPro.GProPDFAssignmentPlan
+{
+  public interface IPDFAssignmentPlanRenderer
+  {
+    void renderDocument(string a_strFilename, CPDFMultiAssigmentPlanDocument a_Document);
+  }
+}

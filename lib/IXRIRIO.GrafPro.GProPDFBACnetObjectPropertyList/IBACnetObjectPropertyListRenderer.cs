@@ -1,0 +1,7 @@
+namespace IXRIRIO.GrafPro.GProPDFBACnetObjectPropertyList
+{
+  public interface IBACnetObjectPropertyListRenderer
+  {
+    void renderDocument(string a_strFilename, CBACnetObjectPropertyListTableDocument a_Document);
+  }
+}

@@ -1,0 +1,7 @@
+namespace IXRIRIO.GrafPro.GProPDFBACnetReferenceList
+{
+  public interface IPDFBACnetReferenceListRenderer
+  {
+    void renderDocument(string a_strFilename, CPDFBACnetReferenceListDocument a_Document);
+  }
+}

@@ -1,0 +1,10 @@
+namespace IXRIRIO.GrafPro.GProPDFBaseObjects
+{
+  public enum TFontStyle
+  {
+    Normal,
+    Bold,
+    Underline,
+    UnderlineBold
+  }
+}

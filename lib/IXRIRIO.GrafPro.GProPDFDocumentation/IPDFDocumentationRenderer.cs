@@ -1,0 +1,7 @@
+namespace IXRIRIO.GrafPro.GProPDFDocumentation
+{
+  public interface IPDFDocumentationRenderer
+  {
+    void render(string a_strFilename, CPDFDocumentationDocument a_Document);
+  }
+}
