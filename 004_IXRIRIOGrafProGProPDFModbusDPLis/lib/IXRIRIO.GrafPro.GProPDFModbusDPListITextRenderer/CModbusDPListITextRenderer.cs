@@ -86,7 +86,9 @@ namespace IXRIRIO.GrafPro.GProPDFModbusDPListITextRenderer
         if (!fixValues.ContainsKey(entry.Key))
           fixValues.Add(entry.Key, entry.Value);
       }
-      Queue<KeyValuePair<string, List<object>>> freeValues = new Queue<KeyValuePair<string, List<object>>>(a_Info.UsedValueWithoutFixValue());
+      Queue<KeyValuePair<string, List<object>>> freeValues = new Queue<KeyValuePair<string, List<object>>>();
+      if (a_Info.UsedValue != null)
+        freeValues = new Queue<KeyValuePair<string, List<object>>>(a_Info.UsedValueWithoutFixValue());
 
       for (int nRow = 1; nRow <= GRID_ROWS || freeValues.Count > 0; nRow++)
       {
