@@ -52,12 +52,17 @@ namespace IXRIRIO.E33_Utils
     }
 
     /// <summary>
-    /// The text of the child element with the given name, or "".
+    /// The text of the first element with the given name below the node, or "".
     /// </summary>
     public static string FindValue(XmlNode node, string strName)
     {
-      foreach (XmlNode child in FindChildren(node, strName))
-        return child.InnerText;
+      if (node == null) return "";
+      foreach (XmlNode child in node.ChildNodes)
+      {
+        XmlNode found = FindNodeByName(child, strName);
+        if (found != null)
+          return found.InnerText;
+      }
       return "";
     }
   }
