@@ -37,6 +37,8 @@ namespace IXRIRIO.E33_Utils
     public string Bezeichnung = "";
     public string Wert = "";
     public List<SaPropertyItem> Items = new List<SaPropertyItem>();
+    /// <summary>The values offered for the property (e.g. the entries of a combo box).</summary>
+    public List<string> Werteliste = new List<string>();
 
     public SaProperty() { }
 
