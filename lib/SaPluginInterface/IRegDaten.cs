@@ -1,0 +1,17 @@
+namespace SaPluginInterface
+{
+  /// <summary>
+  /// The program's settings as the main window hands them out (implemented by IXRIRIO.GrafPro.RegDaten).
+  /// Times are in milliseconds.
+  /// </summary>
+  public interface IRegDaten
+  {
+    uint MaxCpuInProject { get; }
+    uint CmdM_SendCmdTimeout { get; }
+    uint DpM_SendCmdTimeout { get; }
+    int TcpSocketSendTimeout { get; }
+    int TcpSocketReceiveTimeout { get; }
+    int TcpSocketSendBuffSizeInKB { get; }
+    int TcpSocketReceiveBuffSizeInKB { get; }
+  }
+}
