@@ -10,12 +10,9 @@ using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.BACnet;
 using IXRIRIO.GrafPro.Datentypen;
-using IXRIRIO.GrafPro.RtDatenBank;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.XmlFB;
-using IXRIRIO.GrafPro.XmlTdbV4;
 using IXRIRIO.GrafPro.DbUtils;
-using IXRIRIO.GrafPro.ExtFuncs;
 using IXRIRIO.TimeprogrammEditor;
 using SaInterface;
 using SaPluginInterface;
@@ -438,14 +435,14 @@ namespace IXRIRIO.GrafPro
 
 
             // Get all Inputs from FB
-            IPortProperties[] listInp = m_oFB.CreateInputList(XmlBausteinPortFilter.ALLOW_DIGITAL_AND_ANALOG);                             // CreateInputList
+            IPortProperties[] listInp = m_oFB.CreateInputList(XmlBausteinPortFilter.ALL);                             // CreateInputList
             foreach (IPortProperties pInp in listInp)
             {
                 BuildAssocWithFB(listIsAssoc, "I", pInp, tabInputs2FB, tabBACAUTODP);
             }
 
             // Get all Outputs from FB
-            IPortProperties[] listOut = m_oFB.CreateOutputList(XmlBausteinPortFilter.ALLOW_DIGITAL_AND_ANALOG);
+            IPortProperties[] listOut = m_oFB.CreateOutputList(XmlBausteinPortFilter.ALL);
             foreach (IPortProperties pOut in listOut)
             {
                 BuildAssocWithFB(listIsAssoc, "O", pOut, tabInputs2FB, tabBACAUTODP);
@@ -718,15 +715,15 @@ namespace IXRIRIO.GrafPro
             {
                 // Only analog, binary and multistate values produce info. Every other type returns
                 // null, and SetInfo receives null for it.
-                case BACnet_Object_Type.BACNET_OBJECT_TYPE_ANALOG_VALUE:
-                case BACnet_Object_Type.BACNET_OBJECT_TYPE_ANALOG_VALUE_C_WORD:
+                case BACnet_Object_Type.ANALOG_VALUE:
+                case BACnet_Object_Type.IXRIRIO_ANALOG_T:
                     int iUnit = GetBACnetUnitFromDP(oDP);
                     ret = new ItemBACnetObjectAssocWithFB.AnalogInfo(oDP.Object_Name,
                                                                      LangUtils.TranslateCond(xmlAtt.Units),
                                                                      iUnit);
                     break;
-                case BACnet_Object_Type.BACNET_OBJECT_TYPE_BINARY_VALUE:
-                case BACnet_Object_Type.BACNET_OBJECT_TYPE_BINARY_VALUE_C_WORD:
+                case BACnet_Object_Type.BINARY_VALUE:
+                case BACnet_Object_Type.IXRIRIO_BINARY_T:
                     List<string> coll01 = new List<string>();
                     // Binary info always holds exactly two texts, in order: inactive (txt0), then
                     // active (txt1).
@@ -736,8 +733,8 @@ namespace IXRIRIO.GrafPro
                                                                                   coll01);
                     break;
 
-                case BACnet_Object_Type.BACNET_OBJECT_TYPE_MULTI_STATE_VALUE:
-                case BACnet_Object_Type.BACNET_OBJECT_TYPE_MULTI_STATE_VALUE_C_WORD:
+                case BACnet_Object_Type.MULTISTATE_VALUE:
+                case BACnet_Object_Type.MULTISTATE_LIST:
                     List<string> coll = new List<string>();
                     BACnetAttList listBACnetAttMSText = xmlAtt.GetBACnetPropMultiStateTxtList();
                     for (int iI = 0; iI < listBACnetAttMSText.Size; ++iI)
@@ -761,8 +758,8 @@ namespace IXRIRIO.GrafPro
             Ixririo_BACnetXmlAtt atts = new Ixririo_BACnetXmlAtt(oDP.Properties);      // Known method for extracting BACnetXmlAtt-Data
             switch (atts.GetBACnetTyp())
             {
-                case BACnet_Object_Type.BACNET_OBJECT_TYPE_ANALOG_VALUE:
-                case BACnet_Object_Type.BACNET_OBJECT_TYPE_ANALOG_VALUE_C_WORD:
+                case BACnet_Object_Type.ANALOG_VALUE:
+                case BACnet_Object_Type.IXRIRIO_ANALOG_T:
                     // The unit text is translated before lookup, so the dimension list has to be
                     // keyed by the translated name. If no match is found, NO_UNITS is returned.
                     SaDimension dim = list.Find(LangUtils.TranslateCond(atts.Units));

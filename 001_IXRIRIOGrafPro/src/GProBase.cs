@@ -12,11 +12,9 @@ using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.DbUtils;
-using IXRIRIO.GrafPro.Schaltpunkt;
 using IXRIRIO.GrafPro.WmBibliothek;
 using IXRIRIO.GrafPro.XmlFB;
 using IXRIRIO.GrafPro.Bibliothek;
-using IXRIRIO.GProDialog;
 using SaInterface;
 
 namespace IXRIRIO.GrafPro

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.UI;
 namespace IXRIRIO.GrafPro
 {
 	public class SaObjectInfo
@@ -117,7 +116,7 @@ namespace IXRIRIO.GrafPro
 				// missing project, returns null.
 				IXRIRIO.E33_Utils.GrafPro.IDKenner kenner = IXRIRIO.GrafPro.DbUtils.IdMgr.GetKennerFromID(id);
 
-				if (kenner == E33_Utils.GrafPro.IDKenner.ANLAGENOBJEKT)
+				if (kenner == E33_Utils.GrafPro.IDKenner.Admin_Objekt)
 				{
 					Bibliothek.CSaGPItemAdminObjekt gpObj = m_oAnl.FbCfg.AdminObj[(int)id];
 					if (gpObj != null)

@@ -13,12 +13,10 @@ using IXRIRIO.TurboDataSet;
 
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.Exception;
-using IXRIRIO.E33_Utils.DLLimport;
 
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro.BACnet;
 
-using IXRIRIO.E33_Utils.BACnet;
 
 namespace IXRIRIO.GrafPro
 {
@@ -358,7 +356,7 @@ namespace IXRIRIO.GrafPro
             Anlage oProjekt = Daten.CurrentProjekt;
             // The project is not checked for null here, unlike in the list and edit methods. These
             // members assume a project is loaded.
-            object oEaObj = oProjekt.GetGProObject( m_oBACnet.IdGPro );
+            object oEaObj = oProjekt.GetObjectFromID(out _, m_oBACnet.IdGPro);
             if (oEaObj != null)
             {
                 IBACnet_Object bact_obj = oEaObj as IBACnet_Object;
@@ -378,7 +376,7 @@ namespace IXRIRIO.GrafPro
             get
             {
                 Anlage oProjekt = Daten.CurrentProjekt;
-                object oEaObj = oProjekt.GetGProObject( m_oBACnet.IdGPro );
+                object oEaObj = oProjekt.GetObjectFromID(out _, m_oBACnet.IdGPro);
                 if (oEaObj != null)
                 {
                     IBACnet_Object bact_obj = oEaObj as IBACnet_Object;
@@ -400,7 +398,7 @@ namespace IXRIRIO.GrafPro
             get
             {
                 Anlage oProjekt = Daten.CurrentProjekt;
-                object oEaObj = oProjekt.GetGProObject( m_oBACnet.IdGPro );
+                object oEaObj = oProjekt.GetObjectFromID(out _, m_oBACnet.IdGPro);
                 if (oEaObj != null)
                 {
                     // For native BACnet objects the limit is parsed from the "Min_Pres_Value"
@@ -429,7 +427,7 @@ namespace IXRIRIO.GrafPro
             get
             {
                 Anlage oProjekt = Daten.CurrentProjekt;
-                object oEaObj = oProjekt.GetGProObject(m_oBACnet.IdGPro);
+                object oEaObj = oProjekt.GetObjectFromID(out _, m_oBACnet.IdGPro);
                 if (oEaObj != null)
                 {
                     // The same lookup order as Min applies, with "Max_Pres_Value" as the property.
@@ -472,7 +470,7 @@ namespace IXRIRIO.GrafPro
             get
             {
                 Anlage oProjekt = Daten.CurrentProjekt;
-                object oEaObj = oProjekt.GetGProObject( m_oBACnet.IdGPro );
+                object oEaObj = oProjekt.GetObjectFromID(out _, m_oBACnet.IdGPro);
                 if (oEaObj != null)
                 {
                     // The native "Units" property text is checked against the dimension list and
@@ -503,7 +501,7 @@ namespace IXRIRIO.GrafPro
             {
                 List<string> oList = new List<string>();
                 Anlage oProjekt = Daten.CurrentProjekt;
-                object oEaObj = oProjekt.GetGProObject(m_oBACnet.IdGPro);
+                object oEaObj = oProjekt.GetObjectFromID(out _, m_oBACnet.IdGPro);
                 if (oEaObj != null)
                 {
                     IBACnet_Object oBactObj = oEaObj as IBACnet_Object;
@@ -514,12 +512,12 @@ namespace IXRIRIO.GrafPro
                         // Binary values always give exactly two texts, txt0 then txt1, so the list
                         // index matches the state. Multi-state values give one text per list
                         // entry, in list order. Other native object types give an empty list.
-                        if (oBactProp.GetBACnetTyp() == BACnet_Object_Type.OBJECT_BINARY_VALUE)
+                        if (oBactProp.GetBACnetTyp() == BACnet_Object_Type.BINARY_VALUE)
                         {
                             oList.Add( LangUtils.Translate(oBactProp.GetBACnetProp("txt0"), 2) );
                             oList.Add( LangUtils.Translate(oBactProp.GetBACnetProp("txt1"), 2) );
                         }
-                        else if (oBactProp.GetBACnetTyp() == BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE)
+                        else if (oBactProp.GetBACnetTyp() == BACnet_Object_Type.MULTISTATE_VALUE)
                         {
                             BACnetAttList oAttList = oBactProp.GetBACnetPropMultiStateTxtList();
                             for (uint i=0; i < (uint)oAttList.Size; ++i) oList.Add( LangUtils.Translate(oAttList[i], 2) );            

@@ -47,7 +47,7 @@ namespace IXRIRIO.E33_Utils.EventLog
     {
       string strLine = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\t" + typ + "\t"
         + (method != null ? method.DeclaringType + "." + method.Name : m_strSource) + "\t" + strMsg;
-      Trace.WriteLine(strLine);
+      System.Diagnostics.Trace.WriteLine(strLine);
       try
       {
         if (m_strFile != null)

@@ -46,5 +46,10 @@ namespace IXRIRIO.E33_Utils.GrafPro
   public interface ISaIdMgr
   {
     IDKenner KennerFromID(uint uiId);
+
+    /// <summary>
+    /// A new ID of the kind (the next running number of the kind in the plant).
+    /// </summary>
+    uint GetId(IDKenner kenner);
   }
 }

@@ -83,7 +83,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
   /// <summary>
   /// The program's texts in the language chosen (see <see cref="LangUtilsDyn"/>).
   /// </summary>
-  public static class LangUtils
+  public static partial class LangUtils
   {
     private static LangUtilsDyn m_Current = new LangUtilsDyn("deu");
 

@@ -32,11 +32,34 @@ namespace IXRIRIO.E33_Utils
   public class SaProperty
   {
     public const string ATT_BEZEICHNUNG = "Bezeichnung";
+    public const string ATT_WERT = "Wert";
 
     public string Name = "";
     public string Bezeichnung = "";
-    public string Wert = "";
+    private string m_strWert = "";
     public List<SaPropertyItem> Items = new List<SaPropertyItem>();
+
+    /// <summary>
+    /// The value: the element text, or, for a property whose XML carries a "Wert" attribute (the
+    /// property lists of devices, project info, ... <c>&lt;Station Bezeichnung=".." Wert="3"/&gt;</c>),
+    /// that item; reading and writing the item "Wert" and this value are the same.
+    /// </summary>
+    public string Wert
+    {
+      get
+      {
+        SaPropertyItem item = GetItem(ATT_WERT);
+        return item != null ? item.Wert : m_strWert;
+      }
+      set
+      {
+        SaPropertyItem item = GetItem(ATT_WERT);
+        if (item != null)
+          item.Wert = value ?? "";
+        else
+          m_strWert = value ?? "";
+      }
+    }
     /// <summary>The values offered for the property (e.g. the entries of a combo box).</summary>
     public List<string> Werteliste = new List<string>();
 
@@ -76,7 +99,8 @@ namespace IXRIRIO.E33_Utils
       if (prop == null) return;
       Name = prop.Name;
       Bezeichnung = prop.Bezeichnung;
-      Wert = prop.Wert;
+      m_strWert = prop.m_strWert;
+      Werteliste = new List<string>(prop.Werteliste);
       foreach (SaPropertyItem item in prop.Items)
         Items.Add(new SaPropertyItem(item.Bezeichnung, item.Wert));
     }
@@ -105,7 +129,11 @@ namespace IXRIRIO.E33_Utils
         else
           Items.Add(new SaPropertyItem(XmlConvert.DecodeName(att.Name), att.Value));
       }
-      Wert = el.InnerText;
+      m_strWert = el.InnerText;
+      // the item "Werteliste" lists the values offered, separated by ','
+      string strListe = GetItemString("Werteliste");
+      if (strListe.Length > 0)
+        Werteliste = new List<string>(strListe.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
     }
 
     public SaPropertyItem GetItem(string strBezeichnung)
@@ -166,8 +194,8 @@ namespace IXRIRIO.E33_Utils
         w.WriteAttributeString(ATT_BEZEICHNUNG, Bezeichnung);
       foreach (SaPropertyItem item in Items)
         w.WriteAttributeString(XmlConvert.EncodeLocalName(item.Bezeichnung), item.Wert);
-      if (Wert.Length > 0)
-        w.WriteString(Wert);
+      if (m_strWert.Length > 0)
+        w.WriteString(m_strWert);
       w.WriteEndElement();
     }
 

@@ -53,6 +53,14 @@ namespace IXRIRIO.E33_Utils
     }
 
     /// <summary>
+    /// The property of that name, or null.
+    /// </summary>
+    public SaProperty this[string strName]
+    {
+      get { return Find(strName); }
+    }
+
+    /// <summary>
     /// The first property with the name, or null.
     /// </summary>
     public SaProperty Find(string strName)
@@ -98,6 +106,89 @@ namespace IXRIRIO.E33_Utils
         Add(new SaProperty(strName, strWert));
       else
         prop.Wert = strWert ?? "";
+    }
+    /// <summary>
+    /// The value of the item of the named property ("" when either is missing).
+    /// </summary>
+    public string GetItemValue(string strName, string strItem)
+    {
+      SaProperty prop = Find(strName);
+      return prop == null ? "" : prop.GetItemString(strItem);
+    }
+
+    /// <summary>
+    /// The changeable part of a list: for every property its name and value only (what a plant
+    /// stores of a library object; the fixed attributes come from the library again).
+    /// </summary>
+    public static SaPropertyList GetDynData(SaPropertyList list)
+    {
+      SaPropertyList dyn = new SaPropertyList();
+      if (list == null) return dyn;
+      foreach (SaProperty prop in list)
+      {
+        SaProperty p = new SaProperty(prop.Name);
+        p.SetItemString(SaProperty.ATT_WERT, prop.Wert);
+        dyn.Add(p);
+      }
+      return dyn;
+    }
+
+    /// <summary>
+    /// Takes the values of the properties of the other list that this list has.
+    /// </summary>
+    public void Update(SaPropertyList list)
+    {
+      if (list == null) return;
+      foreach (SaProperty prop in list)
+      {
+        SaProperty own = Find(prop.Name);
+        if (own != null)
+          own.Wert = prop.Wert;
+      }
+    }
+
+    /// <summary>
+    /// Like <see cref="Update"/>; properties this list lacks are added.
+    /// </summary>
+    public void UpdateAdd(SaPropertyList list)
+    {
+      if (list == null) return;
+      foreach (SaProperty prop in list)
+      {
+        SaProperty own = Find(prop.Name);
+        if (own != null)
+          own.Wert = prop.Wert;
+        else
+          Add(new SaProperty(prop));
+      }
+    }
+
+    /// <summary>
+    /// One line per property: "display text (or name) = value".
+    /// </summary>
+    public StrList ToStrList()
+    {
+      StrList list = new StrList();
+      foreach (SaProperty prop in this)
+        list.Add((prop.Bezeichnung.Length > 0 ? prop.Bezeichnung : prop.Name) + " = " + prop.Wert);
+      return list;
+    }
+
+    /// <summary>
+    /// One block per property (a section): its name, then one line per item "name = value", then
+    /// an empty line.
+    /// </summary>
+    public StrList ToStrList_WithExtraLineAfterSection()
+    {
+      StrList list = new StrList();
+      foreach (SaProperty prop in this)
+      {
+        list.Add("[" + prop.Name + "]" + (prop.Bezeichnung.Length > 0 ? " " + prop.Bezeichnung : ""));
+        foreach (SaPropertyItem item in prop.Items)
+          list.Add(item.Bezeichnung + " = " + item.Wert);
+        list.Add("");
+      }
+      return list;
     }
   }
 }

@@ -7,5 +7,14 @@ namespace IXRIRIO.E33_Utils
   /// </summary>
   public class StrList : List<string>
   {
+    /// <summary>
+    /// The separator ToString puts between the lines.
+    /// </summary>
+    public string Trenner = "\r\n";
+
+    public override string ToString()
+    {
+      return string.Join(Trenner ?? "", ToArray());
+    }
   }
 }

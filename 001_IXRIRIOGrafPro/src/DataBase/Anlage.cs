@@ -13,35 +13,26 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 
-using SA_Utils;
 
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 
 using PluginAnlageVisualization;
 using SaInterface;
 using SaPluginInterface;
 
-using IXRIRIO.Datenhaltung;
 using IXRIRIO.E33_Utils;
-using IXRIRIO.E33_Utils.DataExchangeSWDB;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.E33_Utils.GrafPro;
-using IXRIRIO.E33_Utils.GrafPro.IO;
-using IXRIRIO.E33_Utils.GrafPro.Security;
 using IXRIRIO.E33_Utils.Timer;
 using IXRIRIO.E33_Utils.Trace;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.BACnet;
-using IXRIRIO.GrafPro.BasisDaten;
 using IXRIRIO.GrafPro.Consistence;
-using IXRIRIO.GrafPro.DAL;
 using IXRIRIO.GrafPro.DbUtils;
 using IXRIRIO.GrafPro.Datentypen;
-using IXRIRIO.GrafPro.GProXml.Internal;
 using IXRIRIO.GrafPro.WmBibliothek;
-using IXRIRIO.GrafPro.XMLObjekt;
 using IXRIRIO.GrafPro.XmlFB;
 
 namespace IXRIRIO.GrafPro.DataBase
@@ -200,7 +191,7 @@ namespace IXRIRIO.GrafPro.DataBase
                         // get infos for Ausgang/Eingang,
                         Hashtable listVerbindungen = FbCfg.FB.GetAllVerbindungenFromFB(fb.ID);
                         //     Prüfung ob Ausgang/Eingab verwendet wird über Verbindung.
-                        IPortProperties[] ports = fb.CreateInputList(XmlBausteinPortFilter.Bac);
+                        IPortProperties[] ports = fb.CreateInputList(XmlBausteinPortFilter.BACNET_LINKED);
                         // Every BACnet-relevant input must have a connection; one without gets its
                         // own error entry.
                         foreach (IPortProperties port1 in ports)
@@ -222,7 +213,7 @@ namespace IXRIRIO.GrafPro.DataBase
                         }
 
                         // Outputs get the same check as the inputs, with the "O" prefix.
-                        IPortProperties[] ports2 = fb.CreateOutputList(XmlBausteinPortFilter.Bac);
+                        IPortProperties[] ports2 = fb.CreateOutputList(XmlBausteinPortFilter.BACNET_LINKED);
                         foreach (IPortProperties port1 in ports2)
                         {
                             string strIndex = "O" + port1.Nr.ToString(); 
@@ -378,7 +369,7 @@ namespace IXRIRIO.GrafPro.DataBase
             string strError;
             // The visualization plugin is loaded anew on each call; if it is missing or there is
             // no visualization enum yet, the check is skipped and null is returned.
-            IPluginAnlageVisualization pluginAnlageVis = Func.LoadAnlageVisualization(out strError, DriveUtil.PluginPfad());
+            IPluginAnlageVisualization pluginAnlageVis = PluginAnlageVisualization.Func.LoadAnlageVisualization(out strError, DriveUtil.PluginPfad());
             if ((pluginAnlageVis != null) && (VISUAL_ENUM != null))
             {
                 List<string> listItems;
@@ -1772,10 +1763,10 @@ namespace IXRIRIO.GrafPro.DataBase
             uiIdCPU = 0;
             switch (IdMgr.GetKennerFromID(uiID))
             {
-                case IDKenner.BINAER_SIGNAL:
-                case IDKenner.ANALOG_SIGNAL:
+                case IDKenner.RefBinaryT:
+                case IDKenner.Datenpunkt:
                 case IDKenner.INTEGER_SIGNAL:
-                case IDKenner.MULTISTATE_SIGNAL:
+                case IDKenner.DatenpunktMultiState:
                 case IDKenner.STRUKTUR_SIGNAL:
                 case IDKenner.ZEIT_SIGNAL:
                 case IDKenner.DATUM_SIGNAL:
@@ -1793,18 +1784,18 @@ namespace IXRIRIO.GrafPro.DataBase
                         }
                         return objSig;
                     }
-                case IDKenner.ANALOG_PARAMETER:
-                case IDKenner.INTEGER_PARAMETER:
+                case IDKenner.ParameterAnalog:
+                case IDKenner.ParameterDigital:
                 case IDKenner.TEXT_PARAMETER:
-                case IDKenner.BINAER_PARAMETER:
-                case IDKenner.FELD_PARAMETER:
-                case IDKenner.MULTISTATE_PARAMETER:
-                case IDKenner.ANALOG_FELD_PARAMETER:
-                case IDKenner.BINAER_FELD_PARAMETER:
-                case IDKenner.INTEGER_FELD_PARAMETER:
-                case IDKenner.FELD_ELEMENT_ANALOG:
-                case IDKenner.FELD_ELEMENT_BINAER:
-                case IDKenner.FELD_ELEMENT_INTEGER:
+                case IDKenner.ParameterBinaer:
+                case IDKenner.ParameterMultiStateList:
+                case IDKenner.ParameterMultiState:
+                case IDKenner.ParameterAnaList:
+                case IDKenner.ParameterBinList:
+                case IDKenner.ParameterDigiList:
+                case IDKenner.HistorieAnalog:
+                case IDKenner.HistorieBinaer:
+                case IDKenner.Page:
                     {
                         CSaGProParameter para = FbCfg.PARA;
                         uint uiIdPM = para.GetIdPM(uiID);
@@ -1826,10 +1817,10 @@ namespace IXRIRIO.GrafPro.DataBase
                         uiIdCPU = FbCfg.PM.GetIdCPU(uiIdPM);
                         return para[uiID];
                     }
-                case IDKenner.SCHEDULE:
+                case IDKenner.Schedule:
                     // Schedules and calendars are not resolved here.
                     return null;
-                case IDKenner.CALENDAR:
+                case IDKenner.Calendar:
                     return null;
                 case IDKenner.FUNKTIONSBAUSTEIN:
                     {
@@ -1840,7 +1831,7 @@ namespace IXRIRIO.GrafPro.DataBase
                     }
                 case IDKenner.VISU_OBJEKT_GRAFIK:
                     return VISUAL_ENUM.GetItemGrafik(uiID);
-                case IDKenner.KENNLINIE:
+                case IDKenner.Kennlinie:
                     return FbCfg.Kennlinie.GetKennlinie(uiID);
             }
             // Every kenner not listed above is looked up as an EA.
@@ -1917,7 +1908,7 @@ namespace IXRIRIO.GrafPro.DataBase
         {
             switch (IdMgr.GetKennerFromID(uiID))
             {
-                case IDKenner.ADMIN_OBJEKT:
+                case IDKenner.Admin_Objekt:
                     return FbCfg.AdminObj[(int)uiID];
                 case IDKenner.FUNKTIONSBAUSTEIN:
                     return FbCfg.FB[(int)uiID];

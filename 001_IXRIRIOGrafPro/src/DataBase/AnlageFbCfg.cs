@@ -241,7 +241,7 @@ namespace IXRIRIO.GrafPro.DataBase
         foreach (CSaGPItemDatenpunkt itemDp in listDp)
         {
           Ixririo_BACnetXmlAtt bxa = new Ixririo_BACnetXmlAtt(itemDp.Eigenschaften);
-          BacNetObjProperty itemProp = new BacNetObjProperty(bxa.GetBACnetTyp(), BacNetObjProperty.Ident.Prop, itemDp.Eigenschaften);
+          BacNetObjProperty itemProp = new BacNetObjProperty(bxa.GetBACnetTyp(), BacNetObjProperty.Ident.Signal, itemDp.Eigenschaften);
           string strNeu = itemDp.Eigenschaften;
           if (itemProp.Typ == BACnet_Object_Type.ANALOG_VALUE)
             strNeu = XML_BACnet_Init_Typ.DefaultSigAna(itemProp.Eigenschaften);
@@ -249,9 +249,9 @@ namespace IXRIRIO.GrafPro.DataBase
             strNeu = XML_BACnet_Init_Typ.DefaultSigBin(itemProp.Eigenschaften);
           else if (itemProp.Typ == BACnet_Object_Type.DIGITAL_VALUE)
             strNeu = XML_BACnet_Init_Typ.DefaultSigDigital(itemProp.Eigenschaften);
-          else if (itemProp.Typ == BACnet_Object_Type.MULTI_STATE_VALUE)
+          else if (itemProp.Typ == BACnet_Object_Type.MULTISTATE_VALUE)
             strNeu = XML_BACnet_Init_Typ.DefaultSigMultiState(itemProp.Eigenschaften);
-          else if (itemProp.Typ == BACnet_Object_Type.REF_BINARY_T)
+          else if (itemProp.Typ == BACnet_Object_Type.IXRIRIO_REF_BINARY_T)
             strNeu = XML_BACnet_Init_Typ.DefaultSigRefBinaryT(itemProp.Eigenschaften);
           if (strNeu != itemDp.Eigenschaften)
           {
@@ -264,7 +264,7 @@ namespace IXRIRIO.GrafPro.DataBase
         foreach (CSaGPItemParameter itemPara in listPara)
         {
           Ixririo_BACnetXmlAtt bxa = new Ixririo_BACnetXmlAtt(itemPara.Eigenschaften);
-          BacNetObjProperty itemProp = new BacNetObjProperty(bxa.GetBACnetTyp(), BacNetObjProperty.Ident.Prop, itemPara.Eigenschaften);
+          BacNetObjProperty itemProp = new BacNetObjProperty(bxa.GetBACnetTyp(), BacNetObjProperty.Ident.Parameter, itemPara.Eigenschaften);
           string strNeu = itemPara.Eigenschaften;
           if (itemProp.Typ == BACnet_Object_Type.ANALOG_VALUE)
             strNeu = XML_BACnet_Init_Typ.DefaultParaAna(itemProp.Eigenschaften);
@@ -272,15 +272,15 @@ namespace IXRIRIO.GrafPro.DataBase
             strNeu = XML_BACnet_Init_Typ.DefaultParaBin(itemProp.Eigenschaften);
           else if (itemProp.Typ == BACnet_Object_Type.DIGITAL_VALUE)
             strNeu = XML_BACnet_Init_Typ.DefaultParaDigital(itemProp.Eigenschaften);
-          else if (itemProp.Typ == BACnet_Object_Type.MULTI_STATE_VALUE)
+          else if (itemProp.Typ == BACnet_Object_Type.MULTISTATE_VALUE)
             strNeu = XML_BACnet_Init_Typ.DefaultParaMultiState(itemProp.Eigenschaften);
-          else if (itemProp.Typ == BACnet_Object_Type.ANALOG_LIST_T)
+          else if (itemProp.Typ == BACnet_Object_Type.ANALOG_LIST)
             strNeu = XML_BACnet_Init_Typ.DefaultListenParaAna(itemProp.Eigenschaften);
-          else if (itemProp.Typ == BACnet_Object_Type.BINARY_LIST_T)
+          else if (itemProp.Typ == BACnet_Object_Type.BINARY_LIST)
             strNeu = XML_BACnet_Init_Typ.DefaultListenParaBin(itemProp.Eigenschaften);
-          else if (itemProp.Typ == BACnet_Object_Type.DIGITAL_LIST_T)
+          else if (itemProp.Typ == BACnet_Object_Type.DIGITAL_LIST)
             strNeu = XML_BACnet_Init_Typ.DefaultListenParaDigital(itemProp.Eigenschaften);
-          else if (itemProp.Typ == BACnet_Object_Type.MULTI_STATE_LIST_T)
+          else if (itemProp.Typ == BACnet_Object_Type.MULTISTATE_LIST)
             strNeu = XML_BACnet_Init_Typ.DefaultListenParaMultiState(itemProp.Eigenschaften);
 
           if (strNeu != itemPara.Eigenschaften)
@@ -331,7 +331,7 @@ namespace IXRIRIO.GrafPro.DataBase
                 if (itProp == null)
                 {
                   XmlPortUse use = (XmlPortUse)pp.Use;
-                  if (use == XmlPortUse.optional)
+                  if (use == XmlPortUse.Free)
                   {
                     if (tabFbVerbindungen == null)
                       tabFbVerbindungen = FB.GetAllVerbindungenFromFB(itFB.ID);
@@ -840,7 +840,7 @@ namespace IXRIRIO.GrafPro.DataBase
                         if (itProp == null)
                         {
                           XmlPortUse use = (XmlPortUse)pp.Use;
-                          if (use == XmlPortUse.optional)
+                          if (use == XmlPortUse.Free)
                           {
                             if (tabUsedFBPins == null)
                             {
@@ -1128,7 +1128,7 @@ namespace IXRIRIO.GrafPro.DataBase
               CSaGProItemFbProzessModell itemPM = PM.GetItem(iIdPlan);
               Dictionary<uint, Dictionary<uint, object>> tabUsedRegister = data.tabDpToModbus.UsedRegister();
 
-              List<KeyValuePair<uint, string>> validModListToPaste = IFhwInfo.GetValidModbusGeraete((uint)itemPM.IdCPU, strCpuIdModSlave, tabUsedRegister);
+              List<KeyValuePair<uint, string>> validModListToPaste = IFhwInfo.GetValidModbusGeraete(itemPM.IdCPU, strCpuIdModSlave, tabUsedRegister);
               if (validModListToPaste.Count > 0)
               {
                 DlgSelModbusgeraet dMg = new DlgSelModbusgeraet(strCpuIdModSlave, validModListToPaste);
@@ -1710,7 +1710,7 @@ namespace IXRIRIO.GrafPro.DataBase
     public string DataToString(uint uiID, uint uiNrEA, char cEA)
     {
       IDKenner kenner = IdMgr.GetKennerFromID(uiID);
-      if (kenner == IDKenner.Funktionsbaustein)
+      if (kenner == IDKenner.FUNKTIONSBAUSTEIN)
       {
         CSaGPItemFunktionsbaustein itemFB = FB[(int)uiID];
         if (itemFB != null)

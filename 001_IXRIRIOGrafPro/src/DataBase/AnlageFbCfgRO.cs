@@ -254,7 +254,7 @@ namespace IXRIRIO.GrafPro.DataBase
             {
                 // Untere Knoten(ebene) ermitteln und als Kopiervorlage bereitstellen:
 
-                List<CSaGProItemFbProzessModell> listSub = PM.ListSubItemFromIdKnoten(iIdKnoten, CSaGProFbProzessModell.enumTyp.Hierarchie);
+                List<CSaGProItemFbProzessModell> listSub = PM.ListSubItemFromIdKnoten(iIdKnoten, CSaGProFbProzessModell.enumTyp.ListKnot);
 
                 if ((listSub != null) && (listSub.Count > 0))
                 {
@@ -264,7 +264,7 @@ namespace IXRIRIO.GrafPro.DataBase
                     foreach (CSaGProItemFbProzessModell item in listSub)
                     {   // Regeltechnischen Plan oder ggf. Hierarchiebaum unterhalb der Station ?
                         // Children of any other node type are skipped and add nothing to listData.
-                        if (item.TypeKnoten == TypeKnotenProzessModell.Funktion)
+                        if (item.TypeKnoten == TypeKnotenProzessModell.ListKnot)
                         {
                             DataInAnlagenEbene tempItem = CopyAnlagenEbeneDataToSaClipboard(item.ID);
                             if (tempItem != null)
@@ -276,7 +276,7 @@ namespace IXRIRIO.GrafPro.DataBase
                             // int.MaxValue as the value, so a long copy keeps reporting activity.
                             E33_Utils.GrafPro.Globals.GrafProMessenger.RaiseSyncNotify(this, new E33_Utils.GrafPro.SaPlugInEventArgs(E33_Utils.GrafPro.EventHint.LoadFromDatabaseRunning, int.MaxValue, E33_Utils.GrafPro.LangUtils.Translate("PlugInPM.TxtAnlagenEbeneKopieren")));
                         }
-                        else if (item.TypeKnoten == TypeKnotenProzessModell.Plan)
+                        else if (item.TypeKnoten == TypeKnotenProzessModell.ListPlan)
                         {
                             DataInPlan tempItem = CopyPlanDataToSaClipboard(item.ID);
                             if (tempItem != null)
@@ -367,33 +367,33 @@ namespace IXRIRIO.GrafPro.DataBase
 
             switch (knd)
             {
-                case IDKenner.DPE_ANLOG:
-                case IDKenner.DPE_BINAER:
+                case IDKenner.Datenpunkt:
+                case IDKenner.RefBinaryT:
                 case IDKenner.DPA_ANALOG:
                 case IDKenner.DPA_BINAER:
                 case IDKenner.DPE_PHYSIKALISCH:
                 case IDKenner.DPE_NUMMERISCH:
-                case IDKenner.DPE_STATUS:
+                case IDKenner.DatenpunktMultiState:
                 case IDKenner.DPE_INFO:
                 case IDKenner.DPE_ZAEHLER:
                         // Data points are indexed by int and the other collections by uint, so IDs
                         // above int.MaxValue are cast before the data point lookup.
                         return m_DPte[(int)uiID];
 
-                case IDKenner.PARA_ANALOG:
-                case IDKenner.PARA_BINAER:
-                case IDKenner.PARA_DATUM:
-                case IDKenner.PARA_ENUM:
-                case IDKenner.PARA_TEXT:
-                case IDKenner.PARA_UHRZEIT:
-                case IDKenner.PARA_ASC_ANALOG:
-                case IDKenner.PARA_ASC_TEXT:
+                case IDKenner.ParameterAnalog:
+                case IDKenner.ParameterBinaer:
+                case IDKenner.ParameterDigital:
+                case IDKenner.ParameterMultiState:
+                case IDKenner.ParameterMultiStateList:
+                case IDKenner.ParameterDigiList:
+                case IDKenner.ParameterAnaList:
+                case IDKenner.ParameterBinList:
                         return m_Para[uiID];
 
-                case IDKenner.ZEITPLAN:
+                case IDKenner.Schedule:
                         return m_Schedule[uiID];
 
-                case IDKenner.KALENDER:
+                case IDKenner.Calendar:
                         return m_Calendar[uiID];
             }
 

@@ -2558,7 +2558,7 @@ namespace IXRIRIO.GrafPro.DataBase
                     //Baue den Text
                     strText += LangUtils.Translate("DataConsistencyCheck.GroupModbusCheckDpktDetails2", strCpuStationNr, mb.Name, mb.StationsNr);
 
-                    CheckItem ci = new CheckItem(CheckTyp.Warn, strText);
+                    CheckItem ci = new CheckItem(CheckTyp.Warning, strText);
                     ci.ID = mb.IdGeraet;
                     ci.Do = WhatCanIDo.e_DoubleClick;
                     grpCheckSlave.Add(ci);
@@ -3123,7 +3123,7 @@ namespace IXRIRIO.GrafPro.DataBase
 
             // Error items are Warn, and they leave the group flag to the caller, which sets
             // forcedWarn itself.
-            CheckItem item = new CheckItem(CheckTyp.Warn, strText);
+            CheckItem item = new CheckItem(CheckTyp.Warning, strText);
             item.Do = WhatCanIDo.e_DeviceConfigDialog;
             item.ID = uiCPUId;
             grp.Add(item);

@@ -272,13 +272,13 @@ namespace IXRIRIO.GrafPro.DataBase
 
 			switch(kenner)
 			{
-				case IDKenner.FB:
+				case IDKenner.Admin_Objekt:
 					return FbCfg.AdminObj[ (int)uiID ];
 
-				case IDKenner.BEFEHL:
+				case IDKenner.FUNKTIONSBAUSTEIN:
 					return FbCfg.FB[ (int)uiID ];
 
-                case IDKenner.INFO:	// Info-Objekte
+                case IDKenner.INFO_OBJEKTE:	// Info-Objekte
 					return INFO[(int)uiID];
 			}
 

@@ -13,27 +13,19 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 
-using SA_Utils;
 
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 
-using IXRIRIO.Datenhaltung;
 using IXRIRIO.E33_Utils;
-using IXRIRIO.E33_Utils.DataExchangeSWDB;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.GrafPro;
-using IXRIRIO.E33_Utils.GrafPro.Security;
 using IXRIRIO.E33_Utils.Timer;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.BACnet;
-using IXRIRIO.GrafPro.BasisDaten;
-using IXRIRIO.GrafPro.DAL;
 using IXRIRIO.GrafPro.DbUtils;
 using IXRIRIO.GrafPro.Datentypen;
-using IXRIRIO.GrafPro.GProXml.Internal;
 using IXRIRIO.GrafPro.WmBibliothek;
-using IXRIRIO.GrafPro.XMLObjekt;
 using IXRIRIO.GrafPro.XmlFB;
 
 using SA_GProDialogLib;
@@ -149,7 +141,7 @@ namespace IXRIRIO.GrafPro.DataBase
                     StrList listProp = prjInfo.Eigenschaften.ToStrList();
                     listProp.Trenner = "\r\n";
                     // The project properties are stored as the archive comment, one per line.
-                    s.SetComment(Encoding.UTF8.GetBytes(listProp.ToString()));
+                    s.SetComment(listProp.ToString());
                 }
 
                 foreach (string filePath in paths2Copy)
@@ -162,7 +154,7 @@ namespace IXRIRIO.GrafPro.DataBase
                     fs.Read(buffer, 0, buffer.Length);
                     // The full path is passed as the entry name; the second argument asks
                     // SharpZipLib to clean it into a relative ZIP name.
-                    ZipEntry entry = new ZipEntry(filePath, true);
+                    ZipEntry entry = new ZipEntry(ZipEntry.CleanName(filePath));
                     entry.DateTime = DateTime.Now;
 
                     // set Size and the crc, because the information

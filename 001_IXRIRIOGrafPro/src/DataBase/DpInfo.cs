@@ -1388,7 +1388,7 @@ namespace IXRIRIO.GrafPro.DataBase
                                 if (grp == null)
                                     grp = new CheckGroup("DataConsistencyCheck.GroupModbus");
 
-                                ch = BuildCheckItemFromAdmin(m_fbCfg.AdminObj[(int)uiIdent], "Konsistenz.NichtVerschalteteMobusRef", CheckTyp.error);
+                                ch = BuildCheckItemFromAdmin(m_fbCfg.AdminObj[(int)uiIdent], "Konsistenz.NichtVerschalteteMobusRef", CheckTyp.Error);
 
                                 if (ch != null)
                                     grp.Add(ch);
@@ -1401,7 +1401,7 @@ namespace IXRIRIO.GrafPro.DataBase
                                 if (grp == null)
                                     grp = new CheckGroup("DataConsistencyCheck.GroupModbus");
 
-                                ch = BuildCheckItemFromAdmin(m_fbCfg.AdminObj[(int)uiIdent], "Konsistenz.NichtZugeordneteMobusRef", CheckTyp.warning);
+                                ch = BuildCheckItemFromAdmin(m_fbCfg.AdminObj[(int)uiIdent], "Konsistenz.NichtZugeordneteMobusRef", CheckTyp.Warning);
 
                                 if (ch != null)
                                     grp.Add(ch);
@@ -1411,7 +1411,7 @@ namespace IXRIRIO.GrafPro.DataBase
                                 if (grp == null)
                                     grp = new CheckGroup("DataConsistencyCheck.GroupModbus");
 
-                                ch = BuildCheckItemFromAdmin(m_fbCfg.AdminObj[(int)uiIdent], "Konsistenz.NichtZugeordneteUndVerschalteteMobusRef", CheckTyp.warning);
+                                ch = BuildCheckItemFromAdmin(m_fbCfg.AdminObj[(int)uiIdent], "Konsistenz.NichtZugeordneteUndVerschalteteMobusRef", CheckTyp.Warning);
 
                                 if (ch != null)
                                     grp.Add(ch);
@@ -1469,7 +1469,7 @@ namespace IXRIRIO.GrafPro.DataBase
                                                 if (grp == null)
                                                     grp = new CheckGroup("DataConsistencyCheck.GroupModbusSlave");
                                                 string strmsg = "Konsistenz.ModbusSlaveAbbildungFehlerhaft".Translate(obj.Object_Identifier.ToString("X8"), obj.Object_Name);
-                                                ch = new CheckItem(CheckTyp.warning, strmsg);
+                                                ch = new CheckItem(CheckTyp.Warning, strmsg);
                                                 ch.ID = obj.Object_Identifier;
                                                 ch.Do = WhatCanIDo.selectInExplorer;
                                                 grp.Add(ch);
@@ -1482,7 +1482,7 @@ namespace IXRIRIO.GrafPro.DataBase
                                                 if (grp == null)
                                                     grp = new CheckGroup("DataConsistencyCheck.GroupModbusSlave");
                                                 string strmsg = "Konsistenz.ModbusSlaveAbbildungFehlerhaft".Translate(obj.Object_Identifier.ToString("X8"), obj.Object_Name);
-                                                ch = new CheckItem(CheckTyp.warning, strmsg);
+                                                ch = new CheckItem(CheckTyp.Warning, strmsg);
                                                 ch.ID = obj.Object_Identifier;
                                                 ch.Do = WhatCanIDo.selectInExplorer;
                                                 grp.Add(ch);
@@ -1527,7 +1527,7 @@ namespace IXRIRIO.GrafPro.DataBase
                         if (grp == null)
                             grp = new CheckGroup("DataConsistencyCheck.GroupZpgmRef");
 
-                        ch = BuildCheckItemFromAdmin(m_fbCfg.AdminObj[(int)uiIdent], "Konsistenz.NichtVerschalteteZpgmRef", CheckTyp.warning);
+                        ch = BuildCheckItemFromAdmin(m_fbCfg.AdminObj[(int)uiIdent], "Konsistenz.NichtVerschalteteZpgmRef", CheckTyp.Warning);
                         if (ch != null)
                             grp.Add(ch);
                     }
@@ -1585,7 +1585,7 @@ namespace IXRIRIO.GrafPro.DataBase
 
                         string strPath = FullPathFromPlanID(uiPlaneIDnotUsedRef);
                         string strMessage = "Konsistenz.NichtVerwendeteZpgmRef".Translate(((CSaGPItemDatenpunkt)item5).Name, strPath);
-                        ch = new CheckItem(CheckTyp.warning, strMessage);
+                        ch = new CheckItem(CheckTyp.Warning, strMessage);
 
                         ch.ID = (uint)((CSaGPItemDatenpunkt)item5).ID;
                         ch.Do = WhatCanIDo.selectInExplorer;
@@ -1621,7 +1621,7 @@ namespace IXRIRIO.GrafPro.DataBase
                         if (grp == null)
                             grp = new CheckGroup("DataConsistencyCheck.GroupZpgmUse");
                         string strMessage = "DataConsistencyCheck.GroupZpgmUseDetail".Translate(String.Format("0x{0}", schedule.ID.ToString("X8")));
-                        ch = new CheckItem(CheckTyp.warning, strMessage);
+                        ch = new CheckItem(CheckTyp.Warning, strMessage);
                         ch.ID = (uint)schedule.ID;
                         ch.Do = WhatCanIDo.selectScheduleInExplorer;
                         if (ch != null)
@@ -2352,7 +2352,7 @@ namespace IXRIRIO.GrafPro.DataBase
 
                     // An item that cannot be read leaves an empty field, but its separator is
                     // still written, so the positions still match the keys.
-                    if (biList.GetAt(ref strItem, (uint)iKey))
+                    if (biList.GetAt(out strItem, (uint)iKey))
                     {
                         var strTranslateItem = TranslateEST(iKey, strItem, strTrim, instLang);
                         sbRetVal.Append(strTranslateItem);

@@ -3,14 +3,9 @@
 using System;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
-using IXRIRIO.E33_Utils.Geometry;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.Bibliothek.DATABASE;
 using IXRIRIO.GrafPro.DbUtils;
-using IXRIRIO.GrafPro.Frames;
-using IXRIRIO.GrafPro.Objects;
-using IXRIRIO.GrafPro.GrafProSil;
-using IXRIRIO.GrafPro.ModulAufb;
 using IXRIRIO.GrafPro.WmBibliothek;
 using System.Windows.Forms;
 using System.IO;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
+using DATABASE = IXRIRIO.GrafPro.Bibliothek.DATABASE;
 
 namespace IXRIRIO.GrafPro.DataBase
 {
@@ -263,7 +264,7 @@ namespace IXRIRIO.GrafPro.DataBase
         {
             m_EaTempName = DriveUtil.AnlagenPfad() + "\\EaTemp.xml";
             DS = new TurboDataSetGP();
-            Anlage anlage = Registry.Daten.CurrentProjekt;
+            Anlage anlage = Daten.CurrentProjekt;
             if (anlage == null || anlage.Name == "")
                 return false;
 

@@ -2,7 +2,6 @@ using System;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.TurboDataSet;
 using System.Windows.Forms;
-using IXRIRIO.Presentation;
 
 namespace IXRIRIO.GrafPro.DataBase
 {

@@ -1,0 +1,69 @@
+using Newtonsoft.Json.Linq;
+
+namespace IXRIRIO.E33_Utils.GrafPro.Text
+{
+  /// <summary>
+  /// Multilingual texts of a data point as JSON: per language code an object of named texts,
+  /// e.g. <c>{"deu":{"DefaultKommentar":"Vorlauf"},"eng":{"DefaultKommentar":"Flow"}}</c>.
+  /// </summary>
+  public static class SaTextExt
+  {
+    private static JObject Parse(string strJson)
+    {
+      if (string.IsNullOrWhiteSpace(strJson)) return new JObject();
+      try
+      {
+        JObject o = JToken.Parse(strJson) as JObject;
+        if (o != null) return o;
+      }
+      catch (Newtonsoft.Json.JsonException)
+      {
+      }
+      // a plain text counts as the text of the fallback language
+      JObject plain = new JObject();
+      JObject lang = new JObject();
+      lang["Text"] = strJson;
+      plain[GrafProDpTextProperties.FallbackLanguage] = lang;
+      return plain;
+    }
+
+    /// <summary>
+    /// The named text in the language; else in the fallback language; else the default.
+    /// </summary>
+    public static string GetFromJsonStringEx(string strJson, string strKey, string strDefault, string strLanguage)
+    {
+      JObject o = Parse(strJson);
+      foreach (string strLang in new string[] { strLanguage, GrafProDpTextProperties.FallbackLanguage })
+      {
+        JObject oLang = strLang == null ? null : o[strLang] as JObject;
+        if (oLang != null && oLang[strKey] != null)
+          return (string)oLang[strKey];
+      }
+      return strDefault;
+    }
+
+    /// <summary>
+    /// The JSON text with the named text of the language set.
+    /// </summary>
+    public static string SetInsideJsonStringEx(string strJson, string strKey, string strValue, string strLanguage)
+    {
+      JObject o = Parse(strJson);
+      JObject oLang = o[strLanguage] as JObject;
+      if (oLang == null)
+      {
+        oLang = new JObject();
+        o[strLanguage] = oLang;
+      }
+      oLang[strKey] = strValue ?? "";
+      return o.ToString(Newtonsoft.Json.Formatting.None);
+    }
+  }
+
+  public static class GrafProDpTextProperties
+  {
+    /// <summary>
+    /// The language whose text stands in when a text lacks the language asked for.
+    /// </summary>
+    public static string FallbackLanguage = "deu";
+  }
+}
