@@ -11,17 +11,19 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   public static class SaHwTabUtils
   {
     private static Hashtable m_tabGeraeteItems = null;
-    private static Hashtable m_tabEa = new Hashtable();
-    private static Hashtable m_tabLinkedEa = new Hashtable();
+    private static object m_oGeraeteQuelle = null;
+    private static Hashtable m_tabEa = null;
+    private static Hashtable m_tabLinkedEa = null;
     private static List<ModbusDpkt> m_listModbus = new List<ModbusDpkt>();
 
-    /// <summary>Device ID -> HwGeraeteItem of the plant's devices.</summary>
+    /// <summary>Device ID -> HwGeraeteItem of the plant's devices (Globals.Geraete_Liste).</summary>
     public static Hashtable GeraeteItems
     {
       get
       {
-        if (m_tabGeraeteItems == null)
+        if (m_tabGeraeteItems == null || m_oGeraeteQuelle != Globals.Geraete_Liste)
         {
+          m_oGeraeteQuelle = Globals.Geraete_Liste;
           m_tabGeraeteItems = new Hashtable();
           HwGeraete geraete = Globals.Geraete_Liste as HwGeraete;
           if (geraete != null)
@@ -32,19 +34,33 @@ namespace IXRIRIO.GrafPro.WmBibliothek
       }
     }
 
-    /// <summary>PIO -> XML_EA of all channels.</summary>
-    public static Hashtable EaTable { get { return m_tabEa; } }
+    /// <summary>PIO -> XML_EA of all channels (built from the devices when asked for after a clear).</summary>
+    public static Hashtable EaTable
+    {
+      get
+      {
+        if (m_tabEa == null) MakeEaTable();
+        return m_tabEa;
+      }
+    }
 
     /// <summary>PIO -> XML_EA of the channels assigned to a function block.</summary>
-    public static Hashtable LinkedEaTable { get { return m_tabLinkedEa; } }
+    public static Hashtable LinkedEaTable
+    {
+      get
+      {
+        if (m_tabLinkedEa == null) MakeEaTable();
+        return m_tabLinkedEa;
+      }
+    }
 
     /// <summary>
-    /// Builds the device and channel tables from the plant's devices.
+    /// Builds the channel tables from the channels (with a PIO) of the plant's devices.
     /// </summary>
-    public static void InitGeraeteListen()
+    public static void MakeEaTable()
     {
-      m_tabGeraeteItems = null;
-      ClearEaTable();
+      m_tabEa = new Hashtable();
+      m_tabLinkedEa = new Hashtable();
       foreach (DictionaryEntry de in GeraeteItems)
       {
         HwGeraeteItem item = (HwGeraeteItem)de.Value;
@@ -52,15 +68,40 @@ namespace IXRIRIO.GrafPro.WmBibliothek
         foreach (XML_EA ea in item.Geraet.EaListe)
         {
           ea.Parent = item.Geraet;
-          ea.UpdatePIO();
+          UpdateEa(ea);
         }
       }
     }
 
+    /// <summary>
+    /// Enters the channel under its PIO into the channel tables (when built).
+    /// </summary>
+    internal static void UpdateEa(XML_EA ea)
+    {
+      if (ea.PIO == 0 || m_tabEa == null) return;
+      m_tabEa[ea.PIO] = ea;
+      if (ea.FB != 0)
+        m_tabLinkedEa[ea.PIO] = ea;
+      else
+        m_tabLinkedEa.Remove(ea.PIO);
+    }
+
+    /// <summary>
+    /// Builds the device and channel tables from the plant's devices.
+    /// </summary>
+    public static void InitGeraeteListen()
+    {
+      m_tabGeraeteItems = null;
+      MakeEaTable();
+    }
+
+    /// <summary>
+    /// Drops the channel tables; they are built again when next asked for.
+    /// </summary>
     public static void ClearEaTable()
     {
-      m_tabEa.Clear();
-      m_tabLinkedEa.Clear();
+      m_tabEa = null;
+      m_tabLinkedEa = null;
     }
 
     /// <summary>

@@ -134,7 +134,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
 
     /// <summary>
     /// Reads a channel of the library: <c>&lt;EA Nr="1" Kanaltyp="AE" FixName="AE1" MbMin="0" MbMax="100" Dim="$dim_grad-C"&gt;</c>
-    /// with its properties as child elements.
+    /// with its properties as child elements (Eigenname and Kommentar, when missing, are added empty).
     /// </summary>
     public XML_EA(XmlElement el)
     {
@@ -144,6 +144,9 @@ namespace IXRIRIO.GrafPro.WmBibliothek
       Messbereich.Update(el.GetAttribute("MbMin"), el.GetAttribute("MbMax"), el.GetAttribute("Dim"));
       Prozesswert.Update(el.GetAttribute("PwMin"), el.GetAttribute("PwMax"));
       m_PropList.Init(el);
+      // every channel can be named and commented in the plant
+      if (FindProp("Eigenname") == null) Eigenname = "";
+      if (FindProp("Kommentar") == null) Kommentar = "";
     }
 
     public XML_Geraet Parent
@@ -177,11 +180,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
     {
       if (m_uiPIO == 0) return;
       eaTab[m_uiPIO] = this;
-      SaHwTabUtils.EaTable[m_uiPIO] = this;
-      if (m_uiFB != 0)
-        SaHwTabUtils.LinkedEaTable[m_uiPIO] = this;
-      else
-        SaHwTabUtils.LinkedEaTable.Remove(m_uiPIO);
+      SaHwTabUtils.UpdateEa(this);
     }
 
     /// <summary>
