@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using SA_Utils;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.LstDialoge;
 using IXRIRIO.GrafPro.WmBibliothek;
 
 namespace IXRIRIO.GrafPro.HwUtils

@@ -335,24 +335,24 @@ namespace IXRIRIO.GrafPro.HwUtils
             DpktTyp dpType = DpktTyp.UNDEF;
             switch (a_otype)
             {
-                case BACnet_Object_Type.OBJECT_ANALOG_INPUT:        // = 0,
-                case BACnet_Object_Type.OBJECT_ANALOG_OUTPUT:       // = 1,
-                case BACnet_Object_Type.OBJECT_ANALOG_VALUE:        // = 2,
+                case BACnet_Object_Type.ANALOG_INPUT:        // = 0,
+                case BACnet_Object_Type.ANALOG_OUTPUT:       // = 1,
+                case BACnet_Object_Type.ANALOG_VALUE:        // = 2,
                 case BACnet_Object_Type.OBJECT_LOOP:                // Sonderobjekt
                     dpType = DpktTyp.Holding;
                     break;
-                case BACnet_Object_Type.OBJECT_BINARY_INPUT:        // = 3,
-                case BACnet_Object_Type.OBJECT_BINARY_OUTPUT:       // = 4,
-                case BACnet_Object_Type.OBJECT_BINARY_VALUE:        // = 5,
-                case BACnet_Object_Type.OBJECT_MULTI_STATE_INPUT:   // = 13,
-                case BACnet_Object_Type.OBJECT_MULTI_STATE_OUTPUT:  // = 14,
-                case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:   // = 19,
+                case BACnet_Object_Type.BINARY_INPUT:        // = 3,
+                case BACnet_Object_Type.BINARY_OUTPUT:       // = 4,
+                case BACnet_Object_Type.BINARY_VALUE:        // = 5,
+                case BACnet_Object_Type.MULTISTATE_INPUT:   // = 13,
+                case BACnet_Object_Type.MULTISTATE_OUTPUT:  // = 14,
+                case BACnet_Object_Type.MULTISTATE_VALUE:   // = 19,
                 case BACnet_Object_Type.OBJECT_LGLOOP:              // Sonderobjekt
                 case BACnet_Object_Type.OBJECT_MINIPID:             // Sonderobjekt
                 case BACnet_Object_Type.OBJECT_MLGLOOP:             // Sonderobjekt
                     dpType = DpktTyp.Coil;
                     break;
-                case BACnet_Object_Type.OBJECT_SCHEDULE:
+                case BACnet_Object_Type.SCHEDULE:
                     dpType = DpktTyp.Zeitprogramm;
                     break;
             }
@@ -375,7 +375,7 @@ namespace IXRIRIO.GrafPro.HwUtils
                 case IDKenner.KENNER_ANALOG_CONST:           // ORDIG_ANALOG_CONST = 0x56, //86
                     break;
                 case IDKenner.KENNER_ASTERMINAL:             // ORDIG_AS_CONST= 0x15,     // 21
-                    otype = BACnet_Object_Type.OBJECT_ANALOG_VALUE;
+                    otype = BACnet_Object_Type.ANALOG_VALUE;
                     break;
             }
             return otype;

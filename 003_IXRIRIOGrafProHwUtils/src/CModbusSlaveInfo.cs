@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using TraceTool;
 
-using IXRIRIO.GrafPro.ProgrammWorkFlow;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.GrafPro.DbUtils;
 
@@ -294,9 +293,9 @@ namespace IXRIRIO.GrafPro.HwUtils
             bool bExt = false;
             switch (a_otype)
             {
-                case BACnet_Object_Type.OBJECT_MULTI_STATE_INPUT:   // = 13,
-                case BACnet_Object_Type.OBJECT_MULTI_STATE_OUTPUT:  // = 14,
-                case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:   // = 19,
+                case BACnet_Object_Type.MULTISTATE_INPUT:   // = 13,
+                case BACnet_Object_Type.MULTISTATE_OUTPUT:  // = 14,
+                case BACnet_Object_Type.MULTISTATE_VALUE:   // = 19,
                 case BACnet_Object_Type.OBJECT_LGLOOP:              // Sonderobjekt
                     {
                         // For multi-state and LGLOOP objects, the coil flag also decides whether
@@ -305,9 +304,9 @@ namespace IXRIRIO.GrafPro.HwUtils
                         if (useCL) bExt = true; else bExt = false;
                     }
                     break;
-                case BACnet_Object_Type.OBJECT_ANALOG_INPUT:        // = 0,
-                case BACnet_Object_Type.OBJECT_ANALOG_OUTPUT:       // = 1,
-                case BACnet_Object_Type.OBJECT_ANALOG_VALUE:        // = 2,
+                case BACnet_Object_Type.ANALOG_INPUT:        // = 0,
+                case BACnet_Object_Type.ANALOG_OUTPUT:       // = 1,
+                case BACnet_Object_Type.ANALOG_VALUE:        // = 2,
                 case BACnet_Object_Type.OBJECT_LOOP:                // Sonderobjekt
                     // Analog types and LOOP are extended only through ModbusErw. All other types
                     // are never extended.

@@ -3,7 +3,6 @@ using System;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.HwCfg;
 using IXRIRIO.GrafPro.WmBibliothek;
 
 using SaInterface;

@@ -504,7 +504,7 @@ namespace IXRIRIO.GrafPro.HwUtils
                 holding.Kng = (uint)modObj.Kng;
 
                 // dbgHt is only passed through by ref to the lookup; its value is not used here.
-                object obj3 = projekt.GetObjectFromID(ref dbgHt, holding.dpLink);
+                object obj3 = projekt.GetObjectFromID(out dbgHt, holding.dpLink);
 
                 if (obj3 is CSaGPItemListenParameter)
                 {
@@ -555,7 +555,7 @@ namespace IXRIRIO.GrafPro.HwUtils
                 if (stHwAccel != null && stHwAccel.tabModbusObjects != null)
                     obj2				= stHwAccel.GetObjectFromID(holding.dpLink);
                 else
-                    obj2				= projekt.GetObjectFromID (ref dbgHt, holding.dpLink);
+                    obj2				= projekt.GetObjectFromID (out dbgHt, holding.dpLink);
 
                 if(obj2 is CSaGPItemListenParameter)
                 {
@@ -633,7 +633,7 @@ namespace IXRIRIO.GrafPro.HwUtils
                 if(stHwAccel != null && stHwAccel.tabModbusObjects != null)
                     obj2 = stHwAccel.GetObjectFromID(coil.dpLink);
                 else
-                    obj2= projekt.GetObjectFromID(ref dbgHt, coil.dpLink);
+                    obj2= projekt.GetObjectFromID(out dbgHt, coil.dpLink);
 
                 if(obj2 is CSaGPItemListenParameter)
                 {

@@ -6,22 +6,15 @@ namespace IXRIRIO.GrafPro.HwUtils
 
     using IXRIRIO.E33_Utils;
     using IXRIRIO.GrafPro.BACnet;
-    using IXRIRIO.GrafPro.BACnet.Properties;
     using IXRIRIO.GrafPro.Bibliothek;
     using IXRIRIO.GrafPro.DbUtils;
     using IXRIRIO.GrafPro.Datentypen;
     using IXRIRIO.GrafPro.WmBibliothek;
-    using IXRIRIO.GrafPro.AdmUtils;
-    using IXRIRIO.GrafPro.AdmUtils.HW_Portmonitor;
     using IXRIRIO.GrafPro.DataBase;
-    using IXRIRIO.GrafPro.DbUtils.SaData;
     using IXRIRIO.E33_Utils.GrafPro;
     using IXRIRIO.TimeprogrammEditor;
     using IXRIRIO.E33_Utils.Timer;
-    using IXRIRIO.GrafPro.DbUtils.Projekt;
-    using IXRIRIO.GrafPro.BACnetTypes;
 
-    using IxririoClasses;
     
     
     public partial class HwInfo : IHwInfo
@@ -677,9 +670,9 @@ namespace IXRIRIO.GrafPro.HwUtils
                 case BACnet_Object_Type.BINARY_INPUT:
                 case BACnet_Object_Type.BINARY_OUTPUT:
                 case BACnet_Object_Type.BINARY_VALUE:
-                case BACnet_Object_Type.MULTI_STATE_INPUT:
-                case BACnet_Object_Type.MULTI_STATE_OUTPUT:
-                case BACnet_Object_Type.MULTI_STATE_VALUE:
+                case BACnet_Object_Type.MULTISTATE_INPUT:
+                case BACnet_Object_Type.MULTISTATE_OUTPUT:
+                case BACnet_Object_Type.MULTISTATE_VALUE:
                 case BACnet_Object_Type.SCHEDULE:
                     ModbusSlaveInfoList.UpdateModDpkt(a_IDCpu, FbId, strProp, typ, ZP);
                     break;

@@ -6,7 +6,6 @@ using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.WmBibliothek;
 using IXRIRIO.E33_Utils.Trace;
 using IXRIRIO.E33_Utils;
-using IXRIRIO.Core.S5.Basis;
 using IXRIRIO.GrafPro.Socket;
 
 
@@ -475,7 +474,7 @@ namespace IXRIRIO.GrafPro.HwUtils
 				case EventHint.Fremdprojekt:   // 1500
 					// The station list is rebuilt from the project only while offline, because
 					// Init clears every station's live status.
-					if (!Globals.Online)
+					if (!Globals.OnlineBetrieb)
 					{
 				    HwInfo.UpdateTables();
             Init();
@@ -550,7 +549,7 @@ namespace IXRIRIO.GrafPro.HwUtils
 
 				#region case EventHint.NoProjekt
 				case EventHint.NoProjekt:   // 1504
-					if (!Globals.Online)
+					if (!Globals.OnlineBetrieb)
 					{
             HwInfo.UpdateTables();
             Init();
@@ -560,7 +559,7 @@ namespace IXRIRIO.GrafPro.HwUtils
 
 				#region case EventHint.CpuConfig
 				case EventHint.CpuConfig:   // 1505
-					if (!Globals.Online)
+					if (!Globals.OnlineBetrieb)
           {
             HwInfo.UpdateTables();
             Init();
@@ -584,7 +583,7 @@ namespace IXRIRIO.GrafPro.HwUtils
 				case EventHint.BezugParameterWechselnBaugruppen: // 1304
 					// A reference or parameter change re-advises the online stations when online,
 					// or drops all advises when offline.
-					if (Globals.Online) Online(); else Offline();
+					if (Globals.OnlineBetrieb) Online(); else Offline();
 					break;
 				#endregion
 			}

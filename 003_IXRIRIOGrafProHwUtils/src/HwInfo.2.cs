@@ -8,19 +8,12 @@ using System.Linq;
 using System.Drawing;
 
 using IXRIRIO.GrafPro.DataBase;
-using SA.GP.Protocol;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
-using IXRIRIO.GrafPro.FunktionsBausteine;
 using IXRIRIO.GrafPro.WmBibliothek;
-using IXRIRIO.GrafPro.TabbedEdit;
 using IXRIRIO.GrafPro.Datentypen;
-using IXRIRIO.GrafPro.TabbedEditFB;
-using IXRIRIO.GrafPro.ZyklMeldEdit;
-using IXRIRIO.GrafPro.Hardware;
 using IXRIRIO.GrafPro.BACnet;
-using IXRIRIO.GrafPro.LanguageMgr;
 
 
 namespace IXRIRIO.GrafPro.HwUtils

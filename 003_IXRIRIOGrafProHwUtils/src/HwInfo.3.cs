@@ -21,7 +21,7 @@ namespace IXRIRIO.GrafPro.HwUtils
             // older than 300 ms.
             get
             {
-                if (Globals.Online)
+                if (Globals.OnlineBetrieb)
                 {
                     if (m_Online == false)
                     {

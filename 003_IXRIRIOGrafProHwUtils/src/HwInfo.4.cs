@@ -5,17 +5,9 @@ using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro.WmBibliothek;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.Utils;
-using IXRIRIO.GrafPro.ModbusClient;
 using IXRIRIO.GrafPro.SymTab;
 using System.Windows.Forms;
 using System.Linq;
-using IXRIRIO.GrafPro.ASCII_Work;
-using IXRIRIO.GrafPro.CommonPluginObjects;
-using IXRIRIO.GrafPro.BasisSilWm;
-using IXRIRIO.GrafPro.BasisSil;
-using IPAddressControlLib.Utility;
-using ExtCollections;
 //
 #region 'CLASS HwInfo'
 //

@@ -5,16 +5,11 @@ using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.DbDpBasis;
-using IXRIRIO.E33_Utils.Tools;
 using System.Windows.Forms;
 using IXRIRIO.GrafPro.Datentypen;
-using IXRIRIO.GrafPro.ProgrammInfos;
 
 using SaPluginInterface;
 
-using GProBasis;
-using GProBasis.Interfaces;
 
 namespace IXRIRIO.GrafPro.HwUtils
 {

@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;
 
-using IXRIRIO.GrafPro.Align;
 using IXRIRIO.GrafPro.Socket;
 using IXRIRIO.GrafPro.WmBibliothek;
 using IXRIRIO.GrafPro.DataBase;
@@ -14,8 +13,6 @@ using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.MSGrid;
-using IXRIRIO.GrafPro.DataBase.SymTab;
-using IXRIRIO.GrafPro.DataBase.Project;
 
 namespace IXRIRIO.GrafPro.HwUtils {
 	/// <summary>

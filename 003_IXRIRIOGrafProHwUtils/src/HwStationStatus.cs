@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
-using IXRIRIO.E33_Utils.Net;
-using IXRIRIO.GrafPro.Kernel;
 using IXRIRIO.GrafPro.WmBibliothek;
 using System.Collections;
 using SaPluginInterface;
-using IXRIRIO.GrafPro.DataBase.DpInfo;
+using static IXRIRIO.GrafPro.DataBase.DpInfo;
 
 namespace IXRIRIO.GrafPro.HwUtils
 {
@@ -336,7 +334,7 @@ namespace IXRIRIO.GrafPro.HwUtils
             if (!CheckCfgStatus())
                 return m_AsStatus;
 
-            if (!Globals.Online)
+            if (!Globals.OnlineBetrieb)
                 return m_AsStatus;
 
             if (m_AsStatus == CAsStatus.AS_ONLINE)

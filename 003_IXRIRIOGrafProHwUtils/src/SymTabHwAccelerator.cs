@@ -1,10 +1,7 @@
 using System.Collections;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.DataBase.DpInfo;
-using IXRIRIO.GrafPro.GeraeteAdministration;
-using IXRIRIO.GrafPro.Kernel;
+using static IXRIRIO.GrafPro.DataBase.DpInfo;
 using SaPluginInterface;
-using IXRIRIO.GrafPro.Basis;          // TabDefDiagMsg
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 

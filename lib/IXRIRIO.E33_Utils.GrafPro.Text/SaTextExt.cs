@@ -65,5 +65,21 @@ namespace IXRIRIO.E33_Utils.GrafPro.Text
     /// The language whose text stands in when a text lacks the language asked for.
     /// </summary>
     public static string FallbackLanguage = "deu";
+
+    /// <summary>
+    /// The language of a file of texts named "&lt;type&gt;.ixririo_project.&lt;encoding&gt;.&lt;language&gt;.json"
+    /// (e.g. "de"); "" when the name has none.
+    /// </summary>
+    public static string ParseKennerSupportedLanguage(string strFileName)
+    {
+      string[] parts = (System.IO.Path.GetFileName(strFileName ?? "")).Split('.');
+      if (parts.Length < 5 || !parts[parts.Length - 1].Equals("json", System.StringComparison.OrdinalIgnoreCase))
+        return "";
+      string strLang = parts[parts.Length - 2];
+      if (strLang.Length < 2 || strLang.Length > 3) return "";
+      foreach (char c in strLang)
+        if (!char.IsLetter(c)) return "";
+      return strLang.ToLowerInvariant();
+    }
   }
 }

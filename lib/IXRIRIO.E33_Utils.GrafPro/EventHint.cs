@@ -22,5 +22,15 @@ namespace IXRIRIO.E33_Utils.GrafPro
     SetGrafProLabelProgress,
     ClearGrafProLabelProgress,
     LoadFromDatabaseRunning,
+    /// <summary>The communication state of a station changed (Daten: the station number).</summary>
+    StatusChange = 1290,
+    BezugParameterWechseln = 1303,
+    BezugParameterWechselnBaugruppen = 1304,
+    /// <summary>Another plant was loaded.</summary>
+    Fremdprojekt = 1500,
+    /// <summary>No plant is loaded any more.</summary>
+    NoProjekt = 1504,
+    /// <summary>The configuration of a controller changed (Daten: its station number).</summary>
+    CpuConfig = 1505,
   }
 }

@@ -11,7 +11,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// <summary>
     /// The main window (it implements the plug-in host and form interfaces).
     /// </summary>
-    public static object AppForm;
+    public static SaPluginInterface.IAppFormFunc AppForm;
 
     /// <summary>
     /// The ID manager of the plant in work (an <see cref="ISaIdMgr"/>).
@@ -51,5 +51,10 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// A new ID of the kind (the next running number of the kind in the plant).
     /// </summary>
     uint GetId(IDKenner kenner);
+
+    /// <summary>
+    /// The ID of the kind with a given running number (e.g. a Modbus register's own ID).
+    /// </summary>
+    uint GetId(IDKenner kenner, int iNr);
   }
 }

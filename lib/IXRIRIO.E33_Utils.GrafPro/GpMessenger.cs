@@ -14,7 +14,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
   /// The program's messenger: a message raised reaches every part that subscribed (see
   /// <see cref="Subscribe"/>), in the order they subscribed.
   /// </summary>
-  public class GpMessenger
+  public partial class GpMessenger
   {
     private List<IMessengerNotify> m_listClients = new List<IMessengerNotify>();
 
@@ -32,7 +32,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
     }
 
     /// <summary>
-    /// Hands the message to every subscriber before returning.
+    /// Hands the message to every subscriber before returning; raised off the program's main
+    /// thread, the subscribers are told to pass it on to their own thread (bUseInvokeRequired).
     /// </summary>
     public void RaiseSyncNotify(object source, SaPlugInEventArgs args)
     {
@@ -40,7 +41,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
       lock (m_listClients)
         clients = m_listClients.ToArray();
       foreach (IMessengerNotify client in clients)
-        client.ClientMessengerNotify(source, args, true);
+        client.ClientMessengerNotify(source, args, !IsMainThread);
     }
   }
 }

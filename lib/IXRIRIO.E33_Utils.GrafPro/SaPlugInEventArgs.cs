@@ -6,7 +6,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
   /// A message of the program's messenger: what it is about (Hint), a number (Value, e.g. a
   /// progress) and the data it carries.
   /// </summary>
-  public class SaPlugInEventArgs : EventArgs
+  public partial class SaPlugInEventArgs : EventArgs
   {
     public EventHint Hint;
     public int Value;
@@ -44,6 +44,19 @@ namespace IXRIRIO.E33_Utils.GrafPro
       Hint = hint;
       Value = iValue;
       Data = data;
+    }
+  }
+}
+
+namespace IXRIRIO.E33_Utils.GrafPro
+{
+  public partial class SaPlugInEventArgs
+  {
+    /// <summary>The data the message carries (the name most callers use for Data).</summary>
+    public object Daten
+    {
+      get { return Data; }
+      set { Data = value; }
     }
   }
 }

@@ -4,7 +4,7 @@ namespace IXRIRIO.E33_Utils.Timer
   /// Measures a split time: Start sets the start (again), GetSplitTimeInMilliseconds gives the
   /// time since then (0 before the first Start).
   /// </summary>
-  public class Stopwatch
+  public partial class Stopwatch
   {
     private System.Diagnostics.Stopwatch m_sw = new System.Diagnostics.Stopwatch();
 

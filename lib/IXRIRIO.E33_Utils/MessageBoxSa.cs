@@ -6,7 +6,7 @@ namespace IXRIRIO.E33_Utils
   /// <summary>
   /// The program's message box: caption "GrafPro" unless given, owned by the main window.
   /// </summary>
-  public static class MessageBoxSa
+  public static partial class MessageBoxSa
   {
     private static IWin32Window Owner { get { return Globals.AppForm as IWin32Window; } }
 

@@ -8,7 +8,7 @@ namespace IXRIRIO.E33_Utils
   /// A list of <see cref="SaProperty"/>, found by name. Its XML form is an element whose child
   /// elements are the properties (see <see cref="SaProperty"/>), e.g. a section of a settings file.
   /// </summary>
-  public class SaPropertyList : List<SaProperty>
+  public partial class SaPropertyList : List<SaProperty>
   {
     public const string XML_ROOT = "SaPropertyList";
 

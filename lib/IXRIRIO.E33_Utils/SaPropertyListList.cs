@@ -8,7 +8,7 @@ namespace IXRIRIO.E33_Utils
   /// A named list of property lists (e.g. the phone numbers or the connections of a modem). XML
   /// form: <c>&lt;Name&gt;&lt;SaPropertyList&gt;...&lt;/SaPropertyList&gt;...&lt;/Name&gt;</c>.
   /// </summary>
-  public class SaPropertyListList : List<SaPropertyList>
+  public partial class SaPropertyListList : List<SaPropertyList>
   {
     public string Name;
 
@@ -27,6 +27,7 @@ namespace IXRIRIO.E33_Utils
         if (node.NodeType != XmlNodeType.Element) continue;
         SaPropertyList list = new SaPropertyList();
         list.Init(node);
+        list.Name = XmlConvert.DecodeName(node.Name);
         Add(list);
       }
     }

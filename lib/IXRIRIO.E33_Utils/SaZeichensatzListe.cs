@@ -14,6 +14,9 @@ namespace IXRIRIO.E33_Utils
     }
 
     public int MaxLen { get { return GpConvert.ToInt(GetItemString("MaxLen")); } }
+
+    /// <summary>The characters of the set.</summary>
+    public string Text { get { return Wert; } }
   }
 
   /// <summary>

@@ -5,7 +5,7 @@ namespace IXRIRIO.E33_Utils
   /// <summary>
   /// A list of text lines (e.g. the lines of one section of a symbol table).
   /// </summary>
-  public class StrList : List<string>
+  public partial class StrList : List<string>
   {
     /// <summary>
     /// The separator ToString puts between the lines.

@@ -6,7 +6,7 @@ namespace IXRIRIO.GrafPro.SymTab
   /// The names the program gives objects that the user has not named (the controller's symbol
   /// table knows objects by these names).
   /// </summary>
-  public static class SymbTabValue
+  public static partial class SymbTabValue
   {
     /// <summary>
     /// The default name of a data point or parameter: its kind group and running number, "DP_12".

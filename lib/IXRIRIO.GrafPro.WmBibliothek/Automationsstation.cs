@@ -7,10 +7,10 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// The devices of one controller: the controller itself (Cpu), its I/O devices by logical
   /// address and its Modbus devices.
   /// </summary>
-  public class Zentralgeraet
+  public partial class Zentralgeraet
   {
-    /// <summary>The controller (an XML_Zentralgeraet); null while none is bound.</summary>
-    public object Cpu = null;
+    /// <summary>The controller; null while none is bound.</summary>
+    public XML_Zentralgeraet Cpu = null;
     public SortedDictionary<uint, XML_IoGeraet> Ust = new SortedDictionary<uint, XML_IoGeraet>();
     public ModbusGeraete ModbusGeraete = new ModbusGeraete();
 
@@ -58,7 +58,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// <summary>
   /// An automation station of the hardware tree (a model node marked "AutoStat") with its devices.
   /// </summary>
-  public class Automationsstation
+  public partial class Automationsstation
   {
     public string Name;
     public uint IdAS;

@@ -11,7 +11,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// file XML\Hardware\HW*.xml each, see <see cref="XML_Geraet"/>). A plant can bring Modbus
   /// devices of its own (folder Modbus of the plant, same file form), which LoadModbusPro adds.
   /// </summary>
-  public class CSaHwBibliothek
+  public partial class CSaHwBibliothek
   {
     private List<XML_Geraet> m_listGeraete = new List<XML_Geraet>();
     private List<XML_Geraet> m_listProjektGeraete = new List<XML_Geraet>();
@@ -54,7 +54,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
       XmlDocument doc = new XmlDocument();
       doc.XmlResolver = null;
       doc.Load(strFile);
-      return XML_Geraet.Create(doc.DocumentElement);
+      return NoteFile(XML_Geraet.Create(doc.DocumentElement), strFile);
     }
 
     public List<XML_Geraet> Geraete

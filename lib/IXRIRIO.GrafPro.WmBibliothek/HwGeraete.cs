@@ -8,7 +8,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// A device of the plant: its row of TabHardwareGeraete (ID, name, plan node, library entry,
   /// drawing data, station node in extDaten) and the device object (Geraet) built from the library.
   /// </summary>
-  public class HwGeraeteItem
+  public partial class HwGeraeteItem
   {
     public uint ID;
     public string Name = "";
@@ -37,7 +37,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// <summary>
   /// The devices of the plant by ID, in the order they were added.
   /// </summary>
-  public class HwGeraete : IEnumerable<HwGeraeteItem>
+  public partial class HwGeraete : IEnumerable<HwGeraeteItem>
   {
     public delegate uint OnGetNextFreeID(IDKenner kenner);
 

@@ -11,11 +11,11 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// ("AutoStat" = automation station) and its path "NNNNN=0x00000000-0x..(ancestors)", NNNNN being
   /// its position in the tree.
   /// </summary>
-  public class HwModellItem
+  public partial class HwModellItem
   {
     public int ID;
     public string Name = "";
-    public string TypeKnoten = "";
+    public TypeKnotenHardwareModell TypeKnoten = TypeKnotenHardwareModell.Geraetebene;
     public string extDaten = "";
     public string Kommentar = "";
     public string Pfad = "";
@@ -51,7 +51,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// <summary>
   /// The hardware tree of the plant, read from the table TabHardwareModellDaten of the data set.
   /// </summary>
-  public class SaHwModellDs
+  public partial class SaHwModellDs
   {
     public const string TAB_NAME = "TabHardwareModellDaten";
 
@@ -79,7 +79,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
       HwModellItem item = new HwModellItem();
       item.ID = tab.getItemInt("idHW", row);
       item.Name = tab.getItem("nameKnoten", row);
-      item.TypeKnoten = tab.containsColumn("typeKnoten") ? tab.getItem("typeKnoten", row) : "";
+      item.TypeKnoten = HwModellItem.ParseTypeKnoten(tab.containsColumn("typeKnoten") ? tab.getItem("typeKnoten", row) : "");
       item.extDaten = tab.containsColumn("extDaten") ? tab.getItem("extDaten", row) : "";
       item.Kommentar = tab.containsColumn("Kommentar") ? tab.getItem("Kommentar", row) : "";
       item.Pfad = tab.getItem("Pfad", row);

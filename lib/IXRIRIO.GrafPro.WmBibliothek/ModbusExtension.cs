@@ -10,7 +10,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// Configurations holds one item per role in that order (0 RTU master, 1 RTU slave, 2 TCP client,
   /// 3 TCP server) with its attributes (e.g. ServerPort, sycBroadcast, EnableFrame).
   /// </summary>
-  public class ModbusExtension
+  public partial class ModbusExtension
   {
     public class Configuration
     {
@@ -41,6 +41,10 @@ namespace IXRIRIO.GrafPro.WmBibliothek
       if (other == null || other.Configurations == null) return;
       for (int i = 0; i < Configurations.ListConfigurations.Count && i < other.Configurations.ListConfigurations.Count; i++)
         Configurations.ListConfigurations[i].ListItemAttribute.Update(other.Configurations.ListConfigurations[i].ListItemAttribute);
+    }
+
+    public ModbusExtension()
+    {
     }
 
     public ModbusExtension Clone()

@@ -8,7 +8,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// Lookup tables of the hardware of the plant in work: devices by ID, channels by PIO (all and
   /// the ones assigned to a function block) and the data points of the Modbus devices.
   /// </summary>
-  public static class SaHwTabUtils
+  public static partial class SaHwTabUtils
   {
     private static Hashtable m_tabGeraeteItems = null;
     private static object m_oGeraeteQuelle = null;
@@ -114,7 +114,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
 
     public static XML_EA FindEaByID(uint uiPIO)
     {
-      return m_tabEa[uiPIO] as XML_EA;
+      return EaTable[uiPIO] as XML_EA;
     }
 
     public static XML_Geraet FindXmlGeraet(uint uiIdGeraet)
@@ -127,11 +127,13 @@ namespace IXRIRIO.GrafPro.WmBibliothek
     public static void ClearModbusReg()
     {
       m_listModbus.Clear();
+      m_tabLinkIdToModbusDpkt = null;
     }
 
     public static void AddModbusReg(ModbusDpkt dp)
     {
       m_listModbus.Add(dp);
+      m_tabLinkIdToModbusDpkt = null;
     }
 
     public static void RemoveModbusReg(uint uiIdGeraet)

@@ -6,7 +6,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// The project information of a plant (name, folder, editor, created, versions, BACnet, ...) as
   /// properties; the library's template (data/XML/Vorgaben.xml, section ProjektInfo) names them.
   /// </summary>
-  public class SaProjektInfo
+  public partial class SaProjektInfo
   {
     private SaPropertyList m_listEigenschaften = new SaPropertyList();
 

@@ -61,40 +61,12 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   }
 
   /// <summary>
-  /// A range of a channel: minimum, maximum (as text) and unit.
-  /// </summary>
-  public class XML_Bereich
-  {
-    public string sMin = "";
-    public string sMax = "";
-    public string sDim = "";
-
-    public void Update(string strMin, string strMax, string strDim)
-    {
-      sMin = strMin ?? "";
-      sMax = strMax ?? "";
-      sDim = strDim ?? "";
-    }
-
-    public void Update(string strMin, string strMax)
-    {
-      sMin = strMin ?? "";
-      sMax = strMax ?? "";
-    }
-
-    public XML_Bereich Clone()
-    {
-      return (XML_Bereich)MemberwiseClone();
-    }
-  }
-
-  /// <summary>
   /// A channel (input or output) of a device: number on the device (Kanalnummer), channel type,
   /// measuring range (Messbereich), process value range (Prozesswert), its process ID (PIO, the
   /// ID of the channel in the plant), the function block it is assigned to (FB, 0 = none) and
   /// further properties (m_PropList: Eigenname, Kommentar, BACnetID, Text0, Text1, ...).
   /// </summary>
-  public class XML_EA : IfEaInfo
+  public partial class XML_EA : IfEaInfo
   {
     /// <summary>The channel types of the library (read by CSaHwBibliothek.Load).</summary>
     public static XML_KanaltypListe Kanaltypen = new XML_KanaltypListe();
@@ -105,8 +77,8 @@ namespace IXRIRIO.GrafPro.WmBibliothek
     public string Kanalnummer = "";
     public string FixName = "";
     public XML_Kanaltyp Kanaltyp = new XML_Kanaltyp();
-    public XML_Bereich Messbereich = new XML_Bereich();
-    public XML_Bereich Prozesswert = new XML_Bereich();
+    public SaMessbereich Messbereich = new SaMessbereich();
+    public SaProzesswert Prozesswert = new SaProzesswert();
     public SaPropertyList m_PropList = new SaPropertyList();
     private uint m_uiPIO = 0;
     private uint m_uiFB = 0;
@@ -124,8 +96,8 @@ namespace IXRIRIO.GrafPro.WmBibliothek
       Kanalnummer = ea.Kanalnummer;
       FixName = ea.FixName;
       Kanaltyp = ea.Kanaltyp;
-      Messbereich = ea.Messbereich.Clone();
-      Prozesswert = ea.Prozesswert.Clone();
+      Messbereich = (SaMessbereich)ea.Messbereich.Clone();
+      Prozesswert = (SaProzesswert)ea.Prozesswert.Clone();
       foreach (SaProperty prop in ea.m_PropList)
         m_PropList.Add(new SaProperty(prop));
       m_uiPIO = ea.m_uiPIO;
@@ -266,13 +238,13 @@ namespace IXRIRIO.GrafPro.WmBibliothek
       return new SaInterface.BAC_DEVICE_TYPE(m_Parent != null ? m_Parent.NameBibl : "", Kanaltyp.Wert);
     }
 
-    /// <summary>The factor of the channel's resolution (property "Aufloesung", default 1).</summary>
-    public double ResolutionFactor
+    /// <summary>The factor of the channel's resolution (property "ResolutionFactor"; default 1000).</summary>
+    double IfEaInfo.ResolutionFactor
     {
       get
       {
-        string str = GetPropWert("Aufloesung");
-        return str.Length > 0 ? GpConvert.ToDouble(str) : 1.0;
+        string str = ResolutionFactor;
+        return str.Length > 0 ? GpConvert.ToDouble(str) : 1000;
       }
     }
 
@@ -291,7 +263,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// <summary>
   /// The channels of a device, also found by their number as text.
   /// </summary>
-  public class XML_EAList : List<XML_EA>
+  public partial class XML_EAList : List<XML_EA>
   {
     public XML_EA this[string strKanalnummer]
     {

@@ -16,7 +16,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// </code>
   /// Typ is Zentralgeraet (controller), IoGeraet, Bediengeraet, ModbusGeraet or Modem.
   /// </summary>
-  public class XML_Geraet
+  public partial class XML_Geraet
   {
     public const string TYP_ZENTRALGERAET = "Zentralgeraet";
     public const string TYP_IOGERAET = "IoGeraet";
@@ -170,17 +170,24 @@ namespace IXRIRIO.GrafPro.WmBibliothek
       set { SetProp("Station", value.ToString()); }
     }
 
-    /// <summary>The logical address of the device at its controller (property Io_Adr).</summary>
+    /// <summary>The logical address (module number) of the device at its controller (property LogAdr).</summary>
     public string LogAdr
     {
-      get { return GetProp("Io_Adr"); }
-      set { SetProp("Io_Adr", value); }
+      get { return GetProp("LogAdr"); }
+      set { SetProp("LogAdr", value); }
     }
 
     public uint LogAdrUInt
     {
-      get { return GpConvert.ToUInt(GetProp("Io_Adr")); }
-      set { SetProp("Io_Adr", value.ToString()); }
+      get { return GpConvert.ToUInt(GetProp("LogAdr")); }
+      set { SetProp("LogAdr", value.ToString()); }
+    }
+
+    /// <summary>The IP address (controllers; property IpAdr).</summary>
+    public string IpAdr
+    {
+      get { return GetProp("IpAdr"); }
+      set { SetProp("IpAdr", value); }
     }
 
     public bool IsZentralgeraet { get { return Typ == TYP_ZENTRALGERAET; } }
@@ -204,7 +211,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
     {
       switch (el.GetAttribute("Typ"))
       {
-        case TYP_ZENTRALGERAET: return new XML_Zentralgeraet(el);
+        case TYP_ZENTRALGERAET: return CreateZentralgeraet(el);
         case TYP_IOGERAET: return new XML_IoGeraet(el);
         case TYP_BEDIENGERAET: return new XML_Bediengeraet(el);
         case TYP_MODBUSGERAET: return new XML_ModbusGeraet(el);
@@ -217,7 +224,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// <summary>
   /// A controller (central device) with its IP address, station number and BACnet device.
   /// </summary>
-  public class XML_Zentralgeraet : XML_Geraet
+  public partial class XML_Zentralgeraet : XML_Geraet
   {
     public XML_Zentralgeraet(XmlElement el) : base(el) { }
 
@@ -226,12 +233,6 @@ namespace IXRIRIO.GrafPro.WmBibliothek
     public override XML_Geraet Clone()
     {
       return new XML_Zentralgeraet(this);
-    }
-
-    public string IpAdr
-    {
-      get { return GetProp("IpAdr"); }
-      set { SetProp("IpAdr", value); }
     }
 
     /// <summary>True when the controller is a BACnet device.</summary>
@@ -252,7 +253,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// <summary>
   /// An I/O device at a controller.
   /// </summary>
-  public class XML_IoGeraet : XML_Geraet
+  public partial class XML_IoGeraet : XML_Geraet
   {
     public XML_IoGeraet(XmlElement el) : base(el) { }
 
@@ -272,7 +273,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// <summary>
   /// An operating unit at a controller.
   /// </summary>
-  public class XML_Bediengeraet : XML_Geraet
+  public partial class XML_Bediengeraet : XML_Geraet
   {
     public XML_Bediengeraet(XmlElement el) : base(el) { }
 
@@ -292,7 +293,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// <summary>
   /// A modem: its phone numbers and connections (lists of property lists).
   /// </summary>
-  public class XML_Modem : XML_Geraet
+  public partial class XML_Modem : XML_Geraet
   {
     public SaPropertyListList Rufnummern = new SaPropertyListList("Rufnummern");
     public SaPropertyListList Verbindungen = new SaPropertyListList("Verbindungen");

@@ -10,7 +10,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// registers its library entry offers (Register: one property per register, item "Register" =
   /// number). Its data points (ModbusDpkt) are kept by SaHwTabUtils.
   /// </summary>
-  public class XML_ModbusGeraet : XML_Geraet
+  public partial class XML_ModbusGeraet : XML_Geraet
   {
     public SaPropertyList Register = new SaPropertyList();
 
@@ -20,12 +20,14 @@ namespace IXRIRIO.GrafPro.WmBibliothek
       XmlElement reg = el["Register"];
       if (reg != null)
         Register.Init(reg);
+      InitBlocks(el);
     }
 
     public XML_ModbusGeraet(XML_ModbusGeraet g)
       : base(g)
     {
       Register = CopyList(g.Register);
+      CopyBlocks(g);
     }
 
     public override XML_Geraet Clone()
@@ -92,28 +94,25 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// A data point of a Modbus device: its register, the plant data point it is linked to (IDLink)
   /// and its options. Xml_Prop is the register's entry of the device's library template.
   /// </summary>
-  public class ModbusDpkt
+  public partial class ModbusDpkt
   {
     public uint ID;
     public uint IDGeraet;
     public uint Register;
     public uint IDLink;
-    public SaPropertyList Options;
+    public SaProperty Options;
     public SaProperty Xml_Prop;
-    public XML_ModbusGeraet Geraet;
+    public XML_ModbusGeraet m_Modbus;
 
     public ModbusDpkt(XML_ModbusGeraet geraet, uint uiIdGeraet, uint uiId, uint uiRegister, uint uiIdLink, string strOptions)
     {
-      Geraet = geraet;
+      m_Modbus = geraet;
       IDGeraet = uiIdGeraet;
       ID = uiId;
       Register = uiRegister;
       IDLink = uiIdLink;
       if (!string.IsNullOrEmpty(strOptions))
-      {
-        Options = new SaPropertyList();
-        Options.FromXmlString(strOptions);
-      }
+        Options = new SaProperty(strOptions);
       Xml_Prop = geraet != null ? geraet.FindRegister(uiRegister) : null;
     }
 

@@ -41,7 +41,7 @@ namespace SaInterface
   /// <summary>
   /// The device type of a hardware channel as BACnet shows it.
   /// </summary>
-  public class BAC_DEVICE_TYPE
+  public partial class BAC_DEVICE_TYPE
   {
     public string Name;
     public string Kanaltyp;

@@ -74,6 +74,10 @@ namespace IXRIRIO.GrafPro.Bibliothek
   {
     public uint IdAdmin;
     public uint IdLinkDP;
+    /// <summary>The plan of the admin object.</summary>
+    public uint IdPlan;
+    /// <summary>The kind of the link (item Kng of its properties: 0 read, 1 parameter, 2 write only).</summary>
+    public int Kng;
   }
 
   /// <summary>Admin ID -> ItemModbusObject.</summary>
@@ -212,7 +216,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
     {
       TabModbusObjects tab = new TabModbusObjects();
       foreach (CSaGPItemAdminObjekt a in GetAll(null, "RefModbus"))
-        tab[(uint)a.ID] = new ItemModbusObject { IdAdmin = (uint)a.ID, IdLinkDP = a.IdDP };
+        tab[(uint)a.ID] = new ItemModbusObject { IdAdmin = (uint)a.ID, IdLinkDP = a.IdDP, IdPlan = (uint)a.ID_Quelle, Kng = new SaProperty(a.Eigenschaften).GetItemInt("Kng") };
       return tab;
     }
 

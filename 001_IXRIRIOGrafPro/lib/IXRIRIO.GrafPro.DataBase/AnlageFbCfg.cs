@@ -68,8 +68,8 @@ namespace IXRIRIO.GrafPro.DataBase
           {
             IdDP = mb.IDLink,
             Register = mb.Register,
-            IdCpu = mb.Geraet != null ? mb.Geraet.CpuID : 0,
-            GeraeteTyp = mb.Geraet != null ? mb.Geraet.NameBibl : ""
+            IdCpu = mb.m_Modbus != null ? mb.m_Modbus.CpuID : 0,
+            GeraeteTyp = mb.m_Modbus != null ? mb.m_Modbus.NameBibl : ""
           });
         }
       }

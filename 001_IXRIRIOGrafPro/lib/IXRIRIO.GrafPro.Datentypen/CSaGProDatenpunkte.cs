@@ -183,7 +183,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// The signals of the plant (table TabSignale) and their connections (TabSigVerbindungen).
   /// </summary>
   [Serializable]
-  public class CSaGProDatenpunkte : CSaGProTabelle
+  public partial class CSaGProDatenpunkte : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "id", "name", "idPM", "Kommentar", "Text", "Einheit", "Eigenschaften", "Wert", "idBACnet" };
 

@@ -98,7 +98,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// (ItemId), text, properties and value.
   /// </summary>
   [Serializable]
-  public class TabParaFieldItem : CSaGPItemTab
+  public partial class TabParaFieldItem : CSaGPItemTab
   {
     internal TabParaFieldItem(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -208,11 +208,11 @@ namespace IXRIRIO.GrafPro.Datentypen
     {
     }
 
-    public Hashtable WerteFeld
+    public TabParaField WerteFeld
     {
       get
       {
-        Hashtable tab = new Hashtable();
+        TabParaField tab = new TabParaField();
         if (Para != null)
           foreach (TabParaFieldItem item in Para.Feld.GetOfListe(ID))
             tab[(uint)item.Nr] = item;
@@ -272,7 +272,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// The parameters of the plant (tables TabParameter, TabParaFeld, TabParaVerbindungen).
   /// </summary>
   [Serializable]
-  public class CSaGProParameter : CSaGProTabelle
+  public partial class CSaGProParameter : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "id", "name", "Kommentar", "Text", "Einheit", "Eigenschaften", "Wert", "idBACnet" };
 

@@ -13,7 +13,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// station it runs on and the objects it switches (ListOfObjectPropertyReferences).
   /// </summary>
   [Serializable]
-  public class CSaGPItemSchedule : CSaGPItemDP
+  public class CSaGPItemSchedule : CSaGPItemDP, IXRIRIO.TimeprogrammEditor.IGProSchedule
   {
     internal CSaGPItemSchedule(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)

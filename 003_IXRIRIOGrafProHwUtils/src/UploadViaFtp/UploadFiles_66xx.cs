@@ -22,6 +22,7 @@ using GProHwUtils.UploadViaFtp.Helper;
 using GProProgrammInfo;
 using EventLogEntryType = System.Diagnostics.EventLogEntryType;
 using GProTraceMsg = IXRIRIO.E33_Utils.Trace.GProTraceMsg;
+using EventLog = IXRIRIO.E33_Utils.EventLog;
 
 namespace IXRIRIO.GrafPro.HwUtils.UploadViaFtp
 {
@@ -1187,7 +1188,7 @@ namespace IXRIRIO.GrafPro.HwUtils.UploadViaFtp
                 ftp.chdir("/mnt/dataflash/anlage");
                 
                 // A relative path, resolved against the chdir directory above.
-                ftp.download("./symtab_bin", out msFile, false);
+                ftp.download("./symtab_bin", ref msFile, false);
 
                 ftp.close();
 
@@ -1259,7 +1260,7 @@ namespace IXRIRIO.GrafPro.HwUtils.UploadViaFtp
                 ftp.setBinaryMode(true);
                 ftp.chdir("/mnt/sram/dat");
 
-                ftp.download("./symtab_dynamic", out msFile, false);
+                ftp.download("./symtab_dynamic", ref msFile, false);
 
                 ftp.close();
 
@@ -1867,8 +1868,8 @@ namespace IXRIRIO.GrafPro.HwUtils.UploadViaFtp
                     ftp.renameRemoteFile(@"progress_bar.log", "cpy_progress_bar.log");
                 }
 
-                DateTime dtProgressbar;
-                ftp.fileDate(out dtProgressbar, "./cpy_progress_bar.log");
+                DateTime dtProgressbar = DateTime.MinValue;
+                ftp.fileDate(ref dtProgressbar, "./cpy_progress_bar.log");
                 // The file date is converted to local time before it is compared with the caller's
                 // start time, so dtModulOnStartUpdate is expected in local time.
                 dtProgressbar = dtProgressbar.ToLocalTime();
@@ -1877,7 +1878,7 @@ namespace IXRIRIO.GrafPro.HwUtils.UploadViaFtp
                 // too old.
                 if (DateTime.Compare(dtProgressbar, dtModulOnStartUpdate) > 0)
                 {
-                    ftp.download(@"./cpy_progress_bar.log", out msFile, false);
+                    ftp.download(@"./cpy_progress_bar.log", ref msFile, false);
                 }
 
                 ftp.close();

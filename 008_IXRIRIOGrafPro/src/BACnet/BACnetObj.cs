@@ -58,6 +58,20 @@ namespace IXRIRIO.GrafPro.BACnet
         /// <summary>
         /// Alle Typen werden angezeigt
         /// </summary>
+        /// <summary>
+        /// Objekte der Modbus-Slave-Zuordnung (HwUtils)
+        /// </summary>
+        OBJECT_LOOP = 12,
+        SCHEDULE = 17,
+        OBJECT_LGLOOP = 405,
+        OBJECT_MINIPID = 406,
+        OBJECT_MLGLOOP = 407,
+        SCHEDULE_COMMAND = 408,
+        LISTMEAN = 410,
+        LISTMAX = 411,
+        LISTMIN = 412,
+        DESC = 413,
+        OBJECT_INVALID = 1021,
         ALL = 1022,
         /// <summary>
         /// Gibt es nicht

@@ -1,0 +1,49 @@
+namespace IXRIRIO.E33_Utils
+{
+  public partial class SaProperty
+  {
+    /// <summary>The text of the item; null when the property has no such item.</summary>
+    public string GetItemValue(string strBezeichnung)
+    {
+      SaPropertyItem item = GetItem(strBezeichnung);
+      return item == null ? null : item.Wert;
+    }
+
+    /// <summary>The item as a number ("0x.." or decimal); 0 when missing.</summary>
+    public int GetItemInt(string strBezeichnung)
+    {
+      return GpConvert.ToInt(GetItemValue(strBezeichnung) ?? "");
+    }
+
+    public uint GetItemUInt(string strBezeichnung)
+    {
+      return GpConvert.ToUInt(GetItemValue(strBezeichnung) ?? "");
+    }
+  }
+
+  public partial class SaPropertyList
+  {
+    /// <summary>
+    /// Reads the text form of an answer or settings file: sections "[NAME]" (a property each)
+    /// followed by lines "item=value"; the lines are separated by strSeparator.
+    /// </summary>
+    public SaPropertyList(string strData, string strSeparator)
+    {
+      SaProperty prop = null;
+      foreach (string strRaw in (strData ?? "").Split(new string[] { strSeparator }, System.StringSplitOptions.None))
+      {
+        string strLine = strRaw.Trim('\r', ' ', '\t');
+        if (strLine.Length == 0) continue;
+        if (strLine.StartsWith("[") && strLine.EndsWith("]"))
+        {
+          prop = new SaProperty(strLine.Substring(1, strLine.Length - 2));
+          Add(prop);
+          continue;
+        }
+        int i = strLine.IndexOf('=');
+        if (prop == null || i <= 0) continue;
+        prop.Items.Add(new SaPropertyItem(strLine.Substring(0, i).Trim(), strLine.Substring(i + 1)));
+      }
+    }
+  }
+}
