@@ -4,16 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.DataBase.PropKonfig;
-using IXRIRIO.GrafPro.FormCfg;
 using IXRIRIO.E33_Utils;
-using IXRIRIO.E33_Utils.IO;
-using IXRIRIO.E33_Utils.Registry;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.Exception;
-using IXRIRIO.E33_Utils.Xml;
-using IXRIRIO.E33_Utils.Revision;
-using IXRIRIO.GrafPro.Registry;
 using IXRIRIO.GrafPro;
 using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Docking;
@@ -23,7 +16,6 @@ using GrafPro2.MainForm;
 using System.Xml.Serialization;
 using Northwoods.Go;
 using SVGLibEditor;
-using IXRIRIO.GrafPro.Datenpunkte;
 using System.Runtime.Serialization.Formatters;
 using SaPluginInterface;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
@@ -529,9 +521,9 @@ namespace GrafPro2
                 {
                     // Failures while deleting the temporary files are swallowed so that closing is
                     // never stopped by a locked or missing file.
-                    string strasfile = IXRIRIO.E33_Utils.GrafPro.DriveUtil.AnlagenPfad() + "\\ASTemp.xml";
+                    string strasfile = IXRIRIO.E33_Utils.DriveUtil.AnlagenPfad() + "\\ASTemp.xml";
                     if (File.Exists(strasfile)) File.Delete(strasfile);
-                    string streafile = IXRIRIO.E33_Utils.GrafPro.DriveUtil.AnlagenPfad() + "\\EaTemp.xml";
+                    string streafile = IXRIRIO.E33_Utils.DriveUtil.AnlagenPfad() + "\\EaTemp.xml";
                     if (File.Exists(streafile)) File.Delete(streafile);
                 }
                 catch (Exception) { }

@@ -7,41 +7,24 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
-using DockSample.Customization;
 using Timer = System.Timers.Timer;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.Datentypen;
 using IXRIRIO.GrafPro.Socket;
 using IXRIRIO.GrafPro.WmBibliothek;
-using IXRIRIO.GrafPro.WmUtils;
-using IXRIRIO.GrafPro.ProjektAnlageGP;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.HwUtils;
-using IXRIRIO.GrafPro.PAGT;
-using IXRIRIO.GrafPro.PAKO;
 using IXRIRIO.GrafPro.Import65xx;
 using IXRIRIO.E33_Utils;
-using IXRIRIO.E33_Utils.DataTools;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
 using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.E33_Utils.EventLog;
-using IXRIRIO.E33_Utils.EventLog.SaErrorMessageBox;
-using IXRIRIO.E51_Remoting;
-using IXRIRIO.E33_Utils.PluginUtils.IProxy;
-using IXRIRIO.E33_Utils.PluginUtils;
-using IXRIRIO.E33_Utils.GpFileSystem;
-using IXRIRIO.E33_Utils.GpFileSystem.ErrorHandling;
-using IXRIRIO.E33_Utils.DbUtils;
 using Northwoods.Go;
-using Northwoods.Go.Xml;
 using ICSharpCode.SharpZipLib.Zip;
-using IXRIRIO.GrafPro.ProjektAnlageAktualisierung;
 using System.ComponentModel;
-using IXRIRIO.GrafPro.Syntax;
 using IXRIRIO.GrafPro.GProPDFUtils;
-using IXRIRIO.GrafPro.GProLIC;
 using SaInterface;
 
 namespace GrafPro2
@@ -59,20 +42,6 @@ namespace GrafPro2
         SaPluginInterface.ISplashWindow,
         IXRIRIO.E33_Utils.EventLog.SaErrorMessageBox.IFrmGpErrorText
     {
-        private System.Windows.Forms.ToolStripButton toolSplitBtnUndo;
-        private System.Windows.Forms.ToolStripButton toolSplitBtnRedo;
-        private System.Windows.Forms.MenuStrip menuStripTop;
-        private System.Windows.Forms.ToolStripButton toolBtnSysStart;
-        private System.Windows.Forms.ToolStripLabel toolStripSignalOnlineEx1;
-        private PanelList m_ListPanelFrm;
-        /// <summary>
-        /// Dictionary to map
-        /// 1) savetheme-number of a Xaml-graphic
-        ///       to
-        /// 2) the correponding VecGraphic (= infos about className and classLocation of the Xaml-graphic which are derived from the .dll classlocation of the corresponding VecGraphic)
-        /// </summary>
-        private Dictionary<uint, GProFormAnlageVisualization.FormVisuGrid.PathDataGrafik> m_TabEditXamlVecGraphic;
-        private ulong m_uiSlowStatusRequest;
 
         // ------------------------------------- IMessengerNotify Members   ------------------------------
 

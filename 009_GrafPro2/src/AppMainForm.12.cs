@@ -7,7 +7,6 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Crownwood.DotNetMagic.Controls;
-using ICSharpCode.SharpZipLibLocal;
 using Northwoods.Go;
 using SaPluginInterface;
 using IXRIRIO.E33_Utils;
@@ -15,7 +14,6 @@ using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
-using IXRIRIO.E33_Utils.Remoting;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.Consistence;
@@ -23,18 +21,12 @@ using IXRIRIO.GrafPro.CopyDaten;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.Import65xx;
-using IXRIRIO.GrafPro.Registry.Daten;
-using IXRIRIO.GrafPro.Registry.KeysOld;
 using IXRIRIO.GrafPro.SymTab;
-using IXRIRIO.GrafPro.Utilities;
-using EventLogEntryType = IXRIRIO.E33_Utils.EventLog.EventLogEntryType;
-using FormStart = IXRIRIO.GrafPro.HwForms.FormStart;
 using FormModulAdr = IXRIRIO.GrafPro.HwForms.FormModulAdr;
 
 namespace GrafPro2
 {
     using System.Windows.Forms.Integration;
-    using GrafPro2.Utilities;
 
     public partial class AppMainForm : Form, IEventLogNotiy, IMessengerNotify, IProjektDaten, ISaPluginHost, IAppForm, IAppForm_Base,
                                     IAppFormFunc, ISplashWindow, SaErrorMessageBox.IFrmGpErrorText

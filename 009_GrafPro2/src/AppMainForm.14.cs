@@ -12,21 +12,12 @@ using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
 
-using IXRIRIO.E33_Utils.DotNetMagic;
-using IXRIRIO.E33_Utils.Dlg;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.Timeprog;
-using IXRIRIO.GrafPro.GProXmlSil;
-using IXRIRIO.GrafPro.Plugin.AssignmentView;
 using IXRIRIO.E33_Utils.EventLog;
-using IXRIRIO.GrafPro.GProHwUtils;
-using IXRIRIO.E33_Utils.GrafPro.Dlg;
 
 using SaPluginInterface;
 
-using GProProgrammInfo.GProProgrammInfoPlugins;
-using IPluginAnlageVisualization;
 
 using Northwoods.Go;
 using IXRIRIO.GrafPro.GProPDFUtils;

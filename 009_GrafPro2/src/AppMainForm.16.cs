@@ -7,95 +7,30 @@ using System.Threading;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using GlacialComponents.Controls.GLTabStrip.GLTabStripCumstomButtons;
-using GP_SymTabUtils;
 using SaInterface;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
-using IXRIRIO.E33_Utils.GrafPro.LicenseManager;
-using IXRIRIO.E33_Utils.GrafPro.UI;
-using IXRIRIO.E33_Utils.GrafPro.WPF;
-using IXRIRIO.E33_Utils.XmlSerializer;
-using IXRIRIO.GP.SymTab;
-using IXRIRIO.GP.SymTab.Model;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
-using IXRIRIO.GrafPro.Cache;
 using IXRIRIO.GrafPro.Consistence;
-using IXRIRIO.GrafPro.DatapointsExchange.Model;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.DataFormat;
-using IXRIRIO.GrafPro.DataImportExport;
 using IXRIRIO.GrafPro.Datentypen;
 using IXRIRIO.GrafPro.DbUtils;
-using IXRIRIO.GrafPro.Function;
-using IXRIRIO.GrafPro.GoObjects;
 using IXRIRIO.GrafPro.GProPDFUtils;
-using IXRIRIO.GrafPro.GraphViews;
-using IXRIRIO.GrafPro.GraphElements;
-using IXRIRIO.GrafPro.GraphElements.Visitors.NavigateTo;
-using IXRIRIO.GrafPro.GraphElements.Visitors.Utils;
 using IXRIRIO.GrafPro.HwUtils;
-using IXRIRIO.GrafPro.IconOverlay;
-using IXRIRIO.GrafPro.Plans;
-using IXRIRIO.GrafPro.Print;
-using IXRIRIO.GrafPro.Security;
-using IXRIRIO.GrafPro.SelectUI;
-using IXRIRIO.GrafPro.Socket.BACnet;
-using IXRIRIO.GrafPro.Socket.CpuConnectionManager;
-using IXRIRIO.GrafPro.Socket.SocketMessages;
-using IXRIRIO.GrafPro.Symbols.Model;
-using IXRIRIO.EasySymbolsManager;
-using IXRIRIO.GrafPro.Update;
-using IXRIRIO.GrafPro.XmlExport;
-using IXRIRIO.GrafPro.GProExtension;
-using IXRIRIO.Manual.ManualUI;
-using IXRIRIO.NetworkLogger.Extension;
-using IXRIRIO.TBLUtils;
-using IXRIRIO.Tracing;
-using IXRIRIO.TransparentTransfer.Extension.Model;
+using static IXRIRIO.GrafPro.Socket.CpuConnectionManager;
 using SA_GProManageDpLib;
-using SA_Utils;
-using SA_Utils._SaDotNetMagic4;
 using SaPluginInterface;
 using Northwoods.Go;
 using System.Xml.Serialization;
-using Infralution.Controls.VirtualGrid;
-using ScintillaNET;
-using Import65xx;
-using IXRIRIO.E33_Utils.Progress;
-using IXRIRIO.GrafPro.Printing.Extensions;
-using IXRIRIO.Graphics.GOObjects;
-using IXRIRIO.GrafPro.Collection;
-using IXRIRIO.GrafPro.Diagram;
-using IXRIRIO.GrafPro.DocumentGenerator;
-using IXRIRIO.GrafPro.GraphElements.Visitors.EditSymbolParameters.FactoryElements;
-using IXRIRIO.GrafPro.MdiMng;
-using IXRIRIO.GrafPro.Printing.MdiExtensions;
-using IXRIRIO.GrafPro.Printing.PageLayouts;
-using IXRIRIO.GrafPro.GraphElements.Warnings;
-using IXRIRIO.SymTabUtils.UpdateSymbols;
-using IXRIRIO.SymTabUtils.UpdateSymbols.UI;
-using IXRIRIO.GrafPro.DataBase.PlcModul;
-using IXRIRIO.Logging;
 
 namespace GrafPro2
 {
     public partial class AppMainForm : Form, ISaPluginHost, IAppForm
     {
-
-        private ToolStripLabel toolStripSignalOnlineEx;
-        private ToolStripLabel toolStripSignalOnlineEx1;
-
-        private  GP_PdfViewer m_ProgPdfViewer;
-        private FormConsistencyCheck m_dlgConsistencyCheck;
-        private FormTcpIpJournal m_dlgTcpIpJournal;
-
-        ulong m_uiSlowStatusRequest;
-        ulong m_uiFastStatusRequest;
 
         private void menuHelp1_Click(object sender, EventArgs e)
         {
@@ -149,7 +84,7 @@ namespace GrafPro2
  
         private void menuHelp9_Click(object sender, EventArgs e)
         {
-            string strFilePath = IXRIRIO.E33_Utils.GrafPro.DriveUtil.DokumentenPfad() + "\\" + LangUtils.Translate("HilfeFile9");
+            string strFilePath = IXRIRIO.E33_Utils.DriveUtil.DokumentenPfad() + "\\" + LangUtils.Translate("HilfeFile9");
             ((IAppForm_Base)Globals.AppForm).ShowExtPdfViewer("DOC", strFilePath);
         }
 

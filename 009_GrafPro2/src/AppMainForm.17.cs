@@ -14,40 +14,17 @@ using GProProgrammInfo;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
-using IXRIRIO.E33_Utils.GrafPro.Config;
-using IXRIRIO.E33_Utils.GrafPro.Types;
-using IXRIRIO.E33_Utils.GrafPro.Service;
 using IXRIRIO.E33_Utils.EventLog;
-using IXRIRIO.E33_Utils.EventLog.SaErrorMessageBox;
-using IXRIRIO.E33_Utils.LicenceMgr;
-using IXRIRIO.E33_Utils.XML;
+using static IXRIRIO.E33_Utils.EventLog.SaErrorMessageBox;
 
-using IXRIRIO.Klemmenleisten_PM01_EDIT;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.FormAnlageVisualization;
-using IXRIRIO.GrafPro.GoObjects;
-using IXRIRIO.GrafPro.Dlg;
 using IXRIRIO.GrafPro.Datentypen;
 using IXRIRIO.GrafPro.DbUtils;
-using IXRIRIO.GrafPro.FormUtils;
-using IXRIRIO.GRafPro.FormUtils;
-using IXRIRIO.GrafPro.Forms;
 using IXRIRIO.GrafPro.HwUtils;
-using IXRIRIO.GrafPro.HwForms;
-using IXRIRIO.GrafPro.IOListe;
-using IXRIRIO.GrafPro.ModbusListe;
-using IXRIRIO.GrafPro.Prozessmodell;
 using IXRIRIO.GrafPro.Socket;
-using IXRIRIO.GrafPro.ObjDaten;
-using IXRIRIO.GrafPro.ProjektDaten;
 using IXRIRIO.GrafPro.WmBibliothek;
-using IXRIRIO.GrafPro.Wm;
-using IXRIRIO.GrafPro.Xml;
-using IXRIRIO.GrafPro.Datenpunkte;
-using IXRIRIO.GrafPro.SaUIService;
-using IXRIRIO.GrafPro.UI;
 
 
 namespace GrafPro2

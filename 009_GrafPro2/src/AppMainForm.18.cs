@@ -8,43 +8,18 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Diagnostics;
 
-using IXRIRIO.GrafPro.Common;
-using IXRIRIO.GrafPro.Kernel;
-using IXRIRIO.GrafPro.Settings;
-using IXRIRIO.GrafPro.UI;
-using IXRIRIO.GrafPro.Application;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.FormFunctionGotoSearch.UI;
-using IXRIRIO.GrafPro.FormFunctionGotoSearch.BO;
-using IXRIRIO.GrafPro.FormFunctionGotoSearch;
-using IXRIRIO.GrafPro.FileFormat.SymbolTableUtils;
-using IXRIRIO.GrafPro.FormFunctionDataPoints;
-using IXRIRIO.GrafPro.FormTechBausteinBearbeiten;
-using IXRIRIO.GrafPro.FormFunctionCreateSymb;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
 
-using IXRIRIO.SAPluginInterface;
 using IXRIRIO.E33_Utils;
-using IXRIRIO.GrafPro.Daten;
-using IXRIRIO.GrafPro.SaMap;
+using static IXRIRIO.GrafPro.Daten;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.Socket;
-using IXRIRIO.GrafPro.SSHClientApp;
-using IXRIRIO.GrafPro.ESTLib;
-using IXRIRIO.GrafPro.PDFUtils;
-using IXRIRIO.GrafPro.FormFunctionConsistencyChecker;
-using IXRIRIO.GrafPro.WPFCtrlUtils;
-
-using IXRIRIO.SVG.Editor;
-using IXRIRIO.GrafPro.Socket.Interface;
-using IXRIRIO.GrafPro.Socket.Parse.MsgStructure;
-using IXRIRIO.GrafPro.FormFBView;
-using IXRIRIO.GrafPro.SaMap.EST2;
 
 
-using IXRIRIO.GrafPro.Plugin.ANLAGEVISUALIZATION;
+
 
 namespace GrafPro2
 {

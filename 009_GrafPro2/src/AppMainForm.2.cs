@@ -5,8 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using SaPluginInterface;
-using IXRIRIO.BRIVERO_Utils.GrafPro;
-using IXRIRIO.GrafPro.SharedDlg;
+using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.BACnet;
 using IXRIRIO.GrafPro.Bibliothek;
@@ -16,9 +15,8 @@ using IXRIRIO.GrafPro.DbUtils;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.SymTab;
 using IXRIRIO.GrafPro.WmBibliothek;
-using IXRIRIO.GrafPro.XmlObjFactory;
 
-using E33Utils = IXRIRIO.BRIVERO_Utils.GrafPro;
+using E33Utils = IXRIRIO.E33_Utils.GrafPro;
 using DataBase = IXRIRIO.GrafPro.DataBase;
 using BACnet = IXRIRIO.GrafPro.BACnet;
 using TabellenData = System.Collections.Hashtable;
@@ -27,7 +25,7 @@ namespace GrafPro2
 {
   #region AppMainForm Class
   public partial class AppMainForm : Form, 
-                                     IXRIRIO.BRIVERO_Utils.EventLog.IEventLogNotiy,
+                                     IXRIRIO.E33_Utils.EventLog.IEventLogNotiy,
                                      E33Utils.IMessengerNotify, 
                                      IProjektDaten, 
                                      ISaPluginHost, 
@@ -35,7 +33,7 @@ namespace GrafPro2
                                      E33Utils.Interface.IAppForm_Base, 
                                      IAppFormFunc,
                                      ISplashWindow,
-                                     IXRIRIO.BRIVERO_Utils.EventLog.SaErrorMessageBox.IFrmGpErrorText
+                                     IXRIRIO.E33_Utils.EventLog.SaErrorMessageBox.IFrmGpErrorText
   {
     #region Hwoperation objekts are deleted
 
@@ -50,7 +48,7 @@ namespace GrafPro2
       if (HwObj != null && HwObj.Count > 0)
       {
         StringBuilder strBldName = new StringBuilder ();
-        IXRIRIO.BRIVERO_Utils.Timer.Stopwatch stw = new IXRIRIO.BRIVERO_Utils.Timer.Stopwatch ();
+        IXRIRIO.E33_Utils.Timer.Stopwatch stw = new IXRIRIO.E33_Utils.Timer.Stopwatch ();
         stw.Start ();
 
         try
@@ -278,7 +276,7 @@ namespace GrafPro2
               CSaGPItemAdminObjekt aminObj = ienum.Value as CSaGPItemAdminObjekt;
               if (aminObj != null)
               {
-                IXRIRIO.BRIVERO_Utils.uiUnion dpkID = HwInfo.Modbus_GetDpktID (aminObj.Object_Identifier);
+                IXRIRIO.E33_Utils.uiUnion dpkID = HwInfo.Modbus_GetDpktID (aminObj.Object_Identifier);
                 if (dpkID > 0)
                 {
                   // The used data-point objects are gathered before the Modbus link is cleared.
@@ -360,7 +358,7 @@ namespace GrafPro2
         ((IAppFormFunc) E33Utils.Globals.AppForm).ResetProgressBar ();
 
         string sTimeMs = stw.GetSplitTimeInMilliseconds ().ToString ("f3");
-        IXRIRIO.BRIVERO_Utils.Trace.GProTraceMsg.Debug.Send ("HwObjDeleted [" + sTimeMs + " ms]");
+        IXRIRIO.E33_Utils.Trace.GProTraceMsg.Debug.Send ("HwObjDeleted [" + sTimeMs + " ms]");
 
         if (strBldName.Length > 0)
         {
@@ -382,7 +380,7 @@ namespace GrafPro2
     private void ModbusStationsNrChanged (XML_ModbusGeraet geraetModbus)
     {
       StringBuilder strBldName = new StringBuilder ();
-      IXRIRIO.BRIVERO_Utils.Timer.Stopwatch stw = new IXRIRIO.BRIVERO_Utils.Timer.Stopwatch ();
+      IXRIRIO.E33_Utils.Timer.Stopwatch stw = new IXRIRIO.E33_Utils.Timer.Stopwatch ();
       stw.Start ();
 
       try
@@ -483,7 +481,7 @@ namespace GrafPro2
       }
 
       string sTimeMs = stw.GetSplitTimeInMilliseconds ().ToString ("f3");
-      IXRIRIO.BRIVERO_Utils.Trace.GProTraceMsg.Debug.Send ("ModbusStationsNrChanged [" + sTimeMs + " ms]");
+      IXRIRIO.E33_Utils.Trace.GProTraceMsg.Debug.Send ("ModbusStationsNrChanged [" + sTimeMs + " ms]");
 
       if (strBldName.Length > 0)
       {

@@ -9,84 +9,29 @@ using System.Runtime.CompilerServices;
 using Northwoods.Go;
 
 
-using GrafPro2.DlgsUndo;
 
-using IXRIRIO.GrafPro.Registry;
+using static IXRIRIO.GrafPro.Registry;
 
 
-using IXRIRIO.GrafPro.GrafProRegistry;
-using IXRIRIO.GrafPro.Symboltabelle;
 
-using YRwithHW;
 
-using IXRIRIO.GrafPro.INSTALLDIREcn;
-using IXRIRIO.GrafPro.Datenpunkttabelle;
-using IXRIRIO.GrafPro.Datenpunkttabelle.Office;
-using IXRIRIO.GrafPro.Datenpunkttabelle.View;
 
-using IXRIRIO.E33_Utils.RemoteUtils.Remoting;
 using IXRIRIO.GrafPro;
-using IXRIRIO.GrafPro.Datenpunkttabelle.Interface;
-using IXRIRIO.GrafPro.Datenpunkttabelle.Model;
-using IXRIRIO.GrafPro.DpUpdate;
-using IXRIRIO.GrafPro.FBoxEditorV5;
-using IXRIRIO.GrafPro.GP5;
-using IXRIRIO.GrafPro.Global;
-using IXRIRIO.GrafPro.GrafObj;
-using IXRIRIO.GrafPro.GrafObj.Classes;
-using IXRIRIO.GrafPro.GrafObj.Interface;
-using IXRIRIO.GrafPro.Import65xxGkAnlageVis;
-using IXRIRIO.GrafPro.KillKS;
-using IXRIRIO.GrafPro.Messenger;
-using IXRIRIO.GrafPro.SharedDp;
-using IXRIRIO.GrafObj.GrafObjUser;
 
 
 
 
 
-using IXRIRIO.SaMessenger;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
-using SA_Utils;
 using SaPluginInterface;
 
-using IXRIRIO.GrafPro.Dialoge;
-using IXRIRIO.GrafPro.EventlogFBView;
-using IXRIRIO.GrafPro.FormAnlageVisuallization;
-using IXRIRIO.GrafPro.FormAnlageVisuallization.Model;
-using IXRIRIO.GrafPro.GP5.Interface;
-using IXRIRIO.GrafPro.GrafObj.Data;
-using IXRIRIO.GrafPro.GrafObj.Interface.Helpers;
-using IXRIRIO.GrafPro.HwDirectAccess;
-
-using IXRIRIO.GrafPro.HwDirectAccess.OnlineClasses;
-using IXRIRIO.GrafPro.PrjTypLib;
-using IXRIRIO.GrafPro.ProgrammInUse;
-using IXRIRIO.GrafPro.SymbTab;
-using IXRIRIO.GrafPro.TALObjects;
-using IXRIRIO.GrafPro.VisManagerInterface;
-using IXRIRIO.GrafPro.XmlDialog;
-using IXRIRIO.GrafPro.XmlDialog.Interface;
-using IXRIRIO.GrafPro.XmlDialog.Model;
-
-using Import65xx;
-using Import65xx.FBoxEditorV2_T;
-using Import65xx.FBoxEditorV5;
-using Import65xx.FBoxEditorV5.BlockCache;
-using Import65xx.Gk;
-using Import65xx.GrafProPlugInAnlageVisualization;
-using Import65xx.ImportDbGkAnlage;
-using Import65xx.ImportDbMms6;
-using Import65xx.ImportDbSymbTab;
-using Import65xx.ImportXml;
 
 
-using YRwithHW.Dialoge;
-using YRwithHW.Dienste;
-using YRwithHW.Message;
+
+
 
 
 namespace GrafPro2

@@ -6,19 +6,14 @@ using System.Runtime.Remoting;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Northwoods.Go;
-using Northwoods.Go.Xml;
 
-using GProSocket;
 
 using SaPluginInterface;
-using Automationsysteme.IXRIRIO.SAbinaryCommon;
 using IXRIRIO.E33_Utils.EventLog;
 
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
-using IXRIRIO.E33_Utils.vstaSa;
-using IXRIRIO.E33_Utils.vstaSa.Interface;
 
 
 #region ********************* namespace ************************
@@ -188,7 +183,7 @@ namespace GrafPro2
 
 
       // 20230323 neu Kenntnisauswertung verpluggt
-      m_instBAcnetExperience = IXRIRIO.E33_Utils.SFU.GetClassFromDLL("BACnetLibrary.WrapperDlgBACnetExperience", IXRIRIO.E33_Utils.GrafPro.DriveUtil.PluginPfad(),"YabeBACnetExperience.dll");
+      m_instBAcnetExperience = IXRIRIO.E33_Utils.SFU.GetClassFromDLL("BACnetLibrary.WrapperDlgBACnetExperience", IXRIRIO.E33_Utils.DriveUtil.PluginPfad(),"YabeBACnetExperience.dll");
 
 
       ToolStripMenuItem menExtraBACnetExplorer = new ToolStripMenuItem(LangUtils.Manager["GrafPro.BACnet_Explorer_Anzeigen"], ImageLib.GetInstanceImage("16_Diag.png"), new EventHandler(menuShowBACnetExplorer_Click));

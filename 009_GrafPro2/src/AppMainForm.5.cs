@@ -11,9 +11,7 @@ using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.E33_Utils.EventLog;
-using IXRIRIO.GrafPro.Communication;
 
-using IXRIRIO.GrafPro.FormUtils;
 
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
@@ -21,10 +19,8 @@ using IXRIRIO.E33_Utils.GrafPro.Interface;
 
 using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.E33_Utils.Trace;
-using IXRIRIO.E33_Utils.RegKeys;
 
 using IXRIRIO.GrafPro.HwUtils;
-using IXRIRIO.GrafPro.Socket.CpuConnectionManager;
 
 using IXRIRIO.TurboDataSet;
 

@@ -6,29 +6,21 @@ using System.Windows.Forms;
 
 using Northwoods.Go;
 
-using ChartLib;
 
-using Import65xx;
-using Import65xx.Zpgm65XX;
-using Import65xx.ZPGM6500;
 
 using IXRIRIO.E33_Utils;
-using IXRIRIO.E33_Utils.Ctrl;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
 using IXRIRIO.E33_Utils.GrafPro.Text;
-using IXRIRIO.E33_Utils.GrafPro.VersionsKontrolle;
 
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.BACnet;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.Datentypen;
-using IXRIRIO.GrafPro.Symboltabelle;
 using IXRIRIO.GrafPro.XmlFB;
 
-using IXRIRIO.GrafPro.PrO_FAU;
 
 namespace GrafPro2
 {

@@ -22,7 +22,7 @@ using SaPluginInterface;
 
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.EventLog;
-using IXRIRIO.E33_Utils.EventLog.SaErrorMessageBox;
+using static IXRIRIO.E33_Utils.EventLog.SaErrorMessageBox;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
 using IXRIRIO.E33_Utils.GrafPro.Text;

@@ -24,7 +24,6 @@ using Newtonsoft.Json;
 
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.EventLog;
-using IXRIRIO.E33_Utils.PathHelper;
 using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
@@ -32,7 +31,6 @@ using IXRIRIO.E33_Utils.GrafPro.Interface;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Socket;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.DataBase.ExtractModul;
 using IXRIRIO.GrafPro.DbUtils;
 
 using SaPluginInterface;
@@ -40,14 +38,10 @@ using SaPluginInterface;
 using SVGLibEditor;
 
 using TraceTool;
-using IXRIRIO.GrafPro.Types;
-using IXRIRIO.E33_Utils.GrafPro.Dokument;
 using GProFormAnlageVisualization.FormVisuGrid;
 
 using Path = System.IO.Path;
 
-using WpfPanel = SVGLibEditor.WpfPanel;
-using IXRIRIO.GrafPro.Dialog;
 
 namespace GrafPro2
 {

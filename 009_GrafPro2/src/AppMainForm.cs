@@ -29,21 +29,14 @@ using IXRIRIO.GrafPro.HwUtils;
 
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
-using IXRIRIO.E33_Utils.GrafPro.CMD;
-using IXRIRIO.E33_Utils.GrafPro.Dlg;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
 using IXRIRIO.E33_Utils.GrafPro.Text;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.Trace;
-using IXRIRIO.E33_Utils.BasisWm;
-using IXRIRIO.E33_Utils.Parameters;
 
 using SA_GProManageDpLib;
 
 using IXRIRIO.GrafPro.Properties;
-using IXRIRIO.GrafPro.Text;
-using IXRIRIO.Remoting.DataBase;
-using IXRIRIO.GrafPro.SharedDlg;
 using IXRIRIO.GrafPro.SymTab;
 using System.Runtime.InteropServices;
 
@@ -100,31 +93,6 @@ namespace GrafPro2
     #endregion
 
     #region Structures
-
-    /// <summary>
-    /// The layout must stay sequential and the field order unchanged so it matches the native
-    /// structure. dwOSVersionInfoSize has to hold the structure size before RtlGetVersion is
-    /// called.
-    /// </summary>
-    [StructLayout(LayoutKind.Sequential)]
-    internal struct OSVERSIONINFOEX
-    {
-      public Int32 dwOSVersionInfoSize;
-      public Int32 dwMajorVersion;
-      public Int32 dwMinorVersion;
-      public Int32 dwBuildNumber;
-      public Int32 dwPlatformId;
-      /// <summary>
-      /// The service pack text is marshalled as a fixed buffer of 128 characters.
-      /// </summary>
-      [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 128)]
-      public string szCSDVersion;
-      public UInt16 wServicePackMajor;
-      public UInt16 wServicePackMinor;
-      public UInt16 wSuiteMask;
-      public byte wProductType;
-      public byte wReserved;
-    }
 
     #endregion
 

@@ -16,7 +16,6 @@ using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.XmlObjFactory;
 
 using IXRIRIO.GrafPro.Bibliothek.ManageMultiDisplayFormatObjectGrafik;
 using GProFormAnlageVisualization;

@@ -5,9 +5,6 @@ using IXRIRIO.E33_Utils.GrafPro.Interface;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.Dialog;
-using IXRIRIO.GrafPro.FormUtils;
-using IXRIRIO.GrafPro.FormUtils.Dialog;
 using System;
 using System.IO;
 using System.Collections;
@@ -15,7 +12,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
 using IXRIRIO.E33_Utils;
-using GrafPro2.Utilities;
 
 namespace GrafPro2
 {

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
-using IXRIRIO.GrafPro.AppMain;
-using IXRIRIO.GrafPro.Enums;
 
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.XmlFB;
@@ -16,23 +14,17 @@ using IXRIRIO.E33_Utils.GrafPro.Interface;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils;
 
-using IXRIRIO.SymTab;
-using IXRIRIO.GrafPro.Hardware;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.Tools;
 
 using IXRIRIO.GrafPro.Datentypen;
-using IXRIRIO.GrafPro.XmlSil;
 
-using IXRIRIO.GrafPro.Licence;
 
-using IXRIRIO.Scaling;
 
 using IXRIRIO.GrafPro.BACnet;
 using System.Text;
 using System.Linq;
 using GrafPro2;
-using IXRIRIO.E33_Utils.EventLog.SaErrorMessageBox;
+using static IXRIRIO.E33_Utils.EventLog.SaErrorMessageBox;
 using SaPluginInterface;
 using GProWpfCtrlLib;
 using GProFormAnlageVisualization;
@@ -41,11 +33,6 @@ namespace GrafPro2
 {
     public partial class AppMainForm : Form, IEventLogNotiy, IMessengerNotify, IProjektDaten, ISaPluginHost, IAppForm, IAppForm_Base, IAppFormFunc, ISplashWindow, IFrmGpErrorText
     {
-        public IXRIRIO.GrafPro.Properties.SaGProPropertiesEx Properties
-        {
-            get { return IXRIRIO.GrafPro.Properties.SaGProPropertiesEx.Properties; }
-        }
-
         private Dictionary<string, KeyValuePair<ISignalTypProperties, IBACnet_Object>> CreateInfoTabFromFB(Anlage anl, IDpInfo info, CSaGPItemFunktionsbaustein itemFB)
         {
             Dictionary<string, KeyValuePair<ISignalTypProperties, IBACnet_Object>> tabRet = new Dictionary<string, KeyValuePair<ISignalTypProperties, IBACnet_Object>>();

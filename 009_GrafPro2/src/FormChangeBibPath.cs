@@ -106,7 +106,7 @@ namespace GrafPro2
             rbCustom.Checked = m_strCurrentPath.Trim().Length > 0;
             if (rbLocal.Checked == true)
             { // local settings
-                lbTxtAnlagenPath.Text = IXRIRIO.E33_Utils.GrafPro.DriveUtil.AppLibPfad();
+                lbTxtAnlagenPath.Text = IXRIRIO.E33_Utils.DriveUtil.AppLibPfad();
                 btnSearchPath.Enabled = false;
             }
             else if (rbCustom.Checked == true)
@@ -150,7 +150,7 @@ namespace GrafPro2
         {
             m_ctrlOKButton.Enabled = true;
             btnSearchPath.Enabled = false;
-            lbTxtAnlagenPath.Text = IXRIRIO.E33_Utils.GrafPro.DriveUtil.AppLibPfad();
+            lbTxtAnlagenPath.Text = IXRIRIO.E33_Utils.DriveUtil.AppLibPfad();
             // The empty string marks the local choice for OK and for the checks in the other
             // handlers.
             m_strCurrentPath = "";
@@ -171,7 +171,7 @@ namespace GrafPro2
             {
                 if (!(m_strBibPath.Trim().Length > 0))
                 {
-                    string pathAppLib = IXRIRIO.E33_Utils.GrafPro.DriveUtil.AppLibPfad();
+                    string pathAppLib = IXRIRIO.E33_Utils.DriveUtil.AppLibPfad();
                     if (pathAppLib.EndsWith("$AppLib"))
                     {
                         // Removes "$AppLib" and then one separator. Example: "C:\Prog\$AppLib"
@@ -210,7 +210,7 @@ namespace GrafPro2
                     pathApplib = Path.Combine(m_strCurrentPath, "$AppLib");
             }
             else
-                pathApplib = IXRIRIO.E33_Utils.GrafPro.DriveUtil.AppLibPfad();
+                pathApplib = IXRIRIO.E33_Utils.DriveUtil.AppLibPfad();
 
             folderBrowserDialog1.Description = IXRIRIO.E33_Utils.GrafPro.LangUtils.Translate("GrafPro.BibVerzeichnisBrowseDir");            
             folderBrowserDialog1.SelectedPath = pathApplib;

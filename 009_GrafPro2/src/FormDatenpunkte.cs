@@ -12,8 +12,6 @@ using System.Reflection;
 using System.Diagnostics;
 
 using SaPluginInterface;
-using GrafPro.Interface;
-using IXRIRIO.SvgLibEditor.KOG;
 using IXRIRIO.E33_Utils.GrafPro;
 using Northwoods.Go;
 
@@ -23,20 +21,11 @@ using IXRIRIO.GrafPro.DataBase;
 using DpData = IXRIRIO.GrafPro.DataBase.DpInfo.DpData;
 using Daten = IXRIRIO.GrafPro.Daten;
 using IXRIRIO.GrafPro.Datentypen;
-using IXRIRIO.GrafPro.SharedDlg;
-using IXRIRIO.GrafPro.XmlObjFactory;
 using IXRIRIO.GrafPro.BACnet;
-using IXRIRIO.GrafPro.Comm.Attr;
 using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.GrafPro.DbUtils;
-using IXRIRIO.GrafPro.Registry;
-using IXRIRIO.GrafPro.Commands;
-using IXRIRIO.GrafPro.Comm.Protocols;
-using IXRIRIO.E33_Utils.Messenger;
-using IXRIRIO.GrafPro.Comm;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils;
-using IXRIRIO.GrafPro.GoObjects;
 using System.Diagnostics.CodeAnalysis;
 using IXRIRIO.GrafPro.HwUtils;
 

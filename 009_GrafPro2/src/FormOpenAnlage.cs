@@ -11,7 +11,7 @@ using System.Windows.Forms;
 
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
-using IXRIRIO.GrafPro.Registry;
+using static IXRIRIO.GrafPro.Registry;
 using IXRIRIO.GrafPro.WmBibliothek;
 using IXRIRIO.MSGrid;
 using E33_Utils = IXRIRIO.E33_Utils;
@@ -400,8 +400,8 @@ namespace GrafPro2
               // under "C:\Anl" gives "P1". This relies on the folder path having no trailing
               // backslash.
               string DoRemove = directory.Substring(strAnlagenPfad.Length + 1);
-              string strFullProjFile = E33_Utils.GrafPro.DriveUtil.ProjektDirectoryVorlage(DoRemove) + "\\" + DoRemove + ".xml";
-              string ArchFile = E33_Utils.GrafPro.DriveUtil.ProjektSubDir(DoRemove, m_strArchivSubDir);
+              string strFullProjFile = E33_Utils.DriveUtil.ProjektDirectoryVorlage(DoRemove) + "\\" + DoRemove + ".xml";
+              string ArchFile = E33_Utils.DriveUtil.ProjektSubDir(DoRemove, m_strArchivSubDir);
 
               string[] filesArch = new string[0];
               if (System.IO.Directory.Exists(ArchFile))
@@ -858,7 +858,7 @@ namespace GrafPro2
       }
 
       
-      string strPath = E33_Utils.GrafPro.DriveUtil.AnlagenPfad();
+      string strPath = E33_Utils.DriveUtil.AnlagenPfad();
       string strFil = "";
       
       if( strPathProjekt != "" && Directory.Exists(strPathProjekt)) strPath = strPathProjekt;
@@ -885,7 +885,7 @@ namespace GrafPro2
             return;
           }
 
-          strPath = E33_Utils.GrafPro.DriveUtil.GetPath(strFil);
+          strPath = E33_Utils.DriveUtil.GetPath(strFil);
 
           string strProjektInfo = E33_Utils.ZipUtils.ZipComment(strFil);
           if (strProjektInfo.Length > 0)

@@ -7,7 +7,6 @@ using IXRIRIO.E33_Utils;
 using IXRIRIO.GrafPro.WmBibliothek;
 using IXRIRIO.GrafPro.Format;
 using IXRIRIO.MSGrid;
-using IXRIRIO.ResourceManager;
 using IXRIRIO.E33_Utils.GrafPro;
 
 namespace GrafPro2
@@ -175,6 +174,16 @@ namespace GrafPro2
             {
                 e.Cancel = true;
             }
+        }
+
+        /// <summary>
+        /// Das Eingabe-Control einer Zelle erhält das Format der Zelle (erlaubte Zeichen, Länge).
+        /// </summary>
+        private void cmsGrid_editControlCreated(object sender, CMSGrid.CControlCreatedEventArgs args)
+        {
+            CGridCell c = sender as CGridCell;
+            if (c != null && c.tag is SaTextBoxFormat)
+                ((SaTextBoxFormat)c.tag).InitTextBox(args.control);
         }
 
         /// <summary>

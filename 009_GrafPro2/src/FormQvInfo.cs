@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Datentypen;
-using IXRIRIO.GrafPro.BaseLib.Basis;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.E33_Utils.GrafPro;

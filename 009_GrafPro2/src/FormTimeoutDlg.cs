@@ -1,6 +1,6 @@
 namespace GrafPro2
 {
-   public partial class FormTimeoutDlg
+   public partial class FormTimeoutDlg : System.Windows.Forms.Form
    {
       #region Components
 
@@ -278,6 +278,14 @@ namespace GrafPro2
             // escape the grid event.
             e.Cancel = true;
          }
+      }
+
+      // Das Eingabe-Control einer Zelle erhält das Format der Zelle (erlaubte Zeichen, Länge).
+      private void cmsGrid_editControlCreated(object sender, IXRIRIO.MSGrid.CMSGrid.CControlCreatedEventArgs args)
+      {
+         IXRIRIO.MSGrid.CGridCell c = sender as IXRIRIO.MSGrid.CGridCell;
+         if (c != null && c.tag is IXRIRIO.GrafPro.Format.SaTextBoxFormat)
+            ((IXRIRIO.GrafPro.Format.SaTextBoxFormat)c.tag).InitTextBox(args.control);
       }
       #endregion Logik-Code (Ereignisbehandlungsroutinen etc.)
    }

@@ -20,7 +20,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using IXRIRIO.GrafPro.HwForms;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.E33_Utils.Timer;
 

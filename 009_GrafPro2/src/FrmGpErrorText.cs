@@ -17,7 +17,6 @@ using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.DataBase;
 
-using ICSharpCode.SharpZipLib.Checksums;
 using ICSharpCode.SharpZipLib.Zip;
 
 namespace GrafPro2

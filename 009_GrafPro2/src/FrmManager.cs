@@ -9,18 +9,9 @@ using IXRIRIO.E33_Utils.GrafPro;
 using SaEventLog = IXRIRIO.E33_Utils.EventLog.SaEventLog;
 using IXRIRIO.E33_Utils.Exception;
 
-using IXRIRIO.GrafPro.BasisObj;
-using IXRIRIO.GrafPro.BasisForm;
-using IXRIRIO.GrafPro.UtilsDlg;
-using IXRIRIO.GrafPro.ApplicationDefines;
-using IXRIRIO.GrafPro.AnlageVisu;
-using IXRIRIO.GrafPro.PluginAnlageVisuInterface;
 
-using IXRIRIO.GrafPro.Database.DefaultDB;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.Backup;
 
-using IXRIRIO.Trovis6600.Trctrl;    
 
 namespace GrafPro2
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using GProRemoting;
 
 using IXRIRIO.E33_Utils.Trace;
 

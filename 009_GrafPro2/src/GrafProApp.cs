@@ -13,19 +13,11 @@ using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.Exception;
 
-using IXRIRIO.GrafPro.ApplicationDefines;
-using IXRIRIO.GrafPro.UtilsDlg;
 
-using IXRIRIO.GrafPro.Backup;
 
-using IXRIRIO.GrafPro.BasisForm;
 
-using IXRIRIO.GrafPro.BasisObj;
-using IXRIRIO.GrafPro.Database.DefaultDB;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.FormUtils.Misc;
 
-using IXRIRIO.GrafPro.GrafPro;
 
 namespace GrafPro2
 {

@@ -13,7 +13,6 @@ using System.Drawing;
 using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Controls;
 using Crownwood.DotNetMagic.Docking;
-using Crownwood.DotNetMagic.Forms;
 
 using Northwoods.Go;
 
@@ -22,15 +21,11 @@ using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.E33_Utils.GrafPro;
 
-using IXRIRIO.E33_Utils.XML;
-using IXRIRIO.E33_Utils.XSLT;
 
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.Properties;
-using IXRIRIO.GrafPro.XmlObjFactory;
 
-using Ixririo.GrafPro.XmlObjFactory;
 
 using SaPluginInterface;
 

@@ -14,11 +14,9 @@ using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.MSGrid;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.DbUtils;
-using IXRIRIO.GrafPro.HwForms;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.Socket;
 using IXRIRIO.GrafPro.SymTab;
-using IXRIRIO.GrafPro.SymTab.Build;
 using IXRIRIO.GrafPro.WmBibliothek;
 
 namespace GrafPro2.Dlg
@@ -305,7 +303,7 @@ namespace GrafPro2.Dlg
                             string strUnixTimeStampModul = "";
 
                             // Pfad
-                            string strPathParaExport = IXRIRIO.E33_Utils.GrafPro.DriveUtil.ExportParaPfad(dtNow);
+                            string strPathParaExport = IXRIRIO.E33_Utils.DriveUtil.ExportParaPfad(dtNow);
 
                             thrd.Start(new ThrdData(strUnixTimeStampModul, uiLogAddrUnique, m_LastIpAdress, strPathParaExport, new OnCallNotify(this.ThrdStartParaExportNotify)));
                             // Abfrage, ob Thread gestartet wurde
@@ -602,7 +600,7 @@ namespace GrafPro2.Dlg
                                 strUnixTimeStampModul = sp1.GetItemString("t");
                         }
 
-                        string strPathParaExport = IXRIRIO.E33_Utils.GrafPro.DriveUtil.ExportParaPfad(dtNow);
+                        string strPathParaExport = IXRIRIO.E33_Utils.DriveUtil.ExportParaPfad(dtNow);
 
                         thrdPE.Start(new ThrdData(strUnixTimeStampModul, cpuInfo.Station, cpuInfo.IpAdr, strPathParaExport, new OnCallNotify(this.ThrdStartParaExportNotify)));
 
@@ -1197,7 +1195,7 @@ namespace GrafPro2.Dlg
             if (!IsPathInsideFolder(strPathBase, strPathParaExport))
                 throw new ArgumentException("WriteParaRequestList - invalid project name: " + strProjektName);
 
-            IXRIRIO.E33_Utils.GrafPro.DriveUtil.CreateDirectoryGP(strPathParaExport);
+            IXRIRIO.E33_Utils.DriveUtil.CreateDirectoryGP(strPathParaExport);
 
             // Dump der Parameter
             StreamWriter swError = new StreamWriter(System.IO.Path.Combine(strPathParaExport, strSource + "_BKUP_PARA.txt"), false, System.Text.Encoding.UTF8);

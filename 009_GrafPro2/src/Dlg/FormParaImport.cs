@@ -1,14 +1,9 @@
-using IXRIRIO.BACnet;
-using IXRIRIO.ControlCenter;
-using IXRIRIO.DbUtils;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.BACnet;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.Datentypen;
-using IXRIRIO.GrafPro.Useful_Dialogs;
-using IXRIRIO.ResourceManager;
 using IXRIRIO.TimeprogrammEditor;
 using System;
 using System.Collections;

@@ -9,16 +9,13 @@ using System.Threading;
 using System.Runtime.InteropServices;     // für DllImport
 
 using IXRIRIO.GrafPro;
-using IXRIRIO.GrafPro.Comm;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.Utils;
 using IXRIRIO.GrafPro.WmBibliothek;
 using IXRIRIO.MSGrid;
 using IXRIRIO.GrafPro.Socket;
 
 using IXRIRIO.E33_Utils.GrafPro;         // für LangUtils & Globals
-using IXRIRIO.E33_Utils.DatenUtils;
 using IXRIRIO.E33_Utils.Trace;           // für GProTraceMsg
 using IXRIRIO.E33_Utils;                 // für GpConvert & SaProperty
 using IXRIRIO.E33_Utils.Timer;           // für Stopwatch
@@ -384,7 +381,7 @@ namespace GrafPro2.Dlg
 
         protected ThreadSafeVariablen m_tsVar = new ThreadSafeVariablen();
         protected Hashtable m_tabActiveThreads = new Hashtable();
-        protected GridInfo m_GridInfo = new GridInfo();              // LogAdr => [Control, Row, Param,flags]
+        private protected GridInfo m_GridInfo = new GridInfo();              // LogAdr => [Control, Row, Param,flags]
 
         protected GpMessengerClient m_mCli = null;  // Meldung von Main
 
