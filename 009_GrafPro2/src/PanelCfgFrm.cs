@@ -29,7 +29,7 @@ using IXRIRIO.GrafPro.Properties;
 
 using SaPluginInterface;
 
-using GrafPro2.Types;
+using static GrafPro2.Types;
 
 using TabPage = Crownwood.DotNetMagic.Controls.TabPage;
 using TabControl = Crownwood.DotNetMagic.Controls.TabControl;

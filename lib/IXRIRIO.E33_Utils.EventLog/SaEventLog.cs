@@ -10,6 +10,8 @@ namespace IXRIRIO.E33_Utils.EventLog
   /// </summary>
   public interface IEventLogNotiy
   {
+    /// <summary>An error entry was written (the main window counts them and beeps).</summary>
+    void IncrementTraceEventError();
   }
 
   /// <summary>
@@ -58,6 +60,9 @@ namespace IXRIRIO.E33_Utils.EventLog
       }
       catch (IOException) { }
       catch (UnauthorizedAccessException) { }
+      IEventLogNotiy notiy = m_Notiy;
+      if (typ == EventLogEntryType.Error && notiy != null)
+        notiy.IncrementTraceEventError();
     }
 
     public void WriteToErrLog(MethodBase method, System.Exception e)

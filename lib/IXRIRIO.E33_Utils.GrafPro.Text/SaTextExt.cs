@@ -59,7 +59,7 @@ namespace IXRIRIO.E33_Utils.GrafPro.Text
     }
   }
 
-  public static class GrafProDpTextProperties
+  public static partial class GrafProDpTextProperties
   {
     /// <summary>
     /// The language whose text stands in when a text lacks the language asked for.

@@ -5,7 +5,9 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// <summary>
     /// The texts of the current language; <c>Manager["key"]</c> is the text of a key.
     /// </summary>
-    public static LangUtilsTexte Manager { get { return new LangUtilsTexte(Current); } }
+    public static IXRIRIO.ResourceManager.CLanguageResourceManagerEx Manager { get { return m_Manager; } }
+
+    private static IXRIRIO.ResourceManager.CLanguageResourceManagerEx m_Manager = new IXRIRIO.ResourceManager.CLanguageResourceManagerEx();
 
     /// <summary>
     /// The current language code (e.g. "deu").
@@ -33,7 +35,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
       m_lang = lang;
     }
 
-    public string this[string strKey] { get { return m_lang.Translate(strKey); } }
+    /// <summary>The text of the key; a manager made without a language follows the current language.</summary>
+    public string this[string strKey] { get { return (m_lang ?? LangUtils.Current).Translate(strKey); } }
   }
 
   public static class LangUtilsExtensions

@@ -31,12 +31,18 @@ namespace IXRIRIO.E33_Utils.GrafPro
       doc.Load(strFile);
       foreach (XmlNode node in doc.DocumentElement.ChildNodes)
       {
-        if (node.NodeType != XmlNodeType.Element || node.Attributes["Key"] == null) continue;
-        XmlAttribute att = node.Attributes[Language];
-        if (att != null)
-          m_tabTexte[node.Attributes["Key"].Value] = att.Value;
+        if (node.NodeType != XmlNodeType.Element) continue;
+        // a text either as attributes (Key="..." deu="...") or as child elements of a "Strings"
+        // row (<Key>...</Key><deu>...</deu>), the form the program's language files have
+        XmlNode key = (XmlNode)node.Attributes["Key"] ?? node["Key"];
+        XmlNode text = (XmlNode)node.Attributes[Language] ?? node[Language];
+        if (key != null && text != null)
+          m_tabTexte[key.InnerText] = text.InnerText;
       }
     }
+
+    /// <summary>The keys and texts of this language.</summary>
+    public IEnumerable<KeyValuePair<string, string>> Texte { get { return m_tabTexte; } }
 
     public bool ContainsKey(string strKey)
     {

@@ -8,7 +8,7 @@ namespace IXRIRIO.E33_Utils
   /// The program's images by file name (from the IMG folder beside the program); an image that is
   /// not there is a blank 16 x 16 placeholder. Each image is loaded once.
   /// </summary>
-  public static class ImageLib
+  public static partial class ImageLib
   {
     private static Dictionary<string, Image> m_tabImages = new Dictionary<string, Image>();
 
@@ -20,7 +20,7 @@ namespace IXRIRIO.E33_Utils
         Image img;
         if (m_tabImages.TryGetValue(strFile, out img))
           return img;
-        string strPath = Path.Combine(DriveUtil.IMGPfad(), strFile);
+        string strPath = FindImageFile(strFile);
         try
         {
           if (strFile.Length > 0 && File.Exists(strPath))

@@ -28,6 +28,17 @@ namespace IXRIRIO.E33_Utils
       return MessageBox.Show(strText, strCaption, buttons, icon);
     }
 
+    /// <summary>The message of an exception, as an error.</summary>
+    public static DialogResult ShowException(string strText)
+    {
+      return ShowException(strText, "GrafPro");
+    }
+
+    public static DialogResult ShowException(string strText, string strCaption)
+    {
+      return Show(strText, strCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+    }
+
     public static DialogResult ShowError(string strText)
     {
       return Show(strText, "GrafPro", MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -7,7 +7,7 @@ namespace IXRIRIO.E33_Utils
   /// <summary>
   /// Loading of program parts that lie as DLLs in a folder (plug-ins).
   /// </summary>
-  public static class SFU
+  public static partial class SFU
   {
     /// <summary>
     /// Loads the DLL from the folder and makes an instance of its first public class that

@@ -8,7 +8,7 @@ namespace IXRIRIO.GrafPro.Properties
   /// registry (SOAP form) by RegDaten.
   /// </summary>
   [Serializable]
-  public class SaGProPropertiesEx
+  public partial class SaGProPropertiesEx
   {
     public Hashtable Werte = new Hashtable();
 
@@ -24,7 +24,7 @@ namespace IXRIRIO.GrafPro.Properties
   /// <see cref="Geaendert"/> and taken over by SyncState.
   /// </summary>
   [Serializable]
-  public class SaGProPropertiesVisu
+  public partial class SaGProPropertiesVisu
   {
     public Hashtable Werte = new Hashtable();
     public Hashtable Geaendert = new Hashtable();

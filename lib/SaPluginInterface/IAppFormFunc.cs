@@ -21,6 +21,21 @@ namespace SaPluginInterface
                               ref string strDateList, Hashtable tabCalendarName, Hashtable tabCalendarDateList);
 
     bool MakePDFfromCSVfile(string strTyp, string strCSVfilename, SaInterface.CSVTyp typ);
+
+    /// <summary>
+    /// Shows a wait window (one per name, names compared in upper case) while a longer task runs;
+    /// false when one of that name is already shown.
+    /// </summary>
+    bool AddWaiter(int iTypWaiter, string strName, string strText = "", string strTitle = null, System.IntPtr? hndWndCaller = null);
+
+    /// <summary>Closes the wait window of that name; false when there is none.</summary>
+    bool RemoveWaiter(string strName, bool bRestoreHndWndCaller = true);
+
+    /// <summary>The plan data copied last (pasted into another plan or plant).</summary>
+    object CopyDataObject { get; set; }
+
+    /// <summary>Shows the plant object of the ID in its plan; false when it cannot be shown.</summary>
+    bool NavigateTo(uint uiID);
   }
 
   /// <summary>

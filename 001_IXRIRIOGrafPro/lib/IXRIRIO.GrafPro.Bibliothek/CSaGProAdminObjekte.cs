@@ -77,7 +77,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   }
 
   /// <summary>Admin ID -> ItemModbusObject.</summary>
-  public class TabModbusObjects : Hashtable
+  public class TabModbusObjects : Hashtable, SaPluginInterface.ITabModbusObjects
   {
   }
 
