@@ -466,15 +466,15 @@ namespace GrafPro2
             SuspendLayout();
             // Only the two known groups are swapped; any other state is left as it is but the view
             // is still updated.
-            if (GProProp.CurrentConfigState == "HW-Group")
-                GProProp.CurrentConfigState = "PM-Group";
-            else if (GProProp.CurrentConfigState == "PM-Group")
-                GProProp.CurrentConfigState = "HW-Group";
+            if (IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState == "HW-Group")
+                IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState = "PM-Group";
+            else if (IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState == "PM-Group")
+                IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState = "HW-Group";
             UpdateConfigState();
             ResumeLayout(true);
         }
-        private void SwitchToPm(object objDaten) { GProProp.CurrentConfigState = "PM-Group"; UpdateConfigState(); }
-        private void SwitchToHw(object objDaten) { GProProp.CurrentConfigState = "HW-Group"; UpdateConfigState(); }
+        private void SwitchToPm(object objDaten) { IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState = "PM-Group"; UpdateConfigState(); }
+        private void SwitchToHw(object objDaten) { IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState = "HW-Group"; UpdateConfigState(); }
 
         //--------------------------------------------------------------------------------------------
         private void menuShowSharedView_Click(object sender, EventArgs e)
@@ -482,16 +482,16 @@ namespace GrafPro2
             bool bValue;
             // Flips the shared-view setting and mirrors it in the menu check mark before the views
             // are updated.
-            if (!Daten.ShowSharedView)
+            if (!Registry.Daten.ShowSharedView)
             {
                 var me = (ToolStripMenuItem)sender;
-                Daten.ShowSharedView = bValue = true;
+                Registry.Daten.ShowSharedView = bValue = true;
                 me.Checked = bValue;
             }
             else
             {
                 var me = (ToolStripMenuItem)sender;
-                Daten.ShowSharedView = bValue = false;
+                Registry.Daten.ShowSharedView = bValue = false;
                 me.Checked = bValue;
             }
             UpdateShowSharedView();

@@ -108,7 +108,7 @@ namespace GrafPro2
                         ToolStripDropDownContainer conatiner = (ToolStripDropDownContainer)selectedItem.DropDown;
 
                         conatiner.Selector.Mode             = SearchListMode.Keywords;
-                        conatiner.Selector.CaseSensitive    = SearchListCaseSensitive.CaseInSensitive;
+                        conatiner.Selector.CaseSensitive    = SearchListCaseSensitive.CaseInsensitive;
                         conatiner.Selector.UseRegEx         = false;
                         conatiner.Selector.SearchString     = "";
                         // Resetting mode, case handling, regex and search text on every opening
@@ -131,7 +131,7 @@ namespace GrafPro2
             {
                  // The selector ID is used directly as index into the function-block table; the
                  // selector lists are built from the same FbCfg, so IDs match that table.
-                 CSaGPItemFunktionsbaustein itemFB = anlage.FbCfg.FB[(int)selItem.Id];
+                 CSaGPItemFunktionsbaustein itemFB = anlage.FbCfg.FB[(int)selItem.ID];
 
                  if(itemFB != null)
                  {
@@ -178,7 +178,7 @@ namespace GrafPro2
                         ToolStripDropDownContainer conatiner = (ToolStripDropDownContainer)selectedItem.DropDown;
 
                         conatiner.Selector.Mode             = SearchListMode.Keywords;
-                        conatiner.Selector.CaseSensitive    = SearchListCaseSensitive.CaseInSensitive;
+                        conatiner.Selector.CaseSensitive    = SearchListCaseSensitive.CaseInsensitive;
                         conatiner.Selector.UseRegEx         = false;
                         conatiner.Selector.SearchString     = "";
                         conatiner.Selector.InitializeListSelector(anlage.FbCfg.GetListSelectorAllSig(null), null);
@@ -196,7 +196,7 @@ namespace GrafPro2
 
             if (selItem != null)
             {
-                CSaGPItemDatenpunkt itemDp = anlage.FbCfg.SIG[(int)selItem.Id];
+                CSaGPItemDatenpunkt itemDp = anlage.FbCfg.SIG[(int)selItem.ID];
 
                 IGoObjectNavigateData 
                     naObject = new ItemDPObjectWithVerbData(itemDp);
@@ -236,7 +236,7 @@ namespace GrafPro2
                         ToolStripDropDownContainer container = (ToolStripDropDownContainer)selectedItem.DropDown;
 
                         container.Selector.Mode             = SearchListMode.Keywords;
-                        container.Selector.CaseSensitive    = SearchListCaseSensitive.CaseInSensitive;
+                        container.Selector.CaseSensitive    = SearchListCaseSensitive.CaseInsensitive;
                         container.Selector.UseRegEx         = false;
                         container.Selector.SearchString     = "";
                         container.Selector.InitializeListSelector(anlage.FbCfg.GetListSelectorAllPara(null), null);
@@ -255,7 +255,7 @@ namespace GrafPro2
             if (selItem != null)
             {
                 List<CSaGPItemParameterConnection> 
-                    paraconList = anlage.FbCfg.PARA.GetAllConnectionFromParameter(selItem.Id);
+                    paraconList = anlage.FbCfg.PARA.GetAllConnectionFromParameter(selItem.ID);
 
                 // A parameter may have several connections; navigation always goes to the first
                 // one, and a parameter without connections returns false.
@@ -305,7 +305,7 @@ namespace GrafPro2
                             (ToolStripDropDownContainer)selectedItem.DropDown;
 
                         container.Selector.Mode             = SearchListMode.Keywords;
-                        container.Selector.CaseSensitive    = SearchListCaseSensitive.CaseInSensitive;
+                        container.Selector.CaseSensitive    = SearchListCaseSensitive.CaseInsensitive;
                         container.Selector.UseRegEx         = false;
                         container.Selector.SearchString     = "";
                         container.Selector.InitializeListSelector(anlage.FbCfg.GetListSelectorAllComment(), null);
@@ -323,7 +323,7 @@ namespace GrafPro2
 
             if (selItem != null)
             {
-                CSaGPItemInfoObjekt infoObject = anlage.INFO.GetItem((int)selItem.Id);
+                CSaGPItemInfoObjekt infoObject = anlage.INFO.GetItem((int)selItem.ID);
 
                 if(infoObject != null)
                 {

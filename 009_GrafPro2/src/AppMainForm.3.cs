@@ -10,7 +10,6 @@ using Northwoods.Go;
 
 
 
-using static IXRIRIO.GrafPro.Registry;
 
 
 
@@ -124,7 +123,7 @@ namespace GrafPro2
             // a hidden entry would leave sep2 and sep3 next to each other as a double divider. The
             // flag is read once, when the menu is built, and later changes to it are not reflected
             // here.
-            mc_import65xx.Visible = sep3.Visible = Daten.Import65xxFlag;
+            mc_import65xx.Visible = sep3.Visible = Registry.Daten.Import65xxFlag;
 
 
             // Datei -> Beenden
@@ -245,7 +244,7 @@ namespace GrafPro2
             mc_showSharedView.Tag = new TALtag("GrafPro.MenuAnsichtSharedView");
             // The check mark is copied from the stored setting when the menu is built. It only
             // reflects later changes if the click handler or other code updates it.
-            mc_showSharedView.Checked = Daten.ShowSharedView;
+            mc_showSharedView.Checked = Registry.Daten.ShowSharedView;
 
             ToolStripSeparator view_sep1 = new ToolStripSeparator();
 

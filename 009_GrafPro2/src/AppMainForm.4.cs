@@ -169,7 +169,7 @@ namespace GrafPro2
       menExtraManageLanguage.Tag = new TALtag("GrafPro.Trace_Kommunikation");
       // The check mark mirrors the current TCP/IP trace flag only at build time; if that flag is
       // changed elsewhere without updating this item, the menu shows a stale state.
-      menExtraManageLanguage.Checked = IXRIRIO.E33_Utils.Trace.Trace_TcpIp;
+      menExtraManageLanguage.Checked = IXRIRIO.E33_Utils.GrafPro.Trace.Trace_TcpIp;
 
       ToolStripMenuItem menExtraTrace = new ToolStripMenuItem(LangUtils.Manager["GrafPro.Manage_Language_Database"], ImageLib.GetInstanceImage("16_Diag.png"), new EventHandler(menuManageLanguageDatabase));
       menExtraTrace.Tag = new TALtag("GrafPro.Manage_Language_Database");

@@ -7,6 +7,7 @@ using IXRIRIO.E33_Utils;
 using IXRIRIO.GrafPro.WmBibliothek;
 using IXRIRIO.GrafPro.Format;
 using IXRIRIO.MSGrid;
+using IXRIRIO.ResourceManager;
 using IXRIRIO.E33_Utils.GrafPro;
 
 namespace GrafPro2

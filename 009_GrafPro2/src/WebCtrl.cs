@@ -7,6 +7,7 @@ using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro.BACnet;
 using System.Windows.Forms;
+using IXRIRIO.GrafPro.FormUtils;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.Datentypen;

@@ -5,9 +5,9 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// <summary>
     /// The texts of the current language; <c>Manager["key"]</c> is the text of a key.
     /// </summary>
-    public static IXRIRIO.ResourceManager.CLanguageResourceManagerEx Manager { get { return m_Manager; } }
+    public static CLanguageResourceManagerEx Manager { get { return m_Manager; } }
 
-    private static IXRIRIO.ResourceManager.CLanguageResourceManagerEx m_Manager = new IXRIRIO.ResourceManager.CLanguageResourceManagerEx();
+    private static CLanguageResourceManagerEx m_Manager = new CLanguageResourceManagerEx();
 
     /// <summary>
     /// The current language code (e.g. "deu").

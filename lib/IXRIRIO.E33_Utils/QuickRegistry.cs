@@ -7,7 +7,7 @@ namespace IXRIRIO.E33_Utils
   /// Reads and writes the values of one registry key (Microsoft.Win32.Registry; Mono keeps the
   /// registry in files). Error is set when the key cannot be opened or created.
   /// </summary>
-  public class QuickRegistry
+  public partial class QuickRegistry
   {
     private RegistryKey m_key = null;
     private bool m_bError = true;

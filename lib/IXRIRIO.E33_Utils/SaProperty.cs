@@ -29,7 +29,7 @@ namespace IXRIRIO.E33_Utils
   /// attribute "Bezeichnung" is the display text) and the value is the element text,
   /// e.g. <c>&lt;ANALOG_VALUE Low_Limit="0" Units="$dim_grad-C" /&gt;</c>.
   /// </summary>
-  public class SaProperty
+  public partial class SaProperty
   {
     public const string ATT_BEZEICHNUNG = "Bezeichnung";
     public const string ATT_WERT = "Wert";

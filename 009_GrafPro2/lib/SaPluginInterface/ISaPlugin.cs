@@ -22,5 +22,8 @@ namespace SaPluginInterface
     /// plant object, at a document position and zoom; null when the kind is not the plug-in's.
     /// </summary>
     Form CreateForm(string strIdent, string strAnlage, string strID, string strXPos, string strYPos, string strScale);
+
+    /// <summary>The plug-in's control of that class name (for the main window); null when it has none.</summary>
+    Control Control(string strClassName);
   }
 }
