@@ -3,7 +3,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
   /// <summary>
   /// The kind of a plant object. An object's ID holds its kind in the top 8 bits, so every value
   /// stays below 256. The kinds of BACnet data points are 186 + their BACnet object type
-  /// (AI_DP = 186 + 0, ..., BACnetChannelDp = 186 + 53).
+  /// (AI_DP = 186 + 0, ..., BACnetChannelDp = 186 + 53). Admin_Objekt is 0x10, BINAER_PARAMETER 0x18 and
+  /// INFO_OBJEKTE 0x45, the values the plant load converts older plants to.
   /// </summary>
   public enum IDKenner : uint
   {
@@ -17,13 +18,13 @@ namespace IXRIRIO.E33_Utils.GrafPro
     ANA_VAL = 7,
     ANLAGENOBJEKT = 8,
     AdminObj = 9,
-    Admin_Objekt = 10,
+    BACnetAnalogOutput = 10,
     Analog_Input_Item = 11,
     AnbaugruppeObjekt = 12,
     BACNetHmil_BIT = 13,
     BACNetHonoff_BIT = 14,
     BACnetAnalogInput = 15,
-    BACnetAnalogOutput = 16,
+    Admin_Objekt = 16,
     BACnetAnalogValue = 17,
     BACnetBinaryInput = 18,
     BACnetBinaryOutput = 19,
@@ -31,7 +32,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     BACnetCalendar = 21,
     BACnetDateList = 22,
     BACnetDevice = 23,
-    BACnetEventEnrollment = 24,
+    BINAER_PARAMETER = 24,
     BACnetEvent_Enrollment = 25,
     BACnetLoop = 26,
     BACnetMultistateInput = 27,
@@ -46,7 +47,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     BC_DP = 36,
     BEFEHL = 37,
     BINAER_FELD_PARAMETER = 38,
-    BINAER_PARAMETER = 39,
+    BACnetEventEnrollment = 39,
     BINAER_SIGNAL = 40,
     BIN_IN = 41,
     BIN_OUT = 42,
@@ -76,7 +77,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     DatenpunktObjektMeister = 66,
     DatenpunktObjektSklave = 67,
     DatenpunktQuelle = 68,
-    DiscreteInput = 69,
+    INFO_OBJEKTE = 69,
     DiscreteOutput = 70,
     EA = 71,
     ET_DP = 72,
@@ -99,7 +100,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     HistorieBinaer = 89,
     IDK_DIMENSION = 90,
     INFO = 91,
-    INFO_OBJEKTE = 92,
+    DiscreteInput = 92,
     INTEGER_FELD_PARAMETER = 93,
     INTEGER_PARAMETER = 94,
     INTEGER_SIGNAL = 95,
