@@ -50,6 +50,10 @@ namespace GrafPro.Tests
                                        ref string strWeeklySchedule, ref string strExceptionSchedule, ref string strScheduleDefault,
                                        ref string strDateList, Hashtable tabCalendarName, Hashtable tabCalendarDateList) { return false; }
       public bool MakePDFfromCSVfile(string strTyp, string strCSVfilename, SaInterface.CSVTyp typ) { return false; }
+      public bool AddWaiter(int iTypWaiter, string strName, string strText = "", string strTitle = null, System.IntPtr? hndWndCaller = null) { return true; }
+      public bool RemoveWaiter(string strName, bool bRestoreHndWndCaller = true) { return true; }
+      public object CopyDataObject { get; set; }
+      public bool NavigateTo(uint uiID) { return false; }
     }
 
     public static string Dir;
