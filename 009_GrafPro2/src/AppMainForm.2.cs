@@ -289,7 +289,7 @@ namespace GrafPro2
                   if (ibacnetObj != null)
                   {
                     string strNameVerb = null;
-                    bool rslt = pPA.FbCfg.IsNameVerbDpOK (ref strNameVerb, aminObj.IdDP, tal);
+                    bool rslt = pPA.FbCfg.IsNameVerbDpOK (out strNameVerb, aminObj.IdDP, tal);
                     // The data point is renamed only when the name check fails. In that case the
                     // name the check returned by ref is used.
                     if (rslt == false)

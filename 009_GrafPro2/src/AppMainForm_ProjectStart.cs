@@ -148,7 +148,7 @@ namespace GrafPro2
 
                 // mal die PluginAnlageVisualization laden
                 string strErrMessage = "";
-                PluginAnlageVisualization.IPluginAnlageVisualization pluginVisualization = PluginAnlageVisualization.Func.LoadAnlageVisualization(ref strErrMessage, GrafProDtUt.PluginPfad());
+                PluginAnlageVisualization.IPluginAnlageVisualization pluginVisualization = PluginAnlageVisualization.Func.LoadAnlageVisualization(out strErrMessage, GrafProDtUt.PluginPfad());
                 // A missing visualisation plugin is not fatal. The registry flag records that it
                 // is unavailable, the user sees the loader's error text, and start-up continues.
                 if (pluginVisualization == null)

@@ -616,7 +616,7 @@ namespace GrafPro2
       {
         CGridCell cell = null;
         CGridRow row = null;
-        MsGridUtils.GetRowCell((CMSGrid)sender, e, out row, out cell);
+        MsGridUtils.GetRowCell((CMSGrid)sender, e, ref row, ref cell);
 
         if (e.Button == MouseButtons.Left)
         {
@@ -631,7 +631,7 @@ namespace GrafPro2
       {
         CGridCell cell = null;
         CGridRow row = null;
-        MsGridUtils.GetRowCell((CMSGrid)sender, e, out row, out cell);
+        MsGridUtils.GetRowCell((CMSGrid)sender, e, ref row, ref cell);
         if (e.Button == MouseButtons.Right)
         {
           // Bulk changes and editing are offered only offline.

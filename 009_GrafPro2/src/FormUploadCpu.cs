@@ -568,7 +568,7 @@ namespace GrafPro2
 
                     // Symboltabelle binär erstellen, nach Registry steuerbar
 					byte[] symTabBin = null;
-					bool bRes = tabCPU.ConvertStaticSymTabToBin(strLog, ref symTabBin);
+					bool bRes = tabCPU.ConvertStaticSymTabToBin(strLog, out symTabBin);
 
 					if (symTabBin != null)
 					{
@@ -659,12 +659,12 @@ namespace GrafPro2
                     IXRIRIO.E33_Utils.SaProperty propSYSTEM = null;
 
                     if (this.AnlagenStatus.GetModulStatus(
-                            ref modstat,
-                            ref bAsDisabled,
-                            ref asStatus,
-                            ref modStatus,
-                            ref propSYSTART,
-                            ref propSYSTEM,
+                            out modstat,
+                            out bAsDisabled,
+                            out asStatus,
+                            out modStatus,
+                            out propSYSTART,
+                            out propSYSTEM,
                             uiStation))	
                     {
                         if(m_projDependencies != null && m_projDependencies.TabRevCpu.ContainsKey((uint)modstat.m_Cpu.ID))
@@ -788,7 +788,7 @@ namespace GrafPro2
 
                                 int iNbTurbo = 0;
                                 int iNbTurboErlaubt = 0;
-                                bool bRes = modstat.CheckSysStartCfg(ref iNbTurbo, ref iNbTurboErlaubt);
+                                bool bRes = modstat.CheckSysStartCfg(out iNbTurbo, out iNbTurboErlaubt);
                                 if(bRes)
                                     MsGridUtils.Enable(row);
                                 else
@@ -2150,7 +2150,7 @@ namespace GrafPro2
 			
 			// symTab is passed by ref and reused for all three files; each read must refill it
 			// before it is written.
-			if(SymTabCPU.ReadBinArrayFromFile(ref symTab, file_symtab_dyn))
+			if(SymTabCPU.ReadBinArrayFromFile(out symTab, file_symtab_dyn))
 			{
 				if(symTab != null)
 				{
@@ -2163,7 +2163,7 @@ namespace GrafPro2
        
 			if (File.Exists(correcttab_file))
 			{
-				if (SymTabCPU.ReadBinArrayFromFile(ref symTab, correcttab_file))
+				if (SymTabCPU.ReadBinArrayFromFile(out symTab, correcttab_file))
 				{
 					if (symTab != null)
 					{
@@ -2176,7 +2176,7 @@ namespace GrafPro2
 			{
 				correcttab_file = dir + "\\sartab_dat";
 
-				if (SymTabCPU.ReadBinArrayFromFile(ref symTab, correcttab_file))
+				if (SymTabCPU.ReadBinArrayFromFile(out symTab, correcttab_file))
 				{
 					if (symTab != null)
 					{
@@ -2188,7 +2188,7 @@ namespace GrafPro2
 
 			string file_symtab_sta = dir + "\\symtab_sta";
        
-			if(SymTabCPU.ReadBinArrayFromFile(ref symTab, file_symtab_sta))
+			if(SymTabCPU.ReadBinArrayFromFile(out symTab, file_symtab_sta))
 			{
 				if(symTab != null)
 				{
@@ -2605,7 +2605,7 @@ namespace GrafPro2
 				SaPropertyList prpListHidden = null;
 				IXRIRIO.GrafPro.SymTab.SaPropertyList_MBS prpListMBS = null;
 				SaPropertyList prpListVisible = null;
-				tabDynSack.GetPropList(ref prpListHidden, ref prpListMBS, ref prpListVisible, station);
+				tabDynSack.GetPropList(out prpListHidden, out prpListMBS, out prpListVisible, station);
 
 				// A station with BACnet data counts as changed; if its hidden parameters also
 				// changed, it is counted twice. Only a count above zero matters.
@@ -2671,7 +2671,7 @@ namespace GrafPro2
 						SaPropertyList prpListHidden = new SaPropertyList();
 						IXRIRIO.GrafPro.SymTab.SaPropertyList_MBS prpListMBS = new IXRIRIO.GrafPro.SymTab.SaPropertyList_MBS();
 						SaPropertyList prpListVisible = new SaPropertyList();
-						tabDynSack.GetPropList(ref prpListHidden, ref prpListMBS, ref prpListVisible, station);
+						tabDynSack.GetPropList(out prpListHidden, out prpListMBS, out prpListVisible, station);
 
 						string dir = DriveUtil.LogPfad(station);	// *.m_log Verzeichnis
 						string file = DriveUtil.LogFilename(station);	// *.m_log Filename

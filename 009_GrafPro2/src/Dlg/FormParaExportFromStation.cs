@@ -592,8 +592,8 @@ namespace GrafPro2.Dlg
 
                         // The station's own time, read from item "t" of its SYSTEM property, is
                         // passed to the worker. It stays empty when no module status is available.
-                        if (m_AnlagenStatus.GetModulStatus(ref station, ref bAsNotActive, ref asState, ref modState, 
-                            ref propModul, ref propSystem, cpuInfo.Station))
+                        if (m_AnlagenStatus.GetModulStatus(out station, out bAsNotActive, out asState, out modState, 
+                            out propModul, out propSystem, cpuInfo.Station))
                         {
                             SaProperty sp1 = station.PropList.Find("SYSTEM");
                             if(sp1 != null)
@@ -854,7 +854,7 @@ namespace GrafPro2.Dlg
                 {
                     if (ms != null && ms.GetBuffer() != null)
                     {
-                        if (!IXRIRIO.GrafPro.SymTab.CreateSymTab.ConvertDynamicSymTabToGP(ref strDynSymTabObsolet, ref resSymTab, ms.ToArray()))
+                        if (!IXRIRIO.GrafPro.SymTab.CreateSymTab.ConvertDynamicSymTabToGP(out strDynSymTabObsolet, out resSymTab, ms.ToArray()))
                         {
                             // On a failed conversion the error text comes back through the ref
                             // string.
@@ -1582,7 +1582,7 @@ namespace GrafPro2.Dlg
 					// 8 = online aber falsche IP-Adr            => Gelbmarkierung der IP-Adr
 					// 11 = online, DB-Name weicht ab
 
-					if (m_AnlagenStatus.GetModulStatus(ref station, ref bAnlageDisabled, ref asState, ref modState, ref propModul, ref propSystem, uiStation))
+					if (m_AnlagenStatus.GetModulStatus(out station, out bAnlageDisabled, out asState, out modState, out propModul, out propSystem, uiStation))
 					{
 						if (bAnlageDisabled == true)
 						{
@@ -1597,7 +1597,7 @@ namespace GrafPro2.Dlg
 									MsGridUtils.SetValue(row.cells[2], LangUtils.Translate("status.AS_ONLINE"));
 									// A failed start-configuration check replaces the online text,
 									// but the row is still enabled.
-									bool bCfg = station.CheckSysStartCfg(ref iCfgVal1, ref iCfgVal2);
+									bool bCfg = station.CheckSysStartCfg(out iCfgVal1, out iCfgVal2);
 									if(bCfg == false)
 									{
 										MsGridUtils.SetValue(row.cells[2], LangUtils.Translate("status.AS_CFG_ERROR"));
