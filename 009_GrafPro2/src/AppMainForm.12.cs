@@ -7,7 +7,6 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Crownwood.DotNetMagic.Controls;
-using ICSharpCode.SharpZipLibLocal;
 using Northwoods.Go;
 using SaPluginInterface;
 using IXRIRIO.E33_Utils;
@@ -15,7 +14,6 @@ using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
-using IXRIRIO.E33_Utils.Remoting;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.Consistence;
@@ -23,18 +21,12 @@ using IXRIRIO.GrafPro.CopyDaten;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.Import65xx;
-using IXRIRIO.GrafPro.Registry.Daten;
-using IXRIRIO.GrafPro.Registry.KeysOld;
 using IXRIRIO.GrafPro.SymTab;
-using IXRIRIO.GrafPro.Utilities;
-using EventLogEntryType = IXRIRIO.E33_Utils.EventLog.EventLogEntryType;
-using FormStart = IXRIRIO.GrafPro.HwForms.FormStart;
 using FormModulAdr = IXRIRIO.GrafPro.HwForms.FormModulAdr;
 
 namespace GrafPro2
 {
     using System.Windows.Forms.Integration;
-    using GrafPro2.Utilities;
 
     public partial class AppMainForm : Form, IEventLogNotiy, IMessengerNotify, IProjektDaten, ISaPluginHost, IAppForm, IAppForm_Base,
                                     IAppFormFunc, ISplashWindow, SaErrorMessageBox.IFrmGpErrorText
@@ -474,15 +466,15 @@ namespace GrafPro2
             SuspendLayout();
             // Only the two known groups are swapped; any other state is left as it is but the view
             // is still updated.
-            if (GProProp.CurrentConfigState == "HW-Group")
-                GProProp.CurrentConfigState = "PM-Group";
-            else if (GProProp.CurrentConfigState == "PM-Group")
-                GProProp.CurrentConfigState = "HW-Group";
+            if (IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState == "HW-Group")
+                IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState = "PM-Group";
+            else if (IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState == "PM-Group")
+                IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState = "HW-Group";
             UpdateConfigState();
             ResumeLayout(true);
         }
-        private void SwitchToPm(object objDaten) { GProProp.CurrentConfigState = "PM-Group"; UpdateConfigState(); }
-        private void SwitchToHw(object objDaten) { GProProp.CurrentConfigState = "HW-Group"; UpdateConfigState(); }
+        private void SwitchToPm(object objDaten) { IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState = "PM-Group"; UpdateConfigState(); }
+        private void SwitchToHw(object objDaten) { IXRIRIO.GrafPro.Registry.Daten.GProProp.CurrentConfigState = "HW-Group"; UpdateConfigState(); }
 
         //--------------------------------------------------------------------------------------------
         private void menuShowSharedView_Click(object sender, EventArgs e)
@@ -490,16 +482,16 @@ namespace GrafPro2
             bool bValue;
             // Flips the shared-view setting and mirrors it in the menu check mark before the views
             // are updated.
-            if (!Daten.ShowSharedView)
+            if (!Registry.Daten.ShowSharedView)
             {
                 var me = (ToolStripMenuItem)sender;
-                Daten.ShowSharedView = bValue = true;
+                Registry.Daten.ShowSharedView = bValue = true;
                 me.Checked = bValue;
             }
             else
             {
                 var me = (ToolStripMenuItem)sender;
-                Daten.ShowSharedView = bValue = false;
+                Registry.Daten.ShowSharedView = bValue = false;
                 me.Checked = bValue;
             }
             UpdateShowSharedView();

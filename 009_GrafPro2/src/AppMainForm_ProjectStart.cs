@@ -26,7 +26,7 @@ using GrafProProp = IXRIRIO.GrafPro.Properties;
 using GrafProReg = IXRIRIO.GrafPro.Registry;
 using GrafProBib = IXRIRIO.GrafPro.Bibliothek;
 using GrafProDb = IXRIRIO.GrafPro.DataBase;
-using GrafProDtUt = IXRIRIO.E33_Utils.GrafPro.DriveUtil;
+using GrafProDtUt = IXRIRIO.E33_Utils.DriveUtil;
 using GrafProEvtArg = IXRIRIO.E33_Utils.GrafPro.SaPlugInEventArgs;
 using GrafProEventHint = IXRIRIO.E33_Utils.GrafPro.EventHint;
 using GrafProGlob = IXRIRIO.E33_Utils.GrafPro.Globals;
@@ -148,7 +148,7 @@ namespace GrafPro2
 
                 // mal die PluginAnlageVisualization laden
                 string strErrMessage = "";
-                PluginAnlageVisualization.IPluginAnlageVisualization pluginVisualization = PluginAnlageVisualization.Func.LoadAnlageVisualization(ref strErrMessage, GrafProDtUt.PluginPfad());
+                PluginAnlageVisualization.IPluginAnlageVisualization pluginVisualization = PluginAnlageVisualization.Func.LoadAnlageVisualization(out strErrMessage, GrafProDtUt.PluginPfad());
                 // A missing visualisation plugin is not fatal. The registry flag records that it
                 // is unavailable, the user sees the loader's error text, and start-up continues.
                 if (pluginVisualization == null)

@@ -5,7 +5,9 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// <summary>
     /// The texts of the current language; <c>Manager["key"]</c> is the text of a key.
     /// </summary>
-    public static LangUtilsTexte Manager { get { return new LangUtilsTexte(Current); } }
+    public static CLanguageResourceManagerEx Manager { get { return m_Manager; } }
+
+    private static CLanguageResourceManagerEx m_Manager = new CLanguageResourceManagerEx();
 
     /// <summary>
     /// The current language code (e.g. "deu").
@@ -33,7 +35,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
       m_lang = lang;
     }
 
-    public string this[string strKey] { get { return m_lang.Translate(strKey); } }
+    /// <summary>The text of the key; a manager made without a language follows the current language.</summary>
+    public string this[string strKey] { get { return (m_lang ?? LangUtils.Current).Translate(strKey); } }
   }
 
   public static class LangUtilsExtensions
@@ -53,14 +56,5 @@ namespace IXRIRIO.E33_Utils.GrafPro
     {
       return LangUtils.TranslateCond(strText);
     }
-  }
-}
-
-namespace IXRIRIO.E33_Utils.GrafPro
-{
-  public static partial class LangUtils
-  {
-    /// <summary>The current language (its code, e.g. "deu").</summary>
-    public static string Language { get { return Current != null ? Current.Language : IXRIRIO.E33_Utils.GrafPro.Text.GrafProDpTextProperties.FallbackLanguage; } }
   }
 }

@@ -14,11 +14,9 @@ using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.MSGrid;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.DbUtils;
-using IXRIRIO.GrafPro.HwForms;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.Socket;
 using IXRIRIO.GrafPro.SymTab;
-using IXRIRIO.GrafPro.SymTab.Build;
 using IXRIRIO.GrafPro.WmBibliothek;
 
 namespace GrafPro2.Dlg
@@ -305,7 +303,7 @@ namespace GrafPro2.Dlg
                             string strUnixTimeStampModul = "";
 
                             // Pfad
-                            string strPathParaExport = IXRIRIO.E33_Utils.GrafPro.DriveUtil.ExportParaPfad(dtNow);
+                            string strPathParaExport = IXRIRIO.E33_Utils.DriveUtil.ExportParaPfad(dtNow);
 
                             thrd.Start(new ThrdData(strUnixTimeStampModul, uiLogAddrUnique, m_LastIpAdress, strPathParaExport, new OnCallNotify(this.ThrdStartParaExportNotify)));
                             // Abfrage, ob Thread gestartet wurde
@@ -594,15 +592,15 @@ namespace GrafPro2.Dlg
 
                         // The station's own time, read from item "t" of its SYSTEM property, is
                         // passed to the worker. It stays empty when no module status is available.
-                        if (m_AnlagenStatus.GetModulStatus(ref station, ref bAsNotActive, ref asState, ref modState, 
-                            ref propModul, ref propSystem, cpuInfo.Station))
+                        if (m_AnlagenStatus.GetModulStatus(out station, out bAsNotActive, out asState, out modState, 
+                            out propModul, out propSystem, cpuInfo.Station))
                         {
                             SaProperty sp1 = station.PropList.Find("SYSTEM");
                             if(sp1 != null)
                                 strUnixTimeStampModul = sp1.GetItemString("t");
                         }
 
-                        string strPathParaExport = IXRIRIO.E33_Utils.GrafPro.DriveUtil.ExportParaPfad(dtNow);
+                        string strPathParaExport = IXRIRIO.E33_Utils.DriveUtil.ExportParaPfad(dtNow);
 
                         thrdPE.Start(new ThrdData(strUnixTimeStampModul, cpuInfo.Station, cpuInfo.IpAdr, strPathParaExport, new OnCallNotify(this.ThrdStartParaExportNotify)));
 
@@ -856,7 +854,7 @@ namespace GrafPro2.Dlg
                 {
                     if (ms != null && ms.GetBuffer() != null)
                     {
-                        if (!IXRIRIO.GrafPro.SymTab.CreateSymTab.ConvertDynamicSymTabToGP(ref strDynSymTabObsolet, ref resSymTab, ms.ToArray()))
+                        if (!IXRIRIO.GrafPro.SymTab.CreateSymTab.ConvertDynamicSymTabToGP(out strDynSymTabObsolet, out resSymTab, ms.ToArray()))
                         {
                             // On a failed conversion the error text comes back through the ref
                             // string.
@@ -1197,7 +1195,7 @@ namespace GrafPro2.Dlg
             if (!IsPathInsideFolder(strPathBase, strPathParaExport))
                 throw new ArgumentException("WriteParaRequestList - invalid project name: " + strProjektName);
 
-            IXRIRIO.E33_Utils.GrafPro.DriveUtil.CreateDirectoryGP(strPathParaExport);
+            IXRIRIO.E33_Utils.DriveUtil.CreateDirectoryGP(strPathParaExport);
 
             // Dump der Parameter
             StreamWriter swError = new StreamWriter(System.IO.Path.Combine(strPathParaExport, strSource + "_BKUP_PARA.txt"), false, System.Text.Encoding.UTF8);
@@ -1584,7 +1582,7 @@ namespace GrafPro2.Dlg
 					// 8 = online aber falsche IP-Adr            => Gelbmarkierung der IP-Adr
 					// 11 = online, DB-Name weicht ab
 
-					if (m_AnlagenStatus.GetModulStatus(ref station, ref bAnlageDisabled, ref asState, ref modState, ref propModul, ref propSystem, uiStation))
+					if (m_AnlagenStatus.GetModulStatus(out station, out bAnlageDisabled, out asState, out modState, out propModul, out propSystem, uiStation))
 					{
 						if (bAnlageDisabled == true)
 						{
@@ -1599,7 +1597,7 @@ namespace GrafPro2.Dlg
 									MsGridUtils.SetValue(row.cells[2], LangUtils.Translate("status.AS_ONLINE"));
 									// A failed start-configuration check replaces the online text,
 									// but the row is still enabled.
-									bool bCfg = station.CheckSysStartCfg(ref iCfgVal1, ref iCfgVal2);
+									bool bCfg = station.CheckSysStartCfg(out iCfgVal1, out iCfgVal2);
 									if(bCfg == false)
 									{
 										MsGridUtils.SetValue(row.cells[2], LangUtils.Translate("status.AS_CFG_ERROR"));
