@@ -45,6 +45,10 @@ namespace IXRIRIO.GrafPro.HwUtils
       return CreateModDpkt(uiIdCpu, uiIdDpkt, strProp, typ, bIsSignal, 1);
     }
 
+    /// <summary>
+    /// Enters the object at the register its properties ask for; bIsSignal: a signal or a
+    /// schedule (false: a parameter).
+    /// </summary>
     public bool CreateModDpkt(uint uiIdCpu, uint uiIdDpkt, string strProp, BACnet_Object_Type typ, bool bIsSignal, int iLaenge)
     {
       CModbusSlaveInfo info = GetModbusCpu(uiIdCpu);
@@ -57,13 +61,15 @@ namespace IXRIRIO.GrafPro.HwUtils
     }
 
     /// <summary>
-    /// Enters, moves or (without the slave flag) removes the entry of the object; a schedule
-    /// (bIsZp) is not a signal.
+    /// Enters, moves or (without the slave flag) removes the entry of the object (a signal of the
+    /// plant, a parameter or, bIsZp, a schedule).
     /// </summary>
     public void UpdateModDpkt(uint uiIdCpu, uint uiIdDpkt, string strProp, BACnet_Object_Type typ, bool bIsZp, int iLaenge)
     {
       Init(uiIdCpu);
-      GetModbusCpu(uiIdCpu).UpdateModDpkt(uiIdDpkt, strProp, typ, !bIsZp, iLaenge);
+      DataBase.Anlage anlage = Daten.CurrentProjekt;
+      bool bSignal = bIsZp || (anlage != null && anlage.FbCfg.SIG.GetDP((int)uiIdDpkt) != null);
+      GetModbusCpu(uiIdCpu).UpdateModDpkt(uiIdDpkt, strProp, typ, bSignal, iLaenge);
     }
 
     /// <summary>Removes the entries whose IDs are not keys of the table.</summary>
