@@ -44,6 +44,12 @@ namespace SaPluginInterface
   public interface IFfrmTypBacnet
   {
     Form FrmModalDialogBacnetTyp(object oBACnetGrafPro);
+
+    /// <summary>The editing page of the object (a data point, parameter or admin object); null when none fits.</summary>
+    Form FrmTyp(object obj, IDlgEditDP IFDlg, IGoObjectInfo IFinfo);
+
+    /// <summary>The page of the object's external references; null when it has none.</summary>
+    Form FrmExternTyp(object obj, IDlgEditDP IFDlg, IGoObjectInfo IFinfo);
   }
 
   /// <summary>
