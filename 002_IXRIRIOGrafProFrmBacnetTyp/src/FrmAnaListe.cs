@@ -35,6 +35,17 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
         /// </summary>
         private Hashtable m_tabDetectDiff = null;
         private IXRIRIO.E33_Utils.GrafPro.IHwInfo m_IFHwInfo = null;
+
+        public FrmAnaListe(IXRIRIO.GrafPro.BACnet.IBACnet_Object oWorkingCopy, SaPluginInterface.IDlgEditDP IFDlg, SaPluginInterface.IGoObjectInfo IFinfo)
+        {
+            m_oWorkingCopy = oWorkingCopy;
+            m_IFDlg = IFDlg;
+            m_IFinfo = IFinfo;
+            m_oBAC = new Ixririo_BACnetXmlAtt(oWorkingCopy.Properties);
+            m_tabDetectDiff = new System.Collections.Hashtable();
+            m_IFHwInfo = new IXRIRIO.GrafPro.HwUtils.HwInfo();
+            InitializeComponent();
+        }
         private System.ComponentModel.IContainer components;
         private CMSGrid cmsGrid;
         private System.Windows.Forms.ContextMenuStrip contextMenuStrip;
@@ -337,7 +348,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                     if (oItem.Eigenschaften.Trim().Length > 0)
                     {
                         oBACitem = new Ixririo_BACnetXmlAtt(oItem.Eigenschaften);
-                        if (oBACitem.GetBACnetTyp() == BACnet_Object_Type.Analog_Value)
+                        if (oBACitem.GetBACnetTyp() == BACnet_Object_Type.ANALOG_VALUE)
                         {
                             // The parent's limits and unit apply unless the item carries its own.
                             double dMinPresValue = GpConvert.ToDouble(m_oBAC.GetBACnetProp("Min_Pres_Value"));
@@ -356,7 +367,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                             oCell = GridTextCell.CreateAnaTextBox(cmsGrid, null, "$&§1_" + i.ToString("D3"), pchCaption, oItem.Wert, pchAnaFormatTemp, false);
                         }
                         else
-                            if (oBACitem.GetBACnetTyp() == BACnet_Object_Type.Binary_Value)
+                            if (oBACitem.GetBACnetTyp() == BACnet_Object_Type.BINARY_VALUE)
                             {
                                 List<string> lstText = new List<string>();
                                 // Entries 0 and 1 are the texts for values 0 and 1, so the combo
@@ -370,7 +381,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                                 oCell = MsGridUtils.AddCell(cmsGrid, FrmEditDlg.CreateCBProp(true, "$&§1_" + i.ToString("D3"), pchCaption, pchValue, lstText));
                             }
                             else
-                                if (oBACitem.GetBACnetTyp() == BACnet_Object_Type.MultiState_Value)
+                                if (oBACitem.GetBACnetTyp() == BACnet_Object_Type.MULTISTATE_VALUE)
                                 {
                                     // The position in this list equals the stored state value,
                                     // because endCellEdit stores selectedIndex.
@@ -499,7 +510,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
 
                 int iMinReg = 0;
                 int iMaxReg = 0;
-                m_IFHwInfo.GetMinMaxReg(uiIdDP, m_oWorkingCopy.Properties, ref iMinReg, ref iMaxReg);
+                m_IFHwInfo.GetMinMaxReg(uiIdDP, m_oWorkingCopy.Properties, out iMinReg, out iMaxReg);
                 // ModbusReg is read again because the register may have been reassigned above. The
                 // spin cell allows values from 1 up to the maximum returned by GetMinMaxReg.
                 iReg = GpConvert.ToInt(m_oBAC.GetBACnetProp("ModbusReg"));
@@ -730,7 +741,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                                     if (oItem.Eigenschaften.Trim().Length > 0)
                                     {
                                         Ixririo_BACnetXmlAtt oBAC = new Ixririo_BACnetXmlAtt(oItem.Eigenschaften);
-                                        if (oBAC.GetBACnetTyp() == BACnet_Object_Type.Analog_Value)
+                                        if (oBAC.GetBACnetTyp() == BACnet_Object_Type.ANALOG_VALUE)
                                         {
                                             if (oBAC.Have_Min_Pres_Value)
                                                 fMinValue = GpConvert.ToDouble(oBAC.GetBACnetProp("Min_Pres_Value"));
@@ -800,7 +811,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                                 if (oItem.Eigenschaften.Trim().Length > 0)
                                 {
                                     Ixririo_BACnetXmlAtt oBAC = new Ixririo_BACnetXmlAtt(oItem.Eigenschaften);
-                                    if (oBAC.GetBACnetTyp() == BACnet_Object_Type.Binary_Value || oBAC.GetBACnetTyp() == BACnet_Object_Type.MultiState_Value)
+                                    if (oBAC.GetBACnetTyp() == BACnet_Object_Type.BINARY_VALUE || oBAC.GetBACnetTyp() == BACnet_Object_Type.MULTISTATE_VALUE)
                                     {
                                         int iNewIndex = ((CGridComboBoxCell)oCell).selectedIndex;
                                         // Binary and multistate values are stored as the combo

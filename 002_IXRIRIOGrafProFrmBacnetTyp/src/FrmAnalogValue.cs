@@ -13,14 +13,12 @@ using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
 using IXRIRIO.GrafPro.Socket;
 using IXRIRIO.GrafPro.Format;
-using IXRIRIO.GrafPro.HardwareForms;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.SymTab;
 using IXRIRIO.GrafPro.BACnet;
 using IXRIRIO.GrafPro.Datenpunkte;
 
 using SaPluginInterface;
-using IXRIRIO.GrafPro.XML;
 
 namespace IXRIRIO.GrafPro.FrmBacnetTyp
 {
@@ -41,6 +39,17 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
         /// </summary>
         private Hashtable m_tabDetectDiff;
         private IHwInfo m_IFHwInfo;
+
+        public FrmAnalogValue(IXRIRIO.GrafPro.BACnet.IBACnet_Object oWorkingCopy, SaPluginInterface.IDlgEditDP IFDlg, SaPluginInterface.IGoObjectInfo IFinfo)
+        {
+            m_oWorkingCopy = oWorkingCopy;
+            m_IFDlg = IFDlg;
+            m_IFinfo = IFinfo;
+            m_oBAC = new Ixririo_BACnetXmlAtt(oWorkingCopy.Properties);
+            m_tabDetectDiff = new System.Collections.Hashtable();
+            m_IFHwInfo = new IXRIRIO.GrafPro.HwUtils.HwInfo();
+            InitializeComponent();
+        }
 
         /// <summary>
         /// Removes the edit icons that online present-value edits put on rows.
@@ -454,7 +463,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                 // Zell-Darstellung für ModbusReg erstellen
                 int nUserMinValue = 0;
                 int nUserMaxValue = 0;
-                m_IFHwInfo.GetMinMaxReg(uiObjId, m_oWorkingCopy.Properties, ref nUserMinValue, ref nUserMaxValue);
+                m_IFHwInfo.GetMinMaxReg(uiObjId, m_oWorkingCopy.Properties, out nUserMinValue, out nUserMaxValue);
 
                 // Re-read from m_oBAC so the spin box shows the register that may just have been
                 // allocated. Its range is 1 to the maximum reported by GetMinMaxReg.

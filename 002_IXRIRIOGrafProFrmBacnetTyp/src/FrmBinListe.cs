@@ -36,6 +36,17 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
 		// Der Key ist die UI-Nummer (11,12,13...)
 		private Hashtable m_tabDetectDiff = null;
 
+		public FrmBinListe(IXRIRIO.GrafPro.BACnet.IBACnet_Object oWorkingCopy, SaPluginInterface.IDlgEditDP IFDlg, SaPluginInterface.IGoObjectInfo IFinfo)
+		{
+			m_oWorkingCopy = oWorkingCopy;
+			m_IFDlg = IFDlg;
+			m_IFinfo = IFinfo;
+			m_oBAC = new Ixririo_BACnetXmlAtt(oWorkingCopy.Properties);
+			m_tabDetectDiff = new System.Collections.Hashtable();
+			m_IFHwInfo = new IXRIRIO.GrafPro.HwUtils.HwInfo();
+			InitializeComponent();
+		}
+
 		/// <summary>
 		/// Erstellung der Zustände für ein Handle
 		/// Die Zustände werden im Format des internen XML-Handles erzeugt (state_0,...)
@@ -247,7 +258,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                     if (TabP.Eigenschaften.Trim().Length > 0)
                     {
 						moObj = new Ixririo_BACnetXmlAtt(TabP.Eigenschaften);
-                        if (moObj.GetBACnetTyp() == BACnet_Object_Type.OBJECT_BINARY_VALUE)
+                        if (moObj.GetBACnetTyp() == BACnet_Object_Type.BINARY_VALUE)
                         {
                             var AlleWerte_E = new List<string>();
                             AlleWerte_E.Add(moObj.FormatValue("0"));
@@ -350,7 +361,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
 				}
 
 				int lSetpoint = 0, rSetpoint = 0;
-				m_IFHwInfo.GetMinMaxReg(idObj, m_oWorkingCopy.Properties, ref lSetpoint, ref rSetpoint);
+				m_IFHwInfo.GetMinMaxReg(idObj, m_oWorkingCopy.Properties, out lSetpoint, out rSetpoint);
 
 				// The register is read again because it may have been reassigned above. The
 				// allowed range is 1 to the upper register from GetMinMaxReg.
@@ -550,7 +561,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
 
 						if (alt != neu)
 						{
-							((CSaGPItemListenParameter)m_oWorkingCopy).ChangeNumItem(neu,((int)BACnetBinaryPV.BINARY_INACTIVE).ToString("D"), m_oBAC,DateTime.Now);
+							((CSaGPItemListenParameter)m_oWorkingCopy).ChangeNumItem(neu,((int)BACnetBinaryPV.INACTIVE).ToString("D"), m_oBAC,DateTime.Now);
 							CreateMyGrid();
 
 							m_oBAC.SetBACnetProp(ListenTabelle.NumItem.ToString(), "item");

@@ -37,6 +37,17 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
         /// </summary>
         private Hashtable m_tabDetectDiff = null;
         private IHwInfo m_IFHwInfo = null;
+
+        public FrmBinaryValue(IXRIRIO.GrafPro.BACnet.IBACnet_Object oWorkingCopy, SaPluginInterface.IDlgEditDP IFDlg, SaPluginInterface.IGoObjectInfo IFinfo)
+        {
+            m_oWorkingCopy = oWorkingCopy;
+            m_IFDlg = IFDlg;
+            m_IFinfo = IFinfo;
+            m_oBAC = new Ixririo_BACnetXmlAtt(oWorkingCopy.Properties);
+            m_tabDetectDiff = new System.Collections.Hashtable();
+            m_IFHwInfo = new IXRIRIO.GrafPro.HwUtils.HwInfo();
+            InitializeComponent();
+        }
         private IXRIRIO.MSGrid.CMSGrid cmsGrid;
         private System.Windows.Forms.ContextMenuStrip contextMenuStrip;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem;
@@ -343,7 +354,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                 int iMax = 0;
                 // The spinner range is 1 to iMax, with iMax taken from the hardware info for the
                 // current properties.
-                m_IFHwInfo.GetMinMaxReg(iIdObj, m_oWorkingCopy.Properties, ref iMin, ref iMax);
+                m_IFHwInfo.GetMinMaxReg(iIdObj, m_oWorkingCopy.Properties, out iMin, out iMax);
 
                 // Read back from m_oBAC so the row shows a register that may have just been
                 // assigned.

@@ -3,18 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Reflection;
 
-using Utils = IXRIRIO.E33_Utils;
-using Sys = IXRIRIO.E33_Utils.System;
 using Exc = IXRIRIO.E33_Utils.Exception;
-using _System = IXRIRIO.E33_Utils.System._System;
-using _Forms = IXRIRIO.E33_Utils.System._Forms;
-using _XmlDocument = IXRIRIO.E33_Utils.System._XmlDocument;
-using _XmlNode = IXRIRIO.E33_Utils.System._XmlNode;
-using _XmlReader = IXRIRIO.E33_Utils.System._XmlReader;
-using _XmlTextReader = IXRIRIO.E33_Utils.System._XmlTextReader;
-using _XmlTextWriter = IXRIRIO.E33_Utils.System._XmlTextWriter;
-using _XmlWriter = IXRIRIO.E33_Utils.System._XmlWriter;
-using _String = IXRIRIO.E33_Utils._String;
 using SP = SaPluginInterface;
 using UI = IXRIRIO.E33_Utils.GrafPro;
 using SGP = IXRIRIO.GrafPro;
@@ -26,6 +15,7 @@ using BACnet_Lib = IXRIRIO.GrafPro.BACnet;
 
 namespace IXRIRIO.GrafPro.FrmBacnetTyp
 {
+    using Utils = IXRIRIO.E33_Utils;
     /// <summary>
     /// Plugin entry that maps a BACnet or admin object to its editing dialog; every lookup method
     /// returns null when no dialog fits, so callers must handle null.
@@ -177,13 +167,13 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                             return new FrmAnalogValue(parent, IFDlg, IFinfo);
                         case SBACnet.BACnet_Object_Type.BINARY_VALUE:
                             return new FrmBinaryValue(parent, IFDlg, IFinfo);
-                        case SBACnet.BACnet_Object_Type.MULTI_STATE_VALUE:
+                        case SBACnet.BACnet_Object_Type.MULTISTATE_VALUE:
                             return new FrmMultiValue(parent, IFDlg, IFinfo);
                         case SBACnet.BACnet_Object_Type.ANALOG_LIST:
                             return new FrmAnaListe(parent, IFDlg, IFinfo);
                         case SBACnet.BACnet_Object_Type.BINARY_LIST:
                             return new FrmBinListe(parent, IFDlg, IFinfo);
-                        case SBACnet.BACnet_Object_Type.MULTI_STATE_LIST:
+                        case SBACnet.BACnet_Object_Type.MULTISTATE_LIST:
                             return new FrmMultiListe(parent, IFDlg, IFinfo);
                         // Binary outputs reuse the binary value dialog instead of having one of
                         // their own.
@@ -231,10 +221,10 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                     {
                         case SBACnet.BACnet_Object_Type.ANALOG_VALUE:
                         case SBACnet.BACnet_Object_Type.BINARY_VALUE:
-                        case SBACnet.BACnet_Object_Type.MULTI_STATE_VALUE:
+                        case SBACnet.BACnet_Object_Type.MULTISTATE_VALUE:
                         case SBACnet.BACnet_Object_Type.ANALOG_LIST:
                         case SBACnet.BACnet_Object_Type.BINARY_LIST:
-                        case SBACnet.BACnet_Object_Type.MULTI_STATE_LIST:
+                        case SBACnet.BACnet_Object_Type.MULTISTATE_LIST:
                             return new FrmExternalRef(parent, IFDlg, IFinfo);
                     }
                 }

@@ -6,16 +6,14 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using E2 = IXRIRIO.E33_Utils;
-using MS = IXRIRIO.MSGrid;
 using SA = IXRIRIO.GrafPro.BACnet;
-using PluginInterface;
 using IXRIRIO.MSGrid;
-using BACnetSil.Ixririo;
 using IXRIRIO.GrafPro.BACnet;
 
 
 namespace IXRIRIO.GrafPro.FrmBacnetTyp
 {
+    using MS = IXRIRIO.MSGrid;
     public partial class FrmExternalRef : Form, SaPluginInterface.ISheetEditDP
     {
         private IBACnet_Object m_oWorkingCopy = null;
@@ -24,6 +22,16 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
         private bool m_bReturnPressed = false;
         private Hashtable m_tabDetectDiff = null;
         private E2.GrafPro.IHwInfo m_IFHwInfo = null;
+
+        public FrmExternalRef(IXRIRIO.GrafPro.BACnet.IBACnet_Object oWorkingCopy, SaPluginInterface.IDlgEditDP IFDlg, SaPluginInterface.IGoObjectInfo IFinfo)
+        {
+            m_oWorkingCopy = oWorkingCopy;
+            m_IFDlg = IFDlg;
+            m_IFinfo = IFinfo;
+            m_tabDetectDiff = new System.Collections.Hashtable();
+            m_IFHwInfo = new IXRIRIO.GrafPro.HwUtils.HwInfo();
+            InitializeComponent();
+        }
         /// <summary>
         /// Keep this list in ascending order: the first entry is taken as the minimum cycle and the
         /// last as the maximum.

@@ -37,6 +37,17 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
         /// </summary>
         private Hashtable m_tabDetectDiff;
 
+        public FrmMultiListe(IXRIRIO.GrafPro.BACnet.IBACnet_Object oWorkingCopy, SaPluginInterface.IDlgEditDP IFDlg, SaPluginInterface.IGoObjectInfo IFinfo)
+        {
+            m_oWorkingCopy = oWorkingCopy;
+            m_IFDlg = IFDlg;
+            m_IFinfo = IFinfo;
+            m_oBAC = new Ixririo_BACnetXmlAtt(oWorkingCopy.Properties);
+            m_tabDetectDiff = new System.Collections.Hashtable();
+            m_IFHwInfo = new IXRIRIO.GrafPro.HwUtils.HwInfo();
+            InitializeComponent();
+        }
+
         private System.ComponentModel.IContainer components;
         private CMSGrid cmsGrid;
 
@@ -339,7 +350,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                 // The range is read from the Properties written above, so this call must stay
                 // after any reassignment. The register is then read again because it may just have
                 // changed.
-                m_IFHwInfo.GetMinMaxReg(ulObjId, m_oWorkingCopy.Properties, ref iMinReg, ref iMaxReg);
+                m_IFHwInfo.GetMinMaxReg(ulObjId, m_oWorkingCopy.Properties, out iMinReg, out iMaxReg);
                 regUsed = m_oBAC.GetBACnetProp("ModbusReg").ToInt();
                 currentCell = GridTextCell.CreateNumericUpDownCell(cmsGrid, null,
                                         "GrafPro.ModbusReg",

@@ -36,6 +36,17 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp {
 		private bool m_bReturnPressed                       = false;
 		private Hashtable m_tabDetectDiff                   = null;
 
+		public FrmMultiValue(IXRIRIO.GrafPro.BACnet.IBACnet_Object oWorkingCopy, SaPluginInterface.IDlgEditDP IFDlg, SaPluginInterface.IGoObjectInfo IFinfo)
+		{
+			m_oWorkingCopy = oWorkingCopy;
+			m_IFDlg = IFDlg;
+			m_IFinfo = IFinfo;
+			m_oBAC = new Ixririo_BACnetXmlAtt(oWorkingCopy.Properties);
+			m_tabDetectDiff = new System.Collections.Hashtable();
+			m_IFHwInfo = new IXRIRIO.GrafPro.HwUtils.HwInfo();
+			InitializeComponent();
+		}
+
 		protected void RemoveRowIcon()
 		{
 			foreach (IXRIRIO.MSGrid.CGridRow gRow in this.cmsGrid.rows) {
@@ -293,7 +304,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp {
 
 				int iMinReg = 0;
 				int iMaxReg = 0;
-				this.m_IFHwInfo.GetMinMaxReg(iDP, this.m_oWorkingCopy.Properties, ref iMinReg, ref iMaxReg);
+				this.m_IFHwInfo.GetMinMaxReg(iDP, this.m_oWorkingCopy.Properties, out iMinReg, out iMaxReg);
 
 				// Read again because the block above may have replaced the register.
 				iReg = GpConvert.ToInt(this.m_oBAC.GetBACnetProp("ModbusReg"));
@@ -391,7 +402,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp {
 							dRegCL = System.Convert.ToDecimal(i1MdbReg);
 						}
 						int iMin = 0, iMax = 0;
-						iFHwInfo.GetMinMaxReg(uIDDpkt, strProps, ref iMin, ref iMax);
+						iFHwInfo.GetMinMaxReg(uIDDpkt, strProps, out iMin, out iMax);
 						// The range is updated before Value is assigned, so the restored register
 						// is set against the bounds of the new register type.
 						cell.minimumValue = iMin;
@@ -423,7 +434,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp {
 							dRegLetztHR = System.Convert.ToDecimal(iMdbReg);
 						}
 						int iMin = 0, iMax = 0;
-						iFHwInfo.GetMinMaxReg(uIDDpkt, strProps, ref iMin, ref iMax);
+						iFHwInfo.GetMinMaxReg(uIDDpkt, strProps, out iMin, out iMax);
 						cell.maximumValue = iMax;
 						cell.minimumValue = iMin;
 

@@ -1,18 +1,13 @@
 using System;
 using System.Windows.Forms;
 using IXRIRIO.MSGrid;
-using IXRIRIO.Utils;
 using IXRIRIO.GrafPro.DataBase;
-using IXRIRIO.GrafPro.FormTools;
-using IXRIRIO.GrafPro.FrmBasisTyp;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.GrafPro.BACnet;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.Utils;
-using IXRIRIO.GrafPro.Gui_Controls;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.Exception;
-using IXRIRIO.GrafPro.CodeGeneratorStri._5;
 using System.ComponentModel;
 using IXRIRIO.GrafPro.HwForms;
 
@@ -132,6 +127,13 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
       if (cell != null)
       {
       }
+    }
+
+    private void cmsGrid_editControlCreated(object sender, CMSGrid.CControlCreatedEventArgs args)
+    {
+      CGridCell cell = sender as CGridCell;
+      if (cell != null && cell.tag is IXRIRIO.GrafPro.Format.SaTextBoxFormat)
+        ((IXRIRIO.GrafPro.Format.SaTextBoxFormat)cell.tag).InitTextBox(args.control);
     }
 
     private void cmsGrid_endCellEdit(object sender, CancelEventArgs e)

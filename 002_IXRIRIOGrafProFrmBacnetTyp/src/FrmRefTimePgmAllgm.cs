@@ -100,6 +100,13 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
       }
     }
 
+    private void cmsGrid_editControlCreated(object sender, CMSGrid.CControlCreatedEventArgs args)
+    {
+      CGridCell cell = sender as CGridCell;
+      if (cell != null && cell.tag is IXRIRIO.GrafPro.Format.SaTextBoxFormat)
+        ((IXRIRIO.GrafPro.Format.SaTextBoxFormat)cell.tag).InitTextBox(args.control);
+    }
+
     private void cmsGrid_endCellEdit(object sender, System.ComponentModel.CancelEventArgs e)
     {
       // An edit that is already cancelled is neither stored nor allowed to enable the apply
@@ -107,7 +114,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
       if (e.Cancel)
         return;
 
-      IXRIRIO.GrafPro.DataBase.Anlage anlage = IXRIRIO.GrafPro.DataBase.Daten.GetProjekt(this.m_IFinfo.View.IFDoc.NameAnlage);
+      IXRIRIO.GrafPro.DataBase.Anlage anlage = IXRIRIO.GrafPro.Daten.GetProjekt(this.m_IFinfo.View.IFDoc.NameAnlage);
       CGridCell actCell = sender as CGridCell;
       if (actCell != null)
       {

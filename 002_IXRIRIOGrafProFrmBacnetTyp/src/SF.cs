@@ -2,15 +2,6 @@ using System;
 
 using Utils = IXRIRIO.E33_Utils;
 using Exc = IXRIRIO.E33_Utils.Exception;
-using _System = IXRIRIO.E33_Utils.System._System;
-using _Forms = IXRIRIO.E33_Utils.System._Forms;
-using _XmlDocument = IXRIRIO.E33_Utils.System._XmlDocument;
-using _XmlNode = IXRIRIO.E33_Utils.System._XmlNode;
-using _XmlReader = IXRIRIO.E33_Utils.System._XmlReader;
-using _XmlTextReader = IXRIRIO.E33_Utils.System._XmlTextReader;
-using _XmlTextWriter = IXRIRIO.E33_Utils.System._XmlTextWriter;
-using _XmlWriter = IXRIRIO.E33_Utils.System._XmlWriter;
-using _String = IXRIRIO.E33_Utils._String;
 using IXRIRIO.MSGrid;
 using IXRIRIO.GrafPro.HwForms;
 

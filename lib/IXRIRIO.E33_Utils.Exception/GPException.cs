@@ -85,5 +85,22 @@ namespace IXRIRIO.E33_Utils.Exception
     {
       CHECK(bFailed, unchecked((uint)iErrorNr), args);
     }
+
+    /// <summary>
+    /// Disposes the object (a dialog shown modally is not disposed when it closes); a failure is
+    /// thrown as a GPException that names the method that owned the object.
+    /// </summary>
+    public static void CHECK_DISPOSE(System.IDisposable obj, System.Reflection.MethodBase mb)
+    {
+      if (obj == null) return;
+      try
+      {
+        obj.Dispose();
+      }
+      catch (System.Exception e)
+      {
+        throw GPException.CastException(e, "Dispose in " + (mb != null ? mb.DeclaringType.Name + "." + mb.Name : "?"));
+      }
+    }
   }
 }

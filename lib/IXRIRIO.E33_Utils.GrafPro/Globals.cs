@@ -26,7 +26,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
     public static List<string> Ersatztexte_x;
 
     /// <summary>
-    /// The replacement texts by number (0, 1, 2 = x); null for any other number.
+    /// The replacement texts by number (0, 1, 2 = x; the states of a multi-state value from 2 on
+    /// take x too); null for a negative number.
     /// </summary>
     public static object Ersatztexte(int iIndex)
     {
@@ -36,6 +37,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
         case 1: return Ersatztexte_1;
         case 2: return Ersatztexte_x;
       }
+      if (iIndex > 2) return Ersatztexte_x;
       return null;
     }
   }

@@ -19,5 +19,25 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// tabIdDpToMdbusAdmin gives the admin objects of the data points.
     /// </summary>
     bool LinkDpWithModbusGeraet(uint uiIdCPU, uint uiLogAdr, string strGeraeteTyp, Dictionary<uint, KeyValuePair<uint, uint>> tabNewDpToModbus, Dictionary<uint, uint> tabIdDpToMdbusAdmin);
+
+    /// <summary>
+    /// Whether the data point (properties in Ixririo form) may take the Modbus slave register of the
+    /// controller (with the extended range, for iLaenge registers).
+    /// </summary>
+    bool IsValid(uint uiIdCpu, uint uiIdDpkt, int iReg, string strProp);
+    bool IsValid(uint uiIdCpu, uint uiIdDpkt, int iReg, string strProp, bool bErw);
+    bool IsValid(uint uiIdCpu, uint uiIdDpkt, int iReg, string strProp, bool bErw, int iLaenge);
+
+    /// <summary>The next free holding register / coil of the controller for the data point.</summary>
+    int GetNextFreeHolding(uint uiIdCpu, uint uiIdDpkt, bool bErw);
+    int GetNextFreeHolding(uint uiIdCpu, uint uiIdDpkt, bool bErw, int iLaenge);
+    int GetNextFreeCoil(uint uiIdCpu, uint uiIdDpkt, bool bErw);
+    int GetNextFreeCoil(uint uiIdCpu, uint uiIdDpkt, bool bErw, int iLaenge);
+
+    /// <summary>The registers the data point may take (by its properties).</summary>
+    void GetMinMaxReg(uint uiIdDpkt, string strProp, out int iRegMin, out int iRegMax);
+
+    /// <summary>Takes the data point out of the controller's register list of that kind.</summary>
+    bool DeleteModDpkt(uint uiIdCpu, string strRegListe, uint uiIdDpkt, string strProp, int iReg);
   }
 }

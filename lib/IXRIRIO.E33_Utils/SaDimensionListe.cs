@@ -118,6 +118,20 @@ namespace IXRIRIO.E33_Utils
     }
 
     /// <summary>
+    /// The units as texts for a choice: shown texts (bDisplayText) or keys; each text once.
+    /// </summary>
+    public List<string> GetStringList(bool bDisplayText)
+    {
+      List<string> list = new List<string>();
+      foreach (SaDimension dim in this)
+      {
+        string str = bDisplayText ? dim.DisplayText : dim.Text;
+        if (!list.Contains(str)) list.Add(str);
+      }
+      return list;
+    }
+
+    /// <summary>
     /// Adds a unit the library lacks, with the next free BACnet number from FIRST_USER_BACNET_ID.
     /// </summary>
     public SaDimension AddDim(string strDim)

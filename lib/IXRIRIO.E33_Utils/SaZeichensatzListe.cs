@@ -17,6 +17,12 @@ namespace IXRIRIO.E33_Utils
 
     /// <summary>The characters of the set.</summary>
     public string Text { get { return Wert; } }
+
+    /// <summary>The characters of the set, for an input that takes only these.</summary>
+    public char[] ToCharArr()
+    {
+      return (Wert ?? "").ToCharArray();
+    }
   }
 
   /// <summary>

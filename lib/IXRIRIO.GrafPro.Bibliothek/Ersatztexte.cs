@@ -51,6 +51,26 @@ namespace IXRIRIO.GrafPro.Bibliothek
       if (!strText.StartsWith("$")) return strText;
       return instLang != null ? instLang.Translate(strText, iArg) : LangUtils.Translate(strText, iArg);
     }
+
+    /// <summary>The shown text of a replacement text in the current language.</summary>
+    public string TranslateItem(string strText)
+    {
+      return TranslateItem(strText, 2, null);
+    }
+
+    /// <summary>
+    /// The replacement text to store for a text the user chose or typed: the entry shown as that
+    /// text (e.g. "$txt_auf" for "Auf"), else the text itself, added to the list.
+    /// </summary>
+    public string AddTranslatedValue(string strShown)
+    {
+      strShown = strShown ?? "";
+      foreach (string str in this)
+        if (str == strShown || TranslateItem(str) == strShown)
+          return str;
+      AddValue(strShown);
+      return strShown;
+    }
   }
 
   /// <summary>

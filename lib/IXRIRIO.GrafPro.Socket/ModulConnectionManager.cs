@@ -206,6 +206,15 @@ namespace IXRIRIO.GrafPro.Socket
       return (AccessHandleCmdManager)AddHandle(new AccessHandleCmdManager(this));
     }
 
+    /// <summary>
+    /// A handle that reads data points from the stations (the owner, e.g. an editing dialog, needs
+    /// nothing of it); only a CpuConnectionManager knows the stations of the plans.
+    /// </summary>
+    public AccessHandleDpManager CreateAccessDpManager(object owner)
+    {
+      return (AccessHandleDpManager)AddHandle(new AccessHandleDpManager((CpuConnectionManager)this));
+    }
+
     public AccessHandleStatusManager CreateAccessStatusManager(IStatusManagerNotify notify)
     {
       return (AccessHandleStatusManager)AddHandle(new AccessHandleStatusManager(this, notify));

@@ -43,7 +43,7 @@ namespace SaPluginInterface
   /// </summary>
   public interface IFfrmTypBacnet
   {
-    Form FrmModalDialogBacnetTyp(object oBACnetGrafPro);
+    Form FrmModalDialogBacnetTyp(SaInterface.IBACnetGrafPro oBACnetGrafPro);
   }
 
   /// <summary>

@@ -5,6 +5,6 @@ namespace SaPluginInterface
   /// </summary>
   public interface IErsatztexteTranslator
   {
-    string GetTextFrom(string strStored, object oContext);
+    string GetTextFrom(string strStored, object oContext = null);
   }
 }

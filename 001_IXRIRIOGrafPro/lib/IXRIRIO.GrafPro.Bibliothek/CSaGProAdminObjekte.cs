@@ -155,6 +155,24 @@ namespace IXRIRIO.GrafPro.Bibliothek
       return GetAll().FindAll(a => InPlanTable(tabPlan, (uint)a.ID_Quelle) && (strTypStart == null || a.BauPlan.StartsWith(strTypStart)));
     }
 
+    /// <summary>
+    /// How admin objects use the data point: bit 1 when one gives its value from outside (a Modbus
+    /// register read, an external source), bit 2 when one gives it outside (a register written, an
+    /// external target); 0 when none is linked to it.
+    /// </summary>
+    public uint AssocBy(uint uiIdDP)
+    {
+      uint ui = 0;
+      if (uiIdDP == 0) return ui;
+      foreach (CSaGPItemAdminObjekt a in GetAll())
+      {
+        if (a.IdDP != uiIdDP) continue;
+        if (a.MyTyp == "RefModbusFromReg" || a.MyTyp.StartsWith("QuelleExternObj")) ui |= 1;
+        else if (a.MyTyp == "RefModbusToReg" || a.MyTyp.StartsWith("ZielExternObj")) ui |= 2;
+      }
+      return ui;
+    }
+
     public CSaGPItemAdminObjekt[] GetAllAdminObjekteInPlan(int iIdPlan)
     {
       return GetAll().FindAll(a => a.ID_Quelle == iIdPlan).ToArray();

@@ -108,9 +108,32 @@ namespace IXRIRIO.GrafPro.Datentypen
       return Set_ObjectText(kvp.Key, LangUtils.LanguageWithoutUpdate, kvp.Value);
     }
 
+    /// <summary>
+    /// The value: a double for an analog object, an int (the state) for a binary or multi-state
+    /// one, else the text.
+    /// </summary>
     public object Present_Value
     {
-      get { return Wert; }
+      get
+      {
+        switch (Object_Type)
+        {
+          case BACnet_Object_Type.ANALOG_VALUE:
+          case BACnet_Object_Type.ANALOG_INPUT:
+          case BACnet_Object_Type.ANALOG_OUTPUT:
+          case BACnet_Object_Type.IXRIRIO_ANALOG_T:
+            return GpConvert.ToDouble(Wert);
+          case BACnet_Object_Type.BINARY_VALUE:
+          case BACnet_Object_Type.BINARY_INPUT:
+          case BACnet_Object_Type.BINARY_OUTPUT:
+          case BACnet_Object_Type.IXRIRIO_BINARY_T:
+          case BACnet_Object_Type.MULTISTATE_VALUE:
+          case BACnet_Object_Type.MULTISTATE_INPUT:
+          case BACnet_Object_Type.MULTISTATE_OUTPUT:
+            return GpConvert.ToInt(Wert);
+        }
+        return Wert;
+      }
       set { Wert = value == null ? "" : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture); }
     }
 
@@ -145,12 +168,29 @@ namespace IXRIRIO.GrafPro.Datentypen
       set { m_oBACnetObj = value; }
     }
 
-    public IBACnet_Object CreateWorkingCopy()
+    public virtual IBACnet_Object CreateWorkingCopy()
     {
       CSaGPItemDP copy = (CSaGPItemDP)MemberwiseClone();
       copy.m_werte = Werte;
       copy.m_owner = null;
       return copy;
+    }
+
+    /// <summary>
+    /// Takes the values of the edited copy into the object (and so into its row of the plant); the
+    /// number of values that changed.
+    /// </summary>
+    public virtual int UpdateWithWorkingCopy(CSaGPItemDP copy)
+    {
+      if (copy == null) return 0;
+      int n = 0;
+      foreach (KeyValuePair<string, string> kvp in copy.Werte)
+      {
+        if (Get(kvp.Key) == kvp.Value) continue;
+        Set(kvp.Key, kvp.Value);
+        n++;
+      }
+      return n;
     }
 
     public virtual int CountVerbindungen()

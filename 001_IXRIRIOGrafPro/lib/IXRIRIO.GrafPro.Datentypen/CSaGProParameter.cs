@@ -158,6 +158,15 @@ namespace IXRIRIO.GrafPro.Datentypen
       return list;
     }
 
+    /// <summary>Deletes the entry's row.</summary>
+    internal void DeleteItem(TabParaFieldItem item)
+    {
+      TurboDataTableGP tab = Table;
+      int row = FindRow(tab, item.Werte);
+      if (row >= 0)
+        tab.deleteRow(row);
+    }
+
     public TabParaFieldItem FindItem(uint uiItemId)
     {
       TurboDataTableGP tab = Table;
@@ -208,16 +217,96 @@ namespace IXRIRIO.GrafPro.Datentypen
     {
     }
 
+    /// <summary>The entries of a working copy (copies, changed in the copy until it is taken over).</summary>
+    private TabParaField m_feldCopy;
+
     public TabParaField WerteFeld
     {
       get
       {
+        if (m_feldCopy != null) return m_feldCopy;
         TabParaField tab = new TabParaField();
         if (Para != null)
           foreach (TabParaFieldItem item in Para.Feld.GetOfListe(ID))
             tab[(uint)item.Nr] = item;
+        SetItemRange(tab);
         return tab;
       }
+    }
+
+    private void SetItemRange(TabParaField tab)
+    {
+      string str = GetProp(Eigenschaften, "min_item");
+      if (str.Length > 0) tab.MinItem = GpConvert.ToUInt(str);
+      str = GetProp(Eigenschaften, "max_item");
+      if (str.Length > 0) tab.MaxItem = GpConvert.ToUInt(str);
+    }
+
+    /// <summary>A copy for an editor: the list's values and its entries (changes stay in the copy).</summary>
+    public override IBACnet_Object CreateWorkingCopy()
+    {
+      TabParaField tab = new TabParaField();
+      TabParaField feld = WerteFeld;
+      foreach (DictionaryEntry de in feld)
+        tab[de.Key] = ((TabParaFieldItem)de.Value).CreateWorkingCopy();
+      tab.MinItem = feld.MinItem;
+      tab.MaxItem = feld.MaxItem;
+      tab.UpdateNumItem(feld.NumItem);
+      CSaGPItemListenParameter copy = (CSaGPItemListenParameter)base.CreateWorkingCopy();
+      copy.m_feldCopy = tab;
+      return copy;
+    }
+
+    /// <summary>
+    /// Sets the number of entries; new entries (numbers not held yet) get the value and the time
+    /// given. The caller writes the count into the list's properties (item).
+    /// </summary>
+    public void ChangeNumItem(uint uiNumItem, string strWert, Ixririo_BACnetXmlAtt oBAC, DateTime dtChanged)
+    {
+      TabParaField tab = WerteFeld;
+      string strTime = TimeUtils.GetUnixTimeStamp(dtChanged).ToString();
+      for (uint i = tab.NumItem + 1; i <= uiNumItem; i++)
+        if (!tab.ContainsKey(i))
+          tab.Add(i, new TabParaFieldItem(i, 0, "", strWert, strTime, "", ""));
+      tab.UpdateNumItem(uiNumItem);
+    }
+
+    /// <summary>
+    /// Takes the edited copy over: the list's values and its entries 1..NumItem (new entries get
+    /// their own ID, entries above NumItem are deleted); the number of values changed.
+    /// </summary>
+    public override int UpdateWithWorkingCopy(CSaGPItemDP copy)
+    {
+      int n = base.UpdateWithWorkingCopy(copy);
+      CSaGPItemListenParameter lp = copy as CSaGPItemListenParameter;
+      if (lp == null || lp.m_feldCopy == null || Para == null) return n;
+      TabParaField feld = WerteFeld;
+      TabParaField feldNeu = lp.m_feldCopy;
+      for (uint i = 1; i <= feldNeu.NumItem; i++)
+      {
+        TabParaFieldItem neu = feldNeu[i] as TabParaFieldItem;
+        TabParaFieldItem alt = feld[i] as TabParaFieldItem;
+        if (neu == null) continue;
+        if (alt != null)
+          n += alt.UpdateWith(neu);
+        else
+        {
+          Dictionary<string, string> w = neu.Werte;
+          w["id"] = GpConvert.ToHex(ID);
+          w["Nr"] = i.ToString();
+          if (neu.ItemId == 0)
+            w["idItem"] = GpConvert.ToHex(Para.doGetNextFreeID(IDKenner.ListenParameterItem));
+          Para.Feld.WriteRow(w);
+          n++;
+        }
+      }
+      foreach (DictionaryEntry de in feld)
+        if ((uint)de.Key > feldNeu.NumItem)
+        {
+          Para.Feld.DeleteItem((TabParaFieldItem)de.Value);
+          n++;
+        }
+      return n;
     }
 
     private static string GetProp(string strEigenschaften, string strName)
