@@ -153,7 +153,7 @@ namespace IXRIRIO.GrafPro.Datentypen
     /// <summary>True when the object can be written (parameters).</summary>
     public abstract bool RW { get; }
 
-    /// <summary>'I' input, 'O' output, 'M' value kept in the controller.</summary>
+    /// <summary>'S' signal, 'P' parameter (its value is written to the controller), 'M' other values kept in the controller (the editing sheets and the Modbus slave registers tell signals by 'S').</summary>
     public abstract char MyTyp { get; }
 
     public uint IdBACnet
@@ -254,7 +254,7 @@ namespace IXRIRIO.GrafPro.Datentypen
           if (att.IsBACnetPropAvailable("Benutzerrolle"))
             str = att.GetBACnetProp("Benutzerrolle");
         }
-        return new KeyValuePair<string, int>("Benutzerrolle", str.Length > 0 ? GpConvert.ToInt(str) : GrafProSecurityRoles.GetSecRoleDefault.Value);
+        return GrafProSecurityRoles.GetSecRoleUser(str.Length > 0 ? GpConvert.ToInt(str) : GrafProSecurityRoles.GetSecRoleDefault.Value);
       }
       set
       {

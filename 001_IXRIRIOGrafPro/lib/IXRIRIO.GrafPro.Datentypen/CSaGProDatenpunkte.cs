@@ -132,7 +132,7 @@ namespace IXRIRIO.GrafPro.Datentypen
     }
 
     public override bool RW { get { return false; } }
-    public override char MyTyp { get { return 'O'; } }
+    public override char MyTyp { get { return 'S'; } }
 
     private CSaGProDatenpunkte Sig { get { return m_owner as CSaGProDatenpunkte; } }
 

@@ -190,7 +190,7 @@ namespace IXRIRIO.GrafPro.Datentypen
     public uint ID { get { return Id; } }
 
     public override bool RW { get { return true; } }
-    public override char MyTyp { get { return 'M'; } }
+    public override char MyTyp { get { return 'P'; } }
 
     protected CSaGProParameter Para { get { return m_owner as CSaGProParameter; } }
 
@@ -324,7 +324,7 @@ namespace IXRIRIO.GrafPro.Datentypen
     {
       Dictionary<int, KeyValuePair<string, int>> tab = new Dictionary<int, KeyValuePair<string, int>>();
       string strRole = GetProp(Eigenschaften, "Benutzerrolle");
-      kvpRoleListe = strRole.Length > 0 ? new KeyValuePair<string, int>("Benutzerrolle", GpConvert.ToInt(strRole)) : GrafProSecurityRoles.GetSecRoleDefault;
+      kvpRoleListe = strRole.Length > 0 ? GrafProSecurityRoles.GetSecRoleUser(GpConvert.ToInt(strRole)) : GrafProSecurityRoles.GetSecRoleDefault;
       kvpRoleItems = kvpRoleListe;
       if (strRole.Length > 0)
         tab[0] = kvpRoleListe;
@@ -332,7 +332,7 @@ namespace IXRIRIO.GrafPro.Datentypen
       {
         string str = GetProp(((TabParaFieldItem)de.Value).Eigenschaften, "Benutzerrolle");
         if (str.Length > 0)
-          tab[(int)(uint)de.Key] = new KeyValuePair<string, int>("Benutzerrolle", GpConvert.ToInt(str));
+          tab[(int)(uint)de.Key] = GrafProSecurityRoles.GetSecRoleUser(GpConvert.ToInt(str));
       }
       return tab;
     }

@@ -75,10 +75,11 @@ namespace IXRIRIO.GrafPro.BACnet
       panel.Dock = DockStyle.Bottom;
       panel.FlowDirection = FlowDirection.RightToLeft;
       panel.Height = 34;
-      m_btnOK.Text = LangUtils.Translate("m_ctrlOkButton");
+      m_btnOK.Text = LangUtils.Translate("m_ctrlOKButton");
       m_btnCancel.Text = LangUtils.Translate("m_ctrlCancelButton");
       m_btnApply.Text = LangUtils.Translate("m_ctrlApplyButton");
       m_btnApply.Enabled = false;
+      m_btnOK.AutoSize = m_btnCancel.AutoSize = m_btnApply.AutoSize = true;
       m_btnOK.Click += delegate { Apply(); DialogResult = DialogResult.Yes; };
       m_btnCancel.Click += delegate { DialogResult = DialogResult.Cancel; };
       m_btnApply.Click += delegate { Apply(); };
@@ -129,6 +130,7 @@ namespace IXRIRIO.GrafPro.BACnet
       foreach (Form sheet in m_listSheets)
         ((ISheetEditDP)sheet).DoPostApplyButtonClick();
       m_btnApply.Enabled = false;
+      m_btnOK.AutoSize = m_btnCancel.AutoSize = m_btnApply.AutoSize = true;
     }
 
     #region IDlgEditDP
