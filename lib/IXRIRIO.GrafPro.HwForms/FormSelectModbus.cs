@@ -39,8 +39,8 @@ namespace IXRIRIO.GrafPro.HwForms
       }
       m_list.Dock = DockStyle.Fill;
       m_list.DoubleClick += delegate { Take(); };
-      Button btnOk = new Button() { Text = "OK", Dock = DockStyle.Right };
-      Button btnCancel = new Button() { Text = LangUtils.Translate("m_ctrl_Abbrechen"), Dock = DockStyle.Right, DialogResult = DialogResult.Cancel };
+      Button btnOk = new Button() { Text = LangUtils.Translate("m_ctrlOKButton"), Dock = DockStyle.Right };
+      Button btnCancel = new Button() { Text = LangUtils.Translate("m_ctrlCancelButton"), Dock = DockStyle.Right, DialogResult = DialogResult.Cancel };
       btnOk.Click += delegate { Take(); };
       Panel panel = new Panel() { Dock = DockStyle.Bottom, Height = 30 };
       panel.Controls.Add(btnOk);
