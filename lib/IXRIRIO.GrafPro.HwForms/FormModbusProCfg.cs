@@ -96,8 +96,8 @@ namespace IXRIRIO.GrafPro.HwForms
       lblName.Text = LangUtils.Translate("FormModbusProCfg.Name");
       btnRegNeu.Text = LangUtils.Translate("FormModbusProCfg.BtnRegNeu");
       btnRegLoeschen.Text = LangUtils.Translate("FormModbusProCfg.BtnRegLoeschen");
-      btnOK.Text = LangUtils.Translate("GrafPro.BtnOK");
-      btnAbbrechen.Text = LangUtils.Translate("GrafPro.BtnAbbrechen");
+      btnOK.Text = LangUtils.Translate("m_ctrlOKButton");
+      btnAbbrechen.Text = LangUtils.Translate("m_ctrlCancelButton");
 
       // The Modbus devices of the library are the templates.
       string strBib = CSaHwBibliothek.BibliothekPfad();

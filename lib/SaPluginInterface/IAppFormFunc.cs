@@ -43,12 +43,12 @@ namespace SaPluginInterface
   /// </summary>
   public interface IFfrmTypBacnet
   {
-    Form FrmModalDialogBacnetTyp(object oBACnetGrafPro);
+    Form FrmModalDialogBacnetTyp(SaInterface.IBACnetGrafPro oBACnetGrafPro);
 
-    /// <summary>The editing page of the object (a data point, parameter or admin object); null when none fits.</summary>
+    /// <summary>The editing sheet of the object (a data point, parameter or admin object); null when none fits.</summary>
     Form FrmTyp(object obj, IDlgEditDP IFDlg, IGoObjectInfo IFinfo);
 
-    /// <summary>The page of the object's external references; null when it has none.</summary>
+    /// <summary>The sheet of the object's external reference; null when it has none.</summary>
     Form FrmExternTyp(object obj, IDlgEditDP IFDlg, IGoObjectInfo IFinfo);
   }
 

@@ -50,8 +50,8 @@ namespace IXRIRIO.GrafPro.FormUtils
       lblBeschreibung.Text = LangUtils.Translate("DlgDimVerwaltung.Beschreibung");
       btnHinzufuegen.Text = LangUtils.Translate("DlgVerwaltung.BtnHinzufuegen");
       btnLoeschen.Text = LangUtils.Translate("DlgVerwaltung.BtnLoeschen");
-      btnOK.Text = LangUtils.Translate("GrafPro.BtnOK");
-      btnAbbrechen.Text = LangUtils.Translate("GrafPro.BtnAbbrechen");
+      btnOK.Text = LangUtils.Translate("m_ctrlOKButton");
+      btnAbbrechen.Text = LangUtils.Translate("m_ctrlCancelButton");
       // Without a plant there is nothing the units could be kept in.
       bool bAnlage = m_Anlage != null && Globals.DimensionList is SaDimensionListe;
       txtEinheit.Enabled = txtBeschreibung.Enabled = btnHinzufuegen.Enabled = btnLoeschen.Enabled = btnOK.Enabled = bAnlage;

@@ -58,8 +58,8 @@ namespace IXRIRIO.GrafPro.FormUtils
       lblNeu.Text = LangUtils.Translate("DlgErsatztextVerwaltung.NeuerText");
       btnHinzufuegen.Text = LangUtils.Translate("DlgVerwaltung.BtnHinzufuegen");
       btnLoeschen.Text = LangUtils.Translate("DlgVerwaltung.BtnLoeschen");
-      btnOK.Text = LangUtils.Translate("GrafPro.BtnOK");
-      btnAbbrechen.Text = LangUtils.Translate("GrafPro.BtnAbbrechen");
+      btnOK.Text = LangUtils.Translate("m_ctrlOKButton");
+      btnAbbrechen.Text = LangUtils.Translate("m_ctrlCancelButton");
       for (int i = 0; i < ANZAHL_LISTEN; i++)
         cbListe.Items.Add(LangUtils.Translate("DlgErsatztextVerwaltung.Liste", i));
       cbListe.SelectedIndex = 0;

@@ -238,8 +238,8 @@ namespace IXRIRIO.GrafPro.FormUtils
       btnWaehlen.Text = LangUtils.Translate("DlgExportDpkt.BtnWaehlen");
       btnAbwaehlen.Text = LangUtils.Translate("DlgExportDpkt.BtnAbwaehlen");
       btnHilfe.Text = LangUtils.Translate("DlgExportDpkt.BtnHilfe");
-      btnOK.Text = LangUtils.Translate("GrafPro.BtnOK");
-      btnAbbrechen.Text = LangUtils.Translate("GrafPro.BtnAbbrechen");
+      btnOK.Text = LangUtils.Translate("m_ctrlOKButton");
+      btnAbbrechen.Text = LangUtils.Translate("m_ctrlCancelButton");
       btnHilfe.Visible = File.Exists(HilfePfad());
       LayoutPanels();
       LadeDatenpunkte();

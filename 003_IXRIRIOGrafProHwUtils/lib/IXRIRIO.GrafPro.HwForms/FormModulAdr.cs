@@ -45,8 +45,8 @@ namespace IXRIRIO.GrafPro.HwForms
     {
       Text = LangUtils.Translate("FormModulAdr.Caption", m_Cpu.Station);
       btnUebernehmen.Text = LangUtils.Translate("FormModulAdr.BtnOnline");
-      btnOK.Text = LangUtils.Translate("GrafPro.BtnOK");
-      btnAbbrechen.Text = LangUtils.Translate("GrafPro.BtnAbbrechen");
+      btnOK.Text = LangUtils.Translate("m_ctrlOKButton");
+      btnAbbrechen.Text = LangUtils.Translate("m_ctrlCancelButton");
 
       m_Status = HwStatus.GetModulStatus(m_Cpu.Station);
       if (m_Status != null && m_Status.m_OnlineModule != null)

@@ -69,8 +69,8 @@ namespace GrafPro2
       Text = LangUtils.Translate("DlgSaveAsNewProject.Caption");
       lblProjekt.Text = LangUtils.Translate("DlgSaveAsNewProject.Projekt");
       lblName.Text = LangUtils.Translate("DlgSaveAsNewProject.NeuerName");
-      btnOK.Text = LangUtils.Translate("GrafPro.BtnOK");
-      btnAbbrechen.Text = LangUtils.Translate("GrafPro.BtnAbbrechen");
+      btnOK.Text = LangUtils.Translate("m_ctrlOKButton");
+      btnAbbrechen.Text = LangUtils.Translate("m_ctrlCancelButton");
       txtProjekt.Text = m_strProjektName;
       txtName.Text = m_strDirectory;
       txtName.SelectAll();

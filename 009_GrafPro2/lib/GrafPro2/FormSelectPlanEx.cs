@@ -54,8 +54,8 @@ namespace GrafPro2
     private void FormSelectPlanEx_Load(object sender, EventArgs e)
     {
       Text = LangUtils.Translate("FormSelectPlanEx.Caption");
-      btnOK.Text = LangUtils.Translate("GrafPro.BtnOK");
-      btnAbbrechen.Text = LangUtils.Translate("GrafPro.BtnAbbrechen");
+      btnOK.Text = LangUtils.Translate("m_ctrlOKButton");
+      btnAbbrechen.Text = LangUtils.Translate("m_ctrlCancelButton");
       if (m_Root != null)
       {
         treePlaene.Nodes.Add(m_Root);

@@ -5,32 +5,34 @@ using System.Windows.Forms;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro.BACnet;
+using IXRIRIO.GrafPro.Socket;
 using SaPluginInterface;
 
-namespace IXRIRIO.GrafPro.DataBase
+namespace GrafPro2
 {
   /// <summary>
   /// The properties dialog of a data point or parameter: it edits a working copy of the object on
   /// the pages the BACnet object editor (GProFrmBacnetTypSil.dll in the plug-in folder) makes for
   /// its kind (its own page and, where it has one, the page of its external references). Apply
-  /// hands the working copy to the object that takes it (<see cref="IGoObjectInfo.GoObject"/>);
-  /// after OK the caller takes <see cref="WorkingCopy"/>. Without the right to change
-  /// (bAuthorized false) the dialog only shows.
+  /// hands the working copy to its owner (<see cref="IEditDpProp.UpdateWithObject"/>); after OK the
+  /// caller takes <see cref="WorkingCopy"/>. While online the pages show the values the controller
+  /// has. Without the right to change (bAuthorized false) the dialog only shows.
   /// </summary>
   public class Dlg_DpProp : Form, IDlgEditDP
   {
-    private IGoObjectInfo m_Info;
+    private GoObjectInfo m_Info;
     private IBACnet_Object m_WorkingCopy;
     private bool m_bAuthorized;
     private List<Form> m_listSeiten = new List<Form>();
-    private List<uint> m_listAdvised = new List<uint>();
+    private Timer m_timerOnline = null;
+    private AccessHandleDpManager m_dpManager = null;
 
     private TabControl tabSeiten;
     private Button btnOK;
     private Button btnAbbrechen;
     private Button btnUebernehmen;
 
-    public Dlg_DpProp(IGoObjectInfo info, IBACnet_Object obj, bool bAuthorized)
+    public Dlg_DpProp(GoObjectInfo info, IBACnet_Object obj, bool bAuthorized)
     {
       m_Info = info;
       m_WorkingCopy = obj.CreateWorkingCopy();
@@ -47,17 +49,19 @@ namespace IXRIRIO.GrafPro.DataBase
     private void Dlg_DpProp_Load(object sender, EventArgs e)
     {
       Text = LangUtils.Translate("Dlg_DpProp.Caption", m_WorkingCopy.Object_Name);
-      btnOK.Text = LangUtils.Translate("GrafPro.BtnOK");
-      btnAbbrechen.Text = LangUtils.Translate("GrafPro.BtnAbbrechen");
-      btnUebernehmen.Text = LangUtils.Translate("Dlg_DpProp.BtnUebernehmen");
+      btnOK.Text = LangUtils.Translate("m_ctrlOKButton");
+      btnAbbrechen.Text = LangUtils.Translate("m_ctrlCancelButton");
+      btnUebernehmen.Text = LangUtils.Translate("m_ctrlApplyButton");
       btnOK.Enabled = m_bAuthorized;
       btnUebernehmen.Enabled = false;
 
       IFfrmTypBacnet editor = SFU.GetInterfaceFromDLL("SaPluginInterface.IFfrmTypBacnet", DriveUtil.PluginPfad(), "GProFrmBacnetTypSil.dll") as IFfrmTypBacnet;
       if (editor != null)
       {
-        AddSeite(editor.FrmTyp(m_WorkingCopy, this, m_Info), "Dlg_DpProp.Eigenschaften");
-        AddSeite(editor.FrmExternTyp(m_WorkingCopy, this, m_Info), "Dlg_DpProp.ExterneReferenz");
+        AddSeite(editor.FrmTyp(m_WorkingCopy, this, m_Info), "GrafPro.EditDlg_Allgemein");
+        // The page of the request data only for an external reference.
+        if (ExternReferenceFunc.GetExternalReferenceData(m_WorkingCopy.Properties) != null)
+          AddSeite(editor.FrmExternTyp(m_WorkingCopy, this, m_Info), "GrafPro.EditDlg_Extern");
       }
       if (m_listSeiten.Count == 0)
       {
@@ -66,7 +70,7 @@ namespace IXRIRIO.GrafPro.DataBase
         lbl.Dock = DockStyle.Fill;
         lbl.TextAlign = ContentAlignment.MiddleCenter;
         lbl.Text = LangUtils.Translate("Dlg_DpProp.KeinEditor");
-        TabPage page = new TabPage(LangUtils.Translate("Dlg_DpProp.Eigenschaften"));
+        TabPage page = new TabPage(LangUtils.Translate("GrafPro.EditDlg_Allgemein"));
         page.Controls.Add(lbl);
         tabSeiten.TabPages.Add(page);
       }
@@ -77,7 +81,7 @@ namespace IXRIRIO.GrafPro.DataBase
     {
       if (seite == null)
         return;
-      TabPage page = new TabPage(seite.Text.Length > 0 ? seite.Text : LangUtils.Translate(strKey));
+      TabPage page = new TabPage(LangUtils.Translate(strKey));
       seite.TopLevel = false;
       seite.FormBorderStyle = FormBorderStyle.None;
       seite.Dock = DockStyle.Fill;
@@ -91,7 +95,7 @@ namespace IXRIRIO.GrafPro.DataBase
 
     public void ApplyButton(bool bEnable)
     {
-      btnUebernehmen.Enabled = bEnable && m_bAuthorized && m_Info != null && m_Info.GoObject != null;
+      btnUebernehmen.Enabled = bEnable && m_bAuthorized && m_Info != null && m_Info.Owner != null;
     }
 
     public void OKButton(bool bEnable)
@@ -115,22 +119,45 @@ namespace IXRIRIO.GrafPro.DataBase
     }
 
     /// <summary>
-    /// Notes the objects whose online values the pages show (the pages read them through an
-    /// access manager of the controller connection).
+    /// While online the pages read the values of their object from its controller every second
+    /// (through an access manager of the controller connection).
     /// </summary>
     public void AdviseDP(uint uiId)
     {
-      if (!m_listAdvised.Contains(uiId))
-        m_listAdvised.Add(uiId);
+      CpuConnectionManager mgr = CpuConnectionManager.ModulConnectionManager;
+      if (m_timerOnline != null || mgr == null || !Globals.OnlineBetrieb)
+        return;
+      m_dpManager = mgr.CreateAccessDpManager(this);
+      m_timerOnline = new Timer();
+      m_timerOnline.Interval = 1000;
+      m_timerOnline.Tick += delegate
+      {
+        foreach (Form seite in m_listSeiten)
+          if (seite is ISheetEditDP && !seite.IsDisposed)
+            ((ISheetEditDP)seite).UpdateOnlineValue(m_dpManager);
+      };
+      m_timerOnline.Start();
+    }
+
+    private void StopOnline()
+    {
+      if (m_timerOnline != null)
+        m_timerOnline.Dispose();
+      m_timerOnline = null;
+      if (m_dpManager != null && CpuConnectionManager.ModulConnectionManager != null)
+        CpuConnectionManager.ModulConnectionManager.DeleteAccessManager(m_dpManager);
+      m_dpManager = null;
     }
 
     #endregion
 
     private void btnUebernehmen_Click(object sender, EventArgs e)
     {
-      if (m_Info == null || m_Info.GoObject == null)
+      if (m_Info == null || m_Info.Owner == null)
         return;
-      m_Info.GoObject.UpdateWithObject(m_WorkingCopy);
+      m_Info.Owner.UpdateWithObject(m_WorkingCopy);
+      if (m_Info.GoObject != null && !ReferenceEquals(m_Info.GoObject, m_Info.Owner))
+        m_Info.GoObject.UpdateWithObject(m_WorkingCopy);
       foreach (Form seite in m_listSeiten)
         if (seite is ISheetEditDP)
           ((ISheetEditDP)seite).DoPostApplyButtonClick();
@@ -151,6 +178,7 @@ namespace IXRIRIO.GrafPro.DataBase
 
     protected override void Dispose(bool disposing)
     {
+      StopOnline();
       if (disposing)
         foreach (Form seite in m_listSeiten)
           seite.Dispose();
