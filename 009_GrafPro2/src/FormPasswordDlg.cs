@@ -178,6 +178,16 @@ namespace GrafPro2
         }
 
         /// <summary>
+        /// Das Eingabe-Control einer Zelle erhält das Format der Zelle (erlaubte Zeichen, Länge).
+        /// </summary>
+        private void cmsGrid_editControlCreated(object sender, CMSGrid.CControlCreatedEventArgs args)
+        {
+            CGridCell c = sender as CGridCell;
+            if (c != null && c.tag is SaTextBoxFormat)
+                ((SaTextBoxFormat)c.tag).InitTextBox(args.control);
+        }
+
+        /// <summary>
         /// Clean up any resources being used.
         /// </summary>
         protected override void Dispose(bool disposing)
