@@ -58,12 +58,3 @@ namespace IXRIRIO.E33_Utils.GrafPro
     }
   }
 }
-
-namespace IXRIRIO.E33_Utils.GrafPro
-{
-  public static partial class LangUtils
-  {
-    /// <summary>The current language (its code, e.g. "deu").</summary>
-    public static string Language { get { return Current != null ? Current.Language : IXRIRIO.E33_Utils.GrafPro.Text.GrafProDpTextProperties.FallbackLanguage; } }
-  }
-}

@@ -18,12 +18,6 @@ namespace IXRIRIO.E33_Utils
       return string.IsNullOrEmpty(str) ? AnlagenPfad() : str.TrimEnd('\\', '/');
     }
 
-    /// <summary>The folder that keeps the files saved from the station (symbol tables, configuration).</summary>
-    public static string BackupPfad(uint uiStation)
-    {
-      return Path.Combine(Path.Combine(ProjektOrdner(), "BACKUP"), uiStation.ToString("D2"));
-    }
-
     /// <summary>The folder of the process-view files of the station (ALLE_STATIONEN: of all stations).</summary>
     public static string WebProzessView(uint uiStation)
     {

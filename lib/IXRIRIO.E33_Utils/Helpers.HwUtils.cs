@@ -86,20 +86,6 @@ namespace IXRIRIO.E33_Utils
     }
   }
 
-  public static partial class MessageBoxSa
-  {
-    /// <summary>Shows the message of an exception as an error.</summary>
-    public static DialogResult ShowException(string strText)
-    {
-      return ShowError(strText);
-    }
-
-    public static DialogResult ShowException(string strText, string strCaption)
-    {
-      return Show(strText, strCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
-    }
-  }
-
   /// <summary>
   /// A message that closes itself after a time (ms); shown without stopping the program.
   /// </summary>
