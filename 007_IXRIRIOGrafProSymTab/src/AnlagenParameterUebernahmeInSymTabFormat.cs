@@ -100,7 +100,7 @@ namespace IXRIRIO.GrafPro.SymTab
 									p.SetItemValue( "ZEIT", item.WertGeaendert );
 									pl.Add( p );
 								}
-								else if( BACnet.BACnet_Object_Type.MULTI_STATE_VALUE == item.Object_Type )
+								else if( BACnet.BACnet_Object_Type.MULTISTATE_VALUE == item.Object_Type )
 								{
 									IXRIRIO.E33_Utils.SaProperty p = new IXRIRIO.E33_Utils.SaProperty( "0x" + item.ID.ToString("X8") );
 									UInt32 iValue = (UInt32)IXRIRIO.E33_Utils.GpConvert.ToUInt( item.Present_Value.ToString() );
@@ -108,7 +108,7 @@ namespace IXRIRIO.GrafPro.SymTab
 									p.SetItemValue( "ZEIT", item.WertGeaendert );
 									pl.Add( p );
 								}
-								else if( (BACnet.BACnet_Object_Type)Datentypen.BACnet_Object_Type.ANALOG_01_INPUT == item.Object_Type )
+								else if( BACnet.BACnet_Object_Type.ANALOG_LIST == item.Object_Type )
 								{
 									Datentypen.CSaGPItemListenParameter childItemA = item as Datentypen.CSaGPItemListenParameter;
 									if( null != childItemA )
@@ -130,7 +130,7 @@ namespace IXRIRIO.GrafPro.SymTab
 										}
 									}
 								}
-								else if( (BACnet.BACnet_Object_Type)Datentypen.BACnet_Object_Type.ANALOG_01_OUTPUT == item.Object_Type )
+								else if( BACnet.BACnet_Object_Type.BINARY_LIST == item.Object_Type )
 								{
 									Datentypen.CSaGPItemListenParameter childItemB =  item as Datentypen.CSaGPItemListenParameter;
 									if( null != childItemB )
@@ -148,7 +148,7 @@ namespace IXRIRIO.GrafPro.SymTab
 										}
 									}
 								}
-								else if( (BACnet.BACnet_Object_Type)Datentypen.BACnet_Object_Type.STRING_01_INPUT == item.Object_Type )
+								else if( BACnet.BACnet_Object_Type.MULTISTATE_LIST == item.Object_Type )
 								{
 									Datentypen.CSaGPItemListenParameter childItemM = item as Datentypen.CSaGPItemListenParameter;
 									if( null != childItemM )

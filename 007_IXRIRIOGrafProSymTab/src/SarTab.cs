@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using IXRIRIO.GrafPro.HwUtils;
 using System.Collections;
 using IXRIRIO.E33_Utils;
-using IXRIRIO.GrafPro.Registry;
 
 namespace IXRIRIO.GrafPro.SymTab
 {
@@ -23,7 +22,7 @@ namespace IXRIRIO.GrafPro.SymTab
         private Hashtable m_tnTabDataTyp = null;
 
         public SarTab()
-            : base((int)Daten.SarTab_Timeout)
+            : base((int)Registry.Daten.SarTab_Timeout)
         {
 
             ReadCommand = 27;
@@ -78,7 +77,7 @@ namespace IXRIRIO.GrafPro.SymTab
                     if (ts.m_status != 0) continue;
 
                     bRec = true;
-                    int laenge = hwKommUtil.CheckReceiveDataSarTab(ts.m_tn, ref bin_data, ReadCommand);
+                    int laenge = hwKommUtil.CheckReceiveDataSarTab(ts.m_tn, out bin_data, ReadCommand);
                     // -2 marks a station that has a binary table instead of a text one. Any other
                     // value of 0 or less means no answer yet.
                     if (laenge == -2 || laenge > 0)
@@ -151,7 +150,7 @@ namespace IXRIRIO.GrafPro.SymTab
                             if (ts.m_status != 0) continue;
 
                             bRecBIN = true;
-                            int laenge = hwKommUtil.CheckReceiveData(ts.m_tn, ref bin_data, ReadCommand_BIN);
+                            int laenge = hwKommUtil.CheckReceiveData(ts.m_tn, out bin_data, ReadCommand_BIN);
                             if (laenge <= 0) continue;
 
                             ts.bin_data = bin_data;
@@ -240,7 +239,7 @@ namespace IXRIRIO.GrafPro.SymTab
                 if (sts.m_status != 0) continue;
 
                 bRec = true;
-                int laenge = hwKommUtil.CheckReceiveData(sts.m_tn, ref dummy_data, typ == "TXT" ? WriteCommand : WriteCommand_BIN);
+                int laenge = hwKommUtil.CheckReceiveData(sts.m_tn, out dummy_data, typ == "TXT" ? WriteCommand : WriteCommand_BIN);
                 // Unlike the read loops, a length of 0 counts as a good reply to a write.
                 if (laenge < 0) continue;
 

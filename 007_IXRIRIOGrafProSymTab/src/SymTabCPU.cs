@@ -506,7 +506,7 @@ namespace IXRIRIO.GrafPro.SymTab
                 bIsExternPara = tabExternData[dp.Id].BauPlan.StartsWith("ZielExternObj");
             }
 
-            if (dp.Object_Type == BACnet_Object_Type.BACnetObjectTypeAnalogValue)
+            if (dp.Object_Type == BACnet_Object_Type.ANALOG_VALUE)
             {                                    // ANALOG Signal
                 symbTab.SB_SymbTabAnaSig.AppendLine("[0x" + dp.ID.ToString("X8") + "]");
                 // Wenn der Name nicht BACnet Typisch ist muss dieser dem Item zugewiesen werden.
@@ -573,7 +573,7 @@ namespace IXRIRIO.GrafPro.SymTab
                 symbTab.uiNumItemMP++;
                 symbTab.SB_SymbTabMP.AppendLine(symbTab.uiNumItemMP.ToString() + "=0x" + dp.ID.ToString("X8"));
             }
-            else if (dp.Object_Type == BACnet_Object_Type.BACnetObjectTypeBinaryValue)
+            else if (dp.Object_Type == BACnet_Object_Type.BINARY_VALUE)
             {             // BINARY Signal
                 symbTab.SB_SymbTabBinSig.AppendLine("[0x" + dp.ID.ToString("X8") + "]");
                 // Wenn der Name nicht BACnet Typisch ist muss dieser dem Item zugewiesen werden.
@@ -643,7 +643,7 @@ namespace IXRIRIO.GrafPro.SymTab
             {    // Scheduler
                 return;
             }
-            else if (dp.Object_Type == BACnet_Object_Type.BACnetObjectTypeMultiStateValue)
+            else if (dp.Object_Type == BACnet_Object_Type.MULTISTATE_VALUE)
             {    // MULTISTATE VALUE
                 symbTab.SB_SymbTabBinSig.AppendLine("[0x" + dp.ID.ToString("X8") + "]");
                 // Wenn der Name nicht BACnet Typisch ist muss dieser dem Item zugewiesen werden.
@@ -771,7 +771,7 @@ namespace IXRIRIO.GrafPro.SymTab
                 bIsExternParaRW = true;
             }
 
-            if (para.Object_Type == BACnet_Object_Type.BACnetObjectTypeAnalogValue)
+            if (para.Object_Type == BACnet_Object_Type.ANALOG_VALUE)
             {                                    // Analog Parameter
                 symbTab.SB_SymbTabAnaPar.AppendLine("[0x" + para.ID.ToString("X8") + "]");
                 // Wenn der Name nicht BACnet Typisch ist muss dieser dem Item zugewiesen werden.
@@ -825,7 +825,7 @@ namespace IXRIRIO.GrafPro.SymTab
                 symbTab.uiNumItemMP++;
                 symbTab.SB_SymbTabMP.AppendLine(symbTab.uiNumItemMP.ToString() + "=0x" + para.ID.ToString("X8"));
             }
-            else if (para.Object_Type == BACnet_Object_Type.BACnetObjectTypeBinaryValue)
+            else if (para.Object_Type == BACnet_Object_Type.BINARY_VALUE)
             {             // Binary Parameter
                 symbTab.SB_SymbTabBinPar.AppendLine("[0x" + para.ID.ToString("X8") + "]");
                 // Wenn der Name nicht BACnet Typisch ist muss dieser dem Item zugewiesen werden.
@@ -868,7 +868,7 @@ namespace IXRIRIO.GrafPro.SymTab
             {    // Scheduler
                 return;
             }
-            else if (para.Object_Type == BACnet_Object_Type.BACnetObjectTypeMultiStateValue)
+            else if (para.Object_Type == BACnet_Object_Type.MULTISTATE_VALUE)
             {    // Multistate Parameter
                 Ixririo_BACnetXmlAtt oBAC = new Ixririo_BACnetXmlAtt(para.Properties);
                 BACnetAttList plistTexte = oBAC.GetBACnetPropMultiStateTxtList();
@@ -1200,7 +1200,7 @@ namespace IXRIRIO.GrafPro.SymTab
                             symbTab.SB_SymbTabPM.AppendLine(("PFAD=" + anl.FbCfg.FullPathFromPlanID(pm.ID)));
                             symbTab.SB_SymbTabPM.AppendLine();
 
-                            if (pm.TypeKnoten == TypeKnotenProzessModell.Plan)
+                            if (pm.TypeKnoten == TypeKnotenProzessModell.ListPlan)
                                 listOfProcessCfg_Prio.Add(pm.ID);  // Prioritätsliste
 
                             // externe Referenzen erkennen und nach OZ-Nummer sortiert eintragen
@@ -1243,7 +1243,7 @@ namespace IXRIRIO.GrafPro.SymTab
                     {
                         // "PlanIden/FIndex", die auf allen CPU's angelegt werden, müssen auch aufgenommen werden
 
-                        if (pm.TypeKnoten == TypeKnotenProzessModell.Plan)
+                        if (pm.TypeKnoten == TypeKnotenProzessModell.ListPlan)
                             listPlanIdentsAllCpu.Add(pm.ID);
                     }
                 }
@@ -1533,7 +1533,7 @@ namespace IXRIRIO.GrafPro.SymTab
                                 if (objFB != null)
                                 {
                                     // einzelne Eingänge ergänzen
-                                    IPortProperties[] property = fbData.Value.CreateInputList(XmlBausteinPortFilter.TechnologTrue);
+                                    IPortProperties[] property = fbData.Value.CreateInputList(XmlBausteinPortFilter.BACNET_LINKED);
 
                                     foreach (IPortProperties oProp in property)
                                     {
@@ -1556,7 +1556,7 @@ namespace IXRIRIO.GrafPro.SymTab
                                     }
 
                                     // einzelne Ausgänge ergänzen
-                                    property = fbData.Value.CreateOutputList(XmlBausteinPortFilter.TechnologTrue);
+                                    property = fbData.Value.CreateOutputList(XmlBausteinPortFilter.BACNET_LINKED);
 
                                     foreach (IPortProperties oProp in property)
                                     {
@@ -1578,7 +1578,7 @@ namespace IXRIRIO.GrafPro.SymTab
                                     Ixririo_BACnetXmlAtt oBAC = new Ixririo_BACnetXmlAtt(fbData.Value.Eigenschaften);
                                     Dictionary<string, KeyValuePair<string, uint>> dictProp = ContainerBACnetObjectAssocWithFB.ConvertListBACAUTODPtoTab(oBAC.EnumBACnetProp());
                                     // Einträge in der Liste prüfen und in den FB eintragen
-                                    property = fbData.Value.CreateInputList(XmlBausteinPortFilter.AllPorts);
+                                    property = fbData.Value.CreateInputList(XmlBausteinPortFilter.ALL);
 
                                     foreach (IPortProperties oProp in property)
                                     {
@@ -1602,7 +1602,7 @@ namespace IXRIRIO.GrafPro.SymTab
                                         }
                                     }
 
-                                    property = fbData.Value.CreateOutputList(XmlBausteinPortFilter.AllPorts);
+                                    property = fbData.Value.CreateOutputList(XmlBausteinPortFilter.ALL);
 
                                     foreach (IPortProperties oProp in property)
                                     {
@@ -2006,7 +2006,7 @@ namespace IXRIRIO.GrafPro.SymTab
 
                 if (pEntry != null)
                 {
-                    pEntry.SetItemValue("PROJEKT", GrafPro.Bibliothek.SF.BuildStaticDateFormat(date));
+                    pEntry.SetItemValue("PROJEKT", E33_Utils.SF.BuildStaticDateFormat(date));
                     return true;
                 }
             }
@@ -2066,7 +2066,7 @@ namespace IXRIRIO.GrafPro.SymTab
             // Einträge der Hardwarekonfiguration ergänzen
             try
             {
-                StrList strListe = m_hwInfo.GetSymTabHWList(ref uiEAstatusFlag, LogAdr, m_tabZuordnungEAstatus, m_stHwAccel);
+                StrList strListe = m_hwInfo.GetSymTabHWList(out uiEAstatusFlag, LogAdr, m_tabZuordnungEAstatus, m_stHwAccel);
 
                 if (strListe.Count != 0)
                 {

@@ -9,7 +9,6 @@ using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.E33_Utils.GrafPro;
-using IXRIRIO.E33_Utils.GrafPro.XML;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Datentypen;
 using IXRIRIO.GrafPro.DataBase;
@@ -55,7 +54,7 @@ namespace IXRIRIO.GrafPro.SymTab
             for (int i = 0; i < 20; i++)
             {
                 System.Threading.Thread.Sleep(100);
-                iRet = hwKommUtil.CheckReceiveData(m_tn, ref binary, ReadCommand);
+                iRet = hwKommUtil.CheckReceiveData(m_tn, out binary, ReadCommand);
                 if (iRet > 0) break;
             }
             if (iRet > 0)
@@ -122,7 +121,7 @@ namespace IXRIRIO.GrafPro.SymTab
                         continue;
 
                     bNotFinish = true;
-                    int iRet = hwKommUtil.CheckReceiveData(sts.m_tn, ref binary, ReadCommand);
+                    int iRet = hwKommUtil.CheckReceiveData(sts.m_tn, out binary, ReadCommand);
                     if (iRet > 0)
                     {
                         sts.bin_data = binary;
@@ -191,7 +190,7 @@ namespace IXRIRIO.GrafPro.SymTab
                         continue;
 
                     bNotFinish = true;
-                    int iRet = hwKommUtil.CheckReceiveData(sts.m_tn, ref binary, WriteCommand);
+                    int iRet = hwKommUtil.CheckReceiveData(sts.m_tn, out binary, WriteCommand);
                     // A negative result keeps the station waiting; zero or more counts as done.
                     if (iRet < 0)
                         continue;
@@ -255,14 +254,14 @@ namespace IXRIRIO.GrafPro.SymTab
             uint uiIndex = GpConvert.ToUInt(prop.Name);
             switch (idMgr.KennerFromID(uiIndex))
             {
-              case IDKenner.PARA_WA_WERT:
-              case IDKenner.PARA_WA_TXT:
-              case IDKenner.PARA_WB_WERT:
-              case IDKenner.PARA_WB_TXT:
-              case IDKenner.SCHEDULE:
-              case IDKenner.PARA_WM_WERT:
-              case IDKenner.PARA_WM_TXT:
-              case IDKenner.CALENDAR:
+              case IDKenner.ParameterAnalog:
+              case IDKenner.HistorieAnalog:
+              case IDKenner.ParameterBinaer:
+              case IDKenner.HistorieBinaer:
+              case IDKenner.Schedule:
+              case IDKenner.ParameterMultiState:
+              case IDKenner.Page:
+              case IDKenner.Calendar:
                 IdList.Add(uiIndex);
                 break;
               default:
@@ -318,8 +317,8 @@ namespace IXRIRIO.GrafPro.SymTab
             TabParaFieldItem itemIndex = null;
             switch (kennerAnzeige)
             {
-              case IDKenner.PARA_WA_WERT:
-              case IDKenner.PARA_WA_TXT:
+              case IDKenner.ParameterAnalog:
+              case IDKenner.HistorieAnalog:
                 if (tabSpeedUpParaU != null) para1 = tabSpeedUpParaU.TabPara[uiParaNo] as CSaGPItemParameter; else para1 = actProj.FbCfg.PARA.GetParameter(uiParaNo);
                 if (para1 != null)
                 {
@@ -365,8 +364,8 @@ namespace IXRIRIO.GrafPro.SymTab
                 }
                 break;
 
-              case IDKenner.PARA_WB_WERT:
-              case IDKenner.PARA_WB_TXT:
+              case IDKenner.ParameterBinaer:
+              case IDKenner.HistorieBinaer:
                 if (tabSpeedUpParaU != null) para2 = tabSpeedUpParaU.TabPara[uiParaNo] as CSaGPItemParameter; else para2 = actProj.FbCfg.PARA.GetParameter(uiParaNo);
                 if (para2 != null)
                 {
@@ -407,8 +406,8 @@ namespace IXRIRIO.GrafPro.SymTab
                 }
                 break;
 
-              case IDKenner.PARA_WM_WERT:
-              case IDKenner.PARA_WM_TXT:
+              case IDKenner.ParameterMultiState:
+              case IDKenner.Page:
                 if (tabSpeedUpParaU != null) para3 = tabSpeedUpParaU.TabPara[uiParaNo] as CSaGPItemParameter; else para3 = actProj.FbCfg.PARA.GetParameter(uiParaNo);
                 if (para3 != null)
                 {
@@ -449,7 +448,7 @@ namespace IXRIRIO.GrafPro.SymTab
                 }
                 break;
 
-              case IDKenner.CALENDAR:
+              case IDKenner.Calendar:
                 CSaGPItemCalendar calendar_item = actProj.FbCfg.Calendar[uiParaNo];
                 if (calendar_item == null)
                 {
@@ -462,7 +461,7 @@ namespace IXRIRIO.GrafPro.SymTab
                 }
                 break;
 
-              case IDKenner.SCHEDULE:
+              case IDKenner.Schedule:
                 CSaGPItemSchedule schedule_item = actProj.FbCfg.Schedule[uiParaNo];
                 if (schedule_item == null)
                 {
@@ -550,8 +549,8 @@ namespace IXRIRIO.GrafPro.SymTab
                 TabParaFieldItem itemIndex = null;
                 switch (kennerAnzeige)
                 {
-                    case IDKenner.PARA_WA_WERT:
-                    case IDKenner.PARA_WA_TXT:
+                    case IDKenner.ParameterAnalog:
+                    case IDKenner.HistorieAnalog:
                         if (tabSpeedUpParaU != null) para1 = tabSpeedUpParaU.TabPara[uiParaNo] as CSaGPItemParameter; else para1 = actProj.FbCfg.PARA.GetParameter(uiParaNo);
                         if (para1 != null)
                         {
@@ -680,8 +679,8 @@ namespace IXRIRIO.GrafPro.SymTab
                         }
                         break;
 
-                    case IDKenner.PARA_WB_WERT:
-                    case IDKenner.PARA_WB_TXT:
+                    case IDKenner.ParameterBinaer:
+                    case IDKenner.HistorieBinaer:
                         if (tabSpeedUpParaU != null) para2 = tabSpeedUpParaU.TabPara[uiParaNo] as CSaGPItemParameter; else para2 = actProj.FbCfg.PARA.GetParameter(uiParaNo);
                         if (para2 != null)
                         {
@@ -775,8 +774,8 @@ namespace IXRIRIO.GrafPro.SymTab
                         }
                         break;
 
-                    case IDKenner.PARA_WM_WERT:
-                    case IDKenner.PARA_WM_TXT:
+                    case IDKenner.ParameterMultiState:
+                    case IDKenner.Page:
                         if (tabSpeedUpParaU != null) para3 = tabSpeedUpParaU.TabPara[uiParaNo] as CSaGPItemParameter; else para3 = actProj.FbCfg.PARA.GetParameter(uiParaNo);
                         if (para3 != null)
                         {
@@ -873,7 +872,7 @@ namespace IXRIRIO.GrafPro.SymTab
                         }
                         break;
 
-                    case IDKenner.CALENDAR:
+                    case IDKenner.Calendar:
                         CSaGPItemCalendar calendar_item = actProj.FbCfg.Calendar[uiParaNo];
                         if (calendar_item != null)
                         {
@@ -911,7 +910,7 @@ namespace IXRIRIO.GrafPro.SymTab
                         }
                         break;
 
-                    case IDKenner.SCHEDULE:
+                    case IDKenner.Schedule:
                         CSaGPItemSchedule schedule_item = actProj.FbCfg.Schedule[uiParaNo];
                         if (schedule_item != null)
                         {

@@ -115,7 +115,7 @@ namespace IXRIRIO.GrafPro.SymTab {
 				bContinue = true;
 				// A negative result means no answer for this transaction number yet, so polling
 				// goes on until the timeout.
-				if( hwKommUtil.CheckReceiveData( symTabStatus.m_tn, ref rxBufer, WriteCommand ) < 0 ) {
+				if( hwKommUtil.CheckReceiveData( symTabStatus.m_tn, out rxBufer, WriteCommand ) < 0 ) {
 					continue;
 				}
 				// Setting the status to non-zero ends the loop on the next pass and keeps the
@@ -144,14 +144,14 @@ namespace IXRIRIO.GrafPro.SymTab {
 				if( IdList.ContainsKey( id ) ) continue;
 				IDKenner kennerID = iAnl.KennerFromID( id );
 				switch( kennerID ) {
-					case IDKenner.KennerParValFl:				//0x15:	//Parameter Value Floating
-					case IDKenner.KennerParListValFl:			//0x17:	//Paramterliste Value Floating
-					case IDKenner.KennerParValIn:				//0x18:	//Parameter Value Integer (ohne Listen-Parameter)
-					case IDKenner.KennerParListValIn:			//0x1A:	//Paramterliste Value Integer
-					case IDKenner.KennerTimeProgramm:			//0x1C:	//Zeitprogramm (Schedule Object)
-					case IDKenner.KennerParValBi:				//0x3B:	//BI-Parameter Value
-					case IDKenner.KennerParListValBi:		    //0x3D:	//BI-Paramterliste Value
-					case IDKenner.KennerCalendarObject: {		//0x5E: Calendar Object
+					case IDKenner.ParameterAnalog:				//0x15:	//Parameter Value Floating
+					case IDKenner.HistorieAnalog:			//0x17:	//Paramterliste Value Floating
+					case IDKenner.ParameterBinaer:				//0x18:	//Parameter Value Integer (ohne Listen-Parameter)
+					case IDKenner.HistorieBinaer:			//0x1A:	//Paramterliste Value Integer
+					case IDKenner.Schedule:			//0x1C:	//Zeitprogramm (Schedule Object)
+					case IDKenner.ParameterMultiState:				//0x3B:	//BI-Parameter Value
+					case IDKenner.Page:		    //0x3D:	//BI-Paramterliste Value
+					case IDKenner.Calendar: {		//0x5E: Calendar Object
 						break;
 					}
 					default: {
@@ -166,8 +166,8 @@ namespace IXRIRIO.GrafPro.SymTab {
 				string hValue, jValue;
 
 				switch(kennerID) {
-					case IDKenner.KennerParValFl:		//0x15:	//Parameter Value Floating
-					case IDKenner.KennerParListValFl: {	//0x17:	//Paramterliste Value Floating
+					case IDKenner.ParameterAnalog:		//0x15:	//Parameter Value Floating
+					case IDKenner.HistorieAnalog: {	//0x17:	//Paramterliste Value Floating
 						if( tabSpeedUpParaU != null ) item = tabSpeedUpParaU.TabPara[id] as CSaGPItemParameter;
 						else item = anl.FbCfg.PARA.GetParameter( id );
 						if( item != null ) {
@@ -199,8 +199,8 @@ namespace IXRIRIO.GrafPro.SymTab {
 						}
 						continue;
 					}
-					case IDKenner.KennerParValIn:		//0x18:	//Parameter Value Integer (ohne Listen-Parameter)
-					case IDKenner.KennerParListValIn: {	//0x1A:	//Paramterliste Value Integer
+					case IDKenner.ParameterBinaer:		//0x18:	//Parameter Value Integer (ohne Listen-Parameter)
+					case IDKenner.HistorieBinaer: {	//0x1A:	//Paramterliste Value Integer
 						if( tabSpeedUpParaU != null ) item = tabSpeedUpParaU.TabPara[id] as CSaGPItemParameter;
 						else item = anl.FbCfg.PARA.GetParameter( id );
 						if( item != null ) {
@@ -226,8 +226,8 @@ namespace IXRIRIO.GrafPro.SymTab {
 						}
 						continue;
 					}
-					case IDKenner.KennerParValBi:		//0x3B:	//BI-Parameter Value
-					case IDKenner.KennerParListValBi: {	//0x3D:	//BI-Paramterliste Value
+					case IDKenner.ParameterMultiState:		//0x3B:	//BI-Parameter Value
+					case IDKenner.Page: {	//0x3D:	//BI-Paramterliste Value
 						if( tabSpeedUpParaU != null ) item = tabSpeedUpParaU.TabPara[id] as CSaGPItemParameter;
 						else item = anl.FbCfg.PARA.GetParameter( id );
 						if( item != null ) {
@@ -253,7 +253,7 @@ namespace IXRIRIO.GrafPro.SymTab {
 						}
 						continue;
 					}
-					case IDKenner.KennerCalendarObject: { //0x5E Calendar Object!
+					case IDKenner.Calendar: { //0x5E Calendar Object!
 						CSaGPItemCalendar itmCll = anl.FbCfg.Calendar[id] as CSaGPItemCalendar;
 						if (itmCll == null) continue;
 
@@ -262,7 +262,7 @@ namespace IXRIRIO.GrafPro.SymTab {
 						if( jValue == itmCll.WertGeaendert ) continue;
 						break;
 					}
-					case IDKenner.KennerTimeProgramm: { //0x1C Schedule Object!
+					case IDKenner.Schedule: { //0x1C Schedule Object!
 						CSaGPItemSchedule itmSchd = anl.FbCfg.Schedule[id] as CSaGPItemSchedule;
 						if (itmSchd == null) continue;
 
@@ -309,14 +309,14 @@ namespace IXRIRIO.GrafPro.SymTab {
 				if( dynListe.ContainsKey( id ) ) continue;
 				IDKenner kennerID = iAnl.KennerFromID( id );
 				switch( kennerID ) {
-					case IDKenner.KennerParValFl:		//0x15:	//Parameter Value Floating
-					case IDKenner.KennerParListValFl:	//0x17:	//Paramterliste Value Floating
-					case IDKenner.KennerParValIn:		//0x18:	//Parameter Value Integer (ohne Listen-Parameter)
-					case IDKenner.KennerParListValIn:	//0x1A:	//Paramterliste Value Integer
-					case IDKenner.KennerTimeProgramm:	//0x1C:	//Zeitprogramm (Schedule Object)
-					case IDKenner.KennerParValBi:		//0x3B:	//BI-Parameter Value
-					case IDKenner.KennerParListValBi:	//0x3D:	//BI-Paramterliste Value
-					case IDKenner.KennerCalendarObject: {	//0x5E: Calendar Object
+					case IDKenner.ParameterAnalog:		//0x15:	//Parameter Value Floating
+					case IDKenner.HistorieAnalog:	//0x17:	//Paramterliste Value Floating
+					case IDKenner.ParameterBinaer:		//0x18:	//Parameter Value Integer (ohne Listen-Parameter)
+					case IDKenner.HistorieBinaer:	//0x1A:	//Paramterliste Value Integer
+					case IDKenner.Schedule:	//0x1C:	//Zeitprogramm (Schedule Object)
+					case IDKenner.ParameterMultiState:		//0x3B:	//BI-Parameter Value
+					case IDKenner.Page:	//0x3D:	//BI-Paramterliste Value
+					case IDKenner.Calendar: {	//0x5E: Calendar Object
 						break;
 					}
 					default: {
@@ -339,8 +339,8 @@ namespace IXRIRIO.GrafPro.SymTab {
 				errmsg = "";
 				TabParaFieldItem hParaItem = null;
 				switch( kennerID ) {
-					case IDKenner.KennerParValFl:		//0x15:	//Parameter Value Floating
-					case IDKenner.KennerParListValFl: {	//0x17:	//Paramterliste Value Floating
+					case IDKenner.ParameterAnalog:		//0x15:	//Parameter Value Floating
+					case IDKenner.HistorieAnalog: {	//0x17:	//Paramterliste Value Floating
 						if( tabSpeedUpParaU != null ) param = tabSpeedUpParaU.TabPara[id] as CSaGPItemParameter;
 						else param = anl.FbCfg.PARA.GetParameter( id );
 
@@ -443,8 +443,8 @@ namespace IXRIRIO.GrafPro.SymTab {
 						}
 						continue;
 					}
-					case IDKenner.KennerParValIn:		//0x18:	//Parameter Value Integer (ohne Listen-Parameter)
-					case IDKenner.KennerParListValIn: {	//0x1A:	//Paramterliste Value Integer
+					case IDKenner.ParameterBinaer:		//0x18:	//Parameter Value Integer (ohne Listen-Parameter)
+					case IDKenner.HistorieBinaer: {	//0x1A:	//Paramterliste Value Integer
 						if( tabSpeedUpParaU != null ) param = tabSpeedUpParaU.TabPara[id] as CSaGPItemParameter;
 						else param = anl.FbCfg.PARA.GetParameter( id );
 						if( param != null ) {
@@ -512,8 +512,8 @@ namespace IXRIRIO.GrafPro.SymTab {
 						}
 						continue;
 					}
-					case IDKenner.KennerParValBi:		//0x3B:	//BI-Parameter Value
-					case IDKenner.KennerParListValBi: {	//0x3D:	//BI-Paramterliste Value
+					case IDKenner.ParameterMultiState:		//0x3B:	//BI-Parameter Value
+					case IDKenner.Page: {	//0x3D:	//BI-Paramterliste Value
 						if( tabSpeedUpParaU != null ) param = tabSpeedUpParaU.TabPara[id] as CSaGPItemParameter;
 						else param = anl.FbCfg.PARA.GetParameter( id );
 						if( param != null ) {
@@ -588,7 +588,7 @@ namespace IXRIRIO.GrafPro.SymTab {
 						}
 						continue;
 					}
-					case IDKenner.KennerCalendarObject: { //0x5E Calendar Object!
+					case IDKenner.Calendar: { //0x5E Calendar Object!
 						itmCll = anl.FbCfg.Calendar[id] as CSaGPItemCalendar;
 						if( itmCll != null ) {
 							jValue = aProperty.GetItemString( "ZEIT" );
@@ -617,7 +617,7 @@ namespace IXRIRIO.GrafPro.SymTab {
 						}
 						break;
 					}
-					case IDKenner.KennerTimeProgramm: { //0x1C Schedule Object!
+					case IDKenner.Schedule: { //0x1C Schedule Object!
 						itmSch = anl.FbCfg.Schedule[id] as CSaGPItemSchedule;
 						if( itmSch != null ) {
 							jValue = aProperty.GetItemString( "ZEIT" );
@@ -746,14 +746,14 @@ namespace IXRIRIO.GrafPro.SymTab {
 
 			Ixririo_BACnetXmlAtt att = new Ixririo_BACnetXmlAtt( a_strParaProp );
 			Ixririo_BACnetXmlAtt attItem = new Ixririo_BACnetXmlAtt( a_strItemParaPro );
-			if( att.GetBACnetTyp() == BACnet_Object_Type.OT_LIST_PARAMETER ) {
+			if( att.GetBACnetTyp() == BACnet_Object_Type.ANALOG_LIST ) {
 				// Binär- und Mehrstufenwerte werden ganzzahlig übernommen
-				if( attItem.GetBACnetTyp() != BACnet_Object_Type.OT_ANALOG_VALUE ) {
-					if( attItem.GetBACnetTyp() == BACnet_Object_Type.OT_BINARY_VALUE ) {
+				if( attItem.GetBACnetTyp() != BACnet_Object_Type.ANALOG_VALUE ) {
+					if( attItem.GetBACnetTyp() == BACnet_Object_Type.BINARY_VALUE ) {
 						// "f0" rounds to a whole number, e.g. "1.6" gives "2".
 						string ret = GpConvert.ToDouble( a_strValue ).ToString( "f0" );
 						return ret;
-					} else if( attItem.GetBACnetTyp() == BACnet_Object_Type.OT_MULTISTATE_VALUE ) {
+					} else if( attItem.GetBACnetTyp() == BACnet_Object_Type.MULTISTATE_VALUE ) {
 						string ret = GpConvert.ToDouble( a_strValue ).ToString( "f0" );
 						return ret;
 					}
@@ -768,22 +768,22 @@ namespace IXRIRIO.GrafPro.SymTab {
 			if( !string.IsNullOrWhiteSpace( a_strParaProp ) && !string.IsNullOrWhiteSpace( a_strItemParaPro ) ) {
 				Ixririo_BACnetXmlAtt att = new Ixririo_BACnetXmlAtt( a_strParaProp );
 				Ixririo_BACnetXmlAtt attItem = new Ixririo_BACnetXmlAtt( a_strItemParaPro );
-				if( att.GetBACnetTyp() == BACnet_Object_Type.OT_LIST_PARAMETER &&
-						attItem.GetBACnetTyp() != BACnet_Object_Type.OT_ANALOG_VALUE ) {
-					if( attItem.GetBACnetTyp() == BACnet_Object_Type.OT_BINARY_VALUE ) {
+				if( att.GetBACnetTyp() == BACnet_Object_Type.ANALOG_LIST &&
+						attItem.GetBACnetTyp() != BACnet_Object_Type.ANALOG_VALUE ) {
+					if( attItem.GetBACnetTyp() == BACnet_Object_Type.BINARY_VALUE ) {
 						// Binary entries are bounded to 0..1, and multistate entries to
 						// 0..M_States.
 						strMax_Pres_Value = "1";
 						strMin_Pres_Value = "0";
 						return true;
 					}
-					else if( attItem.GetBACnetTyp() == BACnet_Object_Type.OT_MULTISTATE_VALUE ) {
+					else if( attItem.GetBACnetTyp() == BACnet_Object_Type.MULTISTATE_VALUE ) {
 						strMax_Pres_Value = attItem.M_States;
 						strMin_Pres_Value = "0";
 						return true;
 					}
-				} else if(att.GetBACnetTyp() == BACnet_Object_Type.OT_LIST_PARAMETER &&
-						attItem.GetBACnetTyp() == BACnet_Object_Type.OT_ANALOG_VALUE) {
+				} else if(att.GetBACnetTyp() == BACnet_Object_Type.ANALOG_LIST &&
+						attItem.GetBACnetTyp() == BACnet_Object_Type.ANALOG_VALUE) {
 					// The fixed 5-place format with a dot matches the decimal separator of values
 					// read from the station, whatever the culture.
 					strMax_Pres_Value = attItem.Max_Pres_Value.ToString( "f5" ).Replace( ",", "." );

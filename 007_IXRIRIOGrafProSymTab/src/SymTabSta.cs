@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.E33_Utils;
-using IXRIRIO.GrafPro.Registry;
 
 namespace IXRIRIO.GrafPro.SymTab
 {
@@ -15,7 +14,7 @@ namespace IXRIRIO.GrafPro.SymTab
         /// Konstruktor
         /// </summary>
         public SymTabSta()
-            : base((int)Daten.SymTab_Timeout)
+            : base((int)Registry.Daten.SymTab_Timeout)
         {
 
             ReadCommand = 2;
@@ -77,7 +76,7 @@ namespace IXRIRIO.GrafPro.SymTab
                     if (ts.m_status != 0) continue;
 
                     bRec = true;
-                    int laenge = hwKommUtil.CheckReceiveData(ts.m_tn, ref bin_data, ReadCommand);
+                    int laenge = hwKommUtil.CheckReceiveData(ts.m_tn, out bin_data, ReadCommand);
                     if (laenge <= 0) continue;
 
                     ts.bin_data = bin_data;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using IXRIRIO.GrafPro.Registry;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.E33_Utils;
 
@@ -13,7 +12,7 @@ namespace IXRIRIO.GrafPro.SymTab
     public class SymTabSync : SymTabIO
     {
         public SymTabSync()
-            : base((int)Daten.SyncSymTab_Timeout)
+            : base((int)Registry.Daten.SyncSymTab_Timeout)
         {
             ReadCommand = 8;
             WriteCommand = 23;
@@ -100,7 +99,7 @@ namespace IXRIRIO.GrafPro.SymTab
 
                     bRec = true;
 
-                    int dataSize = hwKommUtil.CheckReceiveData(ts.m_tn, ref binData, ReadCommand);
+                    int dataSize = hwKommUtil.CheckReceiveData(ts.m_tn, out binData, ReadCommand);
                     if (dataSize <= 0) continue;
 
                     ts.bin_data = binData;

@@ -22,6 +22,10 @@ namespace IXRIRIO.E33_Utils.GrafPro
     SetGrafProLabelProgress,
     ClearGrafProLabelProgress,
     LoadFromDatabaseRunning,
+    /// <summary>BACnet values of the plant were taken over from a controller.</summary>
+    BACnetIdDataUpdated,
+    /// <summary>The reference list of a schedule changed (Daten: the schedule).</summary>
+    BACnetReferenceListChanged,
     /// <summary>The communication state of a station changed (Daten: the station number).</summary>
     StatusChange = 1290,
     BezugParameterWechseln = 1303,

@@ -56,5 +56,23 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// The ID of the kind with a given running number (e.g. a Modbus register's own ID).
     /// </summary>
     uint GetId(IDKenner kenner, int iNr);
+
+    /// <summary>The group of the ID's kind (e.g. "DP", "PARA", "BAC"); "" when none.</summary>
+    string KennerGroupFromID(uint uiId);
+
+    /// <summary>Which part of a symbol table read from a controller an entry of that ID belongs to.</summary>
+    TypSymTabID GetSymTabTyp(uint uiId);
+  }
+
+  /// <summary>
+  /// The parts of a controller's dynamic symbol table: the program's own entries (parameters,
+  /// schedules, calendars), the BACnet objects of the plant (static) and the BACnet objects made on
+  /// the controller (dynamic, IDs in the BACnet dynamic range below 0x01000000).
+  /// </summary>
+  public enum TypSymTabID
+  {
+    GrafPro = 0,
+    BACnet_MBS_Static = 1,
+    BACnet_MBS_Dynamic = 2,
   }
 }

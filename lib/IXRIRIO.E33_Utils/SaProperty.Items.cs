@@ -30,6 +30,8 @@ namespace IXRIRIO.E33_Utils
     public SaPropertyList(string strData, string strSeparator)
     {
       SaProperty prop = null;
+      // lines built with AppendLine end in "\n" only under Mono: "\r\n" splits at either
+      if (strSeparator == "\r\n") strSeparator = "\n";
       foreach (string strRaw in (strData ?? "").Split(new string[] { strSeparator }, System.StringSplitOptions.None))
       {
         string strLine = strRaw.Trim('\r', ' ', '\t');

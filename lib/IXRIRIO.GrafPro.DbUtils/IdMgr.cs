@@ -196,6 +196,16 @@ namespace IXRIRIO.GrafPro.DbUtils
     }
 
     /// <summary>
+    /// BACnet data points of the plant (group "BAC") are static BACnet entries, IDs in the BACnet
+    /// dynamic range (no kind) dynamic ones; all others are the program's own.
+    /// </summary>
+    public TypSymTabID GetSymTabTyp(uint uiId)
+    {
+      if (uiId >= BACNET_DYN_MIN && uiId <= BACNET_DYN_MAX) return TypSymTabID.BACnet_MBS_Dynamic;
+      return GetKennerGroupFromID(uiId) == "BAC" ? TypSymTabID.BACnet_MBS_Static : TypSymTabID.GrafPro;
+    }
+
+    /// <summary>
     /// The image file (IMG folder) shown for an object of the ID's kind, e.g. "16_Datenpunkt.bmp".
     /// </summary>
     public static string GetImageStringFromID(uint uiId)

@@ -39,5 +39,19 @@ namespace IXRIRIO.TimeprogrammEditor
       }
       return tab;
     }
+
+    /// <summary>
+    /// The reference list of the references (ItemScheduleRef values), in the order of their
+    /// IdReference: "((0x2C000005,85),(0x2C000007,85))"; "()" when none.
+    /// </summary>
+    public static string CreateScheduleRefString(Hashtable tabRefs)
+    {
+      System.Collections.Generic.List<ItemScheduleRef> list = new System.Collections.Generic.List<ItemScheduleRef>();
+      if (tabRefs != null)
+        foreach (object o in tabRefs.Values)
+          if (o is ItemScheduleRef) list.Add((ItemScheduleRef)o);
+      list.Sort((a, b) => a.IdReference.CompareTo(b.IdReference));
+      return "(" + string.Join(",", list.ConvertAll(r => "(" + GpConvert.ToHex(r.IdObject) + "," + r.Property + ")").ToArray()) + ")";
+    }
   }
 }

@@ -35,7 +35,7 @@ namespace IXRIRIO.TimeprogrammEditor
   /// <summary>
   /// Compares schedule texts without regard to blanks.
   /// </summary>
-  public class TimePgmComparer
+  public partial class TimePgmComparer
   {
     private static string Norm(string str)
     {

@@ -106,6 +106,14 @@ namespace SaInterface
   public interface IBACnetMBSToolLib
   {
     void BACnetDataConsistencyCheck(uint uiIdDevice, List<IItemBACnetObject> listBACnetObj, out List<string> listWarningError, out bool bError);
+
+    /// <summary>The BACnet sections of a station's symbol table (text, lines separated by "\r").</summary>
+    string CreateBACnetSymTab(uint uiIdDevice, List<IItemBACnetObject> listBACnetObj, uint uiMinBACnetId, uint uiMaxBACnetId,
+                              ref List<string> listAllBACnetNames, ref bool bError);
+
+    /// <summary>Takes BACnet values read from a controller (sections as text) into the plant's BACnet objects.</summary>
+    bool MergeBACnetChanges(ref List<string> listObjectsChanged, IXRIRIO.E33_Utils.StrList logList, uint uiIdDevice,
+                            List<IItemBACnetObject> listBACnetObj, List<string> listSections);
   }
 
   /// <summary>The editor's view of a BACnet object of the plant.</summary>

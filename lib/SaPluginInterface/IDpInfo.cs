@@ -11,6 +11,9 @@ namespace SaPluginInterface
     Hashtable TabInfo { get; }
     object GetTabInfoObject(uint uiID);
     string FullPathFromPlanID(uint uiPM);
+
+    /// <summary>The replacement text of the state iKey of a text list key (translated).</summary>
+    string TranslateEST(int iKey, string strEST, IXRIRIO.E33_Utils.GrafPro.LangUtilsDyn instLang = null);
   }
 
   /// <summary>A data point, parameter, schedule or calendar of the data-point info.</summary>
@@ -21,6 +24,8 @@ namespace SaPluginInterface
     Hashtable TabValueUsedInStation { get; }
     uint Source { get; set; }
     Hashtable Destination { get; }
+    /// <summary>True when the data point is an input of a collective fault message block.</summary>
+    bool IsUsedWithSSM { get; }
   }
 
   /// <summary>A function block of the data-point info.</summary>

@@ -111,6 +111,22 @@ namespace IXRIRIO.GrafPro.Bibliothek
       public uint PlanID;
       public uint IdDP;
       public string Typ;
+      /// <summary>The admin object (CSaGPItemAdminObjekt).</summary>
+      public object ExternInfo;
+
+      public ItemExternObjects() { }
+
+      public ItemExternObjects(ItemExternObjects src)
+      {
+        IdAdmin = src.IdAdmin;
+        PlanID = src.PlanID;
+        IdDP = src.IdDP;
+        Typ = src.Typ;
+        ExternInfo = src.ExternInfo;
+      }
+
+      /// <summary>The plant's data point the object stands for.</summary>
+      public uint GProDpID { get { return IdDP; } }
     }
 
     public class ItemZpRefObjects
@@ -234,7 +250,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
       foreach (CSaGPItemAdminObjekt a in GetAll(tabPlan, null))
         if (a.MyTyp == "QuelleExternObj" || a.MyTyp == "ZielExternObj")
           if (bAll || a.IdDP != 0)
-            tab[(uint)a.ID] = new ItemExternObjects { IdAdmin = (uint)a.ID, PlanID = (uint)a.ID_Quelle, IdDP = a.IdDP, Typ = a.MyTyp };
+            tab[(uint)a.ID] = new ItemExternObjects { IdAdmin = (uint)a.ID, PlanID = (uint)a.ID_Quelle, IdDP = a.IdDP, Typ = a.MyTyp, ExternInfo = a };
       return tab;
     }
 

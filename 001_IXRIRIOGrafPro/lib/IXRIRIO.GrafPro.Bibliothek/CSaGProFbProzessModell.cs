@@ -86,7 +86,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// The process model of the plant: its nodes and plans.
   /// </summary>
   [Serializable]
-  public class CSaGProFbProzessModell : CSaGProTabelle
+  public partial class CSaGProFbProzessModell : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "idPM", "namePM", "typeKnoten", "Pfad", "idCPU", "Text", "obauPlan" };
 

@@ -171,7 +171,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// blocks through its connections.
   /// </summary>
   [Serializable]
-  public class CSaGPItemParameter : CSaGPItemDP
+  public partial class CSaGPItemParameter : CSaGPItemDP
   {
     internal CSaGPItemParameter(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -201,7 +201,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// A list parameter: its entries (WerteFeld: number 1..n -> TabParaFieldItem).
   /// </summary>
   [Serializable]
-  public class CSaGPItemListenParameter : CSaGPItemParameter
+  public partial class CSaGPItemListenParameter : CSaGPItemParameter
   {
     internal CSaGPItemListenParameter(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)

@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+
+namespace IXRIRIO.GrafPro.SymTab
+{
+  /// <summary>
+  /// The default values of a symbol table: the section 0x01000001 of every station's table lists
+  /// them ("ITEM=value"), and an item whose value is its default is left out of the sections.
+  /// Names the program gives objects by default are left out too (the controller knows them).
+  /// </summary>
+  public static partial class SymbTabValue
+  {
+    /// <summary>The default value of an item of a symbol table section.</summary>
+    public class SektionDefaultValue
+    {
+      public readonly double Wert;
+
+      public SektionDefaultValue(double dWert)
+      {
+        Wert = dWert;
+      }
+
+      public override string ToString()
+      {
+        return Wert.ToString("R", CultureInfo.InvariantCulture);
+      }
+    }
+
+    private static Dictionary<string, SektionDefaultValue> s_tabSection;
+
+    /// <summary>
+    /// Item -> default value: the start values (INIA, INIB, INIM 0), measuring range (MBAA 0, MBEA
+    /// 100), pool (POOL 1, local), archive cycle (ARCH 10) and block cycle (TAKT 1).
+    /// </summary>
+    public static Dictionary<string, SektionDefaultValue> TabSectionDefaultValue
+    {
+      get
+      {
+        if (s_tabSection == null)
+        {
+          Dictionary<string, SektionDefaultValue> tab = new Dictionary<string, SektionDefaultValue>();
+          foreach (KeyValuePair<string, double> kvp in m_tabDefaults)
+            tab[kvp.Key] = new SektionDefaultValue(kvp.Value);
+          tab["INIM"] = new SektionDefaultValue(0);
+          tab["ARCH"] = new SektionDefaultValue(10);
+          tab["TAKT"] = new SektionDefaultValue(1);
+          s_tabSection = tab;
+        }
+        return s_tabSection;
+      }
+    }
+
+    /// <summary>
+    /// The default of the item of "ITEM=value" ("ARCH=10"); the value given when the item has none.
+    /// </summary>
+    public static string GetDefaultValue(string strItemDefault)
+    {
+      int i = strItemDefault.IndexOf('=');
+      string strItem = i < 0 ? strItemDefault : strItemDefault.Substring(0, i);
+      SektionDefaultValue def;
+      if (TabSectionDefaultValue.TryGetValue(strItem, out def))
+        return def.ToString();
+      return i < 0 ? "" : strItemDefault.Substring(i + 1);
+    }
+
+    /// <summary>
+    /// Adds the line "ITEM=value" to the section unless the value is the item's default; numbers
+    /// in the invariant form.
+    /// </summary>
+    public static void AddExpressionToSymtab(StringBuilder sb, string strItem, object oWert)
+    {
+      string strLine;
+      if (oWert is double || oWert is float)
+        strLine = IsDefaultOrCreateNewItem(strItem, System.Convert.ToDouble(oWert, CultureInfo.InvariantCulture));
+      else if (oWert is int)
+        strLine = IsDefaultOrCreateNewItem(strItem, (int)oWert);
+      else if (oWert is uint)
+        strLine = IsDefaultOrCreateNewItem(strItem, (double)(uint)oWert);
+      else
+        strLine = strItem + "=" + System.Convert.ToString(oWert, CultureInfo.InvariantCulture);
+      if (strLine.Length > 0)
+        sb.AppendLine(strLine);
+    }
+
+    private static bool IsDefName(string strName, uint uiId)
+    {
+      return strName == CreateDpDefaultName(uiId);
+    }
+
+    public static bool IsAnaSigDefName(string strName, uint uiId) { return IsDefName(strName, uiId); }
+    public static bool IsBinSigDefName(string strName, uint uiId) { return IsDefName(strName, uiId); }
+    public static bool IsMultiStateSigDefName(string strName, uint uiId) { return IsDefName(strName, uiId); }
+    public static bool IsAnaParDefName(string strName, uint uiId) { return IsDefName(strName, uiId); }
+    public static bool IsBinParDefName(string strName, uint uiId) { return IsDefName(strName, uiId); }
+    public static bool IsMultiStateParDefName(string strName, uint uiId) { return IsDefName(strName, uiId); }
+    public static bool IsAnaParListDefName(string strName, uint uiId) { return IsDefName(strName, uiId); }
+    public static bool IsBinParListDefName(string strName, uint uiId) { return IsDefName(strName, uiId); }
+    public static bool IsMultiStateParListDefName(string strName, uint uiId) { return IsDefName(strName, uiId); }
+
+    /// <summary>True when the block has the name the program gives it ("FB1000_3").</summary>
+    public static bool IsFbDefName(string strName, uint uiId, int iIdBibFb, char cIdent)
+    {
+      return strName == CreateIoFBDefaultName((int)uiId, iIdBibFb);
+    }
+  }
+}
