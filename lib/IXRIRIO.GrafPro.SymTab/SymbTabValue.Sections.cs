@@ -65,22 +65,17 @@ namespace IXRIRIO.GrafPro.SymTab
     }
 
     /// <summary>
-    /// Adds the line "ITEM=value" to the section unless the value is the item's default; numbers
-    /// in the invariant form.
+    /// Adds the line "ITEM=value" to the section unless the item has a default value
+    /// (TabSectionDefaultValue) and the value is that; numbers in the invariant form.
     /// </summary>
     public static void AddExpressionToSymtab(StringBuilder sb, string strItem, object oWert)
     {
-      string strLine;
-      if (oWert is double || oWert is float)
-        strLine = IsDefaultOrCreateNewItem(strItem, System.Convert.ToDouble(oWert, CultureInfo.InvariantCulture));
-      else if (oWert is int)
-        strLine = IsDefaultOrCreateNewItem(strItem, (int)oWert);
-      else if (oWert is uint)
-        strLine = IsDefaultOrCreateNewItem(strItem, (double)(uint)oWert);
-      else
-        strLine = strItem + "=" + System.Convert.ToString(oWert, CultureInfo.InvariantCulture);
-      if (strLine.Length > 0)
-        sb.AppendLine(strLine);
+      SektionDefaultValue def;
+      bool bNumber = oWert is double || oWert is float || oWert is int || oWert is uint;
+      double dWert = bNumber ? System.Convert.ToDouble(oWert, CultureInfo.InvariantCulture) : 0;
+      if (bNumber && TabSectionDefaultValue.TryGetValue(strItem, out def) && def.Wert == dWert)
+        return;
+      sb.AppendLine(strItem + "=" + (bNumber ? dWert.ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(oWert, CultureInfo.InvariantCulture)));
     }
 
     private static bool IsDefName(string strName, uint uiId)

@@ -108,9 +108,19 @@ namespace IXRIRIO.GrafPro.Datentypen
       return Set_ObjectText(kvp.Key, LangUtils.LanguageWithoutUpdate, kvp.Value);
     }
 
+    /// <summary>The value: a double for an analog value, an int for a binary or multistate one, else the text.</summary>
     public object Present_Value
     {
-      get { return Wert; }
+      get
+      {
+        switch (Object_Type)
+        {
+          case BACnet_Object_Type.ANALOG_VALUE: return GpConvert.ToDouble(Wert);
+          case BACnet_Object_Type.BINARY_VALUE:
+          case BACnet_Object_Type.MULTISTATE_VALUE: return GpConvert.ToInt(Wert);
+        }
+        return Wert;
+      }
       set { Wert = value == null ? "" : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture); }
     }
 
