@@ -21,7 +21,8 @@ namespace GrafPro.Tests
   /// from a ZIP use them, on a plant made from the template: the controller (station 1) with an
   /// analog input block on channel 1, a binary input block on channel 3, an analog output block on
   /// channel 5, a measured value, a PID controller and a collective fault message in Plan1, their
-  /// signals, an analog and a binary parameter and an analog list parameter with two entries.
+  /// signals, an analog and a binary parameter and an analog list parameter with two entries. The
+  /// controller is a BACnet device; the BACnet tool (GProBACnet.dll) is not there.
   /// </summary>
   [Collection("Anlage")]
   public class SymTabTests
@@ -74,6 +75,10 @@ namespace GrafPro.Tests
         uint uiAa = p.Fb(1010, 4), uiBe = p.Fb(1005, 5), uiSsm = p.Fb(570, 6);
         XML_Zentralgeraet zg = (XML_Zentralgeraet)p.Anlage.HwCfg.Geraete[0x34000002].Geraet;
         zg.EaListe["1"].FB = p.IdFbAe;
+        // a BACnet plant, the controller a BACnet device
+        ((SaProjektInfo)Globals.ProjektInfo).SetEigenschaft("BACnetProjekt", "1");
+        zg.BACnetDevice = true;
+        zg.BACnetID = p.Row(p.Anlage.FbCfg.BACnet, IDKenner.BACnetDevice, "idGPro", "0x34000002", "idDevice", "0x0001E240", "Station", "1", "Typ", "8", "ObjectName", "Heizung");
         zg.EaListe["3"].FB = uiBe;
         zg.EaListe["5"].FB = uiAa;
 
@@ -126,6 +131,8 @@ namespace GrafPro.Tests
         // FormUploadCpu: the tables of the plant, the station's table to symtab.ini and symtab_bin
         AnlagenSymtabs tabs = new AnlagenSymtabs();
         SymTabCPU tab = tabs.GetSymTab(1);
+        Assert.True(tab.IsBACnetStation());
+        Assert.False(tab.CreateSymTabBACnet());
         string strDir = p.Anlage.ProjektPfad + "\\SYMTAB\\" + tab.LogAdr.ToString("D2");
         Assert.True(tab.SymTabToTextFile(strDir + "\\symtab.ini"));
         byte[] bin;
