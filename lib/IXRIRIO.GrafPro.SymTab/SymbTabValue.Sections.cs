@@ -52,19 +52,6 @@ namespace IXRIRIO.GrafPro.SymTab
     }
 
     /// <summary>
-    /// The default of the item of "ITEM=value" ("ARCH=10"); the value given when the item has none.
-    /// </summary>
-    public static string GetDefaultValue(string strItemDefault)
-    {
-      int i = strItemDefault.IndexOf('=');
-      string strItem = i < 0 ? strItemDefault : strItemDefault.Substring(0, i);
-      SektionDefaultValue def;
-      if (TabSectionDefaultValue.TryGetValue(strItem, out def))
-        return def.ToString();
-      return i < 0 ? "" : strItemDefault.Substring(i + 1);
-    }
-
-    /// <summary>
     /// Adds the line "ITEM=value" to the section unless the item has a default value
     /// (TabSectionDefaultValue) and the value is that; numbers in the invariant form.
     /// </summary>

@@ -23,16 +23,6 @@ namespace IXRIRIO.GrafPro.Datentypen
     }
   }
 
-  public partial class TabParaFieldItem
-  {
-    /// <summary>When the entry's value last changed (see CSaGPItemDP.WertGeaendert).</summary>
-    public string WertGeaendert
-    {
-      get { return Get("WertGeaendert"); }
-      set { Set("WertGeaendert", value); }
-    }
-  }
-
   public partial class CSaGPItemParameter
   {
     internal static bool TryNumber(string strValue, out double dValue)
