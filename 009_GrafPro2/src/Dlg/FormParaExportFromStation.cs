@@ -17,6 +17,7 @@ using IXRIRIO.GrafPro.DbUtils;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.Socket;
 using IXRIRIO.GrafPro.SymTab;
+using IXRIRIO.GrafPro.SymTab.Build;
 using IXRIRIO.GrafPro.WmBibliothek;
 
 namespace GrafPro2.Dlg
