@@ -30,9 +30,12 @@ namespace GrafPro.Tests
   {
     private static bool s_bInit = false;
 
-    /// <summary>The main window's services (status line, progress bar); no dialogs.</summary>
-    private class AppForm : SaPluginInterface.IAppFormFunc
+    /// <summary>The main window's services (status line, progress bar, the open plant and the
+    /// settings for the controller connections); no dialogs.</summary>
+    private class AppForm : SaPluginInterface.IAppFormFunc, SaPluginInterface.IProjektDaten
     {
+      public SaPluginInterface.IRegDaten RegDaten { get { return Registry.Daten; } }
+      public string GetCurrentAnlageName() { return Daten.CurrentProjekt != null ? Daten.CurrentProjekt.Name : ""; }
       public void WriteStatusMessage(string strText) { }
       public void SetProgressBar(int iPercent) { }
       public void ResetProgressBar() { }

@@ -192,6 +192,7 @@ namespace IXRIRIO.GrafPro
 
         int m_iTcpSocketReceiveBuffSizeInKB = 10;      // Socket receive buffer in kilobytes.
         int m_iTcpSocketSendBuffSizeInKB = 10;         // Socket send buffer in kilobytes.
+        int m_iTcpSocketPort = 50200;                  // TCP port of the controllers' command channel.
 
         int m_iFTPtransmissionTimeout = 8000; // max. time in msec to send or receive a request data from other device or wait
 
@@ -257,6 +258,7 @@ namespace IXRIRIO.GrafPro
                     m_iTcpSocketReceiveTimeout = GetXmlPropInt(8000, 500, 120000, "TcpSocket", "ReceiveTimeout");
                     m_iTcpSocketSendBuffSizeInKB = GetXmlPropInt(10, 1, 64, "TcpSocket", "SendBuffSizeInKB");
                     m_iTcpSocketReceiveBuffSizeInKB = GetXmlPropInt(10, 1, 64, "TcpSocket", "ReceiveBuffSizeInKB");
+                    m_iTcpSocketPort = GetXmlPropInt(50200, 1, 65535, "TcpSocket", "Port");
                     m_iFTPtransmissionTimeout = GetXmlPropInt(8000, 500, 120000, "FTP", "TransmissionTimeout");
                     m_iPara_WriteCmdTimeout = GetXmlPropInt(5000, 500, 120000, "DpManager", "ParaWriteTimeout");
                     m_iZp_ReadCmdTimeout = GetXmlPropInt(5000, 500, 120000, "DpManager", "ZpReadTimeout");
@@ -924,6 +926,7 @@ namespace IXRIRIO.GrafPro
         public int TcpSocketReceiveTimeout { get { return m_iTcpSocketReceiveTimeout; } set { m_iTcpSocketReceiveTimeout = (int)value; } }
         public int TcpSocketReceiveBuffSizeInKB { get { return m_iTcpSocketReceiveBuffSizeInKB; } set { m_iTcpSocketReceiveBuffSizeInKB = (int)value; } }
         public int TcpSocketSendBuffSizeInKB { get { return m_iTcpSocketSendBuffSizeInKB; } set { m_iTcpSocketSendBuffSizeInKB = (int)value; } }
+        public int TcpSocketPort { get { return m_iTcpSocketPort; } set { m_iTcpSocketPort = value; } }
         public int FTPtransmission_Timeout { get { return m_iFTPtransmissionTimeout; } set { m_iFTPtransmissionTimeout = (int)value; } }
 
         public uint MaxCpuInProject { get { return (uint)m_iMaxCpuInProject; } }

@@ -8,8 +8,9 @@ namespace IXRIRIO.GrafPro.Socket
   /// The connection manager of the program (one, made by the main window and reachable as
   /// CpuConnectionManager.ModulConnectionManager). Timeouts and socket settings come from the
   /// settings the main window hands out (IProjektDaten.RegDaten: CmdM_SendCmdTimeout,
-  /// DpM_SendCmdTimeout, TcpSocketSend/ReceiveTimeout, TcpSocketSend/ReceiveBuffSizeInKB), read at
-  /// every use; without them the defaults of the settings apply (5000 / 5000 / 8000 / 8000 ms, 10 KB).
+  /// DpM_SendCmdTimeout, TcpSocketSend/ReceiveTimeout, TcpSocketSend/ReceiveBuffSizeInKB,
+  /// TcpSocketPort), read at every use; without them the defaults of the settings apply
+  /// (5000 / 5000 / 8000 / 8000 ms, 10 KB, port 50200).
   /// </summary>
   public class CpuConnectionManager : IXRIRIO.GrafPro.Socket.ModulConnectionManager
   {
@@ -58,6 +59,7 @@ namespace IXRIRIO.GrafPro.Socket
     internal override int ReceiveTimeout { get { return Reg != null ? Reg.TcpSocketReceiveTimeout : base.ReceiveTimeout; } }
     internal override int SendBuffSizeInKB { get { return Reg != null ? Reg.TcpSocketSendBuffSizeInKB : base.SendBuffSizeInKB; } }
     internal override int ReceiveBuffSizeInKB { get { return Reg != null ? Reg.TcpSocketReceiveBuffSizeInKB : base.ReceiveBuffSizeInKB; } }
+    internal override int Port { get { return Reg != null ? Reg.TcpSocketPort : base.Port; } }
 
     internal bool ConvertPlanIDtoLogAdr(out uint uiLogAdr, uint uiPlanId)
     {

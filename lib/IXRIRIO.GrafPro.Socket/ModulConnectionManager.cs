@@ -20,7 +20,7 @@ namespace IXRIRIO.GrafPro.Socket
     public const TcpProtData.Status RawDataReceivedStatus = TcpProtData.Status.RawDataReceived;
 
     /// <summary>
-    /// The TCP port of the controllers' command channel (the program's settings hold none).
+    /// The TCP port of the controllers' command channel when the settings give none.
     /// </summary>
     public const int DefaultPort = 50200;
 
@@ -59,13 +59,15 @@ namespace IXRIRIO.GrafPro.Socket
     internal virtual int ReceiveTimeout { get { return 8000; } }
     internal virtual int SendBuffSizeInKB { get { return 10; } }
     internal virtual int ReceiveBuffSizeInKB { get { return 10; } }
+    internal virtual int Port { get { return DefaultPort; } }
 
     #endregion
 
     #region state
 
     /// <summary>
-    /// Online mode of the program. Going offline stops the status requests; going online allows the
+    /// Online mode of the program. Going offline stops the status requests and closes the
+    /// connections (the next command opens its connection again); going online allows the
     /// data-point requests again.
     /// </summary>
     public bool Online
@@ -75,7 +77,12 @@ namespace IXRIRIO.GrafPro.Socket
       {
         m_bOnline = value;
         if (value) m_bRequestDpCycleEnabled = true;
-        else m_bRequestStatus = false;
+        else
+        {
+          m_bRequestStatus = false;
+          lock (m_tabStation)
+            foreach (StationConnection con in m_tabStation.Values) con.Close();
+        }
       }
     }
 

@@ -1,9 +1,10 @@
 // The command channel between the program and its controllers (stations), as this client speaks it.
 //
 // One TCP connection per station, from the program to <IP address of the station in the plant's
-// hardware data>:<ModulConnectionManager.DefaultPort> (50200; the program's settings hold no port).
-// The connection is opened on the first command and kept; a failed command closes it and the next
-// one opens it again. Both sides send frames, all numbers little-endian, texts UTF-8:
+// hardware data>:<port of the settings> (RegDaten.TcpSocketPort, GrafProIni.xml <TcpSocket Port=..>,
+// default 50200).
+// The connection is opened on the first command and kept; a failed command, and the program going
+// offline, close it and the next command opens it again. Both sides send frames, all numbers little-endian, texts UTF-8:
 //
 //   offset size
 //   0      4    length of the rest of the frame = 24 + n
@@ -20,6 +21,9 @@
 //   0        GPI text: sections "[0x........]" with items "key=value", ended by "[]". A section
 //            with items writes them, one without items reads; the answer holds every named section
 //            with its items as the station has them now (t = unix time of the last change).
+//            Items of values: v value, t time stamp, s manual/forced state; a calendar c (date
+//            list); a schedule p, w, e, r, d. save=1 in a written section: the station keeps the
+//            values in its stored data too.
 //   1        status request, no data; answer: the status text HwStationStatus.Parse reads (sections
 //            SYSTEM t=, CONTROL state= switched=, Modulversion Version=, 0x01000000 NAME= STATION=
 //            PROJEKT= CRC_32=, the modules 0x82......, FEHLER).
@@ -56,9 +60,11 @@ namespace IXRIRIO.GrafPro.Socket
     readonly Queue<Transaction> m_queue = new Queue<Transaction>();
     readonly Thread m_thread;
     string m_strIpAdr;
+    int m_iPort;
     bool m_bStop = false;
     bool m_bReconnect = false;
-    TcpClient m_client = null;
+    bool m_bClose = false;
+    volatile TcpClient m_client = null;
     NetworkStream m_stream = null;
 
     // statistics for the TCP/IP journal
@@ -70,6 +76,7 @@ namespace IXRIRIO.GrafPro.Socket
       m_mgr = mgr;
       m_uiStation = uiStation;
       m_strIpAdr = strIpAdr;
+      m_iPort = mgr.Port;
       m_thread = new Thread(Run);
       m_thread.IsBackground = true;
       m_thread.Name = "GrafPro station " + uiStation;
@@ -87,6 +94,18 @@ namespace IXRIRIO.GrafPro.Socket
       {
         m_strIpAdr = strIpAdr;
         m_bReconnect = true;
+      }
+    }
+
+    /// <summary>
+    /// Closes the connection as soon as no command is on its way (going offline).
+    /// </summary>
+    internal void Close()
+    {
+      lock (m_queue)
+      {
+        m_bClose = true;
+        Monitor.Pulse(m_queue);
       }
     }
 
@@ -123,8 +142,11 @@ namespace IXRIRIO.GrafPro.Socket
         Transaction t = null;
         lock (m_queue)
         {
-          while (m_queue.Count == 0 && !m_bStop) Monitor.Wait(m_queue);
+          while (m_queue.Count == 0 && !m_bStop && !m_bClose) Monitor.Wait(m_queue);
           if (m_bStop) break;
+          if (m_bClose) CloseSocket();
+          m_bClose = false;
+          if (m_queue.Count == 0) continue;
           t = m_queue.Dequeue();
           if (m_bReconnect) CloseSocket();
           m_bReconnect = false;
@@ -190,6 +212,7 @@ namespace IXRIRIO.GrafPro.Socket
     {
       if (m_client != null) return;
       string strIpAdr = IpAdr;
+      int iPort = m_iPort = m_mgr.Port;
       IPAddress adr = IPAddress.Parse(strIpAdr);
       int iPing = m_mgr.GetPingTimeout(m_uiStation);
       if (iPing > 0 && !TcpUtils.PingTest(strIpAdr, iPing))
@@ -204,17 +227,17 @@ namespace IXRIRIO.GrafPro.Socket
       bool bConnected = false;
       try
       {
-        bConnected = client.ConnectAsync(adr, ModulConnectionManager.DefaultPort).Wait(m_mgr.SendTimeout);
+        bConnected = client.ConnectAsync(adr, iPort).Wait(m_mgr.SendTimeout);
       }
       catch (AggregateException ex)
       {
         client.Close();
-        throw new IOException(strIpAdr + ":" + ModulConnectionManager.DefaultPort + " - " + ex.GetBaseException().Message);
+        throw new IOException(strIpAdr + ":" + iPort + " - " + ex.GetBaseException().Message);
       }
       if (!bConnected)
       {
         client.Close();
-        throw new IOException(strIpAdr + ":" + ModulConnectionManager.DefaultPort + " - Timeout beim Verbindungsaufbau");
+        throw new IOException(strIpAdr + ":" + iPort + " - Timeout beim Verbindungsaufbau");
       }
       m_client = client;
       m_stream = client.GetStream();
@@ -320,7 +343,7 @@ namespace IXRIRIO.GrafPro.Socket
       int iQueued;
       lock (m_queue) iQueued = m_queue.Count;
       return string.Format("Station {0:D2} {1}:{2} {3} - Verbindungen={4} gesendet={5} empfangen={6} Bytes={7}/{8} Wiederholungen={9} ohne Antwort={10} wartend={11}{12}",
-        m_uiStation, IpAdr, ModulConnectionManager.DefaultPort, m_client != null ? "verbunden" : "getrennt",
+        m_uiStation, IpAdr, m_iPort, m_client != null ? "verbunden" : "getrennt",
         Interlocked.Read(ref m_lConnects), Interlocked.Read(ref m_lSent), Interlocked.Read(ref m_lReceived),
         Interlocked.Read(ref m_lBytesSent), Interlocked.Read(ref m_lBytesReceived), Interlocked.Read(ref m_lRetries),
         Interlocked.Read(ref m_lFailed), iQueued, m_strLastError.Length > 0 ? " - letzter Fehler: " + m_strLastError : "");

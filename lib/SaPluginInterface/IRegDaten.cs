@@ -13,5 +13,7 @@ namespace SaPluginInterface
     int TcpSocketReceiveTimeout { get; }
     int TcpSocketSendBuffSizeInKB { get; }
     int TcpSocketReceiveBuffSizeInKB { get; }
+    /// <summary>The TCP port of the controllers' command channel.</summary>
+    int TcpSocketPort { get; }
   }
 }

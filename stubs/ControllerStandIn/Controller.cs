@@ -102,7 +102,8 @@ namespace ControllerStandIn
       {
         if (sec.Value.Count > 0)
         {
-          foreach (KeyValuePair<string, string> item in sec.Value) Set(sec.Key, item.Key, item.Value);
+          foreach (KeyValuePair<string, string> item in sec.Value)
+            if (item.Key != "save") Set(sec.Key, item.Key, item.Value);
           if (!sec.Value.Exists(i => i.Key == "t")) Set(sec.Key, "t", Clock.ToString());
         }
         sb.Append(SectionText(sec.Key, true));

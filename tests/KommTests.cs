@@ -1,0 +1,211 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using IXRIRIO.E33_Utils;
+using IXRIRIO.E33_Utils.GrafPro;
+using IXRIRIO.GrafPro;
+using IXRIRIO.GrafPro.Datentypen;
+using IXRIRIO.GrafPro.HwUtils;
+using IXRIRIO.GrafPro.Socket;
+using IXRIRIO.GrafPro.WmBibliothek;
+using Xunit;
+
+namespace GrafPro.Tests
+{
+  /// <summary>
+  /// The program and its controller (job J13 and the commands the other controller jobs send):
+  /// going online and offline, commands to the I/O channels, a parameter written online, a station
+  /// that does not answer. The controller is the stand-in (see Steuerung), the plant the one of
+  /// HwPlant (controller station 1 at 127.0.0.1 with its I/O module).
+  /// </summary>
+  [Collection("Anlage")]
+  public class KommTests
+  {
+    private static HwStationStatus.CAsStatus AsStatus(HwAnlagenStatus status)
+    {
+      HwStationStatus ms;
+      bool bKommSperre;
+      HwStationStatus.CAsStatus asStatus;
+      HwStationStatus.CModStatus modStatus;
+      SaProperty propControl, propAnlage;
+      status.GetModulStatus(out ms, out bKommSperre, out asStatus, out modStatus, out propControl, out propAnlage, 1);
+      return asStatus;
+    }
+
+    /// <summary>Sends the GPI text to station 1 and gives the answer ("" without one).</summary>
+    private static string Senden(HwKommUtil komm, string strCmd)
+    {
+      ulong tn = komm.SendCommand(strCmd, 0);
+      Assert.NotEqual(0ul, tn);
+      string strAnswer = "";
+      Steuerung.Warten(() => komm.CheckReceive(tn, out strAnswer) > 0);
+      return strAnswer;
+    }
+
+    [Fact]
+    public void StationGoesOnlineWithItsModulesAndOffline()
+    {
+      HwPlant p = HwPlant.Neu("Komm1");
+      using (Steuerung s = new Steuerung())
+      {
+        Steuerung.Stationen(1, "127.0.0.1");
+        HwAnlagenStatus status = new HwAnlagenStatus();
+        try
+        {
+          Globals.OnlineBetrieb = true;
+          Steuerung.Manager.Online = true;
+          status.Online();
+          Assert.True(Steuerung.Warten(() => AsStatus(status) == HwStationStatus.CAsStatus.AS_ONLINE));
+
+          HwStationStatus ms = status.FindModul(1);
+          Assert.Equal(1u, ms.Onl_Station);
+          Assert.Equal("RUN", ms.Onl_State);
+          Assert.Equal("9.99", ms.m_Version.FirmwareVersion);
+          Assert.Equal(2, ms.m_OnlineModule.Count);
+          Assert.All(ms.m_ProjektModule, m => Assert.Equal(HwStationStatus.CModStatus.MOD_ONLINE, m.status));
+          Assert.Equal(1u, status.FindFirstModulOnline());
+          Assert.Contains("127.0.0.1:" + s.Port + " verbunden", Steuerung.Manager.CreateStatistik());
+
+          // offline: no more status requests, the connection is closed
+          status.Offline();
+          Globals.OnlineBetrieb = false;
+          Steuerung.Manager.Online = false;
+          Assert.False(Steuerung.Manager.RequestStatus);
+          Assert.True(Steuerung.Warten(() => Steuerung.Manager.CreateStatistik().Contains("127.0.0.1:" + s.Port + " getrennt")));
+        }
+        finally
+        {
+          Globals.OnlineBetrieb = false;
+          status.Offline();
+          p.Close();
+        }
+      }
+    }
+
+    [Fact]
+    public void ChannelCommandsSetAndReadOutputs()
+    {
+      HwPlant p = HwPlant.Neu("Komm2");
+      using (Steuerung s = new Steuerung())
+      {
+        try
+        {
+          Steuerung.Stationen(1, "127.0.0.1");
+          HwKommUtil komm = new HwKommUtil(1);
+          XML_EA aa = p.Io.EaListe["7"];
+          XML_EA ba = p.Io.EaListe["5"];
+          Assert.True(aa.IsAnalog);
+
+          string strAnswer = Senden(komm, HwKommUtil.cmd_AHand(aa, 12.5f, 1));
+          Assert.Contains("[" + GpConvert.ToHex(aa.PIO) + "]", strAnswer);
+          Assert.Contains("v=12.5", strAnswer);
+          Assert.Contains("s=1024", strAnswer);
+          Senden(komm, HwKommUtil.cmd_BHand(ba, 1, 3));
+
+          SaPropertyList status = new SaPropertyList(Senden(komm, HwKommUtil.cmd_GetStatus(aa)), "\n");
+          Assert.Equal("12.5", status.Find(GpConvert.ToHex(aa.PIO)).GetItemString("v"));
+          Assert.NotNull(status.Find(GpConvert.ToHex(aa.zwangshandID)));
+          Assert.NotNull(status.Find(GpConvert.ToHex(aa.internID)));
+          SaProperty zwangshand = new SaPropertyList(Senden(komm, GpConvert.ToSection(ba.zwangshandID) + "\n[]"), "\n").Find(GpConvert.ToHex(ba.zwangshandID));
+          Assert.Equal("1", zwangshand.GetItemString("v"));
+          Assert.Equal("256", zwangshand.GetItemString("s"));
+        }
+        finally
+        {
+          p.Close();
+        }
+      }
+    }
+
+    [Fact]
+    public void ParameterWrittenOnlineGetsTheStationsTime()
+    {
+      HwPlant p = HwPlant.Neu("Komm3");
+      using (Steuerung s = new Steuerung())
+      {
+        try
+        {
+          Steuerung.Stationen(1, "127.0.0.1");
+          CSaGPItemParameter para = p.Anlage.FbCfg.PARA.GetParameter(p.IdSollwert);
+          para.Wert = "55.5";
+          AccessHandleManagerRWpara rw = new AccessHandleManagerRWpara(Globals.ModulConnectionManager, (SaPluginInterface.IProjektDaten)Globals.AppForm);
+          object oResult = null;
+          bool bComplete = false;
+          uint uiId = 0;
+          Assert.True(rw.GP_SendParaToStation(para, 0, HwPlant.ID_PLAN, Registry.Daten.Para_WriteCmdTimeout, SaPluginInterface.SendParaToStation.NoSaveStation,
+            (b, id, err, res) => { uiId = id; oResult = res; bComplete = b; }));
+          Assert.True(Steuerung.Warten(() => bComplete));
+          Assert.Equal(p.IdSollwert, uiId);
+          SaProperty answer = new SaPropertyList((string)oResult, "\n").Find(GpConvert.ToHex(p.IdSollwert));
+          Assert.True(GpConvert.ToUInt(answer.GetItemString("t")) > 0);
+
+          SaProperty read = new SaPropertyList(Senden(new HwKommUtil(1), GpConvert.ToSection(p.IdSollwert) + "\n[]"), "\n").Find(GpConvert.ToHex(p.IdSollwert));
+          Assert.Equal("55.5", read.GetItemString("v"));
+        }
+        finally
+        {
+          p.Close();
+        }
+      }
+    }
+
+    [Fact]
+    public void StationThatDoesNotAnswerTimesOut()
+    {
+      HwPlant p = HwPlant.Neu("Komm4");
+      // a station that takes the connection and never answers
+      TcpListener stumm = new TcpListener(IPAddress.Parse("127.0.0.2"), Steuerung.FreePort());
+      stumm.Start();
+      List<TcpClient> clients = new List<TcpClient>();
+      stumm.BeginAcceptTcpClient(Annehmen, new object[] { stumm, clients });
+      HwAnlagenStatus status = null;
+      try
+      {
+        Steuerung.Init();
+        Steuerung.UsePort(((IPEndPoint)stumm.LocalEndpoint).Port);
+        p.Zg.IpAdr = "127.0.0.2";
+        HwInfo.UpdateTables();
+        Steuerung.Stationen(1, "127.0.0.2");
+
+        HwKommUtil komm = new HwKommUtil(1);
+        ulong tn = komm.SendCommand("[0x01000000]\n[]", 0);
+        byte[] data = null;
+        int iRet = 0;
+        Assert.True(Steuerung.Warten(() => (iRet = komm.CheckReceiveData(tn, out data, 0)) != 0));
+        Assert.Equal(-1, iRet);
+        Assert.Contains("ohne Antwort=1", Steuerung.Manager.CreateStatistik());
+        Assert.Contains("Timeout (2000 ms)", Steuerung.Manager.CreateStatistik());
+
+        status = new HwAnlagenStatus();
+        Globals.OnlineBetrieb = true;
+        Steuerung.Manager.Online = true;
+        status.Online();
+        Assert.True(Steuerung.Warten(() => status.FindModul(1).m_AsStatus == HwStationStatus.CAsStatus.AS_OFFLINE));
+        Assert.Equal(HwStationStatus.CModStatus.MOD_OFFLINE, status.FindModul(1).m_ModStatus);
+      }
+      finally
+      {
+        Globals.OnlineBetrieb = false;
+        Steuerung.Manager.Online = false;
+        if (status != null) status.Offline();
+        stumm.Stop();
+        lock (clients) clients.ForEach(c => c.Close());
+        p.Close();
+      }
+    }
+
+    private static void Annehmen(System.IAsyncResult ar)
+    {
+      object[] o = (object[])ar.AsyncState;
+      List<TcpClient> clients = (List<TcpClient>)o[1];
+      try
+      {
+        lock (clients) clients.Add(((TcpListener)o[0]).EndAcceptTcpClient(ar));
+        ((TcpListener)o[0]).BeginAcceptTcpClient(Annehmen, o);
+      }
+      catch (System.Exception)
+      {
+      }
+    }
+  }
+}
