@@ -11,6 +11,7 @@ namespace ControllerStandIn
   class Controller
   {
     internal static string Version = "9.99";
+    internal static string Revision = "9999";
     internal static string Modules = "";
 
     static readonly Dictionary<uint, Controller> s_tab = new Dictionary<uint, Controller>();
@@ -85,7 +86,7 @@ namespace ControllerStandIn
       StringBuilder sb = new StringBuilder();
       sb.Append("[SYSTEM]\nt=" + Clock + "\n");
       sb.Append("[CONTROL]\nstate=RUN\nswitched=" + m_lStart + "\n");
-      sb.Append("[Modulversion]\nVersion=" + Version + "\n");
+      sb.Append("[Modulversion]\nVersion=" + Version + "\nRevision=(" + Revision + ")\nKernel=stand-in\n");
       sb.Append("[0x01000000]\nNAME=Default\nSTATION=" + m_uiStation + "\nPROJEKT=\nCRC_32=" + Item("0x01000002", "CRC_32", "0x00000000") + "\n");
       sb.Append(Modules);
       return sb.ToString();

@@ -4,10 +4,11 @@
 // stands in for every controller whose address is 127.0.0.1; it keeps the state of each station
 // number apart (Controller.cs), in memory only.
 //
-//   mono ControllerStandIn.exe [--port N] [--version V] [--modules FILE] [--ftp-root DIR]
+//   mono ControllerStandIn.exe [--port N] [--version V] [--revision R] [--modules FILE] [--ftp-root DIR]
 //
-//   --port      TCP port (default 50200, the port of the program's command channel)
+//   --port      TCP port (default 50200, the default of the program's setting TcpSocketPort)
 //   --version   firmware version in the status (section Modulversion, default 9.99)
+//   --revision  firmware revision in the status (Revision=(R), default 9999)
 //   --modules   text file of status sections added to every status answer (the I/O modules the
 //               controller has, sections 0x82......)
 //   --ftp-root  root folder of the FTP server that serves the controller's files: an uploaded
@@ -35,6 +36,7 @@ namespace ControllerStandIn
         {
           case "--port": iPort = int.Parse(args[i + 1]); break;
           case "--version": Controller.Version = args[i + 1]; break;
+          case "--revision": Controller.Revision = args[i + 1]; break;
           case "--modules": Controller.Modules = File.ReadAllText(args[i + 1]).Replace("\r\n", "\n"); break;
           case "--ftp-root": strFtpRoot = args[i + 1]; break;
           default: Console.Error.WriteLine("unknown option " + args[i]); return 1;
