@@ -1,12 +1,15 @@
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Datentypen;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.Socket;
+using IXRIRIO.GrafPro.SymTab;
+using IXRIRIO.GrafPro.SymTab.Build;
 using IXRIRIO.GrafPro.WmBibliothek;
 using Xunit;
 
@@ -14,8 +17,9 @@ namespace GrafPro.Tests
 {
   /// <summary>
   /// The program and its controller (job J13 and the commands the other controller jobs send):
-  /// going online and offline, commands to the I/O channels, a parameter written online, a station
-  /// that does not answer. The controller is the stand-in (see Steuerung), the plant the one of
+  /// going online and offline, commands to the I/O channels, a parameter written online, the
+  /// symbol tables and the SarTab written to the controller and read back, a station that does not
+  /// answer. The controller is the stand-in (see Steuerung), the plant the one of
   /// HwPlant (controller station 1 at 127.0.0.1 with its I/O module).
   /// </summary>
   [Collection("Anlage")]
@@ -141,6 +145,108 @@ namespace GrafPro.Tests
 
           SaProperty read = new SaPropertyList(Senden(new HwKommUtil(1), GpConvert.ToSection(p.IdSollwert) + "\n[]"), "\n").Find(GpConvert.ToHex(p.IdSollwert));
           Assert.Equal("55.5", read.GetItemString("v"));
+        }
+        finally
+        {
+          p.Close();
+        }
+      }
+    }
+
+    [Fact]
+    public void StaticSymTabAndSyncSectionGoToTheStationAndBack()
+    {
+      // the template plant: its controller (station 1) at I/O address 1
+      string strFile = Plants.Datei("Komm5");
+      System.IO.File.Copy(DriveUtil.DbVorlageNameXML(), strFile, true);
+      IXRIRIO.GrafPro.DataBase.Anlage anlage = Daten.LoadProjekt(null, strFile, false, true);
+      anlage.HwCfg.Geraete[HwPlant.ID_ZG].Geraet.io_addr = "1";
+      HwInfo.UpdateTables();
+      using (Steuerung s = new Steuerung())
+      {
+        HwAnlagenStatus status = null;
+        try
+        {
+          Steuerung.Stationen(1, "127.0.0.1");
+          AnlagenSymtabs tabs = new AnlagenSymtabs();
+          SymTabCPU tab = tabs.GetSymTab(1);
+          byte[] sta;
+          Assert.True(tab.ConvertStaticSymTabToBin(new StringBuilder(), out sta));
+          SymTabSta symTabSta = new SymTabSta();
+          symTabSta.SetData(1, sta);
+          Assert.Equal(1, symTabSta.WriteSymtab(1, (int)Registry.Daten.SymTab_Timeout));
+          Assert.NotEqual(0, SymTabSync.WriteSyncSection(1, tab.CRC_32, true));
+
+          SymTabSta gelesen = new SymTabSta();
+          Assert.Equal(1, gelesen.ReadSymtab(new List<uint> { 1 }));
+          Assert.Equal(sta, gelesen.GetData(1));
+          Assert.Equal("Komm5", gelesen.GetPropList(1)["0x01000000"].GetItemString("NAME"));
+          Assert.Equal(1, tabs.ReadSyncSections());
+          Assert.Equal(tab.CRC_32, tabs.OnlineCRC(1));
+
+          // online, the station names the plant and the table's CRC
+          status = new HwAnlagenStatus();
+          Globals.OnlineBetrieb = true;
+          Steuerung.Manager.Online = true;
+          status.Online();
+          Steuerung.Warten(() => AsStatus(status) == HwStationStatus.CAsStatus.AS_ONLINE);
+          Assert.Equal(HwStationStatus.CAsStatus.AS_ONLINE, AsStatus(status));
+          Assert.Equal("Komm5", status.FindModul(1).Onl_AnlagenName);
+          Assert.Equal(tab.CRC_32, status.FindModul(1).Onl_CRC);
+        }
+        finally
+        {
+          Globals.OnlineBetrieb = false;
+          if (status != null) status.Offline();
+          Daten.RemoveProjekt(anlage.Name);
+        }
+      }
+    }
+
+    [Fact]
+    public void DynamicSymTabAndSarTabGoToTheStationAndBack()
+    {
+      HwPlant p = HwPlant.Neu("Komm6");
+      using (Steuerung s = new Steuerung())
+      {
+        try
+        {
+          Steuerung.Stationen(1, "127.0.0.1");
+          // a value changed on the controller, as its dynamic table holds it
+          string strId = GpConvert.ToHex(p.IdSollwert);
+          byte[] dyn = null;
+          Assert.True(new SymTabDynamic6610().ConvertToBin(ref dyn, new SaPropertyList("[" + strId + "]\nPWA=30.5\nZEIT=1700000000\n", "\n")));
+          SymTabDyn symTabDyn = new SymTabDyn();
+          symTabDyn.SetData(1, dyn);
+          Assert.Equal(1, symTabDyn.WriteSymtab(1, (int)Registry.Daten.DynSymTab_Timeout));
+
+          SaPropertyList list;
+          Assert.Equal(1, new SymTabDyn().ReadDynSymtab(1, out list));
+          Assert.Equal("30.5", list[strId].GetItemString("PWA"));
+          SymTabDyn gelesen = new SymTabDyn();
+          Assert.Equal(1, gelesen.ReadDynSymtab(new List<uint> { 1 }));
+          Assert.Equal(dyn, gelesen.GetData(1));
+          SaProperty wert = new SaPropertyList(Senden(new HwKommUtil(1), GpConvert.ToSection(p.IdSollwert) + "\n[]"), "\n").Find(strId);
+          Assert.Equal("30.5", wert.GetItemString("v"));
+          Assert.Equal("1700000000", wert.GetItemString("t"));
+
+          // SarTab as text, then in binary form
+          byte[] txt = Encoding.ASCII.GetBytes("[0x90000001]\nK=1\n");
+          SarTab sarTab = new SarTab();
+          sarTab.SetDataTXT(1, txt);
+          Assert.Equal(1, sarTab.WriteSymtab(1, (int)Registry.Daten.SarTab_Timeout));
+          SarTab sarGelesen = new SarTab();
+          Assert.Equal(1, sarGelesen.ReadSartab(new List<uint> { 1 }));
+          Assert.Equal("TXT", sarGelesen.DataTyp(1));
+          Assert.Equal(txt, sarGelesen.GetData(1));
+
+          byte[] bin = { 1, 2, 3, 0, 255 };
+          sarTab.SetDataBIN(1, bin);
+          Assert.Equal(1, sarTab.WriteSymtab(1, (int)Registry.Daten.SarTab_Timeout));
+          sarGelesen = new SarTab();
+          Assert.Equal(1, sarGelesen.ReadSartab(new List<uint> { 1 }));
+          Assert.Equal("BIN", sarGelesen.DataTyp(1));
+          Assert.Equal(bin, sarGelesen.GetData(1));
         }
         finally
         {

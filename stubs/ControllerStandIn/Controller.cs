@@ -1,10 +1,17 @@
 // Stand-in for the controller device, written for this project: the state of one station (symbol
 // tables, SarTab, values, clock) and its answers to the commands of the program's command channel.
-// Symbol tables and SarTab are kept and given back as they came (opaque bytes).
+// Symbol tables and SarTab are kept and given back as they came. The symbol tables are read in the
+// binary form of lib's IXRIRIO.GrafPro.SymTab.Build (a damaged one is refused): the status names the
+// plant of the static table (section 0x01000000), and a value the program reads (GPI text) that it
+// did not write comes from the dynamic table, else from the static one (PWA/PWB/PWM -> v, ZEIT -> t,
+// the BACnet lists -> c, p, w, e, r, d). Until a table is written the station holds the default
+// static table (NAME=Default) and an empty dynamic one.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using IXRIRIO.E33_Utils;
+using IXRIRIO.GrafPro.SymTab.Build;
 
 namespace ControllerStandIn
 {
@@ -18,8 +25,15 @@ namespace ControllerStandIn
 
     readonly uint m_uiStation;
     readonly long m_lStart;
+    // item of a symbol table -> item of the GPI text
+    static readonly Dictionary<string, string> s_tabGpiItem = new Dictionary<string, string> {
+      { "PWA", "v" }, { "PWB", "v" }, { "PWM", "v" }, { "ZEIT", "t" }, { "BAC_DATELIST", "c" }, { "BAC_EFFECTIVE_PERIOD", "p" },
+      { "BAC_WEEKLY_SCHEDULE", "w" }, { "BAC_EXCEPTION_SCHEDULE", "e" }, { "BAC_OBJ_PROP_REFERENCES_LIST", "r" }, { "BAC_SCHEDULE_DEFAULT", "d" } };
+
     byte[] m_staSymTab = new byte[0];
     byte[] m_dynSymTab = new byte[0];
+    SaPropertyList m_staList = new SaPropertyList();
+    SaPropertyList m_dynList = new SaPropertyList();
     byte[] m_sarTab = new byte[0];
     bool m_bSarTabBin = false;
     long m_lClockOffset = 0;
@@ -30,6 +44,9 @@ namespace ControllerStandIn
     {
       m_uiStation = uiStation;
       m_lStart = Clock;
+      m_staList = new SaPropertyList("[0x01000000]\nSTATION=" + uiStation + "\nNAME=Default\nPROJEKT=undef\n[0x01000002]\nCRC_32=0x00000000\n", "\n");
+      new SymTabStatic6610().ConvertToBin(ref m_staSymTab, m_staList);
+      new SymTabDynamic6610().ConvertToBin(ref m_dynSymTab, m_dynList);
     }
 
     internal static Controller Get(uint uiStation)
@@ -59,9 +76,21 @@ namespace ControllerStandIn
         case 0: return Text(Gpi(text));
         case 1: return Text(StatusText());
         case 2: return m_staSymTab;
-        case 3: m_staSymTab = data; break;
+        case 3:
+        case 14:
+          SymTab6610 symTab = uiCmd == 3 ? (SymTab6610)new SymTabStatic6610() : new SymTabDynamic6610();
+          SaPropertyList list = null;
+          if (!symTab.ConvertToGPro(ref list, data))
+          {
+            iStatus = 2;
+            return Text("symbol table refused: " + symTab.LastError.Message);
+          }
+          // the values of a new table replace those written before
+          foreach (SaProperty prop in list) m_tabSection.Remove(prop.Name);
+          if (uiCmd == 3) { m_staSymTab = data; m_staList = list; }
+          else { m_dynSymTab = data; m_dynList = list; }
+          break;
         case 13: return m_dynSymTab;
-        case 14: m_dynSymTab = data; break;
         case 27: return m_bSarTabBin ? new byte[0] : m_sarTab;
         case 28: m_sarTab = data; m_bSarTabBin = false; break;
         case 15: return m_bSarTabBin ? m_sarTab : new byte[0];
@@ -87,7 +116,10 @@ namespace ControllerStandIn
       sb.Append("[SYSTEM]\nt=" + Clock + "\n");
       sb.Append("[CONTROL]\nstate=RUN\nswitched=" + m_lStart + "\n");
       sb.Append("[Modulversion]\nVersion=" + Version + "\nRevision=(" + Revision + ")\nKernel=stand-in\n");
-      sb.Append("[0x01000000]\nNAME=Default\nSTATION=" + m_uiStation + "\nPROJEKT=\nCRC_32=" + Item("0x01000002", "CRC_32", "0x00000000") + "\n");
+      SaProperty anlage = m_staList.Find("0x01000000") ?? new SaProperty("0x01000000");
+      SaProperty sync = m_staList.Find("0x01000002") ?? new SaProperty("0x01000002");
+      sb.Append("[0x01000000]\nNAME=" + anlage.GetItemString("NAME") + "\nSTATION=" + anlage.GetItemString("STATION") + "\nPROJEKT=" + anlage.GetItemString("PROJEKT") +
+        "\nCRC_32=" + Item("0x01000002", "CRC_32", sync.GetItemString("CRC_32")) + "\n");
       sb.Append(Modules);
       return sb.ToString();
     }
@@ -107,7 +139,7 @@ namespace ControllerStandIn
             if (item.Key != "save") Set(sec.Key, item.Key, item.Value);
           if (!sec.Value.Exists(i => i.Key == "t")) Set(sec.Key, "t", Clock.ToString());
         }
-        sb.Append(SectionText(sec.Key, true));
+        sb.Append(SectionText(sec.Key, true, true));
       }
       return sb.ToString();
     }
@@ -116,7 +148,7 @@ namespace ControllerStandIn
     {
       StringBuilder sb = new StringBuilder();
       foreach (KeyValuePair<string, List<KeyValuePair<string, string>>> sec in Parse(text))
-        sb.Append(SectionText(sec.Key, false));
+        sb.Append(SectionText(sec.Key, false, false));
       return sb.ToString();
     }
 
@@ -137,12 +169,25 @@ namespace ControllerStandIn
       }
     }
 
-    string SectionText(string strName, bool bAlways)
+    /// <summary>
+    /// The section as written, else as the dynamic or static table holds it (bGpi: only its values,
+    /// named as in the GPI text).
+    /// </summary>
+    string SectionText(string strName, bool bAlways, bool bGpi)
     {
-      List<KeyValuePair<string, string>> items;
-      if (!m_tabSection.TryGetValue(strName, out items)) return bAlways ? "[" + strName + "]\n" : "";
       StringBuilder sb = new StringBuilder("[" + strName + "]\n");
-      foreach (KeyValuePair<string, string> item in items) sb.Append(item.Key + "=" + item.Value + "\n");
+      List<KeyValuePair<string, string>> items;
+      SaProperty prop = m_dynList.Find(strName) ?? m_staList.Find(strName);
+      if (m_tabSection.TryGetValue(strName, out items))
+        foreach (KeyValuePair<string, string> item in items) sb.Append(item.Key + "=" + item.Value + "\n");
+      else if (prop != null)
+        foreach (SaPropertyItem item in prop.Items)
+        {
+          string strGpi;
+          if (!bGpi) sb.Append(item.Bezeichnung + "=" + item.Wert + "\n");
+          else if (s_tabGpiItem.TryGetValue(item.Bezeichnung, out strGpi)) sb.Append(strGpi + "=" + item.Wert + "\n");
+        }
+      else if (!bAlways) return "";
       return sb.ToString();
     }
 
