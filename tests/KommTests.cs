@@ -52,7 +52,7 @@ namespace GrafPro.Tests
       HwPlant p = HwPlant.Neu("Komm1");
       using (Steuerung s = new Steuerung())
       {
-        Steuerung.Stationen(1, "127.0.0.1");
+        Steuerung.Stationen();
         HwAnlagenStatus status = new HwAnlagenStatus();
         try
         {
@@ -94,7 +94,7 @@ namespace GrafPro.Tests
       {
         try
         {
-          Steuerung.Stationen(1, "127.0.0.1");
+          Steuerung.Stationen();
           HwKommUtil komm = new HwKommUtil(1);
           XML_EA aa = p.Io.EaListe["7"];
           XML_EA ba = p.Io.EaListe["5"];
@@ -129,7 +129,7 @@ namespace GrafPro.Tests
       {
         try
         {
-          Steuerung.Stationen(1, "127.0.0.1");
+          Steuerung.Stationen();
           CSaGPItemParameter para = p.Anlage.FbCfg.PARA.GetParameter(p.IdSollwert);
           para.Wert = "55.5";
           AccessHandleManagerRWpara rw = new AccessHandleManagerRWpara(Globals.ModulConnectionManager, (SaPluginInterface.IProjektDaten)Globals.AppForm);
@@ -167,7 +167,7 @@ namespace GrafPro.Tests
         HwAnlagenStatus status = null;
         try
         {
-          Steuerung.Stationen(1, "127.0.0.1");
+          Steuerung.Stationen();
           AnlagenSymtabs tabs = new AnlagenSymtabs();
           SymTabCPU tab = tabs.GetSymTab(1);
           byte[] sta;
@@ -211,7 +211,7 @@ namespace GrafPro.Tests
       {
         try
         {
-          Steuerung.Stationen(1, "127.0.0.1");
+          Steuerung.Stationen();
           // a value changed on the controller, as its dynamic table holds it
           string strId = GpConvert.ToHex(p.IdSollwert);
           byte[] dyn = null;
@@ -271,7 +271,8 @@ namespace GrafPro.Tests
         Steuerung.UsePort(((IPEndPoint)stumm.LocalEndpoint).Port);
         p.Zg.IpAdr = "127.0.0.2";
         HwInfo.UpdateTables();
-        Steuerung.Stationen(1, "127.0.0.2");
+        Assert.True(Steuerung.Warten(() => HwInfo.CpuListe[0].IpAdr == "127.0.0.2"));   // (the list is kept 300 ms)
+        Steuerung.Stationen();
 
         HwKommUtil komm = new HwKommUtil(1);
         ulong tn = komm.SendCommand("[0x01000000]\n[]", 0);

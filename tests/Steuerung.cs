@@ -72,12 +72,15 @@ namespace GrafPro.Tests
       Manager.UpdateSocketCfg((SaPluginInterface.IProjektDaten)Globals.AppForm);
     }
 
-    /// <summary>The program's stations (station -> IP address), as the main window sets them
-    /// (new connections).</summary>
-    public static void Stationen(uint uiStation, string strIpAdr)
+    /// <summary>The stations of the plant's controllers with their IP addresses, as the main window
+    /// hands them to the connection manager (new connections).</summary>
+    public static void Stationen()
     {
+      Hashtable tab = new Hashtable();
+      foreach (IXRIRIO.GrafPro.HwUtils.CpuInfo cpu in IXRIRIO.GrafPro.HwUtils.HwInfo.CpuListe)
+        tab.Add(cpu.Station, cpu.IpAdr);
       Manager.UpdateConfigSocketsWithTabCPU(new Hashtable());
-      Manager.UpdateConfigSocketsWithTabCPU(new Hashtable { { uiStation, strIpAdr } });
+      Manager.UpdateConfigSocketsWithTabCPU(tab);
     }
 
     public static int FreePort()
