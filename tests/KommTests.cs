@@ -36,10 +36,10 @@ namespace GrafPro.Tests
       return asStatus;
     }
 
-    /// <summary>Sends the GPI text to station 1 and gives the answer ("" without one).</summary>
-    private static string Senden(HwKommUtil komm, string strCmd)
+    /// <summary>Sends the GPI text (or another command) to station 1 and gives the answer ("" without one).</summary>
+    private static string Senden(HwKommUtil komm, string strCmd, uint uiTyp = 0)
     {
-      ulong tn = komm.SendCommand(strCmd, 0);
+      ulong tn = komm.SendCommand(strCmd, uiTyp);
       Assert.NotEqual(0ul, tn);
       string strAnswer = "";
       Steuerung.Warten(() => komm.CheckReceive(tn, out strAnswer) > 0);
@@ -113,6 +113,11 @@ namespace GrafPro.Tests
           SaProperty zwangshand = new SaPropertyList(Senden(komm, GpConvert.ToSection(ba.zwangshandID) + "\n[]"), "\n").Find(GpConvert.ToHex(ba.zwangshandID));
           Assert.Equal("1", zwangshand.GetItemString("v"));
           Assert.Equal("256", zwangshand.GetItemString("s"));
+
+          // the controller's clock set (as FormUploadCpu sets it), its status tells the time
+          uint uiClock = TimeUtils.GetUnixTimeStamp(new System.DateTime(2020, 1, 1, 12, 0, 0));
+          komm.Ignore(komm.SendCommand("t=" + uiClock, 22));
+          Assert.True(Steuerung.Warten(() => System.Math.Abs((long)new SaPropertyList(Senden(komm, "", 1), "\n").Find("SYSTEM").GetItemUInt("t") - uiClock) < 5));
         }
         finally
         {
