@@ -143,7 +143,7 @@ namespace GrafPro2
                     }
                     BACnet.Ixririo_BACnetXmlAtt bacAtt = new BACnet.Ixririo_BACnetXmlAtt(bacProps.Eigenschaften);
                     bacAtt.SetBACnetProp(iLen.ToString(), "item");
-                    bacProps = new BACnet.BacNetObjProperty(bacProps.Typ, BACnet.BacNetObjProperty.Ident.attribute, bacAtt.BuildPropertyString());
+                    bacProps = new BACnet.BacNetObjProperty(bacProps.Typ, BACnet.BacNetObjProperty.Ident.Parameter, bacAtt.BuildPropertyString());
                 }
                 return oAnl.FbCfg.PARA.CreateNewParameter(bacProps);
             }
@@ -553,7 +553,7 @@ namespace GrafPro2
                     Hashtable tabNameToDP = new Hashtable();
 
                     Anlage oAnl = Daten.CurrentProjekt;
-                    E33_Utils.Exception.Func.CHECK(oAnl != null, (uint)GRAFPROERR.ERR_ACTION_NOT_ALLOWED);
+                    E33_Utils.Exception.Func.CHECK(oAnl == null, (uint)GRAFPROERR.ERR_ACTION_NOT_ALLOWED);
                     E33_Utils.SFU.WaitAndDoEvents(1500);
 
                     Hashtable tabPlanIdToStationNr = oAnl.FbCfg.CreateTabPlanIDtoStationNr();
@@ -818,7 +818,7 @@ namespace GrafPro2
                                                         // gives "0" for both.
                                                         att.SetBACnetProp(signal65.Arch > 0 ? "1" : "0", "Arch");
                                                         att.SetBACnetProp(signal65.Arch.ToString(), "ArchTimeCycle");
-                                                        if (typ.Typ == BACnet.BACnet_Object_Type.analog_value && signal65 is ItemAnaSig)
+                                                        if (typ.Typ == BACnet.BACnet_Object_Type.ANALOG_VALUE && signal65 is ItemAnaSig)
                                                         {
                                                             // analogDatenpunkt
                                                             E33_Utils.GrafPro.SaDimensionListe gpDimList = E33_Utils.GrafPro.Globals.DimensionList as E33_Utils.GrafPro.SaDimensionListe;
@@ -845,7 +845,7 @@ namespace GrafPro2
                                                             // fewer than two texts, or any other port type, an
                                                             // error entry is added, but the data point is still
                                                             // created and linked.
-                                                            if (typ.Typ == BACnet.BACnet_Object_Type.binary_value && tabES.Count >= 2)
+                                                            if (typ.Typ == BACnet.BACnet_Object_Type.BINARY_VALUE && tabES.Count >= 2)
                                                             {
                                                                 if (tabES.ContainsKey(0))
                                                                 {
@@ -865,7 +865,7 @@ namespace GrafPro2
                                                                 att.SetBACnetProp((itemPortEA as c65Conv66Signal).Ueberwachungsflag ? "1" : "0", "Alarm_Value_Enable");
                                                                 att.SetBACnetProp((itemPortEA as c65Conv66Signal).MeldegrenzeBin.ToString(), "Alarm_Value");
                                                             }
-                                                            else if (typ.Typ == BACnet.BACnet_Object_Type.multi_state_value && tabES.Count >= 2)
+                                                            else if (typ.Typ == BACnet.BACnet_Object_Type.MULTISTATE_VALUE && tabES.Count >= 2)
                                                             {
                                                                 // The list size is the number of texts, and each
                                                                 // text goes to the index given by its key, so keys
@@ -1223,7 +1223,7 @@ namespace GrafPro2
                                                 if (iStationFB > 0 && iStationNr == iStationFB)
                                                 {
                                                     // eigene TA
-                                                    XML_TypBacNet bnTyp1 = new XML_TypBacNet(new BACnet.BacNetObjProperty(BACnet.BACnet_Object_Type.character_string));
+                                                    XML_TypBacNet bnTyp1 = new XML_TypBacNet(new BACnet.BacNetObjProperty(BACnet.BACnet_Object_Type.OBJECT_STRING_VALUE));
                                                     CSaGPItemDatenpunkt oZPRef = oAnl.FbCfg.SIG.CreateNewDP(bnTyp1);
                                                     string NameRef = zpobj.Name + "_REF";
                                                     // The _REF name is used only when FindUniqueName
@@ -1241,7 +1241,7 @@ namespace GrafPro2
                                                     oItemSch.ID_Quelle = (int)item.IdPm;
                                                     oItemSch.BauPlan = ("RefZeitprogramm;" + dbBeginX.ToString() + ";" + dbBeginY.ToString()).Replace(',','.');
                                                     XML_Admin xml_sch = Daten.FBCfgObjekte[(int)XML_ObjCfgItem.ObjCfgItemId.Admin_SchedRef] as XML_Admin;
-                                                    SaZeitprogrammRefObjekt uo_sch = new SaZeitprogrammRefObjekt(xml_sch.PictureInPlan, (XML_ObjCfgItem.ObjCfgItemId)xml_sch.Typ, oItemSch, oView);
+                                                    SaZeitprogrammRefObjekt uo_sch = new SaZeitprogrammRefObjekt(xml_sch.PictureInPlan, (XML_ObjCfgItem.ObjCfgItemId)GpConvert.ToInt(xml_sch.Typ), oItemSch, oView);
                                                     uo_sch.SnapToGrid();
                                                     oItemSch.BauPlan = ("RefZeitprogramm;" + uo_sch.Location.X.ToString() + ";" + uo_sch.Location.Y.ToString()).Replace(',','.');
                                                     BACnet.Ixririo_BACnetXmlAtt bnRefAttr = new BACnet.Ixririo_BACnetXmlAtt(oZPRef.Properties);
@@ -1250,7 +1250,7 @@ namespace GrafPro2
                                                     // it must be binary_value or character_string. Its
                                                     // txt0 and txt1 are copied into the reference, which
                                                     // is set to 2 states.
-                                                    if (bnPortTyp != null && (bnPortTyp.Typ == BACnet.BACnet_Object_Type.binary_value || bnPortTyp.Typ == BACnet.BACnet_Object_Type.character_string))
+                                                    if (bnPortTyp != null && (bnPortTyp.Typ == BACnet.BACnet_Object_Type.BINARY_VALUE || bnPortTyp.Typ == BACnet.BACnet_Object_Type.OBJECT_STRING_VALUE))
                                                     {
                                                         SizeF sFtPins = oView.MeasureFtPins(oZPRef.Name);
                                                         BACnet.Ixririo_BACnetXmlAtt bnTempAtt = new BACnet.Ixririo_BACnetXmlAtt(bnPortTyp.Eigenschaften);
@@ -1391,7 +1391,7 @@ namespace GrafPro2
                     foreach (CSaGProItemFbProzessModell item in listPlans)
                     {
                         SetProgressBar((int)iCount++);
-                        if (item != null && item.TypeKnoten == TypeKnotenProzessModell.Bausteinplan) // is Bausteinplan
+                        if (item != null && item.TypeKnoten == TypeKnotenProzessModell.ListPlan) // is Bausteinplan
                         {
                             oAnl.FbCfg.FB.ReOrgPriorityList(item.ID);
                             oAnl.FbCfg.Kennlinie.UpdateKennlinienReferenzen();

@@ -71,6 +71,19 @@ namespace IXRIRIO.GrafPro.Bibliothek
           m_tabML[kvp.Key] = kvp.Value;
     }
 
+    /// <summary>
+    /// The entry for a state text of an imported project: the entry that is that text or shows it in
+    /// the current language, else the text itself, added to the list.
+    /// </summary>
+    public string AddTranslatedImportValue(string strText)
+    {
+      foreach (string str in this)
+        if (str == strText || TranslateItem(str, 0, null) == strText)
+          return str;
+      AddValue(strText);
+      return strText;
+    }
+
     public void AddValueExt(string strText, string strTextML)
     {
       AddValue(strText);

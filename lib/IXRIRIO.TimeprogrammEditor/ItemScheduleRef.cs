@@ -22,6 +22,12 @@ namespace IXRIRIO.TimeprogrammEditor
       Property = uiProperty;
     }
 
+    /// <summary>A reference to the present value (property 85) of the object.</summary>
+    public ItemScheduleRef(uint uiIdObject)
+      : this(uiIdObject, 85)
+    {
+    }
+
     /// <summary>
     /// The references of a list, keyed by IdReference (the first of equal ones wins).
     /// </summary>
@@ -38,6 +44,16 @@ namespace IXRIRIO.TimeprogrammEditor
           tab.Add(item.IdReference, item);
       }
       return tab;
+    }
+
+    /// <summary>The reference list of the references, in the order of the list; "()" when none.</summary>
+    public static string CreateScheduleRefString(System.Collections.Generic.List<ItemScheduleRef> listRefs)
+    {
+      System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
+      if (listRefs != null)
+        foreach (ItemScheduleRef r in listRefs)
+          list.Add("(" + GpConvert.ToHex(r.IdObject) + "," + r.Property + ")");
+      return "(" + string.Join(",", list.ToArray()) + ")";
     }
   }
 }

@@ -31,7 +31,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
     }
 
     /// <summary>The plan the object lies in.</summary>
-    public int ID_Quelle { get { return GetInt("idPM"); } }
+    public int ID_Quelle { get { return GetInt("idPM"); } set { SetId("idPM", (uint)value); } }
 
     public uint IdDP
     {
@@ -89,7 +89,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// The admin objects of the plant.
   /// </summary>
   [Serializable]
-  public class CSaGProAdminObjekte : CSaGProTabelle
+  public partial class CSaGProAdminObjekte : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "idObj", "nameObj", "idPM", "obauPlan", "idDP", "Kommentar", "Eigenschaften" };
 

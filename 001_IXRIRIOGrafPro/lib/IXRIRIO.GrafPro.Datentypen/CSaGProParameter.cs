@@ -18,7 +18,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// Sequence): plan, block, input number and drawing data of the parameter and of the line.
   /// </summary>
   [Serializable]
-  public class CSaGPItemParameterConnection : CSaGPItemTab
+  public partial class CSaGPItemParameterConnection : CSaGPItemTab
   {
     internal CSaGPItemParameterConnection(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -171,7 +171,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// blocks through its connections.
   /// </summary>
   [Serializable]
-  public class CSaGPItemParameter : CSaGPItemDP
+  public partial class CSaGPItemParameter : CSaGPItemDP
   {
     internal CSaGPItemParameter(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)

@@ -72,7 +72,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// The time programs of the plant.
   /// </summary>
   [Serializable]
-  public class CSaGProSchedule : CSaGProTabelle
+  public partial class CSaGProSchedule : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "id", "name", "Kommentar", "Text", "Eigenschaften", "Station", "ListOfObjectPropertyReferences", "idBACnet" };
 

@@ -13,7 +13,7 @@ namespace IXRIRIO.GrafPro.XmlFB
   /// Parameter
   /// </summary>
   [Serializable()]
-  public class XML_Parameter : ICloneable, IItemFBcfg
+  public class XML_Parameter : XML_ObjCfgItem, ICloneable, IItemFBcfg
   {
     #region Private members
     private Int32 m_iID = 0;
