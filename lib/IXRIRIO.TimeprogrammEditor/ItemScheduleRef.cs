@@ -28,6 +28,16 @@ namespace IXRIRIO.TimeprogrammEditor
     {
     }
 
+    /// <summary>The reference list of the references, in the order of the list; "()" when none.</summary>
+    public static string CreateScheduleRefString(System.Collections.Generic.List<ItemScheduleRef> listRefs)
+    {
+      System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
+      if (listRefs != null)
+        foreach (ItemScheduleRef r in listRefs)
+          list.Add("(" + GpConvert.ToHex(r.IdObject) + "," + r.Property + ")");
+      return "(" + string.Join(",", list.ToArray()) + ")";
+    }
+
     /// <summary>
     /// The references of a list, keyed by IdReference (the first of equal ones wins).
     /// </summary>
@@ -44,16 +54,6 @@ namespace IXRIRIO.TimeprogrammEditor
           tab.Add(item.IdReference, item);
       }
       return tab;
-    }
-
-    /// <summary>The reference list of the references, in the order of the list; "()" when none.</summary>
-    public static string CreateScheduleRefString(System.Collections.Generic.List<ItemScheduleRef> listRefs)
-    {
-      System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
-      if (listRefs != null)
-        foreach (ItemScheduleRef r in listRefs)
-          list.Add("(" + GpConvert.ToHex(r.IdObject) + "," + r.Property + ")");
-      return "(" + string.Join(",", list.ToArray()) + ")";
     }
   }
 }
