@@ -623,11 +623,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 doc.listInformation.secondUSBValue.text = propListUSBSchnittstelle2;
 
                 // Gesamtanlage betreffend
-                doc.listInformation.freeUE.text = CCommonManagerFunctions.getStatisticCount(listDevices, 2047u, USED_MASK.all, LINK_MASK.all_no_status).ToString();
-                doc.listInformation.freeBE.text = CCommonManagerFunctions.getStatisticCount(listDevices, 2049u, USED_MASK.all, LINK_MASK.all_no_status).ToString();
-                doc.listInformation.freeBA.text = CCommonManagerFunctions.getStatisticCount(listDevices, 2147483649u, USED_MASK.all, LINK_MASK.all_no_status).ToString();
-                doc.listInformation.freeAA.text = CCommonManagerFunctions.getStatisticCount(listDevices, 2147483672u, USED_MASK.all, LINK_MASK.all_no_status).ToString();
-                doc.listInformation.freeAE.text = CCommonManagerFunctions.getStatisticCount(listDevices, 1046524u, USED_MASK.all, LINK_MASK.all_no_status).ToString();
+                doc.listInformation.freeUE.text = CCommonManagerFunctions.getStatisticCount(listDevices, 2047u, USED_MASK.DONT_CARE, LINK_MASK.DONT_CARE).ToString();
+                doc.listInformation.freeBE.text = CCommonManagerFunctions.getStatisticCount(listDevices, 2049u, USED_MASK.DONT_CARE, LINK_MASK.DONT_CARE).ToString();
+                doc.listInformation.freeBA.text = CCommonManagerFunctions.getStatisticCount(listDevices, 2147483649u, USED_MASK.DONT_CARE, LINK_MASK.DONT_CARE).ToString();
+                doc.listInformation.freeAA.text = CCommonManagerFunctions.getStatisticCount(listDevices, 2147483672u, USED_MASK.DONT_CARE, LINK_MASK.DONT_CARE).ToString();
+                doc.listInformation.freeAE.text = CCommonManagerFunctions.getStatisticCount(listDevices, 1046524u, USED_MASK.DONT_CARE, LINK_MASK.DONT_CARE).ToString();
                 doc.listInformation.freeModbusDatapoints.text = CCommonManagerFunctions.getModbusStatistic(refUc);
 
                 doc.listInformation.automationstationsValue.text = nASCount.ToString();

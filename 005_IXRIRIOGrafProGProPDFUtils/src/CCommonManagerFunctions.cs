@@ -13,14 +13,11 @@ using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.E33_Utils.GrafPro.Interface;
 
-using IXRIRIO.Application.GProControl72;
 
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.WmBibliothek;
-using IXRIRIO.GrafPro.ParameterUndSignallisten;
 using IXRIRIO.GrafPro.GProPDFBaseObjects;
 using IXRIRIO.GrafPro.GProPDFPrintUtils;
-using IXRIRIO.GrafPro.SKSProgressBar;
 using IXRIRIO.GrafPro.GProPDFTimeprogrammList;
 using IXRIRIO.GrafPro.BACnetTimeprogrammParser;
 using IXRIRIO.GrafPro.HwUtils;
@@ -470,7 +467,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             // GetAllModbusDpkt.
             uint nHoldingRegister = 0;
             uint nCoilsBits = 0;
-            hwInfo.GetAllModbusDpkt(moduleIdListe, ref nHoldingRegister, ref nCoilsBits);
+            hwInfo.GetAllModbusDpkt(moduleIdListe, out nHoldingRegister, out nCoilsBits);
             
             strResult = LangUtils.Translate("M_HoldingsCoils", nHoldingRegister.ToString(), nCoilsBits.ToString());
 

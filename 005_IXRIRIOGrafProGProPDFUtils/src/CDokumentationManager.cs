@@ -94,17 +94,17 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
 			// user, and returns null. The caller passes that null straight to addTreeItem.
 			switch (a_RawItem.TypeKnoten)
 			{
-				case (TypeKnotenProzessModell.Ordner):
+				case (TypeKnotenProzessModell.ListKnot):
 					{
 						itemIcon = TTreeItemIcon.folder;
 						break;
 					}
-				case (TypeKnotenProzessModell.Automat):
+				case (TypeKnotenProzessModell.ListPlan):
 					{
 						itemIcon = TTreeItemIcon.function_block;
 						break;
 					}
-				case (TypeKnotenProzessModell.Undef):
+				case (TypeKnotenProzessModell.None):
 					{
 						break;
 					}
@@ -191,7 +191,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
 			// later get the count fields.
 			switch (a_RawItem.TypeKnoten)
 			{
-				case (TypeKnotenHardwareModell.Geraet):
+				case (TypeKnotenHardwareModell.Geraetebene):
 					{
 						if (a_RawItem.IsAS)
 						{
@@ -203,7 +203,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
 						}
 						break;
 					}
-				case (TypeKnotenHardwareModell.Link):
+				case (TypeKnotenHardwareModell.Einbauort):
 					{
 						itemIcon = TTreeItemIcon.link;
 						break;
@@ -1006,7 +1006,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             // reference. The following text lines depend on this order.
             int numAllSigsAS = 0, numAllSigsBS = 0, numAllSigsMS = 0, numAllSigsRefT = 0;
             Hashtable ht = caPlant.FbCfg.SIG.CountAllSigInPlanListe(
-                ref numAllSigsAS, ref numAllSigsBS, ref numAllSigsMS, ref numAllSigsRefT, htPlanIDs);
+                out numAllSigsAS, out numAllSigsBS, out numAllSigsMS, out numAllSigsRefT, htPlanIDs);
             ResultExtendingSigCount csm = caPlant.FbCfg.SIG.CountMoreFromSig(ht, htPlanIDs, htModbusFbIDs);
             documentationDoc.projectInformation.anzahlSignaleAnalogWert.text =
                 LangUtils.Translate("$PDFSignalOderParameterInfo", 
@@ -1036,7 +1036,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
 
             int numAllParsAP = 0, numAllParsBP = 0, numAllParsMP = 0, numAllParsALP = 0, numAllParsBLP = 0, numAllParsMLP = 0;
             Hashtable htp = caPlant.FbCfg.PARA.CountAllParaInPlanListe(
-                ref numAllParsAP, ref numAllParsBP, ref numAllParsMP, ref numAllParsALP, ref numAllParsBLP, ref numAllParsMLP, 
+                out numAllParsAP, out numAllParsBP, out numAllParsMP, out numAllParsALP, out numAllParsBLP, out numAllParsMLP, 
                 htPlanIDs, false);
             ResultExtendingParaCount cpm = caPlant.FbCfg.PARA.CountMoreFromPara(htp, htPlanIDs, htModbusFbIDs);
             // Analog and binary parameters reuse the multi-state signal format with five values,
@@ -1096,7 +1096,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             // The two counters are filled by ref. The first value is the single-value outputs and
             // the second the multiplex outputs, in the order the format expects.
             uint anzahlEinzelwerteAusgang = 0, anzahlMulitplexAusgang = 0;
-            caHwInfo.GetAllModbusDpkt(ref anzahlEinzelwerteAusgang, ref anzahlMulitplexAusgang);
+            caHwInfo.GetAllModbusDpkt(out anzahlEinzelwerteAusgang, out anzahlMulitplexAusgang);
             string strMD = LangUtils.Translate("M_HoldingsCoils",
               anzahlEinzelwerteAusgang.ToString(), anzahlMulitplexAusgang.ToString());
             documentationDoc.projectInformation.modbusDatapointsValue.text = strMD;
@@ -1197,7 +1197,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 // Signale und Parameter für die Automatisierungsstation:
                 ht.Clear();
                 ht = caPlant.FbCfg.SIG.CountAllSigInPlanListe(
-                    ref numAllSigsAS, ref numAllSigsBS, ref numAllSigsMS, ref numAllSigsRefT, htPlanIDs);
+                    out numAllSigsAS, out numAllSigsBS, out numAllSigsMS, out numAllSigsRefT, htPlanIDs);
                 csm = caPlant.FbCfg.SIG.CountMoreFromSig(ht, htPlanIDs, htModbusFbIDs);
 
                 documentationDocStationInformation.anzahlSignaleAnalogWert.text =
@@ -1228,7 +1228,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
 
                 htp.Clear();
                 htp = caPlant.FbCfg.PARA.CountAllParaInPlanListe(
-                    ref numAllParsAP, ref numAllParsBP, ref numAllParsMP, ref numAllParsALP, ref numAllParsBLP, ref numAllParsMLP, 
+                    out numAllParsAP, out numAllParsBP, out numAllParsMP, out numAllParsALP, out numAllParsBLP, out numAllParsMLP, 
                     htPlanIDs, false);
                 cpm = caPlant.FbCfg.PARA.CountMoreFromPara(htp, htPlanIDs, htModbusFbIDs);
 
@@ -1285,7 +1285,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 caPlant.FbCfg.AdminObj.CountAllModbusReferenceInPlanListe(ref modbusReferences, ref numUsedModbusReferences, htPlanIDs, false);
                 documentationDocStationInformation.modbusReferenceCountValue.text = 
                     LangUtils.Translate("GrafPro.NumChildModbus_Format", numUsedModbusReferences.ToString(), modbusReferences.ToString());
-                caHwInfo.GetAllModbusDpkt(ref anzahlEinzelwerteAusgang, ref anzahlMulitplexAusgang, htPlanIDs);
+                caHwInfo.GetAllModbusDpkt(out anzahlEinzelwerteAusgang, out anzahlMulitplexAusgang, htPlanIDs);
                 strMD = LangUtils.Translate("M_HoldingsCoils", 
                     anzahlEinzelwerteAusgang.ToString(), 
                     anzahlMulitplexAusgang.ToString());

@@ -300,8 +300,8 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                         // filter, so filtered printouts can be told apart from complete ones.
                         title.text = title.text + " [" + LangUtils.Translate("GrafPro.Gefiltert") + "]";
                     }
-                    vlg_BACnet.Add(BACnet_Object_Type.analogValue);
-                    vlg_BACnet.Add(BACnet_Object_Type.analogInput_Ref);
+                    vlg_BACnet.Add(BACnet_Object_Type.ANALOG_VALUE);
+                    vlg_BACnet.Add(BACnet_Object_Type.ANALOG_LIST);
                     break;
                 case TTableType.binaryTable:
                     title = CCommonManagerFunctions.makeTextElement(a_TableDefinition.Find("BinaerParameterlisteBezeichnung"));
@@ -310,8 +310,8 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     {
                         title.text = title.text + " [" + LangUtils.Translate("GrafPro.Gefiltert") + "]";
                     }
-                    vlg_BACnet.Add(BACnet_Object_Type.binaryValue);
-                    vlg_BACnet.Add(BACnet_Object_Type.binaryInput_Ref);
+                    vlg_BACnet.Add(BACnet_Object_Type.BINARY_VALUE);
+                    vlg_BACnet.Add(BACnet_Object_Type.BINARY_LIST);
                     break;
                 case TTableType.multistateTable:
                     title = CCommonManagerFunctions.makeTextElement(a_TableDefinition.Find("MultistateParameterlisteBezeichnung"));
@@ -320,8 +320,8 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     {
                         title.text = title.text + " [" + LangUtils.Translate("GrafPro.Gefiltert") + "]";
                     }
-                    vlg_BACnet.Add(BACnet_Object_Type.multiStateValue);
-                    vlg_BACnet.Add(BACnet_Object_Type.multiStateInput_Ref);
+                    vlg_BACnet.Add(BACnet_Object_Type.MULTISTATE_VALUE);
+                    vlg_BACnet.Add(BACnet_Object_Type.MULTISTATE_LIST);
                     break;
                 default:
                     throw new Exception("Eine Tabelle vom Typ \"" + a_TypeOfOutputTable.ToString() + "\" kann nicht erstellt werden!");
@@ -426,12 +426,12 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                                         // a grpArrayVAnalog array. An analogInput_Ref parameter
                                         // passes the row filter but matches neither branch, so its
                                         // cell keeps the single blank it was created with.
-                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.analogValue))
+                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.ANALOG_VALUE))
                                         {
                                             cellElement.text = GpConvert.ToHex(item.Id);
                                         }
 
-                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.grpArrayVAnalog))
+                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.ANALOG_LIST))
                                         {
                                             cellElement.text = "";
                                             uint anzahl = 0;
@@ -463,12 +463,12 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                                 case TColumnValueSource.comment:
                                     {
 
-                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.analogValue))
+                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.ANALOG_VALUE))
                                         {
                                             cellElement.text = item.Kommentar;
                                         }
 
-                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.grpArrayVAnalog))
+                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.ANALOG_LIST))
                                         {
                                             cellElement.text = "";
                                             uint anzahl = 0;
@@ -499,13 +499,13 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                                     break;
                                 case TColumnValueSource.wert:
                                     {
-                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.analogValue))
+                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.ANALOG_VALUE))
                                         {
                                             string strValue = trimValue(item.Wert);
                                             cellElement.text = strValue;
                                         }
 
-                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.grpArrayVAnalog))
+                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.ANALOG_LIST))
                                         {
                                             cellElement.text = "";
                                             uint anzahl = 0;
@@ -570,11 +570,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                                 case TColumnValueSource.iD:
                                     {
 
-                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.binaryValue))
+                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.BINARY_VALUE))
                                         {
                                             cellElement.text = GpConvert.ToHex(item.Id);
                                         }
-                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.grpArrayVBin))
+                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.BINARY_LIST))
                                         {
                                             cellElement.text = "";
                                             uint anzahl = 0;
@@ -599,11 +599,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                                 case TColumnValueSource.wert:
                                     {
                                         
-                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.binaryValue))
+                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.BINARY_VALUE))
                                         {
                                             cellElement.text = item.Wert;
                                         }
-                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.grpArrayVBin))
+                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.BINARY_LIST))
                                         {
                                             cellElement.text = "";
                                             uint anzahl = 0;
@@ -663,11 +663,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                                 case TColumnValueSource.iD:
                                     {
 
-                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.multiStateValue))
+                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.MULTISTATE_VALUE))
                                         {
                                             cellElement.text = GpConvert.ToHex(item.Id);
                                         }
-                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.grpArrayVMulti))
+                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.MULTISTATE_LIST))
                                         {
                                             cellElement.text = "";
                                             uint anzahl = 0;
@@ -691,11 +691,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                                     break;
                                 case TColumnValueSource.wert:
                                     {
-                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.multiStateValue))
+                                        if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.MULTISTATE_VALUE))
                                         {
                                             cellElement.text = item.Wert;
                                         }
-                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.grpArrayVMulti))
+                                        else if ((int)Convert.ToInt16(item.Object_Type) == (int)(BACnet_Object_Type.MULTISTATE_LIST))
                                         {
                                             cellElement.text = "";
                                             uint anzahl = 0;
@@ -778,7 +778,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             CPDFBaseTextElement title = new CPDFBaseTextElement();
 
             //BACnet-Typen bestimmen
-            BACnet_Object_Type vlg_BACnet = BACnet_Object_Type.matrixValue;  //Springt bewusst nur bei richtiger Vergabe der Typen!
+            BACnet_Object_Type vlg_BACnet = BACnet_Object_Type.OBJECT_INVALID;  //Springt bewusst nur bei richtiger Vergabe der Typen!
 
             switch (a_TypeOfOutputTable)
             {
@@ -789,7 +789,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     {
                         title.text = title.text + " [" + LangUtils.Translate("GrafPro.Gefiltert") + "]";
                     }
-                    vlg_BACnet = BACnet_Object_Type.analogValue;
+                    vlg_BACnet = BACnet_Object_Type.ANALOG_VALUE;
                     break;
                 case TTableType.binaryTable:
                     title = CCommonManagerFunctions.makeTextElement(a_TableDefinition.Find("BinaerSignallisteBezeichnung"));
@@ -798,7 +798,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     {
                         title.text = title.text + " [" + LangUtils.Translate("GrafPro.Gefiltert") + "]";
                     }
-                    vlg_BACnet = BACnet_Object_Type.binaryValue;
+                    vlg_BACnet = BACnet_Object_Type.BINARY_VALUE;
                     break;
                 case TTableType.multistateTable:
                     title = CCommonManagerFunctions.makeTextElement(a_TableDefinition.Find("MultistateSignallisteBezeichnung"));
@@ -807,7 +807,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     {
                         title.text = title.text + " [" + LangUtils.Translate("GrafPro.Gefiltert") + "]";
                     }
-                    vlg_BACnet = BACnet_Object_Type.multiStateValue;
+                    vlg_BACnet = BACnet_Object_Type.MULTISTATE_VALUE;
                     break;
                 default:
                     throw new Exception("Eine Tabelle vom Typ \"" + a_TypeOfOutputTable.ToString() + "\" kann nicht erstellt werden!");

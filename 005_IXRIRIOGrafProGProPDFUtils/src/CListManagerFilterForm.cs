@@ -1,10 +1,8 @@
 namespace IXRIRIO.GrafPro.GProPDFUtils
 {
     using IXRIRIO.GrafPro.BACnet;
-    using IXRIRIO.GrafPro.Database;
     using IXRIRIO.GrafPro.DataBase;
     using IXRIRIO.GrafPro.Datentypen;
-    using IXRIRIO.GrafPro.FormController;
     using IXRIRIO.GrafPro.HwUtils;
     using System;
     using System.Collections;
@@ -231,23 +229,23 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             }
             switch (a_First.Object_Type)
             {
-                case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
-                    if (a_Second.Object_Type != BACnet_Object_Type.OBJECT_ANALOG_VALUE)
+                case BACnet_Object_Type.ANALOG_VALUE:
+                    if (a_Second.Object_Type != BACnet_Object_Type.ANALOG_VALUE)
                     {
                         return -1;
                     }
                     break;
 
-                case BACnet_Object_Type.OBJECT_BINARY_VALUE:
+                case BACnet_Object_Type.BINARY_VALUE:
                     switch (a_Second.Object_Type)
                     {
-                        case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
+                        case BACnet_Object_Type.ANALOG_VALUE:
                             return 1;
 
-                        case BACnet_Object_Type.OBJECT_BINARY_VALUE:
+                        case BACnet_Object_Type.BINARY_VALUE:
                             break;
 
-                        case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_VALUE:
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
                         case BACnet_Object_Type.OBJECT_OFF_DELAY:
                         case BACnet_Object_Type.OBJECT_TREND_LOG:
@@ -258,14 +256,14 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     }
                     break;
 
-                case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                case BACnet_Object_Type.MULTISTATE_VALUE:
                     switch (a_Second.Object_Type)
                     {
-                        case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
-                        case BACnet_Object_Type.OBJECT_BINARY_VALUE:
+                        case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.BINARY_VALUE:
                             return 1;
 
-                        case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_VALUE:
                             break;
 
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
@@ -281,9 +279,9 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 case BACnet_Object_Type.OBJECT_STRING_VALUE:
                     switch (a_Second.Object_Type)
                     {
-                        case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
-                        case BACnet_Object_Type.OBJECT_BINARY_VALUE:
-                        case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                        case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.BINARY_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_VALUE:
                             return 1;
 
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
@@ -301,9 +299,9 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 case BACnet_Object_Type.OBJECT_OFF_DELAY:
                     switch (a_Second.Object_Type)
                     {
-                        case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
-                        case BACnet_Object_Type.OBJECT_BINARY_VALUE:
-                        case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                        case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.BINARY_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_VALUE:
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
                             return 1;
 
@@ -321,9 +319,9 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 case BACnet_Object_Type.OBJECT_TREND_LOG:
                     switch (a_Second.Object_Type)
                     {
-                        case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
-                        case BACnet_Object_Type.OBJECT_BINARY_VALUE:
-                        case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                        case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.BINARY_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_VALUE:
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
                         case BACnet_Object_Type.OBJECT_OFF_DELAY:
                             return 1;
@@ -357,26 +355,26 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             }
             switch (a_First.Object_Type)
             {
-                case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
-                    if (a_Second.Object_Type != BACnet_Object_Type.OBJECT_ANALOG_VALUE)
+                case BACnet_Object_Type.ANALOG_VALUE:
+                    if (a_Second.Object_Type != BACnet_Object_Type.ANALOG_VALUE)
                     {
                         return -1;
                     }
                     break;
 
-                case BACnet_Object_Type.OBJECT_BINARY_VALUE:
+                case BACnet_Object_Type.BINARY_VALUE:
                     switch (a_Second.Object_Type)
                     {
-                        case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
+                        case BACnet_Object_Type.ANALOG_VALUE:
                             return 1;
 
-                        case BACnet_Object_Type.OBJECT_BINARY_VALUE:
+                        case BACnet_Object_Type.BINARY_VALUE:
                             break;
 
-                        case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_VALUE:
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
                         case BACnet_Object_Type.OBJECT_OFF_DELAY:
-                        case BACnet_Object_Type.OBJECT_COUNTER_VALUE:
+                        case BACnet_Object_Type.DIGITAL_VALUE:
                             return -1;
 
                         default:
@@ -384,19 +382,19 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     }
                     break;
 
-                case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                case BACnet_Object_Type.MULTISTATE_VALUE:
                     switch (a_Second.Object_Type)
                     {
-                        case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
-                        case BACnet_Object_Type.OBJECT_BINARY_VALUE:
+                        case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.BINARY_VALUE:
                             return 1;
 
-                        case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_VALUE:
                             break;
 
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
                         case BACnet_Object_Type.OBJECT_OFF_DELAY:
-                        case BACnet_Object_Type.OBJECT_COUNTER_VALUE:
+                        case BACnet_Object_Type.DIGITAL_VALUE:
                             return -1;
 
                         default:
@@ -407,16 +405,16 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 case BACnet_Object_Type.OBJECT_STRING_VALUE:
                     switch (a_Second.Object_Type)
                     {
-                        case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
-                        case BACnet_Object_Type.OBJECT_BINARY_VALUE:
-                        case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                        case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.BINARY_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_VALUE:
                             return 1;
 
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
                             break;
 
                         case BACnet_Object_Type.OBJECT_OFF_DELAY:
-                        case BACnet_Object_Type.OBJECT_COUNTER_VALUE:
+                        case BACnet_Object_Type.DIGITAL_VALUE:
                             return -1;
 
                         default:
@@ -427,16 +425,16 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 case BACnet_Object_Type.OBJECT_OFF_DELAY:
                     switch (a_Second.Object_Type)
                     {
-                        case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
-                        case BACnet_Object_Type.OBJECT_BINARY_VALUE:
-                        case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                        case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.BINARY_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_VALUE:
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
                             return 1;
 
                         case BACnet_Object_Type.OBJECT_OFF_DELAY:
                             break;
 
-                        case BACnet_Object_Type.OBJECT_COUNTER_VALUE:
+                        case BACnet_Object_Type.DIGITAL_VALUE:
                             return -1;
 
                         default:
@@ -444,17 +442,17 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     }
                     break;
 
-                case BACnet_Object_Type.OBJECT_COUNTER_VALUE:
+                case BACnet_Object_Type.DIGITAL_VALUE:
                     switch (a_Second.Object_Type)
                     {
-                        case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
-                        case BACnet_Object_Type.OBJECT_BINARY_VALUE:
-                        case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+                        case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.BINARY_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_VALUE:
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
                         case BACnet_Object_Type.OBJECT_OFF_DELAY:
                             return 1;
 
-                        case BACnet_Object_Type.OBJECT_COUNTER_VALUE:
+                        case BACnet_Object_Type.DIGITAL_VALUE:
                             break;
 
                         default:
@@ -674,7 +672,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                         UInt32 objectID = 0;
                         // Signals are matched by the object ID from GetObjectFromID against the
                         // CPU's uID, not by station number as parameters are.
-                        currentProjekt.GetObjectFromID(ref objectID, userPara.Id);
+                        currentProjekt.GetObjectFromID(out objectID, userPara.Id);
                         if (objectID == info.uID)
                         {
                             list3.Add(userPara);

@@ -578,7 +578,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                             // Each Modbus use enabled in the extension adds its own block. A CPU
                             // using both RTU master and TCP client gets both blocks, each with its
                             // own device count line.
-                            foreach (KeyValuePair<string, object> _oUsing in (Dictionary<string, object>)oModbusExt.Using)
+                            foreach (KeyValuePair<string, string> _oUsing in oModbusExt.Using)
                             {
                                 if (_oUsing.Key == "Modbus_RTU_Master")
                                 {
@@ -1108,7 +1108,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                         {
                             ModbusExtension oModbusExt = ((ModbusExtension)oModbusInfoCurrCPU);
 
-                            foreach (KeyValuePair<string, object> _oUsing in (Dictionary<string, object>)oModbusExt.Using)
+                            foreach (KeyValuePair<string, string> _oUsing in oModbusExt.Using)
                             {
                                 if (_oUsing.Key == "Modbus_RTU_Slave")
                                 {

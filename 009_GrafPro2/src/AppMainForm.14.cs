@@ -115,7 +115,7 @@ namespace GrafPro2
         {
             // This list and the operation variant below use the same list type. They differ only
             // in printCheckColumns (false here).
-            CAssignmentListManager dokuPDFManager = new CAssignmentListManager(TAssignmentListType.GAT_DOKU, this);
+            CAssignmentListManager dokuPDFManager = new CAssignmentListManager(TAssignmentListType.projectListVariablePath, this);
             dokuPDFManager.showSaveAs = false;
             dokuPDFManager.printCheckColumns = false;
             CPDFManagerThread.manager.baseManager = dokuPDFManager;
@@ -125,7 +125,7 @@ namespace GrafPro2
 
         protected virtual void menuDokumentationBelegungslisteBetrieb_Click(object sender, EventArgs e)
         {
-            CAssignmentListManager dokuPDFManager = new CAssignmentListManager(TAssignmentListType.GAT_DOKU, this);
+            CAssignmentListManager dokuPDFManager = new CAssignmentListManager(TAssignmentListType.projectListVariablePath, this);
             dokuPDFManager.showSaveAs = false;
             // Check columns are printed only for the operation variant.
             dokuPDFManager.printCheckColumns = true;
@@ -138,7 +138,7 @@ namespace GrafPro2
         {
             // This list and the operation variant below use the same list type. They differ only
             // in printCheckColumns (false here).
-            CModbusDPListManager dokuPDFManager = new CModbusDPListManager(TModbusDPListType.GAT_DOKU, this);
+            CModbusDPListManager dokuPDFManager = new CModbusDPListManager(TModbusDPListType.projectListVariablePath, this);
             dokuPDFManager.showSaveAs = false;
             dokuPDFManager.printCheckColumns = false;
             CPDFManagerThread.manager.baseManager = dokuPDFManager;
@@ -148,7 +148,7 @@ namespace GrafPro2
 
         protected virtual void menuDokumentationModbusDPListeBetrieb_Click(object a_osender, EventArgs a_Args)
         {
-            CModbusDPListManager dokuPDFManager = new CModbusDPListManager(TModbusDPListType.GAT_DOKU, this);
+            CModbusDPListManager dokuPDFManager = new CModbusDPListManager(TModbusDPListType.projectListVariablePath, this);
             dokuPDFManager.showSaveAs = false;
             dokuPDFManager.printCheckColumns = true;
             CPDFManagerThread.manager.baseManager = dokuPDFManager;
@@ -159,7 +159,7 @@ namespace GrafPro2
         protected virtual void menuDokumentationSingalList_Click(object sender, EventArgs e)
         {
             CListManager dokuPDFManager = new CListManager(this);
-            dokuPDFManager.listType = TListType.ListDataPoint;
+            dokuPDFManager.listType = TListType.signalList;
             // The filter is hidden for the signal list and the parameter list. It is shown only
             // for the data packet list.
             dokuPDFManager.showFilter = false;
@@ -171,7 +171,7 @@ namespace GrafPro2
         protected virtual void menuDokumentationParameterList_Click(object sender, EventArgs e)
         {
             CListManager dokuPDFManager = new CListManager(this);
-            dokuPDFManager.listType = TListType.ListParameter;
+            dokuPDFManager.listType = TListType.parameterList;
             dokuPDFManager.showFilter = false;
             CPDFManagerThread.manager.baseManager = dokuPDFManager;
             CPDFManagerThread.manager.baseManager.pdfGroup = "LISTE";
@@ -181,7 +181,7 @@ namespace GrafPro2
         protected virtual void menuDokumentationDataPointList_Click(object sender, EventArgs e)
         {
             CListManager dokuPDFManager = new CListManager(this);
-            dokuPDFManager.listType = TListType.ListDatapaket;
+            dokuPDFManager.listType = TListType.paramterAndSignalList;
             // This is the only list run of these three that shows the filter.
             dokuPDFManager.showFilter = true;
             CPDFManagerThread.manager.baseManager = dokuPDFManager;
@@ -209,7 +209,7 @@ namespace GrafPro2
             CBACnetObjectListManager oManager = new CBACnetObjectListManager(this);
             // The two BACnet object lists differ only in the sort order: by device here, by
             // station below.
-            oManager.sorting = TBACnetObjectListSortedBy.enmBACnetObjectDevice;
+            oManager.sorting = TBACnetObjectListSortedBy.device;
             CPDFManagerThread.manager.baseManager = oManager;
             CPDFManagerThread.manager.baseManager.pdfGroup = "BACNET";
             CPDFManagerThread.manager.startThread();
@@ -217,7 +217,7 @@ namespace GrafPro2
         protected virtual void menuBACnetObjectListStation_Click(object a_oSender, EventArgs a_Args)
         {
             CBACnetObjectListManager oManager = new CBACnetObjectListManager(this);
-            oManager.sorting = TBACnetObjectListSortedBy.enmBACnetObjectStation;
+            oManager.sorting = TBACnetObjectListSortedBy.station;
             CPDFManagerThread.manager.baseManager = oManager;
             CPDFManagerThread.manager.baseManager.pdfGroup = "BACNET";
             CPDFManagerThread.manager.startThread();

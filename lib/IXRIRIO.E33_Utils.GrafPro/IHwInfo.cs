@@ -19,5 +19,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// tabIdDpToMdbusAdmin gives the admin objects of the data points.
     /// </summary>
     bool LinkDpWithModbusGeraet(uint uiIdCPU, uint uiLogAdr, string strGeraeteTyp, Dictionary<uint, KeyValuePair<uint, uint>> tabNewDpToModbus, Dictionary<uint, uint> tabIdDpToMdbusAdmin);
+
+    /// <summary>The linked holding registers and coils of the Modbus devices of the list (device IDs).</summary>
+    void GetAllModbusDpkt(List<uint> IdList, out uint nHoldings, out uint nCoils);
   }
 }

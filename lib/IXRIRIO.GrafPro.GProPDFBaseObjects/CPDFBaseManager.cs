@@ -49,6 +49,22 @@ namespace IXRIRIO.GrafPro.GProPDFBaseObjects
     }
 
     /// <summary>
+    /// The PDF file the manager writes (null until it is worked out).
+    /// </summary>
+    public virtual string pdfPath
+    {
+      get { return m_strPath; }
+    }
+
+    /// <summary>
+    /// True when the manager stopped without a document (the user cancelled, nothing to list).
+    /// </summary>
+    public virtual bool cancelled
+    {
+      get { return m_bCancel; }
+    }
+
+    /// <summary>
     /// Builds the document and writes the PDF (runs on the render thread).
     /// </summary>
     internal abstract void startRenderDocument();

@@ -10,7 +10,9 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   public enum TypeKnotenHardwareModell
   {
     Geraetebene = 0,
-    Einbauort = 1
+    Einbauort = 1,
+    /// <summary>A node of no known kind (the lists give it no icon).</summary>
+    Undef = 2
   }
 
   public partial class HwModellItem
@@ -33,7 +35,7 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// <summary>
   /// A node of the hardware tree and all nodes below it, as a flat list (a node before its children).
   /// </summary>
-  public class HwNodeList : List<HwNode>
+  public partial class HwNodeList : List<HwNode>
   {
     public HwNodeList(HwNode start)
     {

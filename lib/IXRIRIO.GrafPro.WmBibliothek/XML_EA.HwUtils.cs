@@ -44,6 +44,12 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   {
     /// <summary>True when the device's analog outputs take a safety value (AO_FAILSAFE).</summary>
     bool Use_AO_FAILSAFE { get; }
+
+    /// <summary>True when the system bus and supply terminals follow the terminal of that index.</summary>
+    bool CheckKlemmeBeforeAddInfo(int iIndex);
+
+    /// <summary>True when the statistics leave the device out for channels of these types.</summary>
+    bool IgnoreDeviceForFilterCondition(uint uiMaske);
   }
 
   public partial class XML_EA

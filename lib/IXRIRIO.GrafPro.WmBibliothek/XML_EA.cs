@@ -29,6 +29,13 @@ namespace IXRIRIO.GrafPro.WmBibliothek
       StrTyp = prop.GetItemString("StrTyp");
       Bezeichnung = prop.Bezeichnung;
     }
+
+    /// <summary>The text of the type (StrTyp, a "$" key); translated when bTranslate.</summary>
+    public string GetStrTyp(bool bTranslate)
+    {
+      string str = StrTyp.Length > 0 ? StrTyp : Wert;
+      return bTranslate ? LangUtils.TranslateCond(str) : str;
+    }
   }
 
   /// <summary>

@@ -11,6 +11,9 @@ namespace SaPluginInterface
     Hashtable TabInfo { get; }
     object GetTabInfoObject(uint uiID);
     string FullPathFromPlanID(uint uiPM);
+    /// <summary>The stations that use the data point (station -> ...).</summary>
+    Hashtable UsedAtStation(uint uiIdDP);
+    bool IsModbus(uint uiIdDP);
   }
 
   /// <summary>A data point, parameter, schedule or calendar of the data-point info.</summary>

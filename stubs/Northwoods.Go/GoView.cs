@@ -9,6 +9,7 @@ namespace Northwoods.Go
     /// </summary>
     public class GoDocument : GoObjectList
     {
+        public string Name { get; set; }
     }
 
     /// <summary>

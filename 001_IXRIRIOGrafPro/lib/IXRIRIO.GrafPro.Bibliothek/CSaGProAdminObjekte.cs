@@ -89,7 +89,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// The admin objects of the plant.
   /// </summary>
   [Serializable]
-  public class CSaGProAdminObjekte : CSaGProTabelle
+  public partial class CSaGProAdminObjekte : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "idObj", "nameObj", "idPM", "obauPlan", "idDP", "Kommentar", "Eigenschaften" };
 

@@ -30,6 +30,9 @@ namespace IXRIRIO.GrafPro.Bibliothek
 
     public string IdFeld { get { return Felder[0]; } }
 
+    /// <summary>The number of objects (rows).</summary>
+    public int Count { get { return Table.rowCount; } }
+
     /// <summary>
     /// Follows the plant to a replaced data set.
     /// </summary>

@@ -13,7 +13,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// station it runs on and the objects it switches (ListOfObjectPropertyReferences).
   /// </summary>
   [Serializable]
-  public class CSaGPItemSchedule : CSaGPItemDP, IXRIRIO.TimeprogrammEditor.IGProSchedule
+  public partial class CSaGPItemSchedule : CSaGPItemDP, IXRIRIO.TimeprogrammEditor.IGProSchedule
   {
     internal CSaGPItemSchedule(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -74,7 +74,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   [Serializable]
   public class CSaGProSchedule : CSaGProTabelle
   {
-    public static readonly string[] FLD_LISTE = { "id", "name", "Kommentar", "Text", "Eigenschaften", "Station", "ListOfObjectPropertyReferences", "idBACnet" };
+    public static readonly string[] FLD_LISTE = { "id", "name", "Kommentar", "Text", "Eigenschaften", "Station", "ListOfObjectPropertyReferences", "idBACnet", "EffectivePeriod", "WeeklySchedule", "ExceptionSchedule" };
 
     public delegate uint OnGetNextFreeID(IDKenner kenner);
 

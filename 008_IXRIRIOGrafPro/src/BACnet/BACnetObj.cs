@@ -62,6 +62,9 @@ namespace IXRIRIO.GrafPro.BACnet
         /// Objekte der Modbus-Slave-Zuordnung (HwUtils)
         /// </summary>
         OBJECT_LOOP = 12,
+        OBJECT_TREND_LOG = 20,
+        OBJECT_STRING_VALUE = 40,
+        OBJECT_OFF_DELAY = 409,
         SCHEDULE = 17,
         OBJECT_LGLOOP = 405,
         OBJECT_MINIPID = 406,

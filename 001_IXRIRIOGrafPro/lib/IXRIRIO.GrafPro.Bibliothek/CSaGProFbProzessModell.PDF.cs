@@ -1,0 +1,101 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace IXRIRIO.GrafPro.Bibliothek
+{
+  public partial class CSaGProItemFbProzessModell
+  {
+    /// <summary>The comment of the node (its text).</summary>
+    public string Kommentar { get { return Text; } }
+
+    /// <summary>The node's extra data ("AutoStat" marks the node of an automation station).</summary>
+    public string extDaten { get { return Get("extDaten"); } }
+  }
+
+  public partial class CSaGProFbProzessModell
+  {
+    /// <summary>All nodes and plans in tree order (by their path; a node before the ones below it).</summary>
+    public List<CSaGProItemFbProzessModell> SortTreePosList()
+    {
+      List<CSaGProItemFbProzessModell> list = GetAll();
+      list.Sort((a, b) => string.CompareOrdinal(a.Pfad, b.Pfad));
+      return list;
+    }
+
+    /// <summary>
+    /// Plan ID (uint) -> station number of the plans that run on a controller of the table
+    /// (controller ID (uint) -> station number).
+    /// </summary>
+    public Hashtable CreateTabPlanIDtoStationNr(Hashtable tabCpuIdToStation)
+    {
+      Hashtable tab = new Hashtable();
+      foreach (CSaGProItemFbProzessModell item in GetAll())
+      {
+        uint uiCpu = GetIdCPU((uint)item.ID);
+        if (uiCpu != 0 && tabCpuIdToStation != null && tabCpuIdToStation.ContainsKey(uiCpu))
+          tab[(uint)item.ID] = tabCpuIdToStation[uiCpu];
+      }
+      return tab;
+    }
+
+    /// <summary>
+    /// The plans of the table (plan ID -> station number) that run on the station (0 = all);
+    /// strOption "ConvertToInt" gives the plan IDs as int keys, else as uint.
+    /// </summary>
+    public Hashtable FilterTabPlanIDs(uint uiStation, Hashtable tabPlanIdToStation, string strOption)
+    {
+      Hashtable tab = new Hashtable();
+      if (tabPlanIdToStation == null) return tab;
+      bool bInt = strOption == "ConvertToInt";
+      foreach (DictionaryEntry de in tabPlanIdToStation)
+      {
+        uint uiStationPlan = System.Convert.ToUInt32(de.Value);
+        if (uiStation != 0 && uiStationPlan != uiStation) continue;
+        uint uiPlan = System.Convert.ToUInt32(de.Key);
+        if (bInt) tab[(int)uiPlan] = uiStationPlan;
+        else tab[uiPlan] = uiStationPlan;
+      }
+      return tab;
+    }
+  }
+
+  public partial class CSaGProFunktionsbausteine
+  {
+    /// <summary>The number of blocks in the plans of the table (null = all) whose definition is of that type.</summary>
+    public int CountAllFBsInPlanListe(Hashtable tabPlan, System.Type typDef)
+    {
+      int n = 0;
+      foreach (CSaGPItemFunktionsbaustein fb in GetAllFb())
+        if (InPlanTable(tabPlan, (uint)fb.ID_Quelle) && fb.FbDef != null && typDef.IsInstanceOfType(fb.FbDef))
+          n++;
+      return n;
+    }
+
+    /// <summary>Block ID (int) -> block of the I/O blocks (definition XML_IO) in the plans of the table (null = all).</summary>
+    public Hashtable GetAllIOsInPlanTable(Hashtable tabPlan)
+    {
+      Hashtable tab = new Hashtable();
+      foreach (CSaGPItemFunktionsbaustein fb in GetAllFb())
+        if (InPlanTable(tabPlan, (uint)fb.ID_Quelle) && fb.FbDef is XmlFB.XML_IO)
+          tab[fb.ID] = fb;
+      return tab;
+    }
+  }
+
+  public partial class CSaGProAdminObjekte
+  {
+    /// <summary>
+    /// Counts the Modbus references (admin objects RefModbus) in the plans of the table (null =
+    /// all) and those of them linked to a data point; bOnlyLinked counts only linked ones.
+    /// </summary>
+    public void CountAllModbusReferenceInPlanListe(ref int iAll, ref int iUsed, Hashtable tabPlan, bool bOnlyLinked)
+    {
+      iAll = iUsed = 0;
+      foreach (CSaGPItemAdminObjekt a in GetAll(tabPlan, "RefModbus"))
+      {
+        if (a.IdDP != 0) iUsed++;
+        if (!bOnlyLinked || a.IdDP != 0) iAll++;
+      }
+    }
+  }
+}
