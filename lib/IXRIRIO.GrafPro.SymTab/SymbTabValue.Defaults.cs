@@ -3,13 +3,13 @@ namespace IXRIRIO.GrafPro.SymTab
   public static partial class SymbTabValue
   {
     /// <summary>
-    /// The default of a symbol table entry written "KEY=DEFAULT" (e.g. "ARCH=10" gives "10", the
-    /// archive cycle in minutes); "" when the text has no '='.
+    /// The value the controller takes for an item the symbol table leaves out, given as the item
+    /// line with that value ("ARCH=10" gives "10"); a line without '=' gives "".
     /// </summary>
-    public static string GetDefaultValue(string strEntry)
+    public static string GetDefaultValue(string strItemLine)
     {
-      int i = (strEntry ?? "").IndexOf('=');
-      return i < 0 ? "" : strEntry.Substring(i + 1).Trim();
+      int i = (strItemLine ?? "").IndexOf('=');
+      return i < 0 ? "" : strItemLine.Substring(i + 1).Trim();
     }
   }
 }
