@@ -30,10 +30,12 @@ namespace GrafPro.Tests
   {
     private static bool s_bInit = false;
 
-    /// <summary>The main window's services (status line, progress bar); no dialogs.</summary>
-    private class AppForm : SaPluginInterface.IAppFormFunc
+    /// <summary>The main window's services (status line, progress bar, PDF viewer); no dialogs.</summary>
+    private class AppForm : SaPluginInterface.IAppFormFunc, IXRIRIO.E33_Utils.GrafPro.Interface.IAppForm_Base
     {
-      public void WriteStatusMessage(string strText) { }
+      public void WriteStatusMessage(string strText) { Status = strText; }
+      public void ShowExtPdfViewer(string strGroup, string strPdfFile) { PdfGroup = strGroup; PdfDatei = strPdfFile; }
+      public IHwInfo GetHwInfo() { return new IXRIRIO.GrafPro.HwUtils.HwInfo(); }
       public void SetProgressBar(int iPercent) { }
       public void ResetProgressBar() { }
       /// <summary>Plan ID -> station number of the controller the plan runs on.</summary>
@@ -57,6 +59,9 @@ namespace GrafPro.Tests
     }
 
     public static string Dir;
+
+    /// <summary>The last status text; the last PDF shown and its viewer group.</summary>
+    public static string Status, PdfGroup, PdfDatei;
 
     /// <summary>The file of the named plant (its folder made), as the program names it.</summary>
     public static string Datei(string strName)

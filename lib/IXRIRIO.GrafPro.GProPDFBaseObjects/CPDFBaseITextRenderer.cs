@@ -319,8 +319,10 @@ namespace IXRIRIO.GrafPro.GProPDFBaseObjects
     {
       PdfPTable table = a_NewTable();
       bool bOpen = true;
+      bool bRows = false;
       foreach (CPDFBaseTableRow row in a_Rows)
       {
+        bRows = true;
         if (!bOpen)
         {
           a_Doc.NewPage();
@@ -334,6 +336,9 @@ namespace IXRIRIO.GrafPro.GProPDFBaseObjects
           bOpen = false;
         }
       }
+      // a table of header rows only is not drawn: without rows its head is drawn as rows
+      if (!bRows)
+        table.HeaderRows = 0;
       if (bOpen)
         a_Doc.Add(table);
     }

@@ -14,8 +14,9 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
     /// <summary>
     /// Runs a PDF manager away from the main window: the main window sets baseManager (then its
     /// pdfGroup) and calls startThread; the thread lets the manager write its document and then
-    /// shows the file in the main window's PDF viewer, in the manager's viewer group. One document
-    /// is made at a time: a start while one is being made is refused.
+    /// shows the file in the main window's PDF viewer, in the manager's viewer group; a manager
+    /// that fails is reported in the status line. One document is made at a time: a start while
+    /// one is being made is refused.
     /// </summary>
     public class CPDFManagerThread
     {
@@ -77,11 +78,20 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             }
             catch (Exception ex)
             {
-                // A file the renderer could not write (e.g. held open by a viewer) comes as an
-                // IOException that carries the file's path.
-                string strError = LangUtils.Translate("$PDFListeRenderError");
-                SaEventLog.Do.WriteLog(MethodBase.GetCurrentMethod(), EventLogEntryType.Error, strError + " " + ex.Message);
-                MessageBox.Show(strError + "\r\n" + ex.Message, LangUtils.Translate("GrafPro.FullTitle"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                // The managers stop with an exception on data they cannot list (a broken CSV, a
+                // file held open by a viewer: an IOException with the file's path). The thread
+                // has no window of its own: the error goes to the log and the main window's
+                // status line.
+                string strError = LangUtils.Translate("$PDFListeRenderError") + ": " + ex.Message;
+                SaEventLog.Do.WriteLog(MethodBase.GetCurrentMethod(), EventLogEntryType.Error, strError);
+                SaPluginInterface.IAppFormFunc oAppForm = Globals.AppForm;
+                if (oAppForm == null) return;
+                MethodInvoker write = delegate () { oAppForm.WriteStatusMessage(strError); };
+                Control oParent = a_Manager.parentControl;
+                if (oParent != null && oParent.IsHandleCreated && !oParent.IsDisposed)
+                    oParent.Invoke(write);
+                else
+                    write();
             }
         }
     }
