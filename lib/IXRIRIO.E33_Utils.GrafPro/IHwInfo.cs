@@ -20,6 +20,9 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// </summary>
     bool LinkDpWithModbusGeraet(uint uiIdCPU, uint uiLogAdr, string strGeraeteTyp, Dictionary<uint, KeyValuePair<uint, uint>> tabNewDpToModbus, Dictionary<uint, uint> tabIdDpToMdbusAdmin);
 
+    /// <summary>The linked holding registers and coils of the Modbus devices of the list (device IDs).</summary>
+    void GetAllModbusDpkt(List<uint> IdList, out uint nHoldings, out uint nCoils);
+
     /// <summary>
     /// Whether the data point (properties in Ixririo form) may take the Modbus slave register of the
     /// controller (with the extended range, for iLaenge registers).

@@ -23,7 +23,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// "NNNNN=0x00000000-0x..(ancestors)".
   /// </summary>
   [Serializable]
-  public class CSaGProItemFbProzessModell : CSaGPItemTab
+  public partial class CSaGProItemFbProzessModell : CSaGPItemTab
   {
     internal CSaGProItemFbProzessModell(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)

@@ -74,7 +74,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   [Serializable]
   public partial class CSaGProSchedule : CSaGProTabelle
   {
-    public static readonly string[] FLD_LISTE = { "id", "name", "Kommentar", "Text", "Eigenschaften", "Station", "ListOfObjectPropertyReferences", "idBACnet" };
+    public static readonly string[] FLD_LISTE = { "id", "name", "Kommentar", "Text", "Eigenschaften", "Station", "ListOfObjectPropertyReferences", "idBACnet", "EffectivePeriod", "WeeklySchedule", "ExceptionSchedule" };
 
     public delegate uint OnGetNextFreeID(IDKenner kenner);
 

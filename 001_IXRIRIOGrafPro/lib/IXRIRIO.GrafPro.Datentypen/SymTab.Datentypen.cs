@@ -144,27 +144,6 @@ namespace IXRIRIO.GrafPro.Datentypen
 
   public partial class CSaGPItemSchedule
   {
-    /// <summary>The period of validity ("DATE1~DATE2").</summary>
-    public string EffectivePeriod
-    {
-      get { return Get("EffectivePeriod"); }
-      set { Set("EffectivePeriod", value); }
-    }
-
-    /// <summary>The weekly program: seven day lists "((..),..,(..))||W".</summary>
-    public string WeeklySchedule
-    {
-      get { return Get("WeeklySchedule"); }
-      set { Set("WeeklySchedule", value); }
-    }
-
-    /// <summary>The exceptions (calendar days) of the program.</summary>
-    public string ExceptionSchedule
-    {
-      get { return Get("ExceptionSchedule"); }
-      set { Set("ExceptionSchedule", value); }
-    }
-
     /// <summary>The value outside the programmed times.</summary>
     public string ScheduleDefault
     {
