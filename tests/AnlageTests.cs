@@ -204,7 +204,7 @@ namespace GrafPro.Tests
       Assert.True(ro.LoadFromDB());
 
       Assert.Equal("RO1", ro.Name);
-      Assert.Equal(0x3E000003u, ((IXRIRIO.GrafPro.BACnet.IBACnet_Object)ro.FbCfg.DP("Stoerung_Pumpe")).Object_Identifier);
+      Assert.Equal(0x5A000003u, ((IXRIRIO.GrafPro.BACnet.IBACnet_Object)ro.FbCfg.DP("Stoerung_Pumpe")).Object_Identifier);
       Assert.Equal("PID_HK", ((CSaGPItemFunktionsbaustein)ro.GPObj(0x4F000003)).Name);
       Assert.Equal(6, ro.FbCfg.FB.GetAllFb().Count);
       Assert.Equal(1u, ro.HwCfg.CreateTabCpuIdToStationsNr()[0x34000002u]);

@@ -4,7 +4,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
   /// The kind of a plant object. An object's ID holds its kind in the top 8 bits, so every value
   /// stays below 256. The kinds of BACnet data points are 186 + their BACnet object type
   /// (AI_DP = 186 + 0, ..., BACnetChannelDp = 186 + 53). Admin_Objekt is 0x10, BINAER_PARAMETER 0x18 and
-  /// INFO_OBJEKTE 0x45, the values the plant load converts older plants to.
+  /// INFO_OBJEKTE 0x45, the values the plant load converts older plants to; Datenpunkt is 0x5A and Calendar
+  /// 0x5E, the kinds the schedule and calendar references are completed with.
   /// </summary>
   public enum IDKenner : uint
   {
@@ -58,7 +59,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     CALENDAR = 47,
     CFC_InstanzExtern = 48,
     CFG_KEY = 49,
-    Calendar = 50,
+    INTEGER_PARAMETER = 50,
     DATUM_SIGNAL = 51,
     DEVICE = 52,
     DPA_ANALOG = 53,
@@ -70,7 +71,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     DPE_PHYSIKALISCH = 59,
     DPE_STATUS = 60,
     DPE_ZAEHLER = 61,
-    Datenpunkt = 62,
+    IDK_DIMENSION = 62,
     DatenpunktMem = 63,
     DatenpunktMultiState = 64,
     DatenpunktObjekt = 65,
@@ -98,11 +99,11 @@ namespace IXRIRIO.E33_Utils.GrafPro
     HO_DP = 87,
     HistorieAnalog = 88,
     HistorieBinaer = 89,
-    IDK_DIMENSION = 90,
+    Datenpunkt = 90,
     INFO = 91,
     DiscreteInput = 92,
     INTEGER_FELD_PARAMETER = 93,
-    INTEGER_PARAMETER = 94,
+    Calendar = 94,
     INTEGER_SIGNAL = 95,
     ImageInfo = 96,
     ImageInfoCyc = 97,
