@@ -20,7 +20,7 @@ namespace IXRIRIO.GrafPro.BACnetTimeprogrammParser
   /// exception       "(DATE,1.1.*,(00:00=0)~CAL,3,(06:00=1,22:00=NULL),10)": the days (an entry
   ///                 of a date list or CAL,calendar instance), the switching times, the priority
   /// effective period "(1.1.2025~31.12.2025)"; "" or "()" open at both ends
-  /// references      "((0x3E000005,85),(0x3E000007,85))" object ID, property (85 present value)
+  /// references      "((0x5A000005,85),(0x5A000007,85))" object ID, property (85 present value)
   /// </code>
   /// </summary>
   public class CBACnetAndGrafProScheduleParser
