@@ -54,6 +54,9 @@ namespace GrafPro.Tests
       public bool RemoveWaiter(string strName, bool bRestoreHndWndCaller = true) { return true; }
       public object CopyDataObject { get; set; }
       public bool NavigateTo(uint uiID) { return false; }
+      public void ShowExtPdfViewer(string strGroup, string strPdfFile) { }
+      public IXRIRIO.E33_Utils.GrafPro.IHwInfo GetHwInfo() { return null; }
+      public bool SendParaToPlanStation(object obj, uint uiPlanID, uint uiTimeout, SaPluginInterface.SendParaToStation oAction, object sender) { return false; }
     }
 
     public static string Dir;

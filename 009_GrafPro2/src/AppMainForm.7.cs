@@ -381,7 +381,7 @@ namespace GrafPro2
                     {
                         // Parameters are accepted as MULTI_STATE_VALUE or type 402. Signals below
                         // accept only MULTI_STATE_VALUE.
-                        if ( mbsAtt.GetBACnetTyp() == BACnet_Object_Type.MULTI_STATE_VALUE ||
+                        if ( mbsAtt.GetBACnetTyp() == BACnet_Object_Type.MULTISTATE_VALUE ||
                             (int)mbsAtt.GetBACnetTyp() == 402 )
                         {
                             // The first insert starts the flags at 0x1, so every collected object
@@ -427,7 +427,7 @@ namespace GrafPro2
 
                     if ( mbsAtt.IsBACnetPropAvailable( "ModbusSlave" ) )
                     {
-                        if ( mbsAtt.GetBACnetTyp() == BACnet_Object_Type.MULTI_STATE_VALUE )
+                        if ( mbsAtt.GetBACnetTyp() == BACnet_Object_Type.MULTISTATE_VALUE )
                         {
                             // Signal IDs are int, so they are cast to uint to share one key space
                             // with the parameters.

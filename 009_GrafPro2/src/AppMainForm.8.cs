@@ -287,9 +287,9 @@ namespace GrafPro2
                                                         properties = "min=" + att.Min_Pres_Value.ToString("f3") + ",max=" + att.Max_Pres_Value.ToString("f3") + ",unit=" + LangUtils.TranslateCond(att.Units);
                                                         break;
                                                     }
-                                                case IXRIRIO.GrafPro.BACnet.BACnet_Object_Type.MULTI_STATE_INPUT:
-                                                case IXRIRIO.GrafPro.BACnet.BACnet_Object_Type.MULTI_STATE_OUTPUT:
-                                                case IXRIRIO.GrafPro.BACnet.BACnet_Object_Type.MULTI_STATE_VALUE:
+                                                case IXRIRIO.GrafPro.BACnet.BACnet_Object_Type.MULTISTATE_INPUT:
+                                                case IXRIRIO.GrafPro.BACnet.BACnet_Object_Type.MULTISTATE_OUTPUT:
+                                                case IXRIRIO.GrafPro.BACnet.BACnet_Object_Type.MULTISTATE_VALUE:
                                                     {
                                                         List<string> lText = att.GetBACnetPropMultiStateTxtList().ToStringList();
                                                         // Each state text is listed as its zero-based index,
@@ -303,9 +303,9 @@ namespace GrafPro2
                                                         if (properties.Length > 1) properties = properties.Substring(0, properties.Length - 1);
                                                         break;
                                                     }
-                                                case IXRIRIO.GrafPro.BACnet.BACnet_Object_Type.EXT_INTEGER_VALUE:
+                                                case IXRIRIO.GrafPro.BACnet.BACnet_Object_Type.DIGITAL_VALUE:
                                                     break;
-                                                case IXRIRIO.GrafPro.BACnet.BACnet_Object_Type.EXT_REAL_VALUE:
+                                                case IXRIRIO.GrafPro.BACnet.BACnet_Object_Type.IXRIRIO_ANALOG_T:
                                                     break;
                                                 default:
                                                     break;

@@ -630,20 +630,20 @@ namespace GrafPro2
                     if (cfgIO.ChgDimText)
                     {
                       Ixririo_BACnetXmlAtt sca = new Ixririo_BACnetXmlAtt(dp.Properties);
-                      if (dp.Object_Type == BACnet_Object_Type.BACNET_OBJECT_TYPE_ANALOG_VALUE)
+                      if (dp.Object_Type == BACnet_Object_Type.ANALOG_VALUE)
                       {
                         sca.SetBACnetProp(cfgIO.Dimension, "Units");
                         dp.Properties = sca.BuildPropertyString();
                         idxEa++;
                       }
-                      else if (dp.Object_Type == BACnet_Object_Type.BACNET_OBJECT_TYPE_BINARY_VALUE)
+                      else if (dp.Object_Type == BACnet_Object_Type.BINARY_VALUE)
                       {
                         sca.SetBACnetProp(cfgIO.ES0, "txt0");
                         sca.SetBACnetProp(cfgIO.ES1, "txt1");
                         dp.Properties = sca.BuildPropertyString();
                         idxEa++;
                       }
-                      else if (dp.Object_Type == BACnet_Object_Type.BACNET_OBJECT_TYPE_MULTISTATE_VALUE)
+                      else if (dp.Object_Type == BACnet_Object_Type.MULTISTATE_VALUE)
                       {
                         // A multistate value is forced to exactly two states so that it matches
                         // the two texts txt0 and txt1.

@@ -292,22 +292,22 @@ namespace GrafPro2
                 BACnet_Object_Type bt = dpkt.ParseObjectType;
 				switch (bt)
 				{
-					case BACnet_Object_Type.OBJECT_BINARY_INPUT:
-					case BACnet_Object_Type.OBJECT_BINARY_OUTPUT:
-					case BACnet_Object_Type.OBJECT_BINARY_VALUE:
-					case BACnet_Object_Type.OBJECT_DISPLAYLIST:
+					case BACnet_Object_Type.BINARY_INPUT:
+					case BACnet_Object_Type.BINARY_OUTPUT:
+					case BACnet_Object_Type.BINARY_VALUE:
+					case BACnet_Object_Type.IXRIRIO_REF_BINARY_T:
 						m_BinValues.Add(dpkt);
 						break;
 
-					case BACnet_Object_Type.OBJECT_ANALOG_INPUT:
-					case BACnet_Object_Type.OBJECT_ANALOG_OUTPUT:
-					case BACnet_Object_Type.OBJECT_ANALOG_VALUE:
+					case BACnet_Object_Type.ANALOG_INPUT:
+					case BACnet_Object_Type.ANALOG_OUTPUT:
+					case BACnet_Object_Type.ANALOG_VALUE:
 						m_AnaValues.Add(dpkt);
 						break;
 
-					case BACnet_Object_Type.OBJECT_MULTI_STATE_INPUT:
-					case BACnet_Object_Type.OBJECT_MULTI_STATE_OUTPUT:
-					case BACnet_Object_Type.OBJECT_MULTI_STATE_VALUE:
+					case BACnet_Object_Type.MULTISTATE_INPUT:
+					case BACnet_Object_Type.MULTISTATE_OUTPUT:
+					case BACnet_Object_Type.MULTISTATE_VALUE:
 						// Multistate-Werte mit zwei Zuständen werden in die Binlist übernommen
 						if (m_kompatibelGrKon)
 						{
@@ -329,9 +329,9 @@ namespace GrafPro2
 							m_MulValues.Add(dpkt);
 						break;
 
-					case (BACnet_Object_Type.GP_LISTEN_PARA_BIN):
-					case (BACnet_Object_Type.GP_LISTEN_PARA_ANA):
-					case (BACnet_Object_Type.GP_LISTEN_PARA_MULTI):
+					case (BACnet_Object_Type.BINARY_LIST):
+					case (BACnet_Object_Type.ANALOG_LIST):
+					case (BACnet_Object_Type.MULTISTATE_LIST):
 						object o = dpkt.Obj;
 						if (o is CSaGPItemListenParameter)
 						{
@@ -350,15 +350,15 @@ namespace GrafPro2
 								newdpkt.Name = nn;
 								newdpkt.LParaWert = item.Wert;
 
-								if ((int)bt == (int)BACnet_Object_Type.GP_LISTEN_PARA_ANA) 
+								if ((int)bt == (int)BACnet_Object_Type.ANALOG_LIST) 
 								{
 									m_AnaValues.Add(newdpkt);
 								}
-								else if ((int)bt == (int)BACnet_Object_Type.GP_LISTEN_PARA_BIN)
+								else if ((int)bt == (int)BACnet_Object_Type.BINARY_LIST)
 								{
 									m_BinValues.Add(newdpkt);
 								}
-								else if ((int)bt == (int)BACnet_Object_Type.GP_LISTEN_PARA_MULTI)
+								else if ((int)bt == (int)BACnet_Object_Type.MULTISTATE_LIST)
 								{
 									m_MulValues.Add(newdpkt);
 								}

@@ -651,22 +651,22 @@ namespace GrafPro2
                     break;
 
                 case "ÜBerAnfang":
-                    if (iObjType == BACnet_Object_Type.OBJ_MULTI_STATE_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_MULTISTATE_OUTPUT_MV)
+                    if (iObjType == BACnet_Object_Type.MULTISTATE_VALUE || iObjType == BACnet_Object_Type.MULTISTATE_OUTPUT)
                         sbData.Append(BuildColumnValue(0, columnIt));
-                    else if (iObjType == BACnet_Object_Type.OBJ_ANALOG_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_INPUT_PV)
+                    else if (iObjType == BACnet_Object_Type.ANALOG_VALUE || iObjType == BACnet_Object_Type.ANALOG_INPUT)
                     {
                         // Min_Pres_Value
                         Double dMin = GpConvert.ToDouble(att.GetBACnetProp("Min_Pres_Value"));
                         sbData.Append(BuildColumnValue(dMin*iModbusSkal, columnIt));
                     }
-                    else if (iObjType == BACnet_Object_Type.OBJ_BINARY_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_OUTPUT_MV)
+                    else if (iObjType == BACnet_Object_Type.BINARY_VALUE || iObjType == BACnet_Object_Type.ANALOG_OUTPUT)
                         sbData.Append(BuildColumnValue(0, columnIt));
                     else
                         sbData.Append(BuildColumnValue(-99999f, columnIt));
                     break;
 
                 case "ÜBerEnde":
-                    if (iObjType == BACnet_Object_Type.OBJ_MULTI_STATE_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_MULTISTATE_OUTPUT_MV)
+                    if (iObjType == BACnet_Object_Type.MULTISTATE_VALUE || iObjType == BACnet_Object_Type.MULTISTATE_OUTPUT)
                     {
                         // count
                         Int32 iCnt = Convert.ToInt32(att.GetBACnetProp("states"));
@@ -674,28 +674,28 @@ namespace GrafPro2
                         // Skal 1 gives 3.
                         sbData.Append(BuildColumnValue((iCnt-1)*iModbusSkal, columnIt));
                     }
-                    else if (iObjType == BACnet_Object_Type.OBJ_ANALOG_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_INPUT_PV)
+                    else if (iObjType == BACnet_Object_Type.ANALOG_VALUE || iObjType == BACnet_Object_Type.ANALOG_INPUT)
                     {
                         // Max_Pres_Value
                         Double dMax = GpConvert.ToDouble(att.GetBACnetProp("Max_Pres_Value"));
                         sbData.Append(BuildColumnValue(dMax*iModbusSkal, columnIt));
                     }
-                    else if (iObjType == BACnet_Object_Type.OBJ_BINARY_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_OUTPUT_MV)
+                    else if (iObjType == BACnet_Object_Type.BINARY_VALUE || iObjType == BACnet_Object_Type.ANALOG_OUTPUT)
                         sbData.Append(BuildColumnValue(iModbusSkal, columnIt));
                     else
                         sbData.Append(BuildColumnValue(99999f, columnIt));
                     break;
 
                 case "ABerAnfang":
-                    if (iObjType == BACnet_Object_Type.OBJ_MULTI_STATE_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_MULTISTATE_OUTPUT_MV)
+                    if (iObjType == BACnet_Object_Type.MULTISTATE_VALUE || iObjType == BACnet_Object_Type.MULTISTATE_OUTPUT)
                         sbData.Append(BuildColumnValue(0, columnIt));
-                    else if (iObjType == BACnet_Object_Type.OBJ_ANALOG_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_INPUT_PV)
+                    else if (iObjType == BACnet_Object_Type.ANALOG_VALUE || iObjType == BACnet_Object_Type.ANALOG_INPUT)
                     {
                         // Min_Pres_Value
                         Double dMin = GpConvert.ToDouble(att.GetBACnetProp("Min_Pres_Value"));
                         sbData.Append(BuildColumnValue(dMin, columnIt));
                     }
-                    else if (iObjType == BACnet_Object_Type.OBJ_BINARY_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_OUTPUT_MV)
+                    else if (iObjType == BACnet_Object_Type.BINARY_VALUE || iObjType == BACnet_Object_Type.ANALOG_OUTPUT)
                         sbData.Append(BuildColumnValue(0, columnIt));
                     else
                         sbData.Append(BuildColumnValue(-99999f, columnIt));
@@ -703,19 +703,19 @@ namespace GrafPro2
 
 
                 case "ABerEnde":
-                    if (iObjType == BACnet_Object_Type.OBJ_MULTI_STATE_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_MULTISTATE_OUTPUT_MV)
+                    if (iObjType == BACnet_Object_Type.MULTISTATE_VALUE || iObjType == BACnet_Object_Type.MULTISTATE_OUTPUT)
                     {
                         // count
                         Int32 iCnt = Convert.ToInt32(att.GetBACnetProp("states"));
                         sbData.Append(BuildColumnValue((iCnt-1), columnIt));
                     }
-                    else if (iObjType == BACnet_Object_Type.OBJ_ANALOG_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_INPUT_PV)
+                    else if (iObjType == BACnet_Object_Type.ANALOG_VALUE || iObjType == BACnet_Object_Type.ANALOG_INPUT)
                     {
                         // Max_Pres_Value
                         Double dMax = GpConvert.ToDouble(att.GetBACnetProp("Max_Pres_Value"));
                         sbData.Append(BuildColumnValue(dMax, columnIt));
                     }
-                    else if (iObjType == BACnet_Object_Type.OBJ_BINARY_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_OUTPUT_MV)
+                    else if (iObjType == BACnet_Object_Type.BINARY_VALUE || iObjType == BACnet_Object_Type.ANALOG_OUTPUT)
                         sbData.Append(BuildColumnValue(1, columnIt));
                     else
                         sbData.Append(BuildColumnValue(99999f, columnIt));
@@ -723,9 +723,9 @@ namespace GrafPro2
 
                 case "NkS":
                     // SpezialFall NkS (Eingangsfall)
-                    if (iObjType == BACnet_Object_Type.OBJ_MULTI_STATE_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_MULTISTATE_OUTPUT_MV)
+                    if (iObjType == BACnet_Object_Type.MULTISTATE_VALUE || iObjType == BACnet_Object_Type.MULTISTATE_OUTPUT)
                         sbData.Append(BuildColumnValue(0, columnIt));
-                    else if (iObjType == BACnet_Object_Type.OBJ_ANALOG_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_INPUT_PV)
+                    else if (iObjType == BACnet_Object_Type.ANALOG_VALUE || iObjType == BACnet_Object_Type.ANALOG_INPUT)
                     {
                         // ScrollSchritt default
                         var scrollSchritt = GrafProScrollSchritte.GetDefaultScrollSchritt;
@@ -763,16 +763,16 @@ namespace GrafPro2
                         int iNKS = GrafProScrollSchritte.GetNKSfromScrollSchritt(scrollSchritt);
                         sbData.Append(BuildColumnValue(iNKS, columnIt));
                     }
-                    else if (iObjType == BACnet_Object_Type.OBJ_BINARY_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_OUTPUT_MV)
+                    else if (iObjType == BACnet_Object_Type.BINARY_VALUE || iObjType == BACnet_Object_Type.ANALOG_OUTPUT)
                         sbData.Append(BuildColumnValue(0, columnIt));
                     else
                         sbData.Append(BuildColumnValue(0, columnIt));
                     break;
 
                 case "Einheit":
-                    if (iObjType == BACnet_Object_Type.OBJ_MULTI_STATE_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_MULTISTATE_OUTPUT_MV)
+                    if (iObjType == BACnet_Object_Type.MULTISTATE_VALUE || iObjType == BACnet_Object_Type.MULTISTATE_OUTPUT)
                         sbData.Append(BuildColumnValue("", columnIt));
-                    else if (iObjType == BACnet_Object_Type.OBJ_ANALOG_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_INPUT_PV)
+                    else if (iObjType == BACnet_Object_Type.ANALOG_VALUE || iObjType == BACnet_Object_Type.ANALOG_INPUT)
                     {
                         string units = att.GetBACnetProp("Units").TranslateCond();
                         if (units == "$dim_no-units".TranslateCond())
@@ -780,14 +780,14 @@ namespace GrafPro2
 
                         sbData.Append(BuildColumnValue(units, columnIt));
                     }
-                    else if (iObjType == BACnet_Object_Type.OBJ_BINARY_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_OUTPUT_MV)
+                    else if (iObjType == BACnet_Object_Type.BINARY_VALUE || iObjType == BACnet_Object_Type.ANALOG_OUTPUT)
                         sbData.Append(BuildColumnValue("", columnIt));
                     else
                         sbData.Append(BuildColumnValue("", columnIt));
                     break;
 
                 case "Ersatztexte":
-                    if (iObjType == BACnet_Object_Type.OBJ_MULTI_STATE_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_MULTISTATE_OUTPUT_MV)
+                    if (iObjType == BACnet_Object_Type.MULTISTATE_VALUE || iObjType == BACnet_Object_Type.MULTISTATE_OUTPUT)
                     {
                         StringBuilder sb = new StringBuilder();
 
@@ -802,9 +802,9 @@ namespace GrafPro2
                         }
                         sbData.Append(BuildColumnValue(sb.ToString(), columnIt));
                     }
-                    else if (iObjType == BACnet_Object_Type.OBJ_ANALOG_VALUE || iObjType == BACnet_Object_Type.OBJECT_BACNET_ANALOG_INPUT_PV)
+                    else if (iObjType == BACnet_Object_Type.ANALOG_VALUE || iObjType == BACnet_Object_Type.ANALOG_INPUT)
                         sbData.Append(BuildColumnValue("", columnIt));
-                    else if (iObjType == BACnet_Object_Type.OBJ_BINARY_VALUE)
+                    else if (iObjType == BACnet_Object_Type.BINARY_VALUE)
                     {
                         string strTxt0 = att.GetBACnetProp("txt0").TranslateCond();
                         string strTxt1 = att.GetBACnetProp("txt1").TranslateCond();

@@ -236,8 +236,8 @@ namespace GrafPro2
                             newPara.Name = paraConv.NameGP;
                             BACnet.Ixririo_BACnetXmlAtt paraProp = new BACnet.Ixririo_BACnetXmlAtt(newPara.Properties);
 
-                            E33_Utils.GrafPro.SaDimensionListe gpDimList = E33_Utils.GrafPro.Globals.DimensionList as E33_Utils.GrafPro.SaDimensionListe;
-                            E33_Utils.GrafPro.SaDimension dimension = gpDimList.AddDim(analogeParameterdaten.Dim);
+                            E33_Utils.SaDimensionListe gpDimList = E33_Utils.GrafPro.Globals.DimensionList as E33_Utils.SaDimensionListe;
+                            E33_Utils.SaDimension dimension = gpDimList.AddDim(analogeParameterdaten.Dim);
                             paraProp.SetBACnetProp(dimension.Text, "Units");
                             // Legacy UG/OG become Min_Pres_Value/Max_Pres_Value. Units gets the
                             // text of the dimension that AddDim returns for the legacy unit.
@@ -821,8 +821,8 @@ namespace GrafPro2
                                                         if (typ.Typ == BACnet.BACnet_Object_Type.analog_value && signal65 is ItemAnaSig)
                                                         {
                                                             // analogDatenpunkt
-                                                            E33_Utils.GrafPro.SaDimensionListe gpDimList = E33_Utils.GrafPro.Globals.DimensionList as E33_Utils.GrafPro.SaDimensionListe;
-                                                            E33_Utils.GrafPro.SaDimension dimension = gpDimList.AddDim((signal65 as ItemAnaSig).Dim);
+                                                            E33_Utils.SaDimensionListe gpDimList = E33_Utils.GrafPro.Globals.DimensionList as E33_Utils.SaDimensionListe;
+                                                            E33_Utils.SaDimension dimension = gpDimList.AddDim((signal65 as ItemAnaSig).Dim);
 
                                                             att.SetBACnetProp(dimension.Text, "Units");
                                                             att.SetBACnetProp((signal65 as ItemAnaSig).InitA.ToString(), "IniValue");

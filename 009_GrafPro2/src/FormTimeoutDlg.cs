@@ -31,7 +31,7 @@ namespace GrafPro2
          this.cmsGrid.rows.Clear();
        
 
-		 IXRIRIO.E33_Utils.GrafPro.SaZeichensatz zs = ((IXRIRIO.E33_Utils.GrafPro.SaZeichensatzListe)
+		 IXRIRIO.E33_Utils.SaZeichensatz zs = ((IXRIRIO.E33_Utils.SaZeichensatzListe)
 			 IXRIRIO.E33_Utils.GrafPro.Globals.Zeichensaetze)["ZS_UINT"];
 
          string strSymbolAscii = zs.Text;

@@ -17,6 +17,7 @@ using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.DataBase;
 
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 
 namespace GrafPro2
@@ -492,7 +493,7 @@ namespace GrafPro2
                 zos.SetLevel(6);
                 // Size and CRC are set on the entry before PutNextEntry so the entry header
                 // carries them. The payload is the UTF-8 bytes of the whole RTF text.
-                ZipEntry ze = new ZipEntry("ERROR", false);
+                ZipEntry ze = new ZipEntry("ERROR");
 
                 ze.DateTime = DateTime.Now;
                 ze.Size = dataIn.Length;

@@ -531,16 +531,16 @@ namespace GrafPro2
 
                 switch (bacType)
                 {
-                case BACnet_Object_Type.Type_Binary_Input:
-                case BACnet_Object_Type.Type_Binary_Output:
-                case BACnet_Object_Type.Type_Binary_Value:
-                case BACnet_Object_Type.Type_Netfloat:
+                case BACnet_Object_Type.BINARY_INPUT:
+                case BACnet_Object_Type.BINARY_OUTPUT:
+                case BACnet_Object_Type.BINARY_VALUE:
+                case BACnet_Object_Type.IXRIRIO_REF_BINARY_T:
                     strText    = expDpkt.Name + ";" + GpConvert.ToHex(expDpkt.uID) + ";;;;;";
                     break;
 
-                case BACnet_Object_Type.Type_Analog_Input:
-                case BACnet_Object_Type.Type_Analog_Output:
-                case BACnet_Object_Type.Type_Analog_Value:
+                case BACnet_Object_Type.ANALOG_INPUT:
+                case BACnet_Object_Type.ANALOG_OUTPUT:
+                case BACnet_Object_Type.ANALOG_VALUE:
                     strMin     = sa.GetItemValue("Min_Pres_Value");
 
                     if (strDezTrennerDest != "")
@@ -570,15 +570,15 @@ namespace GrafPro2
                     strText    = expDpkt.Name + ";" + GpConvert.ToHex(expDpkt.uID) + ";" + strMin + ";" + strMax + ";" + strNKS + ";" + strUnit + ";";
                     break;
 
-                case BACnet_Object_Type.Type_Multistate_Input:
-                case BACnet_Object_Type.Type_Multistate_Output:
-                case BACnet_Object_Type.Type_Multistate_Value:
+                case BACnet_Object_Type.MULTISTATE_INPUT:
+                case BACnet_Object_Type.MULTISTATE_OUTPUT:
+                case BACnet_Object_Type.MULTISTATE_VALUE:
                     strText    = expDpkt.Name + ";" + GpConvert.ToHex(expDpkt.uID) + ";;;INT;;";
                     break;
 
-                case BACnet_Object_Type.Type_Binary_List:
-                case BACnet_Object_Type.Type_Analog_List:
-                case BACnet_Object_Type.Type_Multistate_List:
+                case BACnet_Object_Type.BINARY_LIST:
+                case BACnet_Object_Type.ANALOG_LIST:
+                case BACnet_Object_Type.MULTISTATE_LIST:
 
                     // Lists write one line per item, with the name, the separator and a two-digit
                     // index, for example "Valve.01". Items are read at keys 1 up to Count.
@@ -853,10 +853,10 @@ namespace GrafPro2
 
                 switch (bacType)
                 {
-                case BACnet_Object_Type.Type_Binary_Input:
-                case BACnet_Object_Type.Type_Binary_Output:
-                case BACnet_Object_Type.Type_Binary_Value:
-                case BACnet_Object_Type.Type_Netfloat:
+                case BACnet_Object_Type.BINARY_INPUT:
+                case BACnet_Object_Type.BINARY_OUTPUT:
+                case BACnet_Object_Type.BINARY_VALUE:
+                case BACnet_Object_Type.IXRIRIO_REF_BINARY_T:
                     strMin  = strBinMin;
                     strMax  = strBinMax;
                     // Each written trend line takes the next color setting, from Farbe_01 up to
@@ -867,9 +867,9 @@ namespace GrafPro2
 					strLine        = expDpkt.Name + strSpalten3 + strMin + strSpalten3 + strMax + strSpalten3 + sFarbe + strZeilen3;
                     break;
 
-                case BACnet_Object_Type.Type_Analog_Input:
-                case BACnet_Object_Type.Type_Analog_Output:
-                case BACnet_Object_Type.Type_Analog_Value:
+                case BACnet_Object_Type.ANALOG_INPUT:
+                case BACnet_Object_Type.ANALOG_OUTPUT:
+                case BACnet_Object_Type.ANALOG_VALUE:
                     strMin  = sa.GetItemValue("Min_Pres_Value");
 					if (strDezTrennerDest != "")
 						strMin = strMin.Replace(strDezTrennerDest, strDezTrennerSource);
@@ -895,9 +895,9 @@ namespace GrafPro2
 					strLine        = expDpkt.Name + strSpalten3 + strMin + strSpalten3 + strMax + strSpalten3 + sFarbe + strZeilen3;
                     break;
 
-                case BACnet_Object_Type.Type_Multistate_Input:
-                case BACnet_Object_Type.Type_Multistate_Output:
-                case BACnet_Object_Type.Type_Multistate_Value:
+                case BACnet_Object_Type.MULTISTATE_INPUT:
+                case BACnet_Object_Type.MULTISTATE_OUTPUT:
+                case BACnet_Object_Type.MULTISTATE_VALUE:
                     strMin  = strMultMin;
                     strMax  = strMultMax;
                     sFarbe  = Find("Farbe_" + iCol.ToString("d2")).Wert;

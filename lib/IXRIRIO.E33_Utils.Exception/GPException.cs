@@ -8,6 +8,17 @@ namespace IXRIRIO.E33_Utils.Exception
   public interface IGPException
   {
     bool ExceptionDisplayed { get; set; }
+
+    /// <summary>The text that says what failed ("" when none).</summary>
+    string PreText { get; }
+    /// <summary>The error number; <see cref="GPException.ERR_NONE"/> for an exception without one of its own.</summary>
+    uint GetErrNr { get; }
+    string Message { get; }
+    string StackTrace { get; }
+    /// <summary>The first thing handed to the check that failed (e.g. a text); null when none.</summary>
+    object GetErrObj { get; }
+    /// <summary>The exception this one wraps; null when none.</summary>
+    System.Exception RootException { get; }
   }
 
   /// <summary>
@@ -36,7 +47,18 @@ namespace IXRIRIO.E33_Utils.Exception
       : base(strText, inner)
     {
       Args = new object[0];
+      ErrorNr = ERR_NONE;
+      if (strText != inner.Message) m_strPreText = strText;
     }
+
+    /// <summary>The number of an exception that has none of its own (a wrapped one).</summary>
+    public const uint ERR_NONE = 0xFFFF;
+
+    private string m_strPreText = "";
+    public string PreText { get { return m_strPreText; } }
+    public uint GetErrNr { get { return ErrorNr; } }
+    public object GetErrObj { get { return Args.Length > 0 ? Args[0] : null; } }
+    public System.Exception RootException { get { return InnerException; } }
 
     private static string BuildMessage(uint uiErrorNr, object[] args)
     {
@@ -84,6 +106,23 @@ namespace IXRIRIO.E33_Utils.Exception
     public static void CHECK(bool bFailed, int iErrorNr, params object[] args)
     {
       CHECK(bFailed, unchecked((uint)iErrorNr), args);
+    }
+
+    /// <summary>
+    /// Disposes a window that was closed; a failure while disposing is written to the error log with
+    /// the method that asked for it (the program goes on).
+    /// </summary>
+    public static void CHECK_DISPOSE(System.Windows.Forms.Form frm, System.Reflection.MethodBase method)
+    {
+      if (frm == null || frm.IsDisposed) return;
+      try
+      {
+        frm.Dispose();
+      }
+      catch (System.Exception e)
+      {
+        IXRIRIO.E33_Utils.EventLog.SaEventLog.Do.WriteToErrLog(method, e);
+      }
     }
   }
 }

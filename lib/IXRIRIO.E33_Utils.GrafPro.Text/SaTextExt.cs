@@ -6,9 +6,9 @@ namespace IXRIRIO.E33_Utils.GrafPro.Text
   /// Multilingual texts of a data point as JSON: per language code an object of named texts,
   /// e.g. <c>{"deu":{"DefaultKommentar":"Vorlauf"},"eng":{"DefaultKommentar":"Flow"}}</c>.
   /// </summary>
-  public static class SaTextExt
+  public partial class SaTextExt
   {
-    private static JObject Parse(string strJson)
+    internal static JObject Parse(string strJson)
     {
       if (string.IsNullOrWhiteSpace(strJson)) return new JObject();
       try

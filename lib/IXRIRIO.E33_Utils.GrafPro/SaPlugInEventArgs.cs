@@ -45,6 +45,12 @@ namespace IXRIRIO.E33_Utils.GrafPro
       Value = iValue;
       Data = data;
     }
+
+    /// <summary>The number of the sub-message (e.g. the ID of the controller it is about).</summary>
+    public int ID { get { return Value; } }
+
+    /// <summary>The data of the sub-message.</summary>
+    public object Daten { get { return Data; } }
   }
 }
 
@@ -58,5 +64,45 @@ namespace IXRIRIO.E33_Utils.GrafPro
       get { return Data; }
       set { Data = value; }
     }
+  }
+}
+
+namespace IXRIRIO.E33_Utils.GrafPro
+{
+  public partial class SaPlugInEventArgs
+  {
+    /// <summary>The plant the message is about ("" when none).</summary>
+    public string AnlageName = "";
+
+    /// <summary>A message about an object of a plant: the plant, a number (e.g. the plan ID) and the data.</summary>
+    public SaPlugInEventArgs(EventHint hint, string strAnlageName, int iID, object data)
+      : this(hint, iID, data)
+    {
+      AnlageName = strAnlageName;
+    }
+
+    /// <summary>A message about an object of a plant (e.g. the plan ID of the plant).</summary>
+    public SaPlugInEventArgs(EventHint hint, string strAnlageName, uint uiID)
+      : this(hint, strAnlageName, (int)uiID, null)
+    {
+    }
+
+    /// <summary>The number the message carries (Value).</summary>
+    public int ID
+    {
+      get { return Value; }
+      set { Value = value; }
+    }
+  }
+
+  /// <summary>
+  /// The kinds of sub-messages (<see cref="SaSubHint"/>) that DataManager_SubChanged carries.
+  /// </summary>
+  public static class SubHint
+  {
+    /// <summary>The data of Modbus channels changed (ID: the controller, Daten: the changed PIOs).</summary>
+    public const EventHint Changed_Modbus_EA_Daten = EventHint.Changed_Modbus_EA_Daten;
+    /// <summary>Hardware assignments were deleted (Daten: HelperDeleteHwZuordnung), as AnlageHwCfg reports them.</summary>
+    public const EventHint Changed_Hw_Zuordnung_deleted = EventHint.DeleteHwZuordnung;
   }
 }

@@ -10,6 +10,14 @@ namespace IXRIRIO.E33_Utils
   /// </summary>
   public static class GpConvert
   {
+    /// <summary>
+    /// Told when the program changed the thread's culture. The conversions here read and write the
+    /// invariant form whatever the culture, so there is nothing to renew.
+    /// </summary>
+    public static void CurrentCultureChanged()
+    {
+    }
+
     public static string ToHex(uint uiValue)
     {
       return "0x" + uiValue.ToString("X8");

@@ -39,6 +39,11 @@ namespace IXRIRIO.E33_Utils
       return Show(strText, strCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
     }
 
+    public static DialogResult Show(string strText, string strCaption, MessageBoxButtons buttons)
+    {
+      return Show(strText, strCaption, buttons, MessageBoxIcon.None);
+    }
+
     public static DialogResult ShowError(string strText)
     {
       return Show(strText, "GrafPro", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -48,7 +53,7 @@ namespace IXRIRIO.E33_Utils
   /// <summary>
   /// A message box with a chosen default button.
   /// </summary>
-  public static class MessageBoxEx
+  public partial class MessageBoxEx
   {
     public static DialogResult Show(string strText, string strCaption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defButton)
     {

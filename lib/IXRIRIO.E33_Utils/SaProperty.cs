@@ -21,6 +21,11 @@ namespace IXRIRIO.E33_Utils
       Bezeichnung = strBezeichnung ?? "";
       Wert = strWert ?? "";
     }
+
+    public SaPropertyItem(SaPropertyItem item)
+      : this(item.Bezeichnung, item.Wert)
+    {
+    }
   }
 
   /// <summary>

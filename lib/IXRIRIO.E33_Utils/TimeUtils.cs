@@ -9,6 +9,24 @@ namespace IXRIRIO.E33_Utils
   {
     private static readonly DateTime m_dtBase = new DateTime(1970, 1, 1);
 
+    /// <summary>The cultures (by language code) the program shows times in; see <see cref="Init"/>.</summary>
+    public static System.Collections.Generic.Dictionary<string, System.Globalization.CultureInfo> Cultures =
+      new System.Collections.Generic.Dictionary<string, System.Globalization.CultureInfo>();
+
+    /// <summary>
+    /// Makes the cultures of the language codes (e.g. "en", "de", "da") that times are shown in;
+    /// unknown codes are left out.
+    /// </summary>
+    public static void Init(System.Collections.Generic.List<string> listCultures)
+    {
+      Cultures.Clear();
+      foreach (string strCulture in listCultures)
+      {
+        try { Cultures[strCulture] = System.Globalization.CultureInfo.GetCultureInfo(strCulture); }
+        catch (System.Globalization.CultureNotFoundException) { }
+      }
+    }
+
     public static uint GetUnixTimeStamp(DateTime dt)
     {
       double dSec = (dt - m_dtBase).TotalSeconds;

@@ -14,6 +14,64 @@ namespace IXRIRIO.E33_Utils
     public const string ARC_HEADER = "GrafProArchiv V1";
     public const string ARC_EXTENSION = ".arc";
 
+    /// <summary>The bytes of the ZIP archive in the file (a ZIP file or a string archive); null when neither.</summary>
+    private static byte[] ReadZipBytes(string strFile)
+    {
+      try
+      {
+        byte[] data = File.ReadAllBytes(strFile);
+        if (data.Length >= 2 && data[0] == 'P' && data[1] == 'K') return data;
+        string strText = Encoding.ASCII.GetString(data);
+        if (!strText.StartsWith(ARC_HEADER)) return null;
+        return Convert.FromBase64String(strText.Substring(ARC_HEADER.Length).Trim());
+      }
+      catch (System.Exception)
+      {
+        return null;
+      }
+    }
+
+    /// <summary>
+    /// The comment of the archive (the plant's project properties, one "name = value" a line);
+    /// "" when there is none or the file is no archive.
+    /// </summary>
+    public static string ZipComment(string strFile)
+    {
+      byte[] data = ReadZipBytes(strFile);
+      if (data == null) return "";
+      try
+      {
+        using (ICSharpCode.SharpZipLib.Zip.ZipFile zf = new ICSharpCode.SharpZipLib.Zip.ZipFile(new MemoryStream(data)))
+          return zf.ZipFileComment ?? "";
+      }
+      catch (System.Exception)
+      {
+        return "";
+      }
+    }
+
+    /// <summary>
+    /// The names of the entries of the archive as stored (folders too when bWithDirectories); an
+    /// empty list when the file is no archive.
+    /// </summary>
+    public static System.Collections.Generic.List<string> ListFilesInZip(string strFile, bool bWithDirectories)
+    {
+      System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
+      byte[] data = ReadZipBytes(strFile);
+      if (data == null) return list;
+      try
+      {
+        using (ICSharpCode.SharpZipLib.Zip.ZipFile zf = new ICSharpCode.SharpZipLib.Zip.ZipFile(new MemoryStream(data)))
+          foreach (ICSharpCode.SharpZipLib.Zip.ZipEntry entry in zf)
+            if (bWithDirectories || entry.IsFile)
+              list.Add(entry.Name);
+      }
+      catch (System.Exception)
+      {
+      }
+      return list;
+    }
+
     /// <summary>
     /// Writes the string archive beside the ZIP file (same name, extension .arc) and returns its
     /// path; the ZIP file is deleted when bDeleteZip. "" when the ZIP file is missing or unreadable.

@@ -35,6 +35,19 @@ namespace IXRIRIO.GrafPro.Bibliothek
         Add(strText);
     }
 
+    /// <summary>
+    /// The entry for a shown text: the entry that is shown as that text in the current language (e.g.
+    /// "$txt_auf" for "Auf"), else the text itself, added to the list.
+    /// </summary>
+    public string AddTranslatedValue(string strText)
+    {
+      foreach (string str in this)
+        if (str == strText || TranslateItem(str, 0, null) == strText)
+          return str;
+      AddValue(strText);
+      return strText;
+    }
+
     public void ReadXml(XmlNode node)
     {
       foreach (XmlNode child in node.ChildNodes)

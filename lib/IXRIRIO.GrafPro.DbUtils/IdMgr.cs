@@ -190,6 +190,12 @@ namespace IXRIRIO.GrafPro.DbUtils
       return "";
     }
 
+    /// <summary>True when the ID is one of a BACnet object of the plant (group "BAC").</summary>
+    public static bool IsBACnetID(uint uiId)
+    {
+      return GetKennerGroupFromID(uiId) == "BAC";
+    }
+
     public string KennerGroupFromID(uint uiId)
     {
       return GetKennerGroupFromID(uiId);

@@ -7,7 +7,7 @@ namespace SaPluginInterface
   /// What the main window does for the rest of the program: status line, progress bar, the
   /// stations of the plans, dialogs.
   /// </summary>
-  public interface IAppFormFunc
+  public interface IAppFormFunc : IXRIRIO.E33_Utils.GrafPro.Interface.IAppForm_Base
   {
     void WriteStatusMessage(string strText);
     void SetProgressBar(int iPercent);

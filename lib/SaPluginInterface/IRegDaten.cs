@@ -13,5 +13,9 @@ namespace SaPluginInterface
     int TcpSocketReceiveTimeout { get; }
     int TcpSocketSendBuffSizeInKB { get; }
     int TcpSocketReceiveBuffSizeInKB { get; }
+    /// <summary>The language of the program's texts (e.g. "deu").</summary>
+    string Language { get; }
+    /// <summary>The settings as text, one "name=value" a line, lines ended by strTrenner.</summary>
+    string XmlDatenToString(string strTrenner);
   }
 }

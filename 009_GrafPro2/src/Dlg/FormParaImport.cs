@@ -233,7 +233,7 @@ namespace GrafPro2.Dlg {
             strRange = "";
             Ixririo_BACnetXmlAtt objAttribute = new Ixririo_BACnetXmlAtt(strEigenschaften);
             if (objAttribute.GetBACnetTyp() == BACnet_Object_Type.ANALOG_INPUT ||
-                objAttribute.GetBACnetTyp() == BACnet_Object_Type.SOFTWARE_ANALOG_INPUT) {
+                objAttribute.GetBACnetTyp() == BACnet_Object_Type.ANALOG_VALUE) {
                 double dMin = GpConvert.ToDouble(objAttribute.GetBACnetProp("Min_Pres_Value"));
                 double dMax = GpConvert.ToDouble(objAttribute.GetBACnetProp("Max_Pres_Value"));
                 double dValue = GpConvert.ToDouble(strParaUebernahmeWert);
@@ -243,7 +243,7 @@ namespace GrafPro2.Dlg {
                 return (dMin <= dValue && dValue <= dMax);
             }
             else if (objAttribute.GetBACnetTyp() == BACnet_Object_Type.BINARY_INPUT ||
-                objAttribute.GetBACnetTyp() == BACnet_Object_Type.SOFTWARE_BINARY_INPUT) {
+                objAttribute.GetBACnetTyp() == BACnet_Object_Type.BINARY_VALUE) {
                 // Binary inputs accept only 0 and 1.
                 int nMin = 0;
                 int nMax = 1;
@@ -252,7 +252,7 @@ namespace GrafPro2.Dlg {
                 return (nMin <= nValue && nValue <= nMax);
 
             }
-            else if (objAttribute.GetBACnetTyp() == BACnet_Object_Type.MULTI_STATE_INPUT) {
+            else if (objAttribute.GetBACnetTyp() == BACnet_Object_Type.MULTISTATE_INPUT) {
                 int nMin = 0;
                 // A states count of N gives the range 0 to N-1. For example, 3 states allow 0, 1
                 // and 2.
@@ -262,7 +262,7 @@ namespace GrafPro2.Dlg {
                 return (nMin <= nValue && nValue <= nMax);
 
             }
-            else if (objAttribute.GetBACnetTyp() == BACnet_Object_Type.SOFTWARE_MULTI_STATE_INPUT) {
+            else if (objAttribute.GetBACnetTyp() == BACnet_Object_Type.MULTISTATE_VALUE) {
                 int nMin = 0;
                 int nMax = GpConvert.ToInt(objAttribute.GetBACnetProp("states")) - 1;
                 int nValue = GpConvert.ToInt(strParaUebernahmeWert);
@@ -325,7 +325,7 @@ namespace GrafPro2.Dlg {
                     if (paraDB.Object_Type == BACnet_Object_Type.BINARY_INPUT) {
                         strLoadKey = (bZeitWert ? "PWB" : "v");
                     }
-                    else if (paraDB.Object_Type == BACnet_Object_Type.MULTI_STATE_INPUT) {
+                    else if (paraDB.Object_Type == BACnet_Object_Type.MULTISTATE_INPUT) {
                         strLoadKey = (bZeitWert ? "PWM" : "v");
                     }
                     else
