@@ -274,8 +274,10 @@ namespace IXRIRIO.GrafPro
 
     /// <summary>
     /// Enum für die EnumProjekte - Methode
+    /// (names 009 uses: Read, Opened and InScnOrConf are all plants in the list, Loaded the changed
+    /// ones, those the program offers to save at its end)
     /// </summary>
-    public enum State { Changed, ReadWrite, ReadOnly, All}
+    public enum State { Changed, ReadWrite, ReadOnly, All, Read = All, Opened = All, InScnOrConf = All, Loaded = Changed }
 
     /// <summary>
     /// Enumeratoren für die Projektliste

@@ -95,7 +95,7 @@ namespace GrafPro2
                 foreach (string line in wmErrors)
                 {
                     if (line.Trim().Length > 0)
-                        checkGroupWmIssue.Add(new CheckItem(CheckTyp.ctTypeWarnung, line.Replace('\r', ' ')));
+                        checkGroupWmIssue.Add(new CheckItem(CheckTyp.Warning, line.Replace('\r', ' ')));
                 }
                 // Empty groups are not added, so the dialog and the log file only list groups that
                 // have at least one message.
@@ -114,23 +114,23 @@ namespace GrafPro2
                     if (error is ItemErrorDoImportFB)
                     {
                         var errorTxt = ((ItemErrorDoImportFB)error).ToString(import65.ImportErrors.TabIdToDesc);
-                        var check    = new CheckItem(CheckTyp.ctTypeWarnung, errorTxt);
+                        var check    = new CheckItem(CheckTyp.Warning, errorTxt);
                         check.ID     = ((ItemErrorDoImportFB)error).FbRequest.IdFB;
-                        check.Do     = WhatCanIDo.WcidCanNothing;
+                        check.Do     = WhatCanIDo.None;
                         checkGroupGrafProImport.Add(check);
                     }
                     else if (error is ItemErrorDoImportEALinkList)
                     {
                         var errorTxt = ((ItemErrorDoImportEALinkList)error).ToString(import65.ImportErrors.TabIdToDesc);
-                        var check    = new CheckItem(CheckTyp.ctTypeWarnung, errorTxt);
+                        var check    = new CheckItem(CheckTyp.Warning, errorTxt);
                         check.ID     = ((ItemErrorDoImportEALinkList)error).EaFbLinkRequest.IdFB;
-                        check.Do     = WhatCanIDo.WcidCanNothing;
+                        check.Do     = WhatCanIDo.None;
                         checkGroupGrafProImport.Add(check);
                     }
                     else
                     {
                         var errorTxt  = error.ToString();
-                        var check     = new CheckItem(CheckTyp.ctTypeWarnung, errorTxt);
+                        var check     = new CheckItem(CheckTyp.Warning, errorTxt);
                         checkGroupGrafProImport.Add(check);
                     }
                 }
@@ -356,7 +356,7 @@ namespace GrafPro2
                                             treeNode = new Crownwood.DotNetMagic.Controls.Node(gp.Name);
                                             tagData          = new FormSelectPlanEx.TagData(gp.ID, gp.Kommentar);
                                             treeNode.Tag     = tagData;
-                                            treeNode.Image   = (gp.TypeKnoten == TypeKnotenProzessModell.PmKnotenPlan) ? ImageLib.GetInstanceImage("16_branch_element") : ImageLib.GetInstanceImage("16_cube_yellow");
+                                            treeNode.Image   = (gp.TypeKnoten == TypeKnotenProzessModell.ListPlan) ? ImageLib.GetInstanceImage("16_branch_element") : ImageLib.GetInstanceImage("16_cube_yellow");
                                             string kommentar = gp.Kommentar.Trim();
                                             // A comment of just "-" counts as no comment and gives
                                             // an empty tooltip.
@@ -374,7 +374,7 @@ namespace GrafPro2
                                     treeNode = new Crownwood.DotNetMagic.Controls.Node(it.Name);
                                     tagData          = new FormSelectPlanEx.TagData(it.ID, it.Kommentar);
                                     treeNode.Tag     = tagData;
-                                    treeNode.Image   = (it.TypeKnoten == TypeKnotenProzessModell.PmKnotenPlan) ? ImageLib.GetInstanceImage("16_branch_element") : ImageLib.GetInstanceImage("16_cube_yellow");
+                                    treeNode.Image   = (it.TypeKnoten == TypeKnotenProzessModell.ListPlan) ? ImageLib.GetInstanceImage("16_branch_element") : ImageLib.GetInstanceImage("16_cube_yellow");
                                     string kommentar = it.Kommentar.Trim();
                                     treeNode.Tooltip = kommentar != "-" ? kommentar : "";
                                     nodeParent.Nodes.Add(treeNode);
@@ -390,9 +390,9 @@ namespace GrafPro2
                                     // A plant level copies all its sub-items with a progress bar
                                     // whose range is the number of sub-items; a single plan is
                                     // copied without progress.
-                                    if (itPM.TypeKnoten == TypeKnotenProzessModell.PmAnlage)
+                                    if (itPM.TypeKnoten == TypeKnotenProzessModell.ListKnot)
                                     {
-                                        var list = al.FbCfg.PM.ListSubItemFromIdKnoten(itPM.ID, CSaGProFbProzessModell.enumTyp.typ_alle);
+                                        var list = al.FbCfg.PM.ListSubItemFromIdKnoten(itPM.ID, CSaGProFbProzessModell.enumTyp.ListKnot);
 
                                         Globals.GrafProMessenger.RaiseSyncNotify(this, new SaPlugInEventArgs(EventHint.ShowProgress, 0, LangUtils.Translate("PlugInPM.TxtAnlagenEbeneKopieren")));
                                         Globals.GrafProMessenger.RaiseSyncNotify(this, new SaPlugInEventArgs(EventHint.SetProgress, 0, list.Count));
@@ -405,7 +405,7 @@ namespace GrafPro2
                                         // A position of -1 hides the progress display again.
                                         Globals.GrafProMessenger.RaiseSyncNotify(this, new SaPlugInEventArgs(EventHint.ShowProgress, -1, ""));
                                     }
-                                    else if (itPM.TypeKnoten == TypeKnotenProzessModell.PmKnotenPlan)
+                                    else if (itPM.TypeKnoten == TypeKnotenProzessModell.ListPlan)
                                     {
                                         var daten = al.FbCfg.CopyPlanDataToSaClipboard(itPM.ID);
                                         if (daten != null)

@@ -410,10 +410,10 @@ namespace GrafPro2
               // holen des Registerwertes
               uint regValue;
               // Für diese Objekttypen wird der Name ohne Modbus-Register gesucht.
-              if (  ibacnetObj.Object_Type == E_BACNET_OBJECT_TYPE.VAL_TYPE_DAP 
-                 || ibacnetObj.Object_Type == E_BACNET_OBJECT_TYPE.VAL_TYPE_BAP
-                 || ibacnetObj.Object_Type == E_BACNET_OBJECT_TYPE.VAL_TYPE_MAP
-                 || ibacnetObj.Object_Type == E_BACNET_OBJECT_TYPE.VAL_TYPE_AAP
+              if (  ibacnetObj.Object_Type == BACnet_Object_Type.DIGITAL_VALUE 
+                 || ibacnetObj.Object_Type == BACnet_Object_Type.BINARY_VALUE
+                 || ibacnetObj.Object_Type == BACnet_Object_Type.MULTISTATE_VALUE
+                 || ibacnetObj.Object_Type == BACnet_Object_Type.ANALOG_VALUE
                  )
               {
                 // These four object types are looked up under the key 0xFFFFFFFF instead of a

@@ -536,14 +536,14 @@ namespace GrafPro2
                     CSaGProItemFbProzessModell pm = oOpenAnlage.FbCfg.PM[selFrm.ID];
                     if (pm != null)
                     {
-                        if (pm.TypeKnoten == TypeKnotenProzessModell.PlanGruppe)
+                        if (pm.TypeKnoten == TypeKnotenProzessModell.ListKnot)
                         {
                             bSelPlan = false;
                             List<CSaGProItemFbProzessModell> list = oOpenAnlage.FbCfg.PM.ListSubPlaeneFromIdPM(selFrm.ID);
                             if (list != null && list.Count > 0)
                                 plan = list[0];
                         }
-                        else if (pm.TypeKnoten == TypeKnotenProzessModell.PlanAusFrm)
+                        else if (pm.TypeKnoten == TypeKnotenProzessModell.ListPlan)
                         {
                             // The form itself is a plan, so its own ID is sent as the selection.
                             bSelPlan = true;

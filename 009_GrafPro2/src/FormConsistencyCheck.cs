@@ -71,9 +71,9 @@ namespace GrafPro2
         {
             // Types other than error or warning get the unknown image.
             string bn = @"16_unknown.png";
-            if(typ == CheckTyp.CheckError)
+            if(typ == CheckTyp.Error)
                 bn = @"16_error.png";
-            else if(typ == CheckTyp.CheckWarning)
+            else if(typ == CheckTyp.Warning)
                 bn = @"16_warning.png";
 
             return ImageLib.GetInstanceImage(bn);

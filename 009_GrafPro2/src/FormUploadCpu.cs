@@ -4,6 +4,7 @@ using IXRIRIO.E33_Utils.Trace;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.HwUtils;
+using UploadViaFtp = IXRIRIO.GrafPro.HwUtils.UploadViaFtp;
 using IXRIRIO.GrafPro.HwUtils.UploadViaFtp;
 using IXRIRIO.GrafPro.Socket;
 using IXRIRIO.GrafPro.SymTab;
@@ -735,7 +736,7 @@ namespace GrafPro2
 
                             iErrorCount = secStatusError.CountError();
 
-                            if(asStatus== HwStationStatus.CAsStatus.Online_busy)
+                            if(asStatus== HwStationStatus.CAsStatus.AS_BUSY)
                                 state = "BUSY";
 
                             // The state cell is overwritten only while it still shows the initial
@@ -782,7 +783,7 @@ namespace GrafPro2
                         }
                         else switch (asStatus)
                         {
-                            case HwStationStatus.CAsStatus.Online_ready:
+                            case HwStationStatus.CAsStatus.AS_ONLINE:
                                 MsGridUtils.SetValue(row.cells[COL_ONLINE],
                                     LangUtils.Translate("status.AS_ONLINE"));
 
@@ -797,11 +798,11 @@ namespace GrafPro2
 
                                 break;
 
-                            case HwStationStatus.CAsStatus.Waiting_for_conn_estab:
+                            case HwStationStatus.CAsStatus.AS_UNDEFINED:
                                 MsGridUtils.Disable(row);
                                 break;
 
-                            case HwStationStatus.CAsStatus.Disconnected:
+                            case HwStationStatus.CAsStatus.AS_OFFLINE:
                                 MsGridUtils.SetValue(row.cells[COL_ONLINE],
                                     LangUtils.Translate("status.AS_OFFLINE"));
                                 MsGridUtils.SetValue(row.cells[COL_ONLINE + 1], "");
@@ -809,7 +810,7 @@ namespace GrafPro2
                                 MsGridUtils.Disable(row);
                                 break;
 						
-                            case HwStationStatus.CAsStatus.Offline_runtime_error:
+                            case HwStationStatus.CAsStatus.AS_KOMM_ERROR:
                                 MsGridUtils.SetValue(row.cells[COL_ONLINE],
                                     LangUtils.Translate("status.AS_COMM_ERROR"));
                                 MsGridUtils.SetValue(row.cells[COL_ONLINE + 1], "");
@@ -817,25 +818,25 @@ namespace GrafPro2
                                 MsGridUtils.Disable(row);
                                 break;
 						
-                            case HwStationStatus.CAsStatus.Offline_day:
+                            case HwStationStatus.CAsStatus.AS_CFG_WARNING:
                                 MsGridUtils.SetValue(row.cells[COL_ONLINE],
                                     LangUtils.Translate("status.AS_WARNING"));
                                 MsGridUtils.Disable(row);
                                 break;
 						
-                            case HwStationStatus.CAsStatus.Offline_ip_adr:
+                            case HwStationStatus.CAsStatus.AS_IP_ERROR:
                                 MsGridUtils.SetValue(row.cells[COL_ONLINE],
                                     LangUtils.Translate("status.AS_IP_ERROR"));
                                 MsGridUtils.Disable(row);
                                 break;
 
-                            case HwStationStatus.CAsStatus.Offline_komm_counter:
+                            case HwStationStatus.CAsStatus.AS_CFG_ERROR:
                                 MsGridUtils.SetValue(row.cells[COL_ONLINE],
                                     LangUtils.Translate("status.AS_CFG_ERROR"));
                                 MsGridUtils.Disable(row);
                                 break;
 
-                            case HwStationStatus.CAsStatus.Offline_station:
+                            case HwStationStatus.CAsStatus.AS_CFG_NAME:
                                 MsGridUtils.SetValue(row.cells[COL_ONLINE],
                                     LangUtils.Translate("status.AS_CFG_NAME"));
                                 MsGridUtils.Disable(row);
@@ -864,17 +865,17 @@ namespace GrafPro2
                     {
                         MsGridUtils.SetBackColor(row.cells[COL_ONLINE+3], Color.Red);
                     }
-                    if (asStatus == HwStationStatus.CAsStatus.Offline_ip_adr)
+                    if (asStatus == HwStationStatus.CAsStatus.AS_IP_ERROR)
                     {
                         MsGridUtils.SetBackColor(row.cells[COL_IP], Color.Yellow);
                     }
-                    if (asStatus == HwStationStatus.CAsStatus.Offline_station)
+                    if (asStatus == HwStationStatus.CAsStatus.AS_CFG_NAME)
                     {
                         MsGridUtils.SetBackColor(row.cells[COL_ONLINE + 2], Color.Yellow);
                     }
 				
                     // wenn beim SPS-Hochlauf die Startroutine "Upload" macht
-                    if(modStatus == HwStationStatus.CModStatus.starting)
+                    if(modStatus == HwStationStatus.CModStatus.MOD_BUSY)
                     {
                         MsGridUtils.SetValue(row.cells[COL_ONLINE], "ONLINE");
                         MsGridUtils.SetValue(row.cells[COL_CONTROL], "BUSY");
@@ -3021,11 +3022,11 @@ namespace GrafPro2
 
             if (cpu.KommSperre)
                 return false;
-            if (m_SelModStat.m_AsStatus == HwStationStatus.CAsStatus.Disconnected)
+            if (m_SelModStat.m_AsStatus == HwStationStatus.CAsStatus.AS_OFFLINE)
                 return false;
-            if (m_SelModStat.m_AsStatus == HwStationStatus.CAsStatus.Offline_komm_counter)
+            if (m_SelModStat.m_AsStatus == HwStationStatus.CAsStatus.AS_CFG_ERROR)
                 return false;
-            if (m_SelModStat.m_AsStatus == HwStationStatus.CAsStatus.Offline_station)
+            if (m_SelModStat.m_AsStatus == HwStationStatus.CAsStatus.AS_CFG_NAME)
                 return false;
 
 			WebCtrl wcFtpDrive = new WebCtrl(Globals.WebCtrlProperties, false);

@@ -3,7 +3,7 @@ namespace IXRIRIO.GrafPro.Bibliothek.ManageMultiDisplayFormatObjectGrafik
   /// <summary>
   /// A display format of a graphic: its kenner (the display it is for) and its data.
   /// </summary>
-  public class ItemMultiDisplayFormatObjectGrafik
+  public partial class ItemMultiDisplayFormatObjectGrafik
   {
     public string Kenner;
     public string Daten;

@@ -15,7 +15,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// stands for.
   /// </summary>
   [Serializable]
-  public class CSaGPItemAdminObjekt : CSaGPItemTab
+  public partial class CSaGPItemAdminObjekt : CSaGPItemTab
   {
     internal CSaGPItemAdminObjekt(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -89,7 +89,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// The admin objects of the plant.
   /// </summary>
   [Serializable]
-  public class CSaGProAdminObjekte : CSaGProTabelle
+  public partial class CSaGProAdminObjekte : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "idObj", "nameObj", "idPM", "obauPlan", "idDP", "Kommentar", "Eigenschaften" };
 
@@ -105,7 +105,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
       public uint GProDpID;
     }
 
-    public class ItemExternObjects
+    public partial class ItemExternObjects
     {
       public uint IdAdmin;
       public uint PlanID;

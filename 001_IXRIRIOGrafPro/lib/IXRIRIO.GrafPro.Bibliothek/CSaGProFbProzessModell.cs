@@ -23,7 +23,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// "NNNNN=0x00000000-0x..(ancestors)".
   /// </summary>
   [Serializable]
-  public class CSaGProItemFbProzessModell : CSaGPItemTab
+  public partial class CSaGProItemFbProzessModell : CSaGPItemTab
   {
     internal CSaGProItemFbProzessModell(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -86,7 +86,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// The process model of the plant: its nodes and plans.
   /// </summary>
   [Serializable]
-  public class CSaGProFbProzessModell : CSaGProTabelle
+  public partial class CSaGProFbProzessModell : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "idPM", "namePM", "typeKnoten", "Pfad", "idCPU", "Text", "obauPlan" };
 

@@ -26,7 +26,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// texts. The ports come from the library block.
   /// </summary>
   [Serializable]
-  public class CSaGPItemFunktionsbaustein : CSaGPItemTab
+  public partial class CSaGPItemFunktionsbaustein : CSaGPItemTab
   {
     [NonSerialized]
     private IBausteineFBcfg m_oFbDef;
@@ -168,7 +168,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// The function blocks of the plant.
   /// </summary>
   [Serializable]
-  public class CSaGProFunktionsbausteine : CSaGProTabelle
+  public partial class CSaGProFunktionsbausteine : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "idFB", "nameFB", "idPM", "idBibFb", "Takt", "Prioritaet", "obauPlan", "obauPlanEx", "extDaten", "Eigenschaften", "Kommentar", "Text", "Renamed" };
 

@@ -51,7 +51,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// The info objects of the plant.
   /// </summary>
   [Serializable]
-  public class CSaGProInfoObjekte : CSaGProTabelle
+  public partial class CSaGProInfoObjekte : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = DATABASE.INFO_OBJEKTE.FLD_LISTE;
 

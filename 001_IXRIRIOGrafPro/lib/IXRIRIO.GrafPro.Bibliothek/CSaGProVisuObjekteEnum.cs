@@ -12,7 +12,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// them): its GUID and its data sheets (properties "Datenblatt": GUID -> name).
   /// </summary>
   [Serializable]
-  public class CSaGPItemVisuObjektEnum : CSaGPItemTab
+  public partial class CSaGPItemVisuObjektEnum : CSaGPItemTab
   {
     internal CSaGPItemVisuObjektEnum(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -37,7 +37,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// <summary>
   /// The display formats of a graphic (properties "Format": kenner -> format data).
   /// </summary>
-  public class VisuCfgExtGrafik
+  public partial class VisuCfgExtGrafik
   {
     private SaPropertyList m_list;
 
@@ -60,7 +60,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// A graphic of the visualisation (table TabVisuGrafik).
   /// </summary>
   [Serializable]
-  public class CSaGPItemVisuObjektGrafik : CSaGPItemTab
+  public partial class CSaGPItemVisuObjektGrafik : CSaGPItemTab
   {
     internal CSaGPItemVisuObjektGrafik(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -68,9 +68,10 @@ namespace IXRIRIO.GrafPro.Bibliothek
     }
 
     public uint ID { get { return GetUInt("id"); } }
-    public string Name { get { return Get("name"); } }
+    public string Name { get { return Get("name"); } set { Set("name", value); } }
 
-    public VisuCfgExtGrafik VisuCfgExt { get { return new VisuCfgExtGrafik(CSaGProVisuObjekteEnum.ReadProps(Get("Eigenschaften"))); } }
+    /// <summary>The display formats (one object per graphic: changes are written by Update).</summary>
+    public VisuCfgExtGrafik VisuCfgExt { get { return m_oVisuCfgExt ?? (m_oVisuCfgExt = new VisuCfgExtGrafik(CSaGProVisuObjekteEnum.ReadProps(Get("Eigenschaften")))); } }
   }
 
   [Serializable]
@@ -88,7 +89,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// The visualisation objects and graphics of the plant.
   /// </summary>
   [Serializable]
-  public class CSaGProVisuObjekteEnum : CSaGProTabelle
+  public partial class CSaGProVisuObjekteEnum : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "id", "name", "IdentGuid", "Eigenschaften" };
 

@@ -20,6 +20,12 @@ namespace IXRIRIO.GrafPro.Consistence
     e_DeviceConfigDialog,
     selectInExplorer,
     selectScheduleInExplorer,
+    /// <summary>The check window offers to edit (BACnet object) or to navigate to the object.</summary>
+    CanEP,
+    /// <summary>The check window offers to repair the plant (Anlage.Repair).</summary>
+    CanRepair,
+    /// <summary>The manual says what to do.</summary>
+    CanConsultManual,
   }
 
   /// <summary>
@@ -36,6 +42,8 @@ namespace IXRIRIO.GrafPro.Consistence
     public object NavTo;
     public Anlage RefAnlage;
     public SaPluginInterface.IDpInfo RefDpInfo;
+    /// <summary>Lines of detail the check window shows under the finding.</summary>
+    public List<string> MultiLine = new List<string>();
 
     public CheckItem(CheckTyp typ, string strText)
     {
@@ -68,6 +76,28 @@ namespace IXRIRIO.GrafPro.Consistence
     {
       GroupIdentifier = strGroupIdentifier ?? "";
       Header = strHeader ?? "";
+    }
+
+    /// <summary>The heading shown for the group.</summary>
+    public string GroupName { get { return Header; } }
+
+    /// <summary>Sorts the findings by the ID of their object (findings of one object keep their order).</summary>
+    public void SortByID()
+    {
+      List<CheckItem> sorted = new List<CheckItem>(this);
+      int i = 0;
+      Dictionary<CheckItem, int> order = new Dictionary<CheckItem, int>();
+      foreach (CheckItem item in sorted) order[item] = i++;
+      sorted.Sort((a, b) => a.ID != b.ID ? a.ID.CompareTo(b.ID) : order[a].CompareTo(order[b]));
+      Clear();
+      AddRange(sorted);
+    }
+
+    /// <summary>The number of errors and of warnings among the findings.</summary>
+    public void CountErrorWarnings(out int iError, out int iWarning)
+    {
+      iError = FindAll(item => item.Typ == CheckTyp.Error).Count;
+      iWarning = FindAll(item => item.Typ == CheckTyp.Warning).Count;
     }
 
     /// <summary>The most serious kind of the group's findings.</summary>

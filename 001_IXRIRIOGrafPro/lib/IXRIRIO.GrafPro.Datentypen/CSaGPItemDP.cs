@@ -16,7 +16,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// BACnet properties in Ixririo form, e.g. &lt;ANALOG_VALUE Units=".." /&gt;), Wert and idBACnet.
   /// </summary>
   [Serializable]
-  public abstract class CSaGPItemDP : CSaGPItemTab, IBACnet_Object
+  public abstract partial class CSaGPItemDP : CSaGPItemTab, IBACnet_Object
   {
     [NonSerialized]
     private object m_oBACnetObj;

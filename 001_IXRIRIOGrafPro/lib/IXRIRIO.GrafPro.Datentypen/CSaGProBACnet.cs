@@ -133,7 +133,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// The BACnet objects of the plant.
   /// </summary>
   [Serializable]
-  public class CSaGProBACnet : CSaGProTabelle
+  public partial class CSaGProBACnet : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "idBACnet", "idGPro", "idDevice", "idLink", "Station", "Typ", "ObjectName", "ObjectDescription", "Eigenschaften", "Commandable" };
 

@@ -115,7 +115,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// inputs of others, with its BACnet properties and its connections.
   /// </summary>
   [Serializable]
-  public class CSaGPItemDatenpunkt : CSaGPItemDP
+  public partial class CSaGPItemDatenpunkt : CSaGPItemDP
   {
     internal CSaGPItemDatenpunkt(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)

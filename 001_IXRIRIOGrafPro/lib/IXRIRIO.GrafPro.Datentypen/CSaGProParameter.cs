@@ -18,7 +18,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// Sequence): plan, block, input number and drawing data of the parameter and of the line.
   /// </summary>
   [Serializable]
-  public class CSaGPItemParameterConnection : CSaGPItemTab
+  public partial class CSaGPItemParameterConnection : CSaGPItemTab
   {
     internal CSaGPItemParameterConnection(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -107,7 +107,7 @@ namespace IXRIRIO.GrafPro.Datentypen
 
     /// <summary>The list parameter.</summary>
     public uint IdListe { get { return GetUInt("id"); } }
-    public int Nr { get { return GetInt("Nr"); } }
+    public uint Nr { get { return GetUInt("Nr"); } }
     public uint ItemId { get { return GetUInt("idItem"); } }
 
     public string Text
@@ -171,7 +171,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// blocks through its connections.
   /// </summary>
   [Serializable]
-  public class CSaGPItemParameter : CSaGPItemDP
+  public partial class CSaGPItemParameter : CSaGPItemDP
   {
     internal CSaGPItemParameter(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -201,7 +201,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// A list parameter: its entries (WerteFeld: number 1..n -> TabParaFieldItem).
   /// </summary>
   [Serializable]
-  public class CSaGPItemListenParameter : CSaGPItemParameter
+  public partial class CSaGPItemListenParameter : CSaGPItemParameter
   {
     internal CSaGPItemListenParameter(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)

@@ -13,7 +13,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// station it runs on and the objects it switches (ListOfObjectPropertyReferences).
   /// </summary>
   [Serializable]
-  public class CSaGPItemSchedule : CSaGPItemDP, IXRIRIO.TimeprogrammEditor.IGProSchedule
+  public partial class CSaGPItemSchedule : CSaGPItemDP, IXRIRIO.TimeprogrammEditor.IGProSchedule
   {
     internal CSaGPItemSchedule(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -43,7 +43,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// A calendar (table TabKalender): its BACnet properties, station and date list.
   /// </summary>
   [Serializable]
-  public class CSaGPItemCalendar : CSaGPItemDP
+  public partial class CSaGPItemCalendar : CSaGPItemDP
   {
     internal CSaGPItemCalendar(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -72,7 +72,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// The time programs of the plant.
   /// </summary>
   [Serializable]
-  public class CSaGProSchedule : CSaGProTabelle
+  public partial class CSaGProSchedule : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "id", "name", "Kommentar", "Text", "Eigenschaften", "Station", "ListOfObjectPropertyReferences", "idBACnet" };
 
@@ -156,7 +156,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// The calendars of the plant.
   /// </summary>
   [Serializable]
-  public class CSaGProCalendar : CSaGProTabelle
+  public partial class CSaGProCalendar : CSaGProTabelle
   {
     public static readonly string[] FLD_LISTE = { "id", "name", "Kommentar", "Text", "Eigenschaften", "Station", "DateList", "idBACnet" };
 
@@ -218,7 +218,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// its name and properties (points, axes).
   /// </summary>
   [Serializable]
-  public class CSaGProItemKennlinie : CSaGPItemTab
+  public partial class CSaGProItemKennlinie : CSaGPItemTab
   {
     internal CSaGProItemKennlinie(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)

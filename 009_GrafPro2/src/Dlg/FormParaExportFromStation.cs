@@ -1593,7 +1593,7 @@ namespace GrafPro2.Dlg
 						{
 							switch (asState)
 							{
-								case HwStationStatus.CAsStatus.ONLINE:
+								case HwStationStatus.CAsStatus.AS_ONLINE:
 									MsGridUtils.SetValue(row.cells[2], LangUtils.Translate("status.AS_ONLINE"));
 									// A failed start-configuration check replaces the online text,
 									// but the row is still enabled.
@@ -1608,7 +1608,7 @@ namespace GrafPro2.Dlg
 										MsGridUtils.Enable(row);
 
 									break;
-								case HwStationStatus.CAsStatus.OFFLINE:
+								case HwStationStatus.CAsStatus.AS_OFFLINE:
 									// OFFLINE disables the row only when no export runs for it;
 									// during an export only the text changes.
 									if (!bSelectable)
@@ -1621,25 +1621,25 @@ namespace GrafPro2.Dlg
 	                                    MsGridUtils.SetValue(row.cells[2], LangUtils.Translate("status.AS_OFFLINE"));
 	                                }
 									break;
-								case HwStationStatus.CAsStatus.KOMM_ERROR:
+								case HwStationStatus.CAsStatus.AS_KOMM_ERROR:
 									MsGridUtils.SetValue(row.cells[2], LangUtils.Translate("status.AS_COMM_ERROR"));
 									// Communication and IP errors lock the row even while an
 									// export runs.
 									MsGridUtils.Disable(row);
 									break;
-								case HwStationStatus.CAsStatus.IP_ERROR:
+								case HwStationStatus.CAsStatus.AS_IP_ERROR:
 									MsGridUtils.SetValue(row.cells[2], LangUtils.Translate("status.AS_IP_ERROR"));
 									MsGridUtils.Disable(row);
 									break;
-								case HwStationStatus.CAsStatus.UNKNOWN:
-								case HwStationStatus.CAsStatus.CFG_ERROR:
-	                            case HwStationStatus.CAsStatus.CFG_NAME:
+								case HwStationStatus.CAsStatus.AS_CFG_WARNING:
+								case HwStationStatus.CAsStatus.AS_CFG_ERROR:
+	                            case HwStationStatus.CAsStatus.AS_CFG_NAME:
 									string strTxt = "???";
-									if (asState == HwStationStatus.CAsStatus.CFG_ERROR)
+									if (asState == HwStationStatus.CAsStatus.AS_CFG_ERROR)
 										strTxt = LangUtils.Translate("status.AS_CFG_ERROR");
-	                                else if (asState == HwStationStatus.CAsStatus.UNKNOWN)
+	                                else if (asState == HwStationStatus.CAsStatus.AS_CFG_WARNING)
 	                                    strTxt = LangUtils.Translate("status.AS_WARNING");
-	                                else if (asState == HwStationStatus.CAsStatus.CFG_NAME)
+	                                else if (asState == HwStationStatus.CAsStatus.AS_CFG_NAME)
 	                                    strTxt = LangUtils.Translate("status.AS_CFG_NAME");
 
 									MsGridUtils.SetValue(row.cells[2], strTxt);
@@ -1653,7 +1653,7 @@ namespace GrafPro2.Dlg
 					}
 
 					// vorhandene IPadr.
-					if (asState == HwStationStatus.CAsStatus.IP_ERROR)
+					if (asState == HwStationStatus.CAsStatus.AS_IP_ERROR)
 					{
 						// This check sits outside the status branch. When no status was read,
 						// asState keeps its default value.

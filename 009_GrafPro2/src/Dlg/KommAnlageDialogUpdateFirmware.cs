@@ -10,6 +10,7 @@ using System.Runtime.InteropServices;     // für DllImport
 
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.HwUtils;
+using UploadViaFtp = IXRIRIO.GrafPro.HwUtils.UploadViaFtp;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.WmBibliothek;
 using IXRIRIO.MSGrid;
@@ -669,9 +670,9 @@ namespace GrafPro2.Dlg
                                 // as AS_IP_ERROR, are skipped.
                                 switch (CurrentCAsStatus)
                                 {
-                                    case HwStationStatus.CAsStatus.AS_COMM_UNKNOWN:
+                                    case HwStationStatus.CAsStatus.AS_BUSY:
                                     case HwStationStatus.CAsStatus.AS_ONLINE:
-                                    case HwStationStatus.CAsStatus.AS_WARNING:
+                                    case HwStationStatus.CAsStatus.AS_CFG_WARNING:
                                     case HwStationStatus.CAsStatus.AS_CFG_ERROR:
                                     case HwStationStatus.CAsStatus.AS_CFG_NAME:
                                         {
@@ -692,12 +693,12 @@ namespace GrafPro2.Dlg
                                             // nicht online
                                         }
                                         break;
-                                    case HwStationStatus.CAsStatus.AS_NEVER_ONLINE:
+                                    case HwStationStatus.CAsStatus.AS_UNDEFINED:
                                         {
                                             // nicht online
                                         }
                                         break;
-                                    case HwStationStatus.CAsStatus.AS_COMM_ERROR:
+                                    case HwStationStatus.CAsStatus.AS_KOMM_ERROR:
                                         {
                                             // nicht online
                                         }
@@ -1864,7 +1865,7 @@ namespace GrafPro2.Dlg
                                     }
                                     break;
 
-                                case HwStationStatus.CAsStatus.AS_COMM_ERROR:
+                                case HwStationStatus.CAsStatus.AS_KOMM_ERROR:
                                     {
                                         // GUI-Text zu "Status-Anzeig in TextSpalte" holen
                                         MsGridUtils.SetValue(row.cells[2], LangUtils.Translate("status.AS_COMM_ERROR"));
@@ -1886,14 +1887,14 @@ namespace GrafPro2.Dlg
                                     }
                                     break;
 
-                                case HwStationStatus.CAsStatus.AS_WARNING:
+                                case HwStationStatus.CAsStatus.AS_CFG_WARNING:
                                 case HwStationStatus.CAsStatus.AS_CFG_ERROR:
                                 case HwStationStatus.CAsStatus.AS_CFG_NAME:
                                     {
                                         String strInfo = "???";
                                         if (CurrentCAsStatus == HwStationStatus.CAsStatus.AS_CFG_ERROR)
                                             strInfo = LangUtils.Translate("status.AS_CFG_ERROR");
-                                        else if (CurrentCAsStatus == HwStationStatus.CAsStatus.AS_WARNING)
+                                        else if (CurrentCAsStatus == HwStationStatus.CAsStatus.AS_CFG_WARNING)
                                             strInfo = LangUtils.Translate("status.AS_WARNING");
                                         else if (CurrentCAsStatus == HwStationStatus.CAsStatus.AS_CFG_NAME)
                                             strInfo = LangUtils.Translate("status.AS_CFG_NAME");
