@@ -291,7 +291,7 @@ namespace GrafPro2
                 }
                 catch (Exception ex)
                 {
-                    SaMessageBox.Show(ex.Message);
+                    MessageBoxSa.Show(ex.Message);
                 }
 
                 Cursor = Cursors.Default;

@@ -19,6 +19,7 @@ using IXRIRIO.GrafPro.Consistence;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.Datentypen;
 using IXRIRIO.GrafPro.DbUtils;
+using IXRIRIO.GrafPro.GoObjects;
 using IXRIRIO.GrafPro.GProPDFUtils;
 using IXRIRIO.GrafPro.HwUtils;
 using static IXRIRIO.GrafPro.Socket.CpuConnectionManager;

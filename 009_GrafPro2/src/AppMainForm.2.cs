@@ -15,6 +15,8 @@ using IXRIRIO.GrafPro.DbUtils;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.SymTab;
 using IXRIRIO.GrafPro.WmBibliothek;
+using IXRIRIO.GrafPro.XmlObjFactory;
+using IXRIRIO.GrafPro.SharedDlg;
 
 using E33Utils = IXRIRIO.E33_Utils.GrafPro;
 using DataBase = IXRIRIO.GrafPro.DataBase;

@@ -29,6 +29,7 @@ using IXRIRIO.E33_Utils.GrafPro.Text;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.BACnet;
 using IXRIRIO.GrafPro.Bibliothek;
+using ManageMultiDisplayFormatObjectGrafik = IXRIRIO.GrafPro.Bibliothek.ManageMultiDisplayFormatObjectGrafik;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.Datentypen;
 using IXRIRIO.GrafPro.DbUtils;

@@ -38,7 +38,7 @@ using SaPluginInterface;
 using SVGLibEditor;
 
 using TraceTool;
-using GProFormAnlageVisualization.FormVisuGrid;
+using static GProFormAnlageVisualization.FormVisuGrid;
 
 using Path = System.IO.Path;
 

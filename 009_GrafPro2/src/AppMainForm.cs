@@ -26,6 +26,7 @@ using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.WmBibliothek;
 using IXRIRIO.GrafPro.HwUtils;
+using IXRIRIO.GrafPro.SharedDlg;
 
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;

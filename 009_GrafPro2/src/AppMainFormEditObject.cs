@@ -16,10 +16,12 @@ using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.DataBase;
+using IXRIRIO.GrafPro.XmlObjFactory;
+using CopyDaten = IXRIRIO.GrafPro.CopyDaten;
 
 using IXRIRIO.GrafPro.Bibliothek.ManageMultiDisplayFormatObjectGrafik;
 using GProFormAnlageVisualization;
-using GProFormAnlageVisualization.FormVisuGrid;
+using static GProFormAnlageVisualization.FormVisuGrid;
 
 namespace GrafPro2
 {

@@ -24,6 +24,8 @@ using IXRIRIO.GrafPro.Datentypen;
 using IXRIRIO.GrafPro.BACnet;
 using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.GrafPro.DbUtils;
+using IXRIRIO.GrafPro.GoObjects;
+using IXRIRIO.GrafPro.SharedDlg;
 using IXRIRIO.E33_Utils.EventLog;
 using IXRIRIO.E33_Utils;
 using System.Diagnostics.CodeAnalysis;

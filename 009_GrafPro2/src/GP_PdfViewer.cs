@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using GProRemoting;
 
 using IXRIRIO.E33_Utils.Trace;
 

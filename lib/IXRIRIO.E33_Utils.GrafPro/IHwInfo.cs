@@ -19,5 +19,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// tabIdDpToMdbusAdmin gives the admin objects of the data points.
     /// </summary>
     bool LinkDpWithModbusGeraet(uint uiIdCPU, uint uiLogAdr, string strGeraeteTyp, Dictionary<uint, KeyValuePair<uint, uint>> tabNewDpToModbus, Dictionary<uint, uint> tabIdDpToMdbusAdmin);
+
+    /// <summary>The hardware channel (an IfEaInfo) linked to the block; null when none.</summary>
+    object FindEAObjByFbID(uint uiID);
   }
 }

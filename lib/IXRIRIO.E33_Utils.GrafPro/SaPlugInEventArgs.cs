@@ -82,6 +82,11 @@ namespace IXRIRIO.E33_Utils.GrafPro
     }
 
     /// <summary>A message about an object of a plant (e.g. the plan ID of the plant).</summary>
+    public SaPlugInEventArgs(EventHint hint, string strAnlageName, int iID)
+      : this(hint, strAnlageName, iID, null)
+    {
+    }
+
     public SaPlugInEventArgs(EventHint hint, string strAnlageName, uint uiID)
       : this(hint, strAnlageName, (int)uiID, null)
     {

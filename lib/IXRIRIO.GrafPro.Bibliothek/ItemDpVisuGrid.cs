@@ -18,6 +18,24 @@ namespace IXRIRIO.GrafPro.Bibliothek
       Kommentar = strKommentar ?? "";
     }
 
+    /// <summary>
+    /// An item of a data sheet (as FormVisuGrid.DeserializeVisuData gives it) as the type asked for;
+    /// null when it is none.
+    /// </summary>
+    public static object ConvertTo(object item, System.Type type)
+    {
+      if (item == null || type.IsInstanceOfType(item)) return item;
+      Newtonsoft.Json.Linq.JObject o = item as Newtonsoft.Json.Linq.JObject;
+      try
+      {
+        return o == null ? null : o.ToObject(type);
+      }
+      catch (Newtonsoft.Json.JsonException)
+      {
+        return null;
+      }
+    }
+
     public override string ToString()
     {
       return Name;

@@ -76,6 +76,11 @@ namespace IXRIRIO.GrafPro.WmBibliothek
   /// </summary>
   public class Automationsstationen : List<Automationsstation>
   {
+    public Automationsstation FindId(int iIdAS)
+    {
+      return FindId((uint)iIdAS);
+    }
+
     public Automationsstation FindId(uint uiIdAS)
     {
       foreach (Automationsstation a in this)

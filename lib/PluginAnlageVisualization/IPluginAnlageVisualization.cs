@@ -13,6 +13,9 @@ namespace PluginAnlageVisualization
     /// points (IDpInfo); every finding is one text ("category text [constant;class;object]").
     /// </summary>
     void DataConsistencyCheck(object visuEnum, SaPluginInterface.IDpInfo dpInfo, out List<string> listItems, out bool bAssoOtherAnlage);
+
+    /// <summary>Does a job of the plug-in on a plant (e.g. "CLEANUP": drop references to data points the plant lacks).</summary>
+    void DoJob(string strJob, object oAnlage, SaPluginInterface.IDpInfo dpInfo, object oParam, out bool bJobDone);
   }
 
   public static class Func

@@ -14,6 +14,9 @@ namespace SaPluginInterface
 
     /// <summary>The replacement text of the state iKey of a text list key (translated).</summary>
     string TranslateEST(int iKey, string strEST, IXRIRIO.E33_Utils.GrafPro.LangUtilsDyn instLang = null);
+
+    /// <summary>The stations that use the data point.</summary>
+    List<uint> UsedAtStationList(uint uiIdDP);
   }
 
   /// <summary>A data point, parameter, schedule or calendar of the data-point info.</summary>

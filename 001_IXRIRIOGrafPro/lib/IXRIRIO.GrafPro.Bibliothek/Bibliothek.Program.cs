@@ -203,6 +203,14 @@ namespace IXRIRIO.GrafPro.Bibliothek
     public string KonfigurationsGuid { get { return Get("KonfigurationsGuid"); } }
     public string DatenBlattGuid { get { return Get("DatenBlattGuid"); } }
 
+    /// <summary>The name of the page the data sheet is.</summary>
+    public string NamePlan { get { return Get("NamePlan"); } }
+
+    /// <summary>The graphic the data sheet shows (0: a page of data points).</summary>
+    public uint IdGrafik { get { return GetUInt("IdGrafik"); } }
+
+    public bool IsGrafik { get { return IdGrafik != 0; } }
+
     public string VisuCfgValue
     {
       get { return Get("VisuCfgValue"); }
@@ -213,7 +221,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   [Serializable]
   public class CSaGProVisuDaten : CSaGProTabelle
   {
-    public static readonly string[] FLD_LISTE = { "id", "KonfigurationsGuid", "DatenBlattGuid", "VisuCfgValue" };
+    public static readonly string[] FLD_LISTE = { "id", "KonfigurationsGuid", "DatenBlattGuid", "NamePlan", "IdGrafik", "VisuCfgValue" };
 
     public CSaGProVisuDaten(TurboDataSetGP ds) : base(ds) { }
 

@@ -94,10 +94,10 @@ namespace IXRIRIO.GrafPro.Consistence
     }
 
     /// <summary>The number of errors and of warnings among the findings.</summary>
-    public void CountErrorWarnings(out int iError, out int iWarning)
+    public void CountErrorWarnings(out uint iError, out uint iWarning)
     {
-      iError = FindAll(item => item.Typ == CheckTyp.Error).Count;
-      iWarning = FindAll(item => item.Typ == CheckTyp.Warning).Count;
+      iError = (uint)FindAll(item => item.Typ == CheckTyp.Error).Count;
+      iWarning = (uint)FindAll(item => item.Typ == CheckTyp.Warning).Count;
     }
 
     /// <summary>The most serious kind of the group's findings.</summary>

@@ -10,14 +10,17 @@ namespace IXRIRIO.GrafPro.CopyDaten
   /// <summary>
   /// What is copied (a plan or a level of the process model) and where from.
   /// </summary>
+  [System.Serializable]
   public class DataInItem
   {
+    [System.NonSerialized]
     protected IAnlageFbCfg_Basis m_oFbCfg;
 
     public string AnlagenName = "";
     public uint PlanIDFromCopy;
     public string ImagePath = "";
     /// <summary>The project info of the plant copied from (its versions).</summary>
+    [System.NonSerialized]
     public SaPropertyList ProjektInfo;
 
     public DataInItem(object oFbCfg, string strAnlagenName, uint uiPlanId, string strImagePath)
@@ -38,12 +41,14 @@ namespace IXRIRIO.GrafPro.CopyDaten
   }
 
   /// <summary>A data point the copied plan uses, with a copy of the data point (Item).</summary>
+  [System.Serializable]
   public class ItemDP
   {
     public CSaGPItemDP Item;
   }
 
   /// <summary>A data point the copied plan links to a Modbus register.</summary>
+  [System.Serializable]
   public class ItemDpToModbus
   {
     public uint IdDP;
@@ -55,8 +60,16 @@ namespace IXRIRIO.GrafPro.CopyDaten
   }
 
   /// <summary>Data point ID -> ItemDpToModbus of a copied plan.</summary>
+  [System.Serializable]
   public class TabDpToModbus : Hashtable
   {
+    public TabDpToModbus() { }
+
+    protected TabDpToModbus(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+      : base(info, context)
+    {
+    }
+
     /// <summary>The (controller, device type) pairs the data points are linked to.</summary>
     public List<KeyValuePair<uint, string>> ListLogAdr()
     {
@@ -87,7 +100,8 @@ namespace IXRIRIO.GrafPro.CopyDaten
   /// The copy of a plan: its blocks, admin and info objects, the connections of its signals and
   /// parameters and copies of the data points they use.
   /// </summary>
-  public class DataInPlan : DataInItem
+  [System.Serializable]
+  public partial class DataInPlan : DataInItem
   {
     public enum enumTypCopy { CopyItems = 0 }
 

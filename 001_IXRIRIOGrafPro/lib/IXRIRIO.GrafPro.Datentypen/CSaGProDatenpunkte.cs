@@ -171,7 +171,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// The binary signal a reference to a time program gives (kind RefBinaryT).
   /// </summary>
   [Serializable]
-  public class CSaGPItemBinRefDP : CSaGPItemDatenpunkt
+  public class CSaGPItemBinRefDP : CSaGPItemBinSigDP
   {
     internal CSaGPItemBinRefDP(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -244,6 +244,17 @@ namespace IXRIRIO.GrafPro.Datentypen
     {
       if (IdMgr.GetKennerFromID(GpConvert.ToUInt(werte["id"])) == IDKenner.RefBinaryT)
         return new CSaGPItemBinRefDP(this, werte);
+      string strProps = werte.ContainsKey("Eigenschaften") ? werte["Eigenschaften"] : "";
+      switch (strProps.Trim().Length > 0 ? new Ixririo_BACnetXmlAtt(strProps).GetBACnetTyp() : BACnet_Object_Type.NONE)
+      {
+        case BACnet_Object_Type.ANALOG_VALUE:
+        case BACnet_Object_Type.IXRIRIO_ANALOG_T:
+          return new CSaGPItemAnaSigDP(this, werte);
+        case BACnet_Object_Type.BINARY_VALUE:
+        case BACnet_Object_Type.IXRIRIO_BINARY_T:
+        case BACnet_Object_Type.MULTISTATE_VALUE:
+          return new CSaGPItemBinSigDP(this, werte);
+      }
       return new CSaGPItemDatenpunkt(this, werte);
     }
 

@@ -14,9 +14,11 @@ using IXRIRIO.E33_Utils.GrafPro;
 using IXRIRIO.MSGrid;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.DbUtils;
+using IXRIRIO.GrafPro.HwForms;
 using IXRIRIO.GrafPro.HwUtils;
 using IXRIRIO.GrafPro.Socket;
 using IXRIRIO.GrafPro.SymTab;
+using IXRIRIO.GrafPro.SymTab.Build;
 using IXRIRIO.GrafPro.WmBibliothek;
 
 namespace GrafPro2.Dlg

@@ -4,6 +4,7 @@ using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.BACnet;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.Datentypen;
+using DbUtils = IXRIRIO.GrafPro.DbUtils;
 using IXRIRIO.ResourceManager;
 using IXRIRIO.TimeprogrammEditor;
 using System;
