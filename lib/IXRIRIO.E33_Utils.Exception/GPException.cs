@@ -109,19 +109,19 @@ namespace IXRIRIO.E33_Utils.Exception
     }
 
     /// <summary>
-    /// Disposes a window that was closed; a failure while disposing is written to the error log with
-    /// the method that asked for it (the program goes on).
+    /// Disposes the object (a dialog shown modally is not disposed when it closes); a failure is
+    /// thrown as a GPException that names the method that owned the object.
     /// </summary>
-    public static void CHECK_DISPOSE(System.Windows.Forms.Form frm, System.Reflection.MethodBase method)
+    public static void CHECK_DISPOSE(System.IDisposable obj, System.Reflection.MethodBase mb)
     {
-      if (frm == null || frm.IsDisposed) return;
+      if (obj == null) return;
       try
       {
-        frm.Dispose();
+        obj.Dispose();
       }
       catch (System.Exception e)
       {
-        IXRIRIO.E33_Utils.EventLog.SaEventLog.Do.WriteToErrLog(method, e);
+        throw GPException.CastException(e, "Dispose in " + (mb != null ? mb.DeclaringType.Name + "." + mb.Name : "?"));
       }
     }
   }

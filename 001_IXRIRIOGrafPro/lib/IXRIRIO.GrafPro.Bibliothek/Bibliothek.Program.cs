@@ -107,12 +107,6 @@ namespace IXRIRIO.GrafPro.Bibliothek
       return tab;
     }
 
-    /// <summary>The admin object that stands for the data point; 0 when none.</summary>
-    public uint AssocBy(uint uiIdDP)
-    {
-      CSaGPItemAdminObjekt item = GetAll().Find(a => a.IdDP == uiIdDP);
-      return item == null ? 0 : (uint)item.ID;
-    }
   }
 
   public partial class CSaGProInfoObjekte

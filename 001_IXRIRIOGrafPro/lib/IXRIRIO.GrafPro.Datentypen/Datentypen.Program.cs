@@ -20,25 +20,6 @@ namespace IXRIRIO.GrafPro.Datentypen
 
     /// <summary>True when the last UpdateWithWorkingCopy changed what the object shows as BACnet object (name, description, properties).</summary>
     public bool LastUpdateBACnetDataChanged { get { return m_bLastUpdateBACnetDataChanged; } }
-
-    /// <summary>
-    /// Takes the values of a working copy (CreateWorkingCopy) of this object; the number of values
-    /// changed.
-    /// </summary>
-    public int UpdateWithWorkingCopy(CSaGPItemDP copy)
-    {
-      int iChanges = 0;
-      m_bLastUpdateBACnetDataChanged = false;
-      foreach (KeyValuePair<string, string> kvp in copy.m_werte)
-      {
-        if (Get(kvp.Key) == (kvp.Value ?? "")) continue;
-        Set(kvp.Key, kvp.Value);
-        iChanges++;
-        if (kvp.Key == "name" || kvp.Key == "Kommentar" || kvp.Key == "Eigenschaften")
-          m_bLastUpdateBACnetDataChanged = true;
-      }
-      return iChanges;
-    }
   }
 
   /// <summary>An analog signal (BACnet type ANALOG_VALUE).</summary>
