@@ -44,6 +44,12 @@ namespace SaPluginInterface
   public interface IFfrmTypBacnet
   {
     Form FrmModalDialogBacnetTyp(SaInterface.IBACnetGrafPro oBACnetGrafPro);
+
+    /// <summary>The editing sheet of the object (a data point, parameter or admin object); null when none fits.</summary>
+    Form FrmTyp(object obj, IDlgEditDP IFDlg, IGoObjectInfo IFinfo);
+
+    /// <summary>The sheet of the object's external reference; null when it has none.</summary>
+    Form FrmExternTyp(object obj, IDlgEditDP IFDlg, IGoObjectInfo IFinfo);
   }
 
   /// <summary>
