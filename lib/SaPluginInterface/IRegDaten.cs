@@ -17,5 +17,7 @@ namespace SaPluginInterface
     string Language { get; }
     /// <summary>The settings as text, one "name=value" a line, lines ended by strTrenner.</summary>
     string XmlDatenToString(string strTrenner);
+    /// <summary>The TCP port of the controllers' command channel.</summary>
+    int TcpSocketPort { get; }
   }
 }

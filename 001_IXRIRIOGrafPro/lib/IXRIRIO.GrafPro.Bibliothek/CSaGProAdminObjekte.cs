@@ -31,7 +31,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
     }
 
     /// <summary>The plan the object lies in.</summary>
-    public int ID_Quelle { get { return GetInt("idPM"); } }
+    public int ID_Quelle { get { return GetInt("idPM"); } set { SetId("idPM", (uint)value); } }
 
     public uint IdDP
     {
