@@ -59,6 +59,7 @@ namespace GrafPro.Tests
       public bool NavigateTo(uint uiID) { return false; }
       public void ShowExtPdfViewer(string strGroup, string strPdfFile) { }
       public IXRIRIO.E33_Utils.GrafPro.IHwInfo GetHwInfo() { return null; }
+      public SaPluginInterface.IDpHelper CreateDpHelper() { return null; }
       public bool SendParaToPlanStation(object obj, uint uiPlanID, uint uiTimeout, SaPluginInterface.SendParaToStation oAction, object sender) { return false; }
     }
 

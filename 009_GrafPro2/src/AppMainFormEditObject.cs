@@ -552,7 +552,7 @@ namespace GrafPro2
                             else if (obj is SaParameterObject)
                             {
                                 uint uiIDFBObjekt = ((SaParameterObject)obj).ParaConnection.ID;
-                                string sequenz = ((SaParameterObject)obj).ParaConnection.Sequence;
+                                string sequenz = ((SaParameterObject)obj).ParaConnection.Sequence.ToString();
 
                                 if (!tabAllObjekt.ContainsKey(uiIDFBObjekt))
                                     tabAllObjekt.Add(uiIDFBObjekt, new Hashtable());

@@ -10,6 +10,7 @@ using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.Import65xx;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.Datentypen;
+using IXRIRIO.GrafPro.XmlObjFactory;
 using IXRIRIO.GrafPro.XmlFB;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;

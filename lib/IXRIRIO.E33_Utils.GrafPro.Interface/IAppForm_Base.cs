@@ -11,6 +11,9 @@ namespace IXRIRIO.E33_Utils.GrafPro.Interface
 
     IHwInfo GetHwInfo();
 
+    /// <summary>A helper that finds the plan and controller of an object of a plan.</summary>
+    SaPluginInterface.IDpHelper CreateDpHelper();
+
     /// <summary>
     /// Writes the value of a parameter (schedule, calendar) to the station of the plan while online;
     /// false when offline or not sent.

@@ -1,46 +1,32 @@
-using Northwoods.Go;
+using IXRIRIO.GrafPro.HwUtils;
+using SaPluginInterface;
 
 namespace IXRIRIO.GrafPro.GoObjects
 {
-  /// <summary>The owner of a data-point dialog: takes the object the dialog hands back (null: cancelled).</summary>
-  public interface IEditDpProp
-  {
-    /// <summary>false: the last history entry may be dropped.</summary>
-    bool UpdateWithObject(object obj);
-  }
-
-  /// <summary>The view of the objects a dialog edits: removes one, finds the drawing of a parameter connection.</summary>
-  public interface ISaGoUpdateWithObject
-  {
-    void RemoveObj(GoObject obj);
-    GoObject GetSaParameterObject(uint uiID, string strSequence);
-  }
-
-  /// <summary>The program's help for data-point dialogs of the views (SaPluginInterface.ISaPluginHost.CreateDpHelper).</summary>
-  public interface IDpHelper
-  {
-  }
-
   public static class Helper
   {
-    /// <summary>The program's data-point helper.</summary>
+    /// <summary>
+    /// The program's answers for a data point shown in a plan view (ISaPluginHost.CreateDpHelper):
+    /// the controller and plan of the view's document.
+    /// </summary>
     public class DpHelper : IDpHelper
     {
-    }
-  }
+      public uint GetIdCPU(IFbGraphDoc doc, uint uiIdDP)
+      {
+        return doc == null ? 0 : doc.IdCPU;
+      }
 
-  /// <summary>What a data-point dialog works with: the owner it reports to, the view and the helper.</summary>
-  public class GoObjectInfo
-  {
-    public readonly IEditDpProp DataPropOwner;
-    public readonly ISaGoUpdateWithObject GoTemp;
-    public readonly IDpHelper Dps;
+      public uint GetPlanId(IFbGraphDoc doc, uint uiIdDP)
+      {
+        return doc == null ? 0 : (uint)doc.IdPlanPM;
+      }
 
-    public GoObjectInfo(IEditDpProp dataPropOwner, ISaGoUpdateWithObject goTemp, IDpHelper dps)
-    {
-      DataPropOwner = dataPropOwner;
-      GoTemp = goTemp;
-      Dps = dps;
+      public bool? IsModbusSlaveCPU(IFbGraphDoc doc, uint uiIdDP)
+      {
+        uint uiCpu = GetIdCPU(doc, uiIdDP);
+        if (uiCpu == 0) return null;
+        return new HwInfo().IsModbusSlaveCPU(uiCpu);
+      }
     }
   }
 }

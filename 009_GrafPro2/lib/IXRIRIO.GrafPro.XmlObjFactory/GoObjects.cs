@@ -9,27 +9,9 @@ using IXRIRIO.GrafPro.XmlFB;
 
 namespace IXRIRIO.GrafPro.XmlObjFactory
 {
-  /// <summary>The drawing of a function block in a plan view (FBData: the block of the plant).</summary>
-  public partial class SaFunctionCircuit : GoObject
+  /// <summary>An I/O block in a plan view (drawing in SaPlanObjects.cs).</summary>
+  public partial class SaIOCircuit
   {
-    public readonly CSaGPItemFunktionsbaustein FBData;
-    public readonly GoView View;
-
-    public SaFunctionCircuit(CSaGPItemFunktionsbaustein fbData, GoView view)
-    {
-      FBData = fbData;
-      View = view;
-    }
-  }
-
-  /// <summary>The drawing of an I/O block in a plan view.</summary>
-  public partial class SaIOCircuit : SaFunctionCircuit
-  {
-    public SaIOCircuit(CSaGPItemFunktionsbaustein fbData, GoView view)
-      : base(fbData, view)
-    {
-    }
-
     /// <summary>
     /// The data points the ports of an I/O block name automatically: per connected port the data
     /// point, its name (block name "_" port designation) and, with the hardware channel ea, the
@@ -59,17 +41,6 @@ namespace IXRIRIO.GrafPro.XmlObjFactory
         list.Add(item);
       }
       return list;
-    }
-  }
-
-  /// <summary>A port of a block's drawing (IFPort: the library port).</summary>
-  public partial class SaGoPort : GoPort
-  {
-    public readonly IPortProperties IFPort;
-
-    public SaGoPort(IPortProperties port)
-    {
-      IFPort = port;
     }
   }
 
@@ -107,67 +78,6 @@ namespace IXRIRIO.GrafPro.XmlObjFactory
     public SaContainerMultiLink(SaMultiLink root)
     {
       RootMultiLink = root;
-    }
-  }
-
-  /// <summary>The parameter connection a plan view draws: the parameter (ID) and its connection (Sequence).</summary>
-  public class SaHndParaVerbindung
-  {
-    public readonly uint ID;
-    public readonly string Sequence;
-    public readonly CSaGPItemParameterConnection Verbindung;
-
-    public SaHndParaVerbindung(CSaGPItemParameterConnection verbindung)
-    {
-      Verbindung = verbindung;
-      ID = verbindung.ID;
-      Sequence = verbindung.Sequence.ToString();
-    }
-  }
-
-  /// <summary>A parameter at its connection to a block in a plan view.</summary>
-  public partial class SaParameterObject : GoObject
-  {
-    public readonly SaHndParaVerbindung ParaConnection;
-    public readonly GoView View;
-
-    public SaParameterObject(CSaGPItemParameterConnection paraConnection, GoView view)
-    {
-      ParaConnection = new SaHndParaVerbindung(paraConnection);
-      View = view;
-    }
-  }
-
-  /// <summary>A cross-station object (admin object) in a plan view.</summary>
-  public partial class SaQvObjekt : GoObject
-  {
-    public readonly CSaGPItemAdminObjekt AdminObjekt;
-    public readonly object Picture;
-    public readonly GoView View;
-
-    public SaQvObjekt(object picture, CSaGPItemAdminObjekt adminObjekt, GoView view)
-    {
-      Picture = picture;
-      AdminObjekt = adminObjekt;
-      View = view;
-    }
-  }
-
-  /// <summary>Where a value comes from another station.</summary>
-  public partial class SaQvQuellenObjekt : SaQvObjekt
-  {
-    public SaQvQuellenObjekt(object picture, CSaGPItemAdminObjekt adminObjekt, GoView view)
-      : base(picture, adminObjekt, view)
-    {
-    }
-  }
-
-  /// <summary>Where a value goes to another station.</summary>
-  public partial class SaQvZielObjekt : SaQvObjekt
-  {
-    public SaQvZielObjekt(object picture, CSaGPItemAdminObjekt adminObjekt, GoView view)
-      : base(picture, adminObjekt, view)
-    {
     }
   }
 

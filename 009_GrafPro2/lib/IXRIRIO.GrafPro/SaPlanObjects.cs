@@ -8,7 +8,7 @@ using IXRIRIO.GrafPro.Datentypen;
 using IXRIRIO.GrafPro.XmlFB;
 using PlugInFormFbView;
 
-namespace IXRIRIO.GrafPro
+namespace IXRIRIO.GrafPro.XmlObjFactory
 {
   /// <summary>
   /// An object of a block plan, placed by its drawing data ("Kind;x;y") with its top left corner.
@@ -130,7 +130,7 @@ namespace IXRIRIO.GrafPro
   }
 
   /// <summary>An IO block in a plan (drawing data "IO;x;y").</summary>
-  public class SaIOCircuit : SaCircuit
+  public partial class SaIOCircuit : SaCircuit
   {
     public SaIOCircuit(CSaGPItemFunktionsbaustein fb, GraphView view)
       : base(fb, 8)
@@ -143,14 +143,26 @@ namespace IXRIRIO.GrafPro
   /// </summary>
   public abstract class SaAdminPlanObject : SaPlanObject
   {
+    public readonly CSaGPItemAdminObjekt AdminObjekt;
+
     protected SaAdminPlanObject(CSaGPItemAdminObjekt admin)
       : base(admin.BauPlan, new SizeF(7 * GraphDoc.GRID, GraphDoc.GRID))
+    {
+      AdminObjekt = admin;
+    }
+  }
+
+  /// <summary>One side of a cross connection between stations.</summary>
+  public abstract class SaQvObjekt : SaAdminPlanObject
+  {
+    protected SaQvObjekt(CSaGPItemAdminObjekt admin)
+      : base(admin)
     {
     }
   }
 
   /// <summary>The sending side of a cross connection ("QuelleQvObj;x;y").</summary>
-  public class SaQvQuellenObjekt : SaAdminPlanObject
+  public class SaQvQuellenObjekt : SaQvObjekt
   {
     public SaQvQuellenObjekt(string strPicture, CSaGPItemAdminObjekt admin, GraphView view)
       : base(admin)
@@ -159,7 +171,7 @@ namespace IXRIRIO.GrafPro
   }
 
   /// <summary>The receiving side of a cross connection ("ZielQvObj;x;y").</summary>
-  public class SaQvZielObjekt : SaAdminPlanObject
+  public class SaQvZielObjekt : SaQvObjekt
   {
     public SaQvZielObjekt(string strPicture, CSaGPItemAdminObjekt admin, GraphView view)
       : base(admin)

@@ -40,8 +40,8 @@ namespace SaPluginInterface
     {
       get
       {
-        if (m_Helper == null && IXRIRIO.E33_Utils.GrafPro.Globals.AppForm is ISaPluginHost)
-          m_Helper = ((ISaPluginHost)IXRIRIO.E33_Utils.GrafPro.Globals.AppForm).CreateDpHelper();
+        if (m_Helper == null && IXRIRIO.E33_Utils.GrafPro.Globals.AppForm != null)
+          m_Helper = IXRIRIO.E33_Utils.GrafPro.Globals.AppForm.CreateDpHelper();
         return m_Helper;
       }
     }

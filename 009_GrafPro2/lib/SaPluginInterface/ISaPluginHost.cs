@@ -10,8 +10,5 @@ namespace SaPluginInterface
 
     /// <summary>A message of the plug-in to its host.</summary>
     void Feedback(string Feedback, ISaPlugin Plugin);
-
-    /// <summary>A helper that finds the plan and controller of an object of a plan.</summary>
-    IDpHelper CreateDpHelper();
   }
 }
