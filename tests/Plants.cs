@@ -30,13 +30,15 @@ namespace GrafPro.Tests
   {
     private static bool s_bInit = false;
 
-    /// <summary>The main window's services (status line, progress bar, the open plant and the
-    /// settings for the controller connections); no dialogs.</summary>
-    private class AppForm : SaPluginInterface.IAppFormFunc, SaPluginInterface.IProjektDaten
+    /// <summary>The main window's services (status line, progress bar, PDF viewer, the open plant and
+    /// the settings for the controller connections); no dialogs.</summary>
+    private class AppForm : SaPluginInterface.IAppFormFunc, SaPluginInterface.IProjektDaten, IXRIRIO.E33_Utils.GrafPro.Interface.IAppForm_Base
     {
       public SaPluginInterface.IRegDaten RegDaten { get { return Registry.Daten; } }
       public string GetCurrentAnlageName() { return Daten.CurrentProjekt != null ? Daten.CurrentProjekt.Name : ""; }
-      public void WriteStatusMessage(string strText) { }
+      public void WriteStatusMessage(string strText) { Status = strText; }
+      public void ShowExtPdfViewer(string strGroup, string strPdfFile) { PdfGroup = strGroup; PdfDatei = strPdfFile; }
+      public IHwInfo GetHwInfo() { return new IXRIRIO.GrafPro.HwUtils.HwInfo(); }
       public void SetProgressBar(int iPercent) { }
       public void ResetProgressBar() { }
       /// <summary>Plan ID -> station number of the controller the plan runs on.</summary>
@@ -57,13 +59,14 @@ namespace GrafPro.Tests
       public bool RemoveWaiter(string strName, bool bRestoreHndWndCaller = true) { return true; }
       public object CopyDataObject { get; set; }
       public bool NavigateTo(uint uiID) { return false; }
-      public void ShowExtPdfViewer(string strGroup, string strPdfFile) { }
-      public IXRIRIO.E33_Utils.GrafPro.IHwInfo GetHwInfo() { return null; }
       public SaPluginInterface.IDpHelper CreateDpHelper() { return null; }
       public bool SendParaToPlanStation(object obj, uint uiPlanID, uint uiTimeout, SaPluginInterface.SendParaToStation oAction, object sender) { return false; }
     }
 
     public static string Dir;
+
+    /// <summary>The last status text; the last PDF shown and its viewer group.</summary>
+    public static string Status, PdfGroup, PdfDatei;
 
     /// <summary>The file of the named plant (its folder made), as the program names it.</summary>
     public static string Datei(string strName)

@@ -22,6 +22,9 @@ namespace IXRIRIO.E33_Utils.GrafPro
 
     /// <summary>The hardware channel (an IfEaInfo) linked to the block; null when none.</summary>
     object FindEAObjByFbID(uint uiID);
+    /// <summary>The linked holding registers and coils of the Modbus devices of the list (device IDs).</summary>
+    void GetAllModbusDpkt(List<uint> IdList, out uint nHoldings, out uint nCoils);
+
     /// <summary>
     /// Whether the data point (properties in Ixririo form) may take the Modbus slave register of the
     /// controller (with the extended range, for iLaenge registers).

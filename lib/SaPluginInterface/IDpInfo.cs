@@ -17,6 +17,9 @@ namespace SaPluginInterface
 
     /// <summary>The stations that use the data point.</summary>
     List<uint> UsedAtStationList(uint uiIdDP);
+    /// <summary>The stations that use the data point (station -> ...).</summary>
+    Hashtable UsedAtStation(uint uiIdDP);
+    bool IsModbus(uint uiIdDP);
   }
 
   /// <summary>A data point, parameter, schedule or calendar of the data-point info.</summary>

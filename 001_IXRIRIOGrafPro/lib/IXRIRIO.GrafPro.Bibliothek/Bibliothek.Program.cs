@@ -118,23 +118,6 @@ namespace IXRIRIO.GrafPro.Bibliothek
     }
   }
 
-  public partial class CSaGProItemFbProzessModell
-  {
-    /// <summary>The comment of the node (the node's text).</summary>
-    public string Kommentar
-    {
-      get { return Text; }
-      set { Text = value; }
-    }
-
-    /// <summary>More data of the node ("AutoStat": the node was given its station by an import).</summary>
-    public string extDaten
-    {
-      get { return Get("extDaten"); }
-      set { Set("extDaten", value); }
-    }
-  }
-
   public partial class CSaGProFbProzessModell
   {
     /// <summary>The plans (nodes holding blocks), in path order.</summary>

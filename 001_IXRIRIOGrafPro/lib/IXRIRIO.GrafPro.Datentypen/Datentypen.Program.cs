@@ -198,34 +198,6 @@ namespace IXRIRIO.GrafPro.Datentypen
       return list.Count > 0;
     }
 
-    /// <summary>
-    /// The parameters with connections in the plans (keys: plan IDs; null = all plans): ID -> parameter.
-    /// Counted by the kind of their objects: analog (Cs), multistate (Ms), binary (Ss) and others
-    /// (Os); connections whose drawing data is not "Typ;x;y" count as outside the geometry, those at
-    /// a negative position as outside the plan.
-    /// </summary>
-    public Hashtable CountAllParaInPlanListe(out int iCs, out int iMs, out int iSs, out int iOs, out int iOutsideGeometry, out int iOutsidePosition, Hashtable tabPlan, bool bWithObject)
-    {
-      iCs = iMs = iSs = iOs = iOutsideGeometry = iOutsidePosition = 0;
-      Hashtable tab = new Hashtable();
-      foreach (CSaGPItemParameter para in GetListAllPara())
-      {
-        bool bIn = false;
-        foreach (CSaGPItemParameterConnection c in para.EnumConnection())
-        {
-          if (!InPlanTable(tabPlan, c.IdPM)) continue;
-          bIn = true;
-          string[] arr = c.BauPlan.Split(';');
-          if (arr.Length < 3) iOutsideGeometry++;
-          else if (GpConvert.ToDouble(arr[1]) < 0 || GpConvert.ToDouble(arr[2]) < 0) iOutsidePosition++;
-        }
-        if (!bIn) continue;
-        tab[para.ID] = bWithObject ? (object)para : para.Name;
-        Count(para.Object_Type, ref iCs, ref iMs, ref iSs, ref iOs);
-      }
-      return tab;
-    }
-
     internal static void Count(BACnet_Object_Type typ, ref int iCs, ref int iMs, ref int iSs, ref int iOs)
     {
       switch (typ)
@@ -293,27 +265,6 @@ namespace IXRIRIO.GrafPro.Datentypen
           analyseInfo.TabQvDp[(uint)dp.ID] = item;
       }
       return list.Count > 0;
-    }
-
-    /// <summary>
-    /// The signals used in the plans (keys: plan IDs; null = all plans): ID -> signal, counted by
-    /// kind as CSaGProParameter.CountAllParaInPlanListe does.
-    /// </summary>
-    public Hashtable CountAllSigInPlanListe(out int iCs, out int iMs, out int iSs, out int iOs, Hashtable tabPlan)
-    {
-      iCs = iMs = iSs = iOs = 0;
-      Hashtable tab = new Hashtable();
-      foreach (CSaGPItemDatenpunkt dp in GetListAllSig())
-      {
-        bool bIn = InPlanTable(tabPlan, dp.IdPM);
-        foreach (CSaGPItemVerbindung v in dp.EnumVerbindungen())
-          if (v != null && (InPlanTable(tabPlan, (uint)v.IdQuellePlan) || InPlanTable(tabPlan, (uint)v.IdZielPlan)))
-            bIn = true;
-        if (!bIn) continue;
-        tab[(uint)dp.ID] = dp;
-        CSaGProParameter.Count(dp.Object_Type, ref iCs, ref iMs, ref iSs, ref iOs);
-      }
-      return tab;
     }
   }
 }
