@@ -59,6 +59,8 @@ namespace GrafPro.Tests
       public bool RemoveWaiter(string strName, bool bRestoreHndWndCaller = true) { return true; }
       public object CopyDataObject { get; set; }
       public bool NavigateTo(uint uiID) { return false; }
+      public SaPluginInterface.IDpHelper CreateDpHelper() { return null; }
+      public bool SendParaToPlanStation(object obj, uint uiPlanID, uint uiTimeout, SaPluginInterface.SendParaToStation oAction, object sender) { return false; }
     }
 
     public static string Dir;

@@ -16,10 +16,12 @@ using IXRIRIO.E33_Utils.Exception;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.DataBase;
+using IXRIRIO.GrafPro.XmlObjFactory;
+using CopyDaten = IXRIRIO.GrafPro.CopyDaten;
 
 using IXRIRIO.GrafPro.Bibliothek.ManageMultiDisplayFormatObjectGrafik;
 using GProFormAnlageVisualization;
-using GProFormAnlageVisualization.FormVisuGrid;
+using static GProFormAnlageVisualization.FormVisuGrid;
 
 namespace GrafPro2
 {
@@ -550,7 +552,7 @@ namespace GrafPro2
                             else if (obj is SaParameterObject)
                             {
                                 uint uiIDFBObjekt = ((SaParameterObject)obj).ParaConnection.ID;
-                                string sequenz = ((SaParameterObject)obj).ParaConnection.Sequence;
+                                string sequenz = ((SaParameterObject)obj).ParaConnection.Sequence.ToString();
 
                                 if (!tabAllObjekt.ContainsKey(uiIDFBObjekt))
                                     tabAllObjekt.Add(uiIDFBObjekt, new Hashtable());

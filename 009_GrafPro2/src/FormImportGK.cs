@@ -10,6 +10,7 @@ using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.Import65xx;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.Datentypen;
+using IXRIRIO.GrafPro.XmlObjFactory;
 using IXRIRIO.GrafPro.XmlFB;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.E33_Utils.GrafPro;
@@ -236,8 +237,8 @@ namespace GrafPro2
                             newPara.Name = paraConv.NameGP;
                             BACnet.Ixririo_BACnetXmlAtt paraProp = new BACnet.Ixririo_BACnetXmlAtt(newPara.Properties);
 
-                            E33_Utils.GrafPro.SaDimensionListe gpDimList = E33_Utils.GrafPro.Globals.DimensionList as E33_Utils.GrafPro.SaDimensionListe;
-                            E33_Utils.GrafPro.SaDimension dimension = gpDimList.AddDim(analogeParameterdaten.Dim);
+                            E33_Utils.SaDimensionListe gpDimList = E33_Utils.GrafPro.Globals.DimensionList as E33_Utils.SaDimensionListe;
+                            E33_Utils.SaDimension dimension = gpDimList.AddDim(analogeParameterdaten.Dim);
                             paraProp.SetBACnetProp(dimension.Text, "Units");
                             // Legacy UG/OG become Min_Pres_Value/Max_Pres_Value. Units gets the
                             // text of the dimension that AddDim returns for the legacy unit.
@@ -821,8 +822,8 @@ namespace GrafPro2
                                                         if (typ.Typ == BACnet.BACnet_Object_Type.ANALOG_VALUE && signal65 is ItemAnaSig)
                                                         {
                                                             // analogDatenpunkt
-                                                            E33_Utils.GrafPro.SaDimensionListe gpDimList = E33_Utils.GrafPro.Globals.DimensionList as E33_Utils.GrafPro.SaDimensionListe;
-                                                            E33_Utils.GrafPro.SaDimension dimension = gpDimList.AddDim((signal65 as ItemAnaSig).Dim);
+                                                            E33_Utils.SaDimensionListe gpDimList = E33_Utils.GrafPro.Globals.DimensionList as E33_Utils.SaDimensionListe;
+                                                            E33_Utils.SaDimension dimension = gpDimList.AddDim((signal65 as ItemAnaSig).Dim);
 
                                                             att.SetBACnetProp(dimension.Text, "Units");
                                                             att.SetBACnetProp((signal65 as ItemAnaSig).InitA.ToString(), "IniValue");

@@ -20,6 +20,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// </summary>
     bool LinkDpWithModbusGeraet(uint uiIdCPU, uint uiLogAdr, string strGeraeteTyp, Dictionary<uint, KeyValuePair<uint, uint>> tabNewDpToModbus, Dictionary<uint, uint> tabIdDpToMdbusAdmin);
 
+    /// <summary>The hardware channel (an IfEaInfo) linked to the block; null when none.</summary>
+    object FindEAObjByFbID(uint uiID);
     /// <summary>The linked holding registers and coils of the Modbus devices of the list (device IDs).</summary>
     void GetAllModbusDpkt(List<uint> IdList, out uint nHoldings, out uint nCoils);
 

@@ -13,6 +13,10 @@ namespace SaPluginInterface
     int TcpSocketReceiveTimeout { get; }
     int TcpSocketSendBuffSizeInKB { get; }
     int TcpSocketReceiveBuffSizeInKB { get; }
+    /// <summary>The language of the program's texts (e.g. "deu").</summary>
+    string Language { get; }
+    /// <summary>The settings as text, one "name=value" a line, lines ended by strTrenner.</summary>
+    string XmlDatenToString(string strTrenner);
     /// <summary>The TCP port of the controllers' command channel.</summary>
     int TcpSocketPort { get; }
   }

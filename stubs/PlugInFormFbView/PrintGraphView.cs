@@ -32,6 +32,11 @@ namespace PlugInFormFbView
             Document.Name = Name;
         }
 
+        /// <summary>Prints the plan (here: there is no drawing of it to print).</summary>
+        public void Print()
+        {
+        }
+
         /// <summary>The pages of the plan (none without the plug-in's drawing).</summary>
         public List<TPageInfo> printImages()
         {

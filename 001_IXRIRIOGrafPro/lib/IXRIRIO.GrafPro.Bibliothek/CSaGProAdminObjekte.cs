@@ -15,7 +15,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// stands for.
   /// </summary>
   [Serializable]
-  public class CSaGPItemAdminObjekt : CSaGPItemTab
+  public partial class CSaGPItemAdminObjekt : CSaGPItemTab
   {
     internal CSaGPItemAdminObjekt(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -105,7 +105,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
       public uint GProDpID;
     }
 
-    public class ItemExternObjects
+    public partial class ItemExternObjects
     {
       public uint IdAdmin;
       public uint PlanID;

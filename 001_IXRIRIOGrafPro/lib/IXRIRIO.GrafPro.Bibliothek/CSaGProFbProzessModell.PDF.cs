@@ -9,7 +9,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
     public string Kommentar { get { return Text; } }
 
     /// <summary>The node's extra data ("AutoStat" marks the node of an automation station).</summary>
-    public string extDaten { get { return Get("extDaten"); } }
+    public string extDaten { get { return Get("extDaten"); } set { Set("extDaten", value); } }
   }
 
   public partial class CSaGProFbProzessModell

@@ -26,7 +26,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   /// texts. The ports come from the library block.
   /// </summary>
   [Serializable]
-  public class CSaGPItemFunktionsbaustein : CSaGPItemTab
+  public partial class CSaGPItemFunktionsbaustein : CSaGPItemTab
   {
     [NonSerialized]
     private IBausteineFBcfg m_oFbDef;

@@ -182,6 +182,7 @@ namespace IXRIRIO.GrafPro.Datentypen
     /// </summary>
     public virtual int UpdateWithWorkingCopy(CSaGPItemDP copy)
     {
+      m_bLastUpdateBACnetDataChanged = false;
       if (copy == null) return 0;
       int n = 0;
       foreach (KeyValuePair<string, string> kvp in copy.Werte)
@@ -189,6 +190,8 @@ namespace IXRIRIO.GrafPro.Datentypen
         if (Get(kvp.Key) == kvp.Value) continue;
         Set(kvp.Key, kvp.Value);
         n++;
+        if (kvp.Key == "name" || kvp.Key == "Kommentar" || kvp.Key == "Eigenschaften")
+          m_bLastUpdateBACnetDataChanged = true;
       }
       return n;
     }

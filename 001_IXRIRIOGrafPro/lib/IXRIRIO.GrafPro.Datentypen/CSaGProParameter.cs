@@ -107,7 +107,7 @@ namespace IXRIRIO.GrafPro.Datentypen
 
     /// <summary>The list parameter.</summary>
     public uint IdListe { get { return GetUInt("id"); } }
-    public int Nr { get { return GetInt("Nr"); } }
+    public uint Nr { get { return GetUInt("Nr"); } }
     public uint ItemId { get { return GetUInt("idItem"); } }
 
     public string Text

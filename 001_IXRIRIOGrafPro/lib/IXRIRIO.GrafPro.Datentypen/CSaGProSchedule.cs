@@ -43,7 +43,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// A calendar (table TabKalender): its BACnet properties, station and date list.
   /// </summary>
   [Serializable]
-  public class CSaGPItemCalendar : CSaGPItemDP
+  public partial class CSaGPItemCalendar : CSaGPItemDP
   {
     internal CSaGPItemCalendar(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -218,7 +218,7 @@ namespace IXRIRIO.GrafPro.Datentypen
   /// its name and properties (points, axes).
   /// </summary>
   [Serializable]
-  public class CSaGProItemKennlinie : CSaGPItemTab
+  public partial class CSaGProItemKennlinie : CSaGPItemTab
   {
     internal CSaGProItemKennlinie(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
