@@ -212,6 +212,7 @@ namespace GrafPro2
 						}
 					break;
 					case (IDKenner.GrafProObjekt):
+					case (IDKenner.FUNKTIONSBAUSTEIN):
 						try
 						{
 							CSaGPItemFunktionsbaustein oFB = oProj.FbCfg.FB[(int)uiID];

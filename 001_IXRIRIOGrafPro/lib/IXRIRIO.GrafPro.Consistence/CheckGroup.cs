@@ -37,7 +37,12 @@ namespace IXRIRIO.GrafPro.Consistence
     public CheckTyp Typ;
     public string Text;
     public uint ID = 0;
-    public WhatCanIDo Do = WhatCanIDo.None;
+    /// <summary>
+    /// By default the check window offers to edit the object (a BACnet object) or to navigate to it:
+    /// the checks that give the ID of a BACnet object, a block or a finding of the visualisation
+    /// (NavTo) set nothing else.
+    /// </summary>
+    public WhatCanIDo Do = WhatCanIDo.CanEP;
     /// <summary>Where in the visualisation the finding is (a NavToVisuObject).</summary>
     public object NavTo;
     public Anlage RefAnlage;

@@ -495,7 +495,8 @@ namespace IXRIRIO.GrafPro.Datentypen
         string strKey = es.Length == 0 ? "Konsistenz.SignalOhneVerbindung" : "Konsistenz.SignalOhneQuelle";
         CheckItem ci = new CheckItem(CheckTyp.Warning, LangUtils.Translate(strKey, dp.Name, "0x" + dp.Id.ToString("X8")));
         ci.ID = dp.Id;
-        ci.Do = WhatCanIDo.selectInExplorer;
+        // A signal without any connection is what the repair (Anlage.Repair) removes.
+        ci.Do = es.Length == 0 ? WhatCanIDo.CanRepair : WhatCanIDo.selectInExplorer;
         grp.Add(ci);
       }
       if (grp != null)

@@ -675,7 +675,8 @@ namespace IXRIRIO.GrafPro.Datentypen
         if (grp == null) grp = new CheckGroup("DataConsistencyCheck.GroupPara");
         CheckItem ci = new CheckItem(CheckTyp.Warning, LangUtils.Translate("Konsistenz.ParameterOhneVerbindung", p.Name, "0x" + p.ID.ToString("X8")));
         ci.ID = p.ID;
-        ci.Do = WhatCanIDo.selectInExplorer;
+        // what the repair (Anlage.Repair) removes
+        ci.Do = WhatCanIDo.CanRepair;
         grp.Add(ci);
       }
       if (grp != null)

@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using IXRIRIO.E33_Utils;
+using IXRIRIO.E33_Utils.GrafPro;
+using IXRIRIO.GrafPro;
+using IXRIRIO.GrafPro.Consistence;
+using IXRIRIO.MSGrid;
+using Xunit;
+
+namespace GrafPro.Tests
+{
+  /// <summary>
+  /// Data points (J10), consistency check (J11) and cross-station info (J28) run from the started
+  /// main window (as in StartTests, in a domain of its own) on Data/Lueftung.xml (two stations).
+  /// A timer answers the windows the menu item opens; message boxes are closed and their texts kept.
+  /// </summary>
+  [Collection("Anlage")]
+  public class B11Tests
+  {
+    public class Lauf : MarshalByRefObject
+    {
+      public List<string> Fehler = new List<string>();
+      public List<string> Gesehen = new List<string>();
+      public string Dir = Path.Combine(Path.GetTempPath(), "GrafProB11_" + Guid.NewGuid().ToString("N"));
+      private GrafPro2.AppMainForm m_form;
+      private IXRIRIO.GrafPro.DataBase.Anlage m_anl;
+      private Func<Form, bool> m_schritt;
+
+      private static ToolStripItem Item(ToolStripItemCollection col, string strTal)
+      {
+        foreach (ToolStripItem it in col)
+        {
+          if (it.Tag is TALtag && ((TALtag)it.Tag).IdTalStr() == strTal) return it;
+          ToolStripItem sub = it is ToolStripDropDownItem ? Item(((ToolStripDropDownItem)it).DropDownItems, strTal) : null;
+          if (sub != null) return sub;
+        }
+        return null;
+      }
+
+      private static object Feld(object o, string strName)
+      {
+        return o.GetType().GetField(strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+      }
+
+      private static void Rufe(object o, string strName, params object[] args)
+      {
+        o.GetType().GetMethod(strName, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(o, args);
+      }
+
+      private static List<string> Zeilen(CMSGrid grid)
+      {
+        return grid.rows.Select(r => string.Join("|", r.cells.OfType<CGridTextCell>().Select(c => c.Value))).ToList();
+      }
+
+      public IXRIRIO.GrafPro.DataBase.Anlage Anlage { get { return m_anl; } }
+
+      /// <summary>Opens the plant, clicks the menu item; schritt handles each open window until it returns true.</summary>
+      public void Run(string strMenu, Func<Form, bool> schritt)
+      {
+        m_schritt = schritt;
+        Thread t = new Thread(delegate ()
+        {
+          try
+          {
+            Application.ThreadException += delegate (object s, ThreadExceptionEventArgs e) { Fehler.Add(e.Exception.ToString()); };
+            m_form = new GrafPro2.AppMainForm();
+            bool bFertig = false, bZu = false;
+            Form f = null;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 300 };
+            int iTicks = 0;
+            timer.Tick += delegate
+            {
+              if (++iTicks > 300) bFertig = true;
+              f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x != m_form && x.Visible && x.TopLevel && !(x is IXRIRIO.E33_Utils.SplashFrm));
+              if (f != null)
+              {
+                FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                if (fi != null) { Gesehen.Add("" + fi.GetValue(f)); f.Close(); }
+                else if (f is GrafPro2.FrmGpErrorText) { Fehler.Add("error report"); f.Close(); }
+                else if (!bFertig) bFertig = m_schritt(f);
+              }
+              if (bFertig && !bZu && f == null)
+              {
+                bZu = true;
+                Daten.RemoveProjekt("Lueftung");
+                m_form.Close();
+              }
+            };
+            m_form.Shown += delegate
+            {
+              DriveUtil.SetAnlagenPfad(Dir);
+              string strDir = DriveUtil.ProjektDirectoryVorlage("Lueftung");
+              DriveUtil.CreateDirectoryGP(strDir);
+              File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Lueftung.xml"), strDir + "\\Lueftung.xml");
+              m_anl = Daten.LoadProjekt(null, strDir + "\\Lueftung.xml", false, true);
+              m_form.UpdateToolButton(null);
+              timer.Start();
+              Item(m_form.MainMenuStrip.Items, strMenu).PerformClick();
+            };
+            Application.Run(m_form);
+            if (m_form.FatalException != null) Fehler.Add(m_form.FatalException.ToString());
+          }
+          catch (Exception e)
+          {
+            Fehler.Add(e.ToString());
+          }
+        });
+        t.SetApartmentState(ApartmentState.STA);
+        t.IsBackground = true;
+        t.Start();
+        if (!t.Join(150000))
+          Fehler.Add("the main window did not close");
+      }
+
+      /// <summary>
+      /// J10: analog signals are listed; the filter T_* keeps two; both get the export flag in bulk
+      /// (right click, Export, set); T_Zuluft is edited through its dialog (comment); a filter that
+      /// matches nothing lists none; OK. Returns the comment and export flags as the plant holds them.
+      /// </summary>
+      public string Datenpunkte()
+      {
+        int iSchritt = 0;
+        Run("GrafPro.MenuBearbeitenDpkt", delegate (Form f)
+        {
+          GrafPro2.FormDatenpunkte dlg = f as GrafPro2.FormDatenpunkte;
+          if (f is GrafPro2.Dlg_DpProp)
+          {
+            GrafPro2.Dlg_DpProp edit = (GrafPro2.Dlg_DpProp)f;
+            ((IXRIRIO.GrafPro.Datentypen.CSaGPItemDatenpunkt)edit.WorkingCopy).Kommentar = "Zuluft neu";
+            // Under Mono the editor page (plug-in 002) is not loaded in this second domain once the
+            // test run's first domain has loaded the plug-in (BacnetFormTests); the dialog then keeps
+            // OK disabled. The program itself loads the page (seen when these tests run alone).
+            Button ok = (Button)Feld(edit, "btnOK");
+            ok.Enabled = true;
+            ok.PerformClick();
+            return false;
+          }
+          if (dlg == null) { Fehler.Add("unexpected window " + f.GetType().Name); return true; }
+          CMSGrid grid = (CMSGrid)Feld(dlg, "msGrid");
+          TextBox such = (TextBox)Feld(dlg, "tbSuchstring");
+          if (!grid.Visible) return false;
+          switch (iSchritt++)
+          {
+            case 0:
+              Gesehen.Add("alle: " + string.Join(";", Zeilen(grid)));
+              such.Text = "T_*";
+              return false;
+            case 1:
+              if (grid.rows.Count > 2) { iSchritt--; return false; }  // the search runs 1.5 s after the last key
+              Gesehen.Add("T_*: " + string.Join(";", Zeilen(grid)));
+              grid.selectedRowIndexes = new CNotifyList<int> { 0, 1 };
+              Rufe(dlg, "msGrid_MouseClick", grid, new MouseEventArgs(MouseButtons.Right, 1, 40, grid.columnHeaderHeight + 2, 0));
+              ((ToolStripMenuItem)Feld(dlg, "menuItemExportSetzen")).PerformClick();
+              ((ContextMenuStrip)Feld(dlg, "m_popup")).Close();
+              return false;
+            case 2:
+              int i = grid.rows.ToList().FindIndex(r => ((IXRIRIO.GrafPro.DataBase.DpInfo.DpData)r.tag).Name == "T_Zuluft");
+              grid.selectedRowIndex = i;
+              Rufe(dlg, "msGrid_MouseClick", grid, new MouseEventArgs(MouseButtons.Right, 1, 40, grid.columnHeaderHeight + i * grid.rowHeight + 2, 0));
+              ((ContextMenuStrip)Feld(dlg, "m_popup")).Close();
+              // the edit dialog is modal: opened after this tick, the timer answers it
+              ToolStripMenuItem edit = (ToolStripMenuItem)Feld(dlg, "toolStripMenuItem1");
+              dlg.BeginInvoke((MethodInvoker)delegate { edit.PerformClick(); });
+              return false;
+            case 3:
+              Gesehen.Add("bearbeitet: " + string.Join(";", Zeilen(grid)));
+              such.Text = "Gibt_es_nicht*";
+              return false;
+            default:
+              if (grid.rows.Count > 0) { iSchritt--; return false; }
+              Gesehen.Add("kein Treffer: " + grid.rows.Count + " / " + ((Label)Feld(dlg, "m_lGesamt")).Text);
+              ((Button)Feld(dlg, "m_ctrlOKButton")).PerformClick();
+              return true;
+          }
+        });
+        return string.Join(";", m_anl.FbCfg.SIG.GetListAllSig().OrderBy(d => d.Name).Select(d =>
+          d.Name + "=" + d.Kommentar + "," + new IXRIRIO.GrafPro.BACnet.Ixririo_BACnetXmlAtt(d.Properties).Export));
+      }
+
+      private static List<string> Baum(TreeNodeCollection nodes, string strEinzug)
+      {
+        List<string> l = new List<string>();
+        foreach (TreeNode n in nodes)
+        {
+          CheckItem ci = n.Tag as CheckItem;
+          l.Add(strEinzug + n.Text.Trim() + (ci != null ? " [" + ci.Typ + "," + ci.Do + "]" : ""));
+          l.AddRange(Baum(n.Nodes, strEinzug + " "));
+        }
+        return l;
+      }
+
+      private static CheckItem Befund(TreeView tree, string strText)
+      {
+        return tree.Nodes.Cast<TreeNode>().SelectMany(g => g.Nodes.Cast<TreeNode>()).Select(n => n.Tag as CheckItem).First(c => c != null && c.Text.Contains(strText));
+      }
+
+      /// <summary>
+      /// J11: the check window lists the findings; the signal without connection is repaired (the
+      /// repair removes it and the unused parameter), the check runs again, the block with the open
+      /// input is navigated to; the window is closed.
+      /// </summary>
+      public string Konsistenz()
+      {
+        int iSchritt = 0;
+        Run("GrafPro.Konsistenzprüfung", delegate (Form f)
+        {
+          GrafPro2.FormConsistencyCheck dlg = f as GrafPro2.FormConsistencyCheck;
+          if (dlg == null) { Fehler.Add("unexpected window " + f.GetType().Name); return true; }
+          TreeView tree = (TreeView)Feld(dlg, "treeControl1");
+          switch (iSchritt++)
+          {
+            case 0:
+              Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
+              ToolStripMenuItem repair = new ToolStripMenuItem { Tag = Befund(tree, "T_Reserve") };
+              dlg.BeginInvoke((MethodInvoker)delegate { dlg.doRepair(repair, EventArgs.Empty); });
+              return false;
+            case 1:
+              ((Button)Feld(dlg, "btn_ReCheck")).PerformClick();
+              Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
+              dlg.doNavTo(new ToolStripMenuItem { Tag = Befund(tree, "MW_Abluft") }, EventArgs.Empty);
+              return false;
+            default:
+              ((Button)Feld(dlg, "btn_ok")).PerformClick();
+              return true;
+          }
+        });
+        return string.Join(";", m_anl.FbCfg.SIG.GetListAllSig().Select(d => d.Name).Concat(m_anl.FbCfg.PARA.GetListAllPara().Select(p => p.Name)).OrderBy(n => n));
+      }
+
+      /// <summary>J28: the cross-station info of the plant (its tree), closed with OK.</summary>
+      public string Querverbindungen()
+      {
+        Run("GrafPro.MenuExtraQV", delegate (Form f)
+        {
+          if (!(f is GrafPro2.FormQvInfo)) { Fehler.Add("unexpected window " + f.GetType().Name); return true; }
+          TreeView tree = (TreeView)Feld(f, "tcQV");
+          Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
+          ((Button)Feld(f, "m_ctrlOKButton")).PerformClick();
+          return true;
+        });
+        return "";
+      }
+    }
+
+    private static List<string> Starte(Func<Lauf, string> f)
+    {
+      AppDomain domain = AppDomain.CreateDomain("GrafPro2", null, AppDomain.CurrentDomain.SetupInformation);
+      Lauf lauf = null;
+      try
+      {
+        lauf = (Lauf)domain.CreateInstanceAndUnwrap(typeof(Lauf).Assembly.FullName, typeof(Lauf).FullName);
+        string strAnlage = f(lauf);
+        Assert.True(lauf.Fehler.Count == 0, string.Join("\n", lauf.Fehler));
+        return lauf.Gesehen.Concat(new[] { strAnlage }).ToList();
+      }
+      finally
+      {
+        string strDir = lauf != null ? lauf.Dir : null;
+        AppDomain.Unload(domain);
+        if (strDir != null && Directory.Exists(strDir)) Directory.Delete(strDir, true);
+      }
+    }
+
+    [Fact]
+    public void DataPointsAreFilteredFlaggedAndEdited()
+    {
+      List<string> gesehen = Starte(l => l.Datenpunkte());
+      Assert.StartsWith("alle: 0x5A000004", gesehen[0]);
+      Assert.Equal(3, gesehen[0].Split(';').Length);
+      Assert.Equal(new[] { "0x5A000004", "0x5A000001" }, gesehen[1].Substring(5).Split(';').Select(z => z.Split('|')[0]));
+      Assert.Equal("kein Treffer: 0 / 0", gesehen[3]);
+      // export set in bulk on both, the comment edited in the dialog, in the plant's data
+      Assert.Equal("Stoerung_Ventilator=Ventilatorstoerung,False;T_Reserve=nicht verwendet,True;T_Zuluft=Zuluft neu,True;Y_Heizregister=Stellsignal Heizregister,False", gesehen[4]);
+    }
+  
+    [Fact]
+    public void ConsistencyCheckListsRepairsAndNavigates()
+    {
+      List<string> gesehen = Starte(l => l.Konsistenz());
+      // the comment migration (EVT_AddTabTextField) ran once when the check prepared the plant
+      Assert.Equal("Die Kommentare der Anlage wurden in die Texte übernommen.", gesehen[0].Trim());
+      Assert.Contains("* Funktionsbausteine\n Baustein MW_Abluft: der Eingang \"Eingang\" muss verbunden sein [Error,CanEP]\n"
+        + "* Signale\n Das Signal T_Reserve (0x5A000004) ist mit keinem Baustein verbunden [Warning,CanRepair]\n"
+        + "* Parameter\n Der Parameter Sollwert_alt (0xA8000003) ist mit keinem Baustein verbunden [Warning,CanRepair]", gesehen[1]);
+      Assert.Equal("Die Anlage wurde repariert.\r\nEntfernt: Sig.:1 / Para.:1 / Para.FeldElemente:0", gesehen[2]);
+      // checked again: the error stays, the repaired warnings are gone; navigating reported nothing
+      Assert.Contains("MW_Abluft", gesehen[3]);
+      Assert.DoesNotContain("T_Reserve", gesehen[3]);
+      Assert.DoesNotContain("Sollwert_alt", gesehen[3]);
+      Assert.Equal("Freigabe_ZU;GW_Zuluft;Sollwert_Zuluft;Stoerung_Ventilator;T_Zuluft;Y_Heizregister", gesehen[4]);
+    }
+
+    [Fact]
+    public void CrossStationInfoListsSignalAndParameterOfBothStations()
+    {
+      List<string> gesehen = Starte(l => l.Querverbindungen());
+      // the signal used on its own station only (Y_Heizregister) and the unconnected T_Reserve are not listed
+      Assert.Equal("Datenpunkte zwischen Stationen\n Station 2: 1 Datenpunkte von 1 Stationen\n  von Station 1: 1 Datenpunkte\n   T_Zuluft [0x5A000001]\n"
+        + "Parameter auf mehreren Stationen\n GW_Zuluft [0xA8000002] auf 2 Stationen\n  Station 2\n  Station 1", gesehen[0]);
+    }
+  }
+}
