@@ -13,7 +13,7 @@ namespace GrafPro.Tests
   /// <summary>
   /// The plant of the PDF lists: the hardware plant (HwPlant: controller, I/O module, Modbus
   /// meter, TA, Pumpe, Sollwert) with more of each kind, made through 001's tables: named channels,
-  /// project information, analog/binary/multi-state signals and parameters of Plan1, BACnet objects
+  /// project information, analog/binary/multi-state signals and parameters of Plan1 (and an analog list parameter), BACnet objects
   /// of signals and parameters, two schedules and two calendars; saved and loaded again.
   /// </summary>
   internal static class PdfPlant
@@ -77,6 +77,12 @@ namespace GrafPro.Tests
       Parameter(p, "Sommerbetrieb", "Nur Warmwasser", "<BINARY_VALUE />", "0");
       Parameter(p, "Nachtmodus", "Absenkung", "<MULTISTATE_VALUE Number_Of_States=\"3\" />", "2");
       Parameter(p, "Kesselfolge", "Fuehrungskessel", "<MULTISTATE_VALUE Number_Of_States=\"2\" />", "1");
+      // a list parameter (analog, two entries)
+      uint uiKennlinie = Parameter(p, "Kennlinie", "Heizkurve", "<ANALOG_LIST item=\"2\" Units=\"°C\" />", "");
+      for (int i = 1; i <= 2; i++)
+        new CSaGProParaFeld(p.Anlage.TurboDS).WriteRow(new Dictionary<string, string> { { "id", GpConvert.ToHex(uiKennlinie) },
+          { "Nr", i.ToString() }, { "idItem", GpConvert.ToHex(p.Anlage.GetNextFreeID(IDKenner.ListenParameterItem)) },
+          { "Text", "Punkt" + i }, { "Eigenschaften", "" }, { "Wert", i == 1 ? "20.5" : "31.25" } });
       BACnet(p, p.Anlage.FbCfg.SIG[(int)uiVorlauf], IDKenner.ANA_VAL, "AV_Vorlauf", "Vorlauf Heizkreis", 2);
       BACnet(p, p.Anlage.FbCfg.PARA[uiHeizgrenze], IDKenner.ANA_VAL, "AV_Heizgrenze", "Heizgrenze Sommer", 1);
       BACnet(p, p.Anlage.FbCfg.PARA[uiFreigabe], IDKenner.BIN_VAL, "BV_Freigabe", "Freigabe Anlage", 3);

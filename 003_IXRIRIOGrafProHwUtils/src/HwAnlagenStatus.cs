@@ -471,6 +471,7 @@ namespace IXRIRIO.GrafPro.HwUtils
 			switch (args.Hint)
 			{
 				#region case EventHint.Fremdprojekt
+				case EventHint.ProjektChanged: // the program has loaded a plant (009 after LoadProjekt)
 				case EventHint.Fremdprojekt:   // 1500
 					// The station list is rebuilt from the project only while offline, because
 					// Init clears every station's live status.
@@ -478,6 +479,7 @@ namespace IXRIRIO.GrafPro.HwUtils
 					{
 				    HwInfo.UpdateTables();
             Init();
+            new HwInfo().InitModbusSlaveTables();
 
 						#region Maximale Zeichenanzahl für Datenpunktnamen
 						// nach Projektladen Eigenschaft des Zeichensatzes setzen

@@ -230,22 +230,27 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             switch (a_First.Object_Type)
             {
                 case BACnet_Object_Type.ANALOG_VALUE:
-                    if (a_Second.Object_Type != BACnet_Object_Type.ANALOG_VALUE)
+                case BACnet_Object_Type.ANALOG_LIST:
+                    if (a_Second.Object_Type != BACnet_Object_Type.ANALOG_VALUE && a_Second.Object_Type != BACnet_Object_Type.ANALOG_LIST)
                     {
                         return -1;
                     }
                     break;
 
                 case BACnet_Object_Type.BINARY_VALUE:
+                case BACnet_Object_Type.BINARY_LIST:
                     switch (a_Second.Object_Type)
                     {
                         case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.ANALOG_LIST:
                             return 1;
 
                         case BACnet_Object_Type.BINARY_VALUE:
+                        case BACnet_Object_Type.BINARY_LIST:
                             break;
 
                         case BACnet_Object_Type.MULTISTATE_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_LIST:
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
                         case BACnet_Object_Type.OBJECT_OFF_DELAY:
                         case BACnet_Object_Type.OBJECT_TREND_LOG:
@@ -257,13 +262,17 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     break;
 
                 case BACnet_Object_Type.MULTISTATE_VALUE:
+                case BACnet_Object_Type.MULTISTATE_LIST:
                     switch (a_Second.Object_Type)
                     {
                         case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.ANALOG_LIST:
                         case BACnet_Object_Type.BINARY_VALUE:
+                        case BACnet_Object_Type.BINARY_LIST:
                             return 1;
 
                         case BACnet_Object_Type.MULTISTATE_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_LIST:
                             break;
 
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
@@ -280,8 +289,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     switch (a_Second.Object_Type)
                     {
                         case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.ANALOG_LIST:
                         case BACnet_Object_Type.BINARY_VALUE:
+                        case BACnet_Object_Type.BINARY_LIST:
                         case BACnet_Object_Type.MULTISTATE_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_LIST:
                             return 1;
 
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
@@ -300,8 +312,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     switch (a_Second.Object_Type)
                     {
                         case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.ANALOG_LIST:
                         case BACnet_Object_Type.BINARY_VALUE:
+                        case BACnet_Object_Type.BINARY_LIST:
                         case BACnet_Object_Type.MULTISTATE_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_LIST:
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
                             return 1;
 
@@ -320,8 +335,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                     switch (a_Second.Object_Type)
                     {
                         case BACnet_Object_Type.ANALOG_VALUE:
+                        case BACnet_Object_Type.ANALOG_LIST:
                         case BACnet_Object_Type.BINARY_VALUE:
+                        case BACnet_Object_Type.BINARY_LIST:
                         case BACnet_Object_Type.MULTISTATE_VALUE:
+                        case BACnet_Object_Type.MULTISTATE_LIST:
                         case BACnet_Object_Type.OBJECT_STRING_VALUE:
                         case BACnet_Object_Type.OBJECT_OFF_DELAY:
                             return 1;
