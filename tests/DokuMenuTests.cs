@@ -220,14 +220,15 @@ namespace GrafPro.Tests
     }
 
     /// <summary>J25: Help -> Info writes the revision information with the program's version and
-    /// licence text; Help -> document 1 hands the document's PDF from the documents folder to the viewer.</summary>
+    /// licence text (demo mode: the licence stand-in refuses), also when asked again; Help -> document 1 hands the document's PDF from the documents folder to the viewer.</summary>
     [Fact]
     public void HelpInfoAndDocuments()
     {
       MitProgramm("MenuHilfe", delegate (Programm prog, HwPlant p)
       {
-        string str = Pdf(prog, "GrafPro.MenuHifeInfo", "HELP", new[] { "GrafPro2.exe", "3.91.3.449", GProProgrammInfo.VersionDef.ReleaseVersion });
-        Console.WriteLine(str);
+        Pdf(prog, "GrafPro.MenuHifeInfo", "HELP", new[] { "Revisionsinformation", "Demo-Modus", "GrafPro2.exe", "3.91.3.449", GProProgrammInfo.VersionDef.ReleaseVersion });
+        // asked twice (the harmless mistake): the report is written again over the first
+        Pdf(prog, "GrafPro.MenuHifeInfo", "HELP", new[] { "GrafPro2.exe" });
         s_Gezeigt.Clear();
         prog.Klick("Hilfetext1");
         Assert.Equal("DOC", s_Gezeigt.Single().Key);

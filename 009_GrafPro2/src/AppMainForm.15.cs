@@ -66,7 +66,8 @@ namespace GrafPro2
                     // viewer still holds the old file, FileMode.Create throws and the inner catch
                     // shows the "already open" message.
                     outputFilename = tempPath + "GrafProRevisionInfo.pdf";
-                    PdfWriter.GetInstance(doc, new FileStream(outputFilename, FileMode.Create));
+                    // iTextSharp.LGPLv2.Core leaves the file open after doc.Close: shared, so the next report can overwrite it
+                    PdfWriter.GetInstance(doc, new FileStream(outputFilename, FileMode.Create, FileAccess.Write, FileShare.ReadWrite));
                     doc.AddTitle("Information - " + IXRIRIO.E33_Utils.GrafPro.LangUtils.Translate("GrafPro.FullTitle"));
                     doc.AddKeywords("");
                     doc.AddCreator(IXRIRIO.E33_Utils.GrafPro.LangUtils.Translate("GrafPro.FullTitle"));

@@ -4,7 +4,11 @@
 // GProRemoting.RemoteProxy: a DataGroup1 (viewer group, PDF file) to show, or "ABORT" to end.
 // This stand-in lists the files it is given, one line per file ("group<TAB>file", also written to
 // its standard output), and draws no PDF. When another viewer already serves the port it ends.
+// The program names it with a backslash path, which Mono takes for the application base; the
+// libraries beside the exe are therefore looked up by hand.
 using System;
+using System.IO;
+using System.Reflection;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
@@ -17,6 +21,17 @@ namespace GrafProPDFViewer
   {
     [STAThread]
     static int Main(string[] args)
+    {
+      string strDir = Path.GetDirectoryName(typeof(Program).Assembly.Location.Replace('\\', '/'));
+      AppDomain.CurrentDomain.AssemblyResolve += delegate (object s, ResolveEventArgs e)
+      {
+        string strFile = Path.Combine(strDir, new AssemblyName(e.Name).Name + ".dll");
+        return File.Exists(strFile) ? Assembly.LoadFrom(strFile) : null;
+      };
+      return Run(args);
+    }
+
+    static int Run(string[] args)
     {
       string strPort = args.Length > 0 ? args[0] : "GrafPro";
       string strObject = args.Length > 1 ? args[1] : "PDFViewer";
