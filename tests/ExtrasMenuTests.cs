@@ -29,6 +29,7 @@ namespace GrafPro.Tests
       private GrafPro2.AppMainForm m_form;
       private const string Schluessel = @"Software\IXRIRIO AG\GrafPro";
       private RegDaten m_alt;
+      private Func<Form, bool> m_antwort = f => false;
 
       /// <summary>The program's settings as its next start reads them.</summary>
       private static RegDaten Laden()
@@ -48,7 +49,6 @@ namespace GrafPro.Tests
         reg.Close();
         Microsoft.Win32.Registry.CurrentUser.OpenSubKey(Schluessel).Flush();
       }
-      private Func<Form, bool> m_antwort = f => false;
 
       private static ToolStripItem Item(ToolStripItemCollection col, string strTal)
       {
@@ -208,13 +208,7 @@ namespace GrafPro.Tests
             });
             Klick("GrafPro.BibVerzeichnis", f =>
             {
-              CommonDialog dlg = Dialog(f);
-              if (dlg is FolderBrowserDialog)
-              {
-                ((FolderBrowserDialog)dlg).SelectedPath = Path.Combine(Dir, "$AppLib");
-                f.DialogResult = DialogResult.OK;
-                return true;
-              }
+              if (Waehlen(f, Path.Combine(Dir, "$AppLib"))) return true;
               ((RadioButton)f.Controls.Find("rbCustom", true)[0]).PerformClick();
               Druecken(f, "btnSearchPath");
               Druecken(f, "m_ctrlOKButton");
