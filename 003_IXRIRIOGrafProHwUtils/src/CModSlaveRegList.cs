@@ -422,6 +422,18 @@ namespace IXRIRIO.GrafPro.HwUtils
         public static CModSlaveRegList.DpktTyp GetDpktTypExt(uint a_uID, SaProperty a_prop)
         {
             CModSlaveRegList.DpktTyp dpType = GetDpktTyp(a_uID);
+            // The signals, parameters and schedules of the plant carry no terminal kind: the BACnet
+            // type of their properties (the element name) names the area; a multi-state value goes
+            // by ModbusUseRegCL as the HH terminals below.
+            BACnet_Object_Type oTyp;
+            if (dpType == DpktTyp.UNDEF && a_prop != null && Enum.TryParse(a_prop.Name, out oTyp))
+            {
+                dpType = GetDpktTyp(oTyp);
+                string strCL = a_prop.GetItemString("ModbusUseRegCL");
+                if (dpType == DpktTyp.Coil && !string.IsNullOrWhiteSpace(strCL) && (oTyp == BACnet_Object_Type.MULTISTATE_VALUE ||
+                    oTyp == BACnet_Object_Type.MULTISTATE_INPUT || oTyp == BACnet_Object_Type.MULTISTATE_OUTPUT))
+                    dpType = GpConvert.ToBool(strCL) ? DpktTyp.Coil : DpktTyp.Holding;
+            }
 
             if (a_prop != null)
             {

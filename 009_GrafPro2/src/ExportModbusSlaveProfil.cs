@@ -957,8 +957,8 @@ namespace GrafPro2
                             }
                         }
 
-                        // check DP
-                        var idKenner = IdMgr.GetKennerFromID(item.DpktID);
+                        // check DP: the data-point kind of its BACnet type (186 + type; the IDs carry the kind of signal, parameter or schedule)
+                        var idKenner = (listAtt.Count > 0 && Enum.TryParse(listAtt[0].Name, out BACnet_Object_Type oTyp)) ? (IDKenner)((int)IDKenner.AI_DP + (int)oTyp) : IdMgr.GetKennerFromID(item.DpktID);
                         // Data points of other types are skipped here. Only the ones that are
                         // written count toward the block files.
                         if (!itemExport.ValidIDs.ContainsKey(idKenner))

@@ -3,7 +3,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
   /// <summary>
   /// The kind of a plant object. An object's ID holds its kind in the top 8 bits, so every value
   /// stays below 256. The kinds of BACnet data points are 186 + their BACnet object type
-  /// (AI_DP = 186 + 0, ..., BACnetChannelDp = 186 + 53). Admin_Objekt is 0x10, BINAER_PARAMETER 0x18 and
+  /// (AI_DP = 186 + 0, ..., PGM_DP = 186 + 17 the schedule, ..., BACnetChannelDp = 186 + 53). Admin_Objekt is 0x10, BINAER_PARAMETER 0x18 and
   /// INFO_OBJEKTE 0x45, the values the plant load converts older plants to; Datenpunkt is 0x5A and Calendar
   /// 0x5E, the kinds the schedule and calendar references are completed with.
   /// </summary>
@@ -211,8 +211,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
     Software_Binary_Input_Item = 199,
     BACnetMultiStateOutputDp = 200,
     BACnetNotificationClassDp = 201,
-    PGM_DP = 202,
-    Software_Multi_State_Input_Item = 203,
+    Software_Multi_State_Input_Item = 202,
+    PGM_DP = 203,
     Status_DP = 204,
     BACnetMultiStateValueDp = 205,
     TEXT_PARAMETER = 206,

@@ -1,15 +1,19 @@
 // Stand-in for the plug-in assembly GProFormAnlageVisualization, written for this project: the
 // types of the process-view configuration the program names. The plug-in keeps its hierarchy and
-// data sheets in a form of its own; without it nothing of that is read, so the lists are empty.
+// data sheets in a form of its own; the stand-in reads them as JSON (the plant's visualisation
+// object: Hierachie; its data sheets: VisuCfgValue), an empty or unreadable text giving no entries.
 
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.BACnet;
 using IXRIRIO.GrafPro.Bibliothek;
 using IXRIRIO.GrafPro.DataBase;
 using IXRIRIO.GrafPro.HwUtils;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace GProFormAnlageVisualization
 {
@@ -35,10 +39,31 @@ namespace GProFormAnlageVisualization
       }
     }
 
-    /// <summary>The rows of a data sheet as the plug-in stored them (none without the plug-in).</summary>
+    /// <summary>
+    /// The rows of a data sheet: a JSON array of rows (ItemDpVisuGrid: Index, ID, Name, Kommentar),
+    /// each row as it is read (JObject).
+    /// </summary>
     public static ArrayList DeserializeVisuData(string strVisuCfgValue)
     {
-      return new ArrayList();
+      ArrayList list = new ArrayList();
+      JArray rows = Lies(strVisuCfgValue);
+      if (rows != null)
+        foreach (JToken row in rows)
+          if (row is JObject)
+            list.Add(row);
+      return list;
+    }
+
+    internal static JArray Lies(string strJson)
+    {
+      try
+      {
+        return string.IsNullOrWhiteSpace(strJson) ? null : JToken.Parse(strJson) as JArray;
+      }
+      catch (JsonException)
+      {
+        return null;
+      }
     }
   }
 
@@ -57,10 +82,27 @@ namespace GProFormAnlageVisualization
       public ArrayList SubHierarchie = new ArrayList();
     }
 
-    /// <summary>The pages as the plug-in stored them (none without the plug-in).</summary>
+    /// <summary>
+    /// The pages: a JSON array of pages {"DatenBlattGUID": "..", "SubHierarchie": [pages below]}
+    /// (a page with SubHierarchie is a node).
+    /// </summary>
     public static ArrayList DeserializeVisuHierarchie(string strHierachie)
     {
-      return new ArrayList();
+      return Seiten(FormVisuGrid.Lies(strHierachie));
+    }
+
+    private static ArrayList Seiten(JArray pages)
+    {
+      ArrayList list = new ArrayList();
+      if (pages == null) return list;
+      foreach (JObject page in pages.OfType<JObject>())
+      {
+        JArray sub = page["SubHierarchie"] as JArray;
+        ItemVisuHierarchie item = sub != null ? new ItemNodeVisuHierarchie { SubHierarchie = Seiten(sub) } : new ItemVisuHierarchie();
+        item.DatenBlattGUID = (string)page["DatenBlattGUID"] ?? "";
+        list.Add(item);
+      }
+      return list;
     }
   }
 

@@ -37,3 +37,22 @@ namespace System.Windows.Controls
   {
   }
 }
+
+namespace System.Windows
+{
+  public enum MessageBoxResult
+  {
+    None = 0,
+    OK = 1,
+  }
+
+  /// <summary>A message box (shown as a Windows Forms one).</summary>
+  public static class MessageBox
+  {
+    public static MessageBoxResult Show(string messageBoxText, string caption)
+    {
+      System.Windows.Forms.MessageBox.Show(messageBoxText, caption);
+      return MessageBoxResult.OK;
+    }
+  }
+}

@@ -315,6 +315,19 @@ namespace IXRIRIO.GrafPro.Bibliothek
       return rows.Count > 0 ? new CSaGPItemVisuObjektData(Daten, Daten.ReadRow(tab, rows[0])) : null;
     }
 
+    /// <summary>Data sheet GUID -> data sheet of all data sheets of the configuration.</summary>
+    internal Hashtable GetDatenBlaetter(string strKonfigurationsGuid)
+    {
+      Hashtable tabDaten = new Hashtable();
+      TurboDataTableGP tab = Daten.Table;
+      foreach (int row in tab.findRowIndexes("KonfigurationsGuid", strKonfigurationsGuid))
+      {
+        CSaGPItemVisuObjektData data = new CSaGPItemVisuObjektData(Daten, Daten.ReadRow(tab, row));
+        tabDaten[data.DatenBlattGuid] = data;
+      }
+      return tabDaten;
+    }
+
     /// <summary>Deletes the graphic.</summary>
     public void DeleteItemGrafik(uint uiId)
     {

@@ -9,7 +9,8 @@ namespace IXRIRIO.GrafPro.Bibliothek
 {
   /// <summary>
   /// A visualisation object of the plant (table TabVisuObjekte; the visualisation plug-in makes
-  /// them): its GUID and its data sheets (properties "Datenblatt": GUID -> name).
+  /// them): its GUID, the hierarchy of its pages, the GUID of its configuration and the data
+  /// sheets of that configuration (table TabVisuDaten).
   /// </summary>
   [Serializable]
   public partial class CSaGPItemVisuObjektEnum : CSaGPItemTab
@@ -23,14 +24,11 @@ namespace IXRIRIO.GrafPro.Bibliothek
     public string Name { get { return Get("name"); } }
     public string IdentGuid { get { return Get("IdentGuid"); } }
 
-    /// <summary>Data sheet GUID -> name.</summary>
+    /// <summary>Data sheet GUID -> data sheet (CSaGPItemVisuObjektData) of its configuration.</summary>
     public Hashtable GetTabDatenBlaetter()
     {
-      Hashtable tab = new Hashtable();
-      foreach (SaProperty prop in CSaGProVisuObjekteEnum.ReadProps(Get("Eigenschaften")))
-        if (prop.Name == "Datenblatt")
-          tab[prop.GetItemString("Guid")] = prop.Wert;
-      return tab;
+      CSaGProVisuObjekteEnum owner = m_owner as CSaGProVisuObjekteEnum;
+      return owner == null ? new Hashtable() : owner.GetDatenBlaetter(KonfigurationsGuid);
     }
   }
 
@@ -91,7 +89,7 @@ namespace IXRIRIO.GrafPro.Bibliothek
   [Serializable]
   public partial class CSaGProVisuObjekteEnum : CSaGProTabelle
   {
-    public static readonly string[] FLD_LISTE = { "id", "name", "IdentGuid", "Eigenschaften" };
+    public static readonly string[] FLD_LISTE = { "id", "name", "IdentGuid", "Eigenschaften", "Hierachie", "KonfigurationsGuid" };
 
     /// <summary>A shortcut to a data sheet: its number and name.</summary>
     public class ItemShortCuts
