@@ -101,7 +101,6 @@ namespace GrafPro.Tests
       Daten.RemoveProjekt(p.Anlage.Name);
       p.Anlage = Daten.LoadProjekt(null, strFile, false);
       HwInfo.UpdateTables();
-      new HwInfo().InitModbusSlaveTables();
       return p;
     }
   }

@@ -1132,6 +1132,7 @@ namespace GrafPro2
             bool bIncr = dlg.Show() == 1 ? true : false;
 
             String strTargetPath = String.IsNullOrEmpty(m_strTargetPath) ?  DriveUtil.ModbusProjPath() : m_strTargetPath;
+            new HwInfo().InitModbusSlaveTables();   // the slave registers of the plant as it stands
             CpuInfoList cpuList = new CpuInfoList();
             foreach(CpuInfo cpu in cpuList.CpuListe)
             {
