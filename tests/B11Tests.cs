@@ -300,8 +300,8 @@ namespace GrafPro.Tests
     {
       List<string> gesehen = Starte(l => l.Querverbindungen());
       // the signal used on its own station only (Y_Heizregister) and the unconnected T_Reserve are not listed
-      Assert.Equal("Datenpunkte zwischen Stationen\n Station 2: 1 Datenpunkte von 1 Stationen\n  von Station 1: 1 Datenpunkte\n   T_Zuluft [0x5A000001]\n"
-        + "Parameter auf mehreren Stationen\n GW_Zuluft [0xA8000002] auf 2 Stationen\n  Station 2\n  Station 1", gesehen[0]);
+      Assert.Equal("Querverkehr der Datenpunkte\n Station 2: 1 Stationen, 1 Datenpunkte\n  Station 1: 1 Datenpunkte\n   T_Zuluft [0x5A000001]\n"
+        + "Parameter auf mehreren Stationen\n GW_Zuluft [0xA8000002]: 2 Stationen\n  Station 2\n  Station 1", gesehen[0]);
     }
   }
 }
