@@ -38,14 +38,15 @@ namespace GrafPro.Tests
       Registry.Daten.CmdM_SendCmdTimeout = 2000;
     }
 
-    public Steuerung()
+    /// <summary>strFtpRoot: the FTP server's root (firmware updates are "installed" there).</summary>
+    public Steuerung(string strFtpRoot = null)
     {
       Init();
       Port = FreePort();
       m_strModules = Path.GetTempFileName();
       File.WriteAllText(m_strModules, MODULE);
       string strExe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ControllerStandIn.exe");
-      m_proc = Process.Start(new ProcessStartInfo("mono", "\"" + strExe + "\" --port " + Port + " --modules \"" + m_strModules + "\"")
+      m_proc = Process.Start(new ProcessStartInfo("mono", "\"" + strExe + "\" --port " + Port + " --modules \"" + m_strModules + "\"" + (strFtpRoot != null ? " --ftp-root \"" + strFtpRoot + "\"" : ""))
         { UseShellExecute = false, RedirectStandardOutput = true });
       m_proc.OutputDataReceived += (s, e) => { };
       m_proc.BeginOutputReadLine();

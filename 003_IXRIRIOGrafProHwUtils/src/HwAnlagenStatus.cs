@@ -583,7 +583,7 @@ namespace IXRIRIO.GrafPro.HwUtils
 				case EventHint.BezugParameterWechselnBaugruppen: // 1304
 					// A reference or parameter change re-advises the online stations when online,
 					// or drops all advises when offline.
-					if (Globals.OnlineBetrieb) Online(); else Offline();
+					if (Globals.OnlineBetrieb || Globals.OnlineStatus) Online(); else Offline();
 					break;
 				#endregion
 			}

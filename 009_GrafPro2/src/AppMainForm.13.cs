@@ -36,6 +36,7 @@ namespace GrafPro2
                 
                 Globals.OnlineRequest = Globals.OnlineStatus = true;                
                 OnlineStatus(true, true);
+                IXRIRIO.GrafPro.HwUtils.HwMsgUtils.PostMessage(EventHint.FormManager_SetOnlineMode);
                 // Cleared after switching on, so the flag records only parameter changes made
                 // during this online session. The offline branch relies on this.
                 atc.OnlineParamChanged = false;

@@ -340,6 +340,7 @@ namespace GrafPro2
 						Anlage oProj = Daten.CurrentProjekt;
 						if (oProj != null)
 						{
+							oProj.OnlineParamChanged = true;
                             SaPropertyList plProps = new SaPropertyList((string) oResult, "\n");
 							//
 							object o = oProj.FbCfg.GetParameter(uiID);

@@ -35,8 +35,8 @@ namespace GrafPro2
         private const int COL_ONLINE = 2;
         private const int COL_CONTROL = 3;
 
-        [DllImport("kernel32")]
-        private static extern ulong GetTickCount64();
+        // milliseconds of a steady clock, as kernel32's GetTickCount64 (which Mono lacks) gives them
+        private static ulong GetTickCount64() { return (ulong)(System.Diagnostics.Stopwatch.GetTimestamp() / (System.Diagnostics.Stopwatch.Frequency / 1000)); }
 
 		private bool m_bHeight600 = false;
         private GridInfo m_GridInfo = new GridInfo();

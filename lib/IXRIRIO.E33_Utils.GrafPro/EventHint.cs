@@ -26,8 +26,11 @@ namespace IXRIRIO.E33_Utils.GrafPro
     BACnetIdDataUpdated,
     /// <summary>The reference list of a schedule changed (Daten: the schedule).</summary>
     BACnetReferenceListChanged,
-    /// <summary>The communication state of a station changed (Daten: the station number).</summary>
-    StatusChange = 1290,
+    /// <summary>The communication state of a station changed (Daten: the station number); the
+    /// hardware status sends it, the dialogs that show stations take it under their names.</summary>
+    StatusChange = OPC_STATION_STATE_COomModl_NOT_USE,
+    HW_STATUS_NEW_DATA = StatusChange,
+    UpdateCommStatus = StatusChange,
     BezugParameterWechseln = 1303,
     BezugParameterWechselnBaugruppen = 1304,
     /// <summary>Another plant was loaded.</summary>
@@ -42,6 +45,19 @@ namespace IXRIRIO.E33_Utils.GrafPro
     /// </summary>
     Debug1304 = 1304,
     Debug1306 = 1306,
+    /// <summary>The system start is to be run (the Commissioning menu and the tool button post 1306).</summary>
+    FormManager_DoSystemstart = Debug1306,
+    /// <summary>The main window changed the online mode (its status server's settings): the hardware
+    /// status advises the stations when online, else drops them (1303).</summary>
+    EventIXRIRIOServer_GruppensammelzeitAendern = BezugParameterWechseln,
+    /// <summary>The status display was switched on or off (Globals.OnlineStatus; the main window, the
+    /// system start, the parameter export and the firmware update): the hardware status advises the
+    /// stations while it is on or the program is online, else drops them (1304).</summary>
+    EventIXRIRIOServer_GesamtstatusAendern = BezugParameterWechselnBaugruppen,
+    PING_REQUEST = BezugParameterWechselnBaugruppen,
+    HW_STATUS_MODUL_XML_REQUEST = BezugParameterWechselnBaugruppen,
+    UI_ONLINE_STATUS = BezugParameterWechselnBaugruppen,
+    UpdateCommStat_ON = BezugParameterWechselnBaugruppen,
     OPC_STATION_STATE_COomModl_NOT_USE = 1506,
     AnlageBACnetAttrChanged = 2000,
     AnlageDataChanged,
@@ -77,8 +93,6 @@ namespace IXRIRIO.E33_Utils.GrafPro
     EH_TimeoutChanged,
     EVENT_REFRESH_BACNET,
     EVENT_REFRESH_MODBUS,
-    EventIXRIRIOServer_GesamtstatusAendern,
-    EventIXRIRIOServer_GruppensammelzeitAendern,
     EventPlugAPP_Navigate,
     EventPlugAPP_PlCUpdate,
     EventPlugAPP_VisualizeBringToTop,
@@ -86,14 +100,11 @@ namespace IXRIRIO.E33_Utils.GrafPro
     EventPlugAPP_VisualizeMode,
     FinishImportCopyPlan,
     FormManager_BACnetActiv,
-    FormManager_DoSystemstart,
     FormManager_SetOnlineMode,
     FormManager_SwitchHW,
     FormManager_SwitchPM,
     GrafProBACnetSetProject,
     HW_DEBUG_STATUS,
-    HW_STATUS_MODUL_XML_REQUEST,
-    HW_STATUS_NEW_DATA,
     Import_65xx_Hmi_Object,
     InbetriebnahmeView_Pausetime_Changed,
     InbetriebnahmeView_UpdatePagesSharedView,
@@ -102,7 +113,6 @@ namespace IXRIRIO.E33_Utils.GrafPro
     LoadPmForPmPlanPicker,
     MessageTextChange,
     NewCurrentProject,
-    PING_REQUEST,
     PROGRESS_MAX,
     PROGRESS_STEP,
     Plugin_Hide,
@@ -133,11 +143,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
     Texteditor_EditText,
     TvMakeExtentView,
     TvNavigateToAnlageVisu,
-    UI_ONLINE_STATUS,
     UndoTurboDataSet,
     UpdateCommStat_OK,
-    UpdateCommStat_ON,
-    UpdateCommStatus,
     UpdateItemVisuGrafik,
     ViewRedratAll,
     WorkSpace_PutFocus_OnEditor,

@@ -55,7 +55,11 @@ namespace IXRIRIO.TurboDataSet
     {
       m_bModified = true;
       if (m_oOwner != null)
+      {
         m_oOwner.modified = true;
+        // the controllers' symbol tables are built from the plant's tables
+        m_oOwner.SymTabModified();
+      }
     }
 
     #region Spalten

@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using IXRIRIO.E33_Utils;
+using IXRIRIO.E33_Utils.GrafPro;
+using IXRIRIO.GrafPro;
+using IXRIRIO.GrafPro.HwUtils;
+using Xunit;
+
+namespace GrafPro.Tests
+{
+  /// <summary>
+  /// The controller jobs (J13-J17) from the main window: the main window runs as in StartTests (own
+  /// application domain), the template plant is opened with its controller at 127.0.0.1, the
+  /// controller stand-in and vsftpd run as the README says (ports of this test run); a driver thread
+  /// clicks the menu items and answers the dialogs.
+  /// </summary>
+  [Collection("Anlage")]
+  public class KommJobTests
+  {
+    public class Lauf : MarshalByRefObject
+    {
+      public List<string> Fehler = new List<string>();
+      public List<string> Meldungen = new List<string>();
+      public Dictionary<string, string> Ergebnis = new Dictionary<string, string>();
+      public string Dir = Path.Combine(Path.GetTempPath(), "GrafProKomm_" + Guid.NewGuid().ToString("N"));
+      public int Port, FtpPort;
+      protected GrafPro2.AppMainForm Form;
+
+      protected void Ui(Action a) { Form.Invoke(a); }
+      protected T Ui<T>(Func<T> f) { return (T)Form.Invoke(f); }
+      /// <summary>Starts the action on the window's thread without waiting (it may open a modal dialog).</summary>
+      protected void UiAsync(Action a) { Form.BeginInvoke(a); }
+
+      protected static bool Warten(Func<bool> bedingung, int iSek = 30)
+      {
+        for (int i = 0; i < iSek * 10; i++)
+        {
+          if (bedingung()) return true;
+          Thread.Sleep(100);
+        }
+        return false;
+      }
+
+      /// <summary>The open dialog of the type, once it is shown (null after the time).</summary>
+      protected T Dialog<T>(int iSek = 30) where T : Form
+      {
+        T dlg = null;
+        Warten(() => (dlg = Ui(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible))) != null, iSek);
+        return dlg;
+      }
+
+      protected static ToolStripItem Item(ToolStripItemCollection col, string strTal)
+      {
+        foreach (ToolStripItem it in col)
+        {
+          if (it.Tag is TALtag && ((TALtag)it.Tag).IdTalStr() == strTal) return it;
+          ToolStripItem sub = it is ToolStripDropDownItem ? Item(((ToolStripDropDownItem)it).DropDownItems, strTal) : null;
+          if (sub != null) return sub;
+        }
+        return null;
+      }
+
+      protected void Menue(string strTal)
+      {
+        ToolStripItem it = Ui(() => Item(Form.MainMenuStrip.Items, strTal));
+        if (it == null) throw new ArgumentException("no menu item " + strTal);
+        UiAsync(() => { it.Enabled = true; it.PerformClick(); });
+      }
+
+      protected HwStationStatus.CAsStatus StationStatus()
+      {
+        HwStationStatus st = ((HwAnlagenStatus)Globals.AnlagenStatus).FindModul(1);
+        return st == null ? HwStationStatus.CAsStatus.AS_UNDEFINED : st.m_AsStatus;
+      }
+
+      /// <summary>The template plant at the controller stand-in and the FTP server.</summary>
+      private void AnlageOeffnen()
+      {
+        Registry.Daten.TcpSocketPort = Port;
+        DriveUtil.SetAnlagenPfad(Dir);
+        string strDir = DriveUtil.ProjektDirectoryVorlage("Komm");
+        DriveUtil.CreateDirectoryGP(strDir);
+        string strVorlage = File.ReadAllText(DriveUtil.DbVorlageNameXML())
+          .Replace("&lt;Io_Adr Wert=\"0\" /&gt;", "&lt;Io_Adr Wert=\"1\" /&gt;&lt;FtpPort Wert=\"" + FtpPort + "\" /&gt;");
+        File.WriteAllText(strDir + "\\Komm.xml", strVorlage);
+        typeof(GrafPro2.AppMainForm).GetMethod("ProgFileOpen", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form, new object[] { strDir + "\\Komm.xml" });
+      }
+
+      /// <summary>The job, run on the driver thread.</summary>
+      protected virtual void Job() { }
+
+      public void Run()
+      {
+        Thread t = new Thread(delegate ()
+        {
+          try
+          {
+            Application.ThreadException += delegate (object s, ThreadExceptionEventArgs e) { Fehler.Add(e.Exception.ToString()); };
+            Form = new GrafPro2.AppMainForm();
+            // message boxes are noted and closed; an error report is an error
+            System.Windows.Forms.Timer schliessen = new System.Windows.Forms.Timer { Interval = 200 };
+            schliessen.Tick += delegate
+            {
+              foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && (f is GrafPro2.FrmGpErrorText || f.GetType().Name.Contains("MessageBox"))).ToList())
+              {
+                string strText = f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text));
+                (f is GrafPro2.FrmGpErrorText ? Fehler : Meldungen).Add(strText);
+                f.Close();
+              }
+            };
+            Form.Shown += delegate
+            {
+              schliessen.Start();
+              new Thread(delegate ()
+              {
+                try
+                {
+                  Thread.Sleep(500);
+                  Ui(AnlageOeffnen);
+                  Job();
+                }
+                catch (Exception e)
+                {
+                  Fehler.Add(e.ToString());
+                }
+                UiAsync(() => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != Form).ToList()) f.Close(); Daten.RemoveProjekt("Komm"); Form.Close(); });
+              }) { IsBackground = true }.Start();
+            };
+            Application.Run(Form);
+            if (Form.FatalException != null) Fehler.Add(Form.FatalException.ToString());
+          }
+          catch (Exception e)
+          {
+            Fehler.Add(e.ToString());
+          }
+        });
+        t.SetApartmentState(ApartmentState.STA);
+        t.IsBackground = true;
+        t.Start();
+        if (!t.Join(180000))
+          Fehler.Add("the main window did not close; done: " + string.Join(", ", Ergebnis.Select(kv => kv.Key + "=" + kv.Value)));
+      }
+    }
+
+    /// <summary>J13: online shows the station online; a parameter written online is saved when going offline.</summary>
+    public class Online : Lauf
+    {
+      protected override void Job()
+      {
+        string strPara = null;
+        Ui(() =>
+        {
+          IXRIRIO.GrafPro.DataBase.Anlage anl = Daten.CurrentProjekt;
+          strPara = GpConvert.ToHex(anl.GetNextFreeID(IDKenner.KENNER_ANALOG_CONST));
+          anl.FbCfg.PARA.WriteRow(new Dictionary<string, string> { { "id", strPara }, { "name", "Sollwert" }, { "Eigenschaften", "<ANALOG_VALUE />" }, { "Wert", "50" } });
+          new IXRIRIO.GrafPro.Datentypen.CSaGProParaVerbindungen(anl.TurboDS).WriteRow(new Dictionary<string, string> { { "id", strPara }, { "Sequence", "1" }, { "idPM", "0x80000002" }, { "EA", "2" } });
+          ((ToolStrip)Form.Controls["toolStrip"]).Items["toolBtnToggleOnline"].PerformClick();
+        });
+        Warten(() => Ui(() => StationStatus() != HwStationStatus.CAsStatus.AS_UNDEFINED), 10);
+        Ergebnis["online"] = Ui(() => Globals.OnlineBetrieb + " " + StationStatus());
+        // the value changed online, as the data-point dialog sends it
+        Ui(() =>
+        {
+          IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter para = (IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter)Daten.CurrentProjekt.FbCfg.GetParameter(GpConvert.ToUInt(strPara));
+          para.Wert = "70";
+          Ergebnis["gesendet"] = Form.SendParaToPlanStation(para, 0x80000002, 3000, SaPluginInterface.SendParaToStation.NoSaveStation, null).ToString();
+        });
+        Warten(() => Ui(() => Daten.CurrentProjekt.OnlineParamChanged), 5);
+        Menue("Onlinebetrieb");
+        Warten(() => Ui(() => !Globals.OnlineBetrieb), 5);
+        Ergebnis["offline"] = Ui(() => Globals.OnlineBetrieb + " " + StationStatus());
+        string strFile = Ui(() => Daten.CurrentProjekt.ProjektPfad + "/Komm.xml");
+        Ergebnis["gespeichert"] = System.Xml.Linq.XDocument.Load(strFile).Descendants("Row").Where(r => (string)r.Attribute("id") == strPara && r.Attribute("Wert") != null).Select(r => (string)r.Attribute("Wert")).FirstOrDefault();
+      }
+    }
+
+    /// <summary>Runs the job in the main window of another application domain; its errors, messages and results.</summary>
+    private static Tuple<List<string>, List<string>, Dictionary<string, string>> Laufen<T>(int iPort, int iFtpPort) where T : Lauf
+    {
+      AppDomain domain = AppDomain.CreateDomain("GrafPro2", null, AppDomain.CurrentDomain.SetupInformation);
+      T lauf = null;
+      try
+      {
+        lauf = (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
+        lauf.Port = iPort;
+        lauf.FtpPort = iFtpPort;
+        lauf.Run();
+        return Tuple.Create(lauf.Fehler, lauf.Meldungen, lauf.Ergebnis);
+      }
+      finally
+      {
+        string strDir = lauf != null ? lauf.Dir : null;
+        AppDomain.Unload(domain);
+        if (strDir != null && Directory.Exists(strDir)) Directory.Delete(strDir, true);
+      }
+    }
+
+    [Fact]
+    public void OnlineShowsStationAndOfflineSavesParameters()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<Online>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal(new[] { "online=True AS_ONLINE", "gesendet=True", "offline=False AS_ONLINE", "gespeichert=70" }, r.Item3.Select(kv => kv.Key + "=" + kv.Value));
+        Assert.Empty(r.Item2);
+      }
+    }
+
+    [Fact]
+    public void OnlineWithoutControllerShowsStationNotReachable()
+    {
+      {
+        var r = Laufen<Online>(Steuerung.FreePort(), 21);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal(new[] { "online=True AS_OFFLINE", "offline=False AS_OFFLINE", "gespeichert=50" }, r.Item3.Where(kv => kv.Key != "gesendet").Select(kv => kv.Key + "=" + kv.Value));
+      }
+    }
+  }
+}
