@@ -31,8 +31,14 @@ namespace GrafPro.Tests
       public int Port, FtpPort;
       protected GrafPro2.AppMainForm Form;
 
-      protected void Ui(Action a) { Form.Invoke(a); }
-      protected T Ui<T>(Func<T> f) { return (T)Form.Invoke(f); }
+      protected void Ui(Action a) { Ui<bool>(() => { a(); return true; }); }
+      /// <summary>Runs f on the window's thread; an error when the window does not answer in 20 s.</summary>
+      protected T Ui<T>(Func<T> f)
+      {
+        IAsyncResult ar = Form.BeginInvoke(f);
+        if (!ar.AsyncWaitHandle.WaitOne(20000)) throw new TimeoutException("the main window does not answer");
+        return (T)Form.EndInvoke(ar);
+      }
       /// <summary>Starts the action on the window's thread without waiting (it may open a modal dialog).</summary>
       protected void UiAsync(Action a) { Form.BeginInvoke(a); }
 
@@ -102,20 +108,21 @@ namespace GrafPro.Tests
           {
             Application.ThreadException += delegate (object s, ThreadExceptionEventArgs e) { Fehler.Add(e.Exception.ToString()); };
             Form = new GrafPro2.AppMainForm();
-            // message boxes are noted and closed; an error report is an error
+            // message boxes are noted and answered with their default button (Enter); an error report is an error
             System.Windows.Forms.Timer schliessen = new System.Windows.Forms.Timer { Interval = 200 };
             schliessen.Tick += delegate
             {
-              foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && (f is GrafPro2.FrmGpErrorText || f.GetType().Name.Contains("MessageBox"))).ToList())
+              foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && (f is GrafPro2.FrmGpErrorText || f.GetType().Name.Contains("MessageBox") || f.Controls["buttons"] != null)).ToList())
               {
-                string strText = f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text));
+                FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                string strText = f.Text + ": " + (fi != null ? fi.GetValue(f) : string.Join(" ", f.Controls.Cast<Control>().Where(c => c.Name != "buttons").Select(c => c.Text)));
                 (f is GrafPro2.FrmGpErrorText ? Fehler : Meldungen).Add(strText);
-                f.Close();
+                if (f.AcceptButton != null) f.AcceptButton.PerformClick(); else f.Close();
               }
             };
+            schliessen.Start();
             Form.Shown += delegate
             {
-              schliessen.Start();
               new Thread(delegate ()
               {
                 try
@@ -128,7 +135,9 @@ namespace GrafPro.Tests
                 {
                   Fehler.Add(e.ToString());
                 }
-                UiAsync(() => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != Form).ToList()) f.Close(); Daten.RemoveProjekt("Komm"); Form.Close(); });
+                UiAsync(() => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != Form).ToList()) f.Close(); });
+                Thread.Sleep(2000);
+                UiAsync(() => { Daten.RemoveProjekt("Komm"); Form.Close(); });
               }) { IsBackground = true }.Start();
             };
             Application.Run(Form);
@@ -142,7 +151,7 @@ namespace GrafPro.Tests
         t.SetApartmentState(ApartmentState.STA);
         t.IsBackground = true;
         t.Start();
-        if (!t.Join(180000))
+        if (!t.Join(90000))
           Fehler.Add("the main window did not close; done: " + string.Join(", ", Ergebnis.Select(kv => kv.Key + "=" + kv.Value)));
       }
     }
@@ -176,6 +185,34 @@ namespace GrafPro.Tests
         Ergebnis["offline"] = Ui(() => Globals.OnlineBetrieb + " " + StationStatus());
         string strFile = Ui(() => Daten.CurrentProjekt.ProjektPfad + "/Komm.xml");
         Ergebnis["gespeichert"] = System.Xml.Linq.XDocument.Load(strFile).Descendants("Row").Where(r => (string)r.Attribute("id") == strPara && r.Attribute("Wert") != null).Select(r => (string)r.Attribute("Wert")).FirstOrDefault();
+      }
+    }
+
+    /// <summary>J14: system start from the Commissioning menu: the station is checked, its symbol tables are
+    /// backed up, built and uploaded, the process-view files go by FTP and the clock is set.</summary>
+    public class Systemstart : Lauf
+    {
+      protected override void Job()
+      {
+        Ui(() =>
+        {
+          Directory.CreateDirectory(DriveUtil.WebProzessView(1));
+          File.WriteAllText(Path.Combine(DriveUtil.WebProzessView(1), "ixririo_project.json"), "{}");
+        });
+        Menue("Systemstart");
+        GrafPro2.FormUploadCpu dlg = Dialog<GrafPro2.FormUploadCpu>();
+        IXRIRIO.MSGrid.CMSGrid grid = (IXRIRIO.MSGrid.CMSGrid)dlg.Controls.Find("cmsGrid", true)[0];
+        Button upload = (Button)dlg.Controls.Find("btnUploadSymbTab", true)[0];
+        Func<string> zeile = () => Ui(() => grid.rows.Count == 0 ? "" : string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Take(5).Select(MsGridUtils.GetValue)));
+        Warten(() => zeile().Contains("ONLINE"), 10);
+        Ui(() => grid.editCell(grid.rows[0].cells[0]));
+        Ergebnis["vorher"] = zeile() + " " + Ui(() => upload.Enabled);
+        if (!Ui(() => upload.Enabled)) return;
+        Ui(() => upload.PerformClick());
+        Warten(() => zeile().Contains("|[1]- Komm"), 15);
+        Ergebnis["nachher"] = zeile();
+        Ui(() => typeof(GrafPro2.FormUploadCpu).GetMethod("PCZeitAlle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, null }));
+        Ergebnis["backup"] = Ui(() => string.Join(",", Directory.GetFiles(DriveUtil.BackupPfad(1)).Select(Path.GetFileName).OrderBy(n => n)));
       }
     }
 
@@ -221,6 +258,31 @@ namespace GrafPro.Tests
         Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
         Assert.Equal(new[] { "online=True AS_OFFLINE", "offline=False AS_OFFLINE", "gespeichert=50" }, r.Item3.Where(kv => kv.Key != "gesendet").Select(kv => kv.Key + "=" + kv.Value));
       }
+    }
+  
+    [Fact]
+    public void SystemStartUploadsSymbolTables()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<Systemstart>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal("1|127.0.0.1|ONLINE|RUN|[1]- Default, undef True", r.Item3["vorher"]);
+        Assert.Equal("1|127.0.0.1|ONLINE|Upload|[1]- Komm, undef", r.Item3["nachher"]);
+        Assert.Equal("symtab_dyn,symtab_sta", r.Item3["backup"]);
+        Assert.True(File.Exists(ftp.PathOf("/mnt/www/prozessview/ixririo_project.json")));
+        Assert.DoesNotContain(r.Item2, m => m.Contains("ERROR"));
+      }
+    }
+
+    [Fact]
+    public void SystemStartWithoutControllerOffersNoUpload()
+    {
+      var r = Laufen<Systemstart>(Steuerung.FreePort(), 21);
+      Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+      Assert.Equal("0|127.0.0.1|OFFLINE|| False", r.Item3["vorher"]);
+      Assert.Equal(1, r.Item3.Count);
     }
   }
 }

@@ -94,7 +94,7 @@ namespace GrafPro2
         /// stay null.
         /// </summary>
         internal WebCtrl(SaPropertyList pList, bool bShowDialog) :
-            base(pList)
+            base(pList ?? new SaPropertyList())
         {
             m_ProjektInfo = Globals.ProjektInfo as SaProjektInfo;
             Anlage anl = IXRIRIO.GrafPro.Daten.CurrentProjekt;
