@@ -97,6 +97,19 @@ namespace GrafPro.Tests
         typeof(GrafPro2.AppMainForm).GetMethod("ProgFileOpen", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form, new object[] { strDir + "\\Komm.xml" });
       }
 
+      /// <summary>A parameter (value 50) of Plan1 of the controller; its ID.</summary>
+      protected string Parameter()
+      {
+        return Ui(() =>
+        {
+          IXRIRIO.GrafPro.DataBase.Anlage anl = Daten.CurrentProjekt;
+          string strPara = GpConvert.ToHex(anl.GetNextFreeID(IDKenner.KENNER_ANALOG_CONST));
+          anl.FbCfg.PARA.WriteRow(new Dictionary<string, string> { { "id", strPara }, { "name", "Sollwert" }, { "Eigenschaften", "<ANALOG_VALUE />" }, { "Wert", "50" } });
+          new IXRIRIO.GrafPro.Datentypen.CSaGProParaVerbindungen(anl.TurboDS).WriteRow(new Dictionary<string, string> { { "id", strPara }, { "Sequence", "1" }, { "idPM", "0x80000002" }, { "EA", "2" } });
+          return strPara;
+        });
+      }
+
       /// <summary>The job, run on the driver thread.</summary>
       protected virtual void Job() { }
 
@@ -161,13 +174,9 @@ namespace GrafPro.Tests
     {
       protected override void Job()
       {
-        string strPara = null;
+        string strPara = Parameter();
         Ui(() =>
         {
-          IXRIRIO.GrafPro.DataBase.Anlage anl = Daten.CurrentProjekt;
-          strPara = GpConvert.ToHex(anl.GetNextFreeID(IDKenner.KENNER_ANALOG_CONST));
-          anl.FbCfg.PARA.WriteRow(new Dictionary<string, string> { { "id", strPara }, { "name", "Sollwert" }, { "Eigenschaften", "<ANALOG_VALUE />" }, { "Wert", "50" } });
-          new IXRIRIO.GrafPro.Datentypen.CSaGProParaVerbindungen(anl.TurboDS).WriteRow(new Dictionary<string, string> { { "id", strPara }, { "Sequence", "1" }, { "idPM", "0x80000002" }, { "EA", "2" } });
           ((ToolStrip)Form.Controls["toolStrip"]).Items["toolBtnToggleOnline"].PerformClick();
         });
         Warten(() => Ui(() => StationStatus() != HwStationStatus.CAsStatus.AS_UNDEFINED), 10);
@@ -194,6 +203,7 @@ namespace GrafPro.Tests
     {
       protected override void Job()
       {
+        Ergebnis["para"] = Parameter();
         Ui(() =>
         {
           Directory.CreateDirectory(DriveUtil.WebProzessView(1));
@@ -213,6 +223,32 @@ namespace GrafPro.Tests
         Ergebnis["nachher"] = zeile();
         Ui(() => typeof(GrafPro2.FormUploadCpu).GetMethod("PCZeitAlle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, null }));
         Ergebnis["backup"] = Ui(() => string.Join(",", Directory.GetFiles(DriveUtil.BackupPfad(1)).Select(Path.GetFileName).OrderBy(n => n)));
+      }
+    }
+
+    /// <summary>J15: after the system start the parameters are exported from the station (by station
+    /// and by IP address) into the plant's ParaExport folder.</summary>
+    public class ParaExport : Systemstart
+    {
+      protected override void Job()
+      {
+        base.Job();
+        UiAsync(() => Application.OpenForms.OfType<GrafPro2.FormUploadCpu>().First().Close());
+        Warten(() => Ui(() => !Application.OpenForms.OfType<GrafPro2.FormUploadCpu>().Any()), 10);
+        Menue("HW.MenueParaExport");
+        GrafPro2.Dlg.FormParaExportFromStation dlg = Dialog<GrafPro2.Dlg.FormParaExportFromStation>();
+        IXRIRIO.MSGrid.CMSGrid grid = (IXRIRIO.MSGrid.CMSGrid)dlg.Controls.Find("cmsGrid", true)[0];
+        Button export = (Button)dlg.Controls.Find("btnParaExport", true)[0];
+        Func<string> zeile = () => Ui(() => grid.rows.Count == 0 ? "" : string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Take(5).Select(MsGridUtils.GetValue)));
+        Warten(() => zeile().Contains("ONLINE"), 10);
+        if (!zeile().StartsWith("1")) Ui(() => grid.editCell(grid.rows[0].cells[0]));
+        Ergebnis["export"] = zeile() + " " + Ui(() => export.Enabled);
+        Ui(() => export.PerformClick());
+        Func<string[]> dateien = () => Ui(() => Directory.Exists(DriveUtil.ExportParaPfad()) ? Directory.GetFiles(DriveUtil.ExportParaPfad(), "*_BKUP_PARA.txt", SearchOption.AllDirectories) : new string[0]);
+        Warten(() => dateien().Length > 0, 20);
+        Ergebnis["zeile"] = Ui(() => string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Select(MsGridUtils.GetValue)));
+        Ergebnis["station"] = string.Join(",", dateien().Select(f => f.Substring(f.IndexOf("ParaExport"))));
+        Ergebnis["datei"] = dateien().Length == 0 ? "" : File.ReadAllText(dateien()[0]);
       }
     }
 
@@ -282,7 +318,31 @@ namespace GrafPro.Tests
       var r = Laufen<Systemstart>(Steuerung.FreePort(), 21);
       Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
       Assert.Equal("0|127.0.0.1|OFFLINE|| False", r.Item3["vorher"]);
-      Assert.Equal(1, r.Item3.Count);
+      Assert.Equal(2, r.Item3.Count);
+    }
+  
+    [Fact]
+    public void ParameterExportFromStation()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<ParaExport>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal("1|127.0.0.1|ONLINE|| True", r.Item3["export"]);
+        Assert.Equal("1|127.0.0.1|ONLINE|ParaExport.StateSuccess|", r.Item3["zeile"]);
+        Assert.Matches(@"^ParaExport/\d{8}_\d{6}/Komm/01/CPC_BKUP_PARA.txt$", r.Item3["station"]);
+        Assert.StartsWith("[0x01000000]\nSTATION=1\nNAME=Komm\n", r.Item3["datei"]);
+      }
+    }
+
+    [Fact]
+    public void ParameterExportWithoutControllerOffersNoExport()
+    {
+      var r = Laufen<ParaExport>(Steuerung.FreePort(), 21);
+      Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+      Assert.Equal("0|127.0.0.1|OFFLINE|| False", r.Item3["export"]);
+      Assert.Equal("", r.Item3["station"]);
     }
   }
 }

@@ -681,7 +681,7 @@ namespace GrafPro2.Dlg
                     IXRIRIO.E33_Utils.Exception.Func.CHECK(uiCount > m_uiWaitResponse, 20703, "Read-Para SendCmd fails - Timeout(" + m_uiWaitResponse + " ms)");
                 }
                 string strLastException = recData.LastExceptionText.Length > 0 ? " [" + recData.LastExceptionText + "]" : "";
-                IXRIRIO.E33_Utils.Exception.Func.CHECK(recData.StatusData != TcpProtData.StError.KommFehler, 20704, "Read-Para SendCmd fails - " + recData.StatusDataToString() + strLastException);
+                IXRIRIO.E33_Utils.Exception.Func.CHECK(recData.StatusData == TcpProtData.StError.KommFehler, 20704, "Read-Para SendCmd fails - " + recData.StatusDataToString() + strLastException);
                 IXRIRIO.E33_Utils.Exception.Func.CHECK(recData.ErrorText.Length > 0, 20704, "Read-Para SendCmd fails - " + recData.ErrorText + strLastException);
                 IXRIRIO.E33_Utils.Exception.Func.CHECK(recData.RecTkata.nData == 0, 20705, "Read-Para SendCmd fails - RecTkata.nData = 0");
                 // The reply's data type is checked against the value given as third argument to
@@ -754,7 +754,7 @@ namespace GrafPro2.Dlg
                     IXRIRIO.E33_Utils.Exception.Func.CHECK(uiCount > m_uiWaitResponse, 20703, "Read-Para SendCmd fails - Timeout(" + m_uiWaitResponse + " ms)");
                 }
                 string strLastException = recData.LastExceptionText.Length > 0 ? " [" + recData.LastExceptionText + "]" : "";
-                IXRIRIO.E33_Utils.Exception.Func.CHECK(recData.StatusData != TcpProtData.StError.KommFehler, 20704, "Read-SYMTAB SendCmd fails - " + recData.StatusDataToString() + strLastException);
+                IXRIRIO.E33_Utils.Exception.Func.CHECK(recData.StatusData == TcpProtData.StError.KommFehler, 20704, "Read-SYMTAB SendCmd fails - " + recData.StatusDataToString() + strLastException);
                 IXRIRIO.E33_Utils.Exception.Func.CHECK(recData.ErrorText.Length > 0, 20704, "Read-SYMTAB SendCmd fails - " + recData.ErrorText + strLastException);
                 IXRIRIO.E33_Utils.Exception.Func.CHECK(recData.RecTkata.nData == 0, 20705, "Read-SYMTAB SendCmd fails - RecTkata.nData = 0");
                 // The symbol table request expects data type 2, the same value passed as third
