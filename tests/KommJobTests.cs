@@ -252,6 +252,35 @@ namespace GrafPro.Tests
       }
     }
 
+    /// <summary>J16: the backup of the export is imported into the open plant (the station's node of the backup tree).</summary>
+    public class ParaImport : ParaExport
+    {
+      protected override void Job()
+      {
+        base.Job();
+        UiAsync(() => Application.OpenForms.OfType<GrafPro2.Dlg.FormParaExportFromStation>().First().Close());
+        Warten(() => Ui(() => !Application.OpenForms.OfType<GrafPro2.Dlg.FormParaExportFromStation>().Any()), 10);
+        Menue("HW.MenueParaImport");
+        GrafPro2.Dlg.FormParaImport dlg = Dialog<GrafPro2.Dlg.FormParaImport>();
+        UiAsync(() => ((Button)dlg.Controls.Find("btnOpen", true)[0]).PerformClick());
+        // the folder dialog opens at the plant's ParaExport folder: OK
+        Form ordner = null;
+        Warten(() => (ordner = Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f != dlg && f.AcceptButton != null))) != null, 10);
+        Ergebnis["ordner"] = ordner == null ? "" : Ui(() => ordner.GetType().Name);
+        if (ordner != null) Ui(() => ordner.AcceptButton.PerformClick());
+        TreeView tree = (TreeView)dlg.Controls.Find("tViewImportData", true)[0];
+        Warten(() => Ui(() => tree.Nodes.Count > 0), 10);
+        Ergebnis["baum"] = Ui(() => string.Join(",", tree.Nodes.Cast<TreeNode>().Select(n => n.Text + "(" + string.Join(",", n.Nodes.Cast<TreeNode>().Select(d => d.Nodes.Count + " " + (d.Nodes.Count > 0 ? d.Nodes[0].Text : ""))) + ")")));
+        if (Ergebnis["station"] == "") return;
+        Ui(() =>
+        {
+          TreeNode station = tree.Nodes[0].Nodes[0].Nodes[0];
+          typeof(GrafPro2.Dlg.FormParaImport).GetMethod("doStartImportParaStation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { new ToolStripMenuItem { Tag = station.Tag }, EventArgs.Empty });
+        });
+        Ergebnis["protokoll"] = Ui(() => dlg.Controls.Find("tbImportProtokoll", true)[0].Text);
+      }
+    }
+
     /// <summary>Runs the job in the main window of another application domain; its errors, messages and results.</summary>
     private static Tuple<List<string>, List<string>, Dictionary<string, string>> Laufen<T>(int iPort, int iFtpPort) where T : Lauf
     {
@@ -343,6 +372,28 @@ namespace GrafPro.Tests
       Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
       Assert.Equal("0|127.0.0.1|OFFLINE|| False", r.Item3["export"]);
       Assert.Equal("", r.Item3["station"]);
+    }
+  
+    [Fact]
+    public void ParameterImportFromBackup()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<ParaImport>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.StartsWith("Komm(1 ", r.Item3["baum"]);
+        Assert.True(r.Item3.ContainsKey("protokoll"));
+      }
+    }
+
+    [Fact]
+    public void ParameterImportWithoutBackupShowsNone()
+    {
+      var r = Laufen<ParaImport>(Steuerung.FreePort(), 21);
+      Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+      Assert.Equal("", r.Item3["baum"]);
+      Assert.False(r.Item3.ContainsKey("protokoll"));
     }
   }
 }
