@@ -1,0 +1,399 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using IXRIRIO.E33_Utils;
+using IXRIRIO.E33_Utils.GrafPro;
+using IXRIRIO.GrafPro;
+using IXRIRIO.GrafPro.HwUtils;
+using Xunit;
+
+namespace GrafPro.Tests
+{
+  /// <summary>
+  /// The controller jobs (J13-J17) from the main window: the main window runs as in StartTests (own
+  /// application domain), the template plant is opened with its controller at 127.0.0.1, the
+  /// controller stand-in and vsftpd run as the README says (ports of this test run); a driver thread
+  /// clicks the menu items and answers the dialogs.
+  /// </summary>
+  [Collection("Anlage")]
+  public class KommJobTests
+  {
+    public class Lauf : MarshalByRefObject
+    {
+      public List<string> Fehler = new List<string>();
+      public List<string> Meldungen = new List<string>();
+      public Dictionary<string, string> Ergebnis = new Dictionary<string, string>();
+      public string Dir = Path.Combine(Path.GetTempPath(), "GrafProKomm_" + Guid.NewGuid().ToString("N"));
+      public int Port, FtpPort;
+      protected GrafPro2.AppMainForm Form;
+
+      protected void Ui(Action a) { Ui<bool>(() => { a(); return true; }); }
+      /// <summary>Runs f on the window's thread; an error when the window does not answer in 20 s.</summary>
+      protected T Ui<T>(Func<T> f)
+      {
+        IAsyncResult ar = Form.BeginInvoke(f);
+        if (!ar.AsyncWaitHandle.WaitOne(20000)) throw new TimeoutException("the main window does not answer");
+        return (T)Form.EndInvoke(ar);
+      }
+      /// <summary>Starts the action on the window's thread without waiting (it may open a modal dialog).</summary>
+      protected void UiAsync(Action a) { Form.BeginInvoke(a); }
+
+      protected static bool Warten(Func<bool> bedingung, int iSek = 30)
+      {
+        for (int i = 0; i < iSek * 10; i++)
+        {
+          if (bedingung()) return true;
+          Thread.Sleep(100);
+        }
+        return false;
+      }
+
+      /// <summary>The open dialog of the type, once it is shown (null after the time).</summary>
+      protected T Dialog<T>(int iSek = 30) where T : Form
+      {
+        T dlg = null;
+        Warten(() => (dlg = Ui(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible))) != null, iSek);
+        return dlg;
+      }
+
+      protected static ToolStripItem Item(ToolStripItemCollection col, string strTal)
+      {
+        foreach (ToolStripItem it in col)
+        {
+          if (it.Tag is TALtag && ((TALtag)it.Tag).IdTalStr() == strTal) return it;
+          ToolStripItem sub = it is ToolStripDropDownItem ? Item(((ToolStripDropDownItem)it).DropDownItems, strTal) : null;
+          if (sub != null) return sub;
+        }
+        return null;
+      }
+
+      protected void Menue(string strTal)
+      {
+        ToolStripItem it = Ui(() => Item(Form.MainMenuStrip.Items, strTal));
+        if (it == null) throw new ArgumentException("no menu item " + strTal);
+        UiAsync(() => { it.Enabled = true; it.PerformClick(); });
+      }
+
+      protected HwStationStatus.CAsStatus StationStatus()
+      {
+        HwStationStatus st = ((HwAnlagenStatus)Globals.AnlagenStatus).FindModul(1);
+        return st == null ? HwStationStatus.CAsStatus.AS_UNDEFINED : st.m_AsStatus;
+      }
+
+      /// <summary>The template plant at the controller stand-in and the FTP server.</summary>
+      private void AnlageOeffnen()
+      {
+        Registry.Daten.TcpSocketPort = Port;
+        DriveUtil.SetAnlagenPfad(Dir);
+        string strDir = DriveUtil.ProjektDirectoryVorlage("Komm");
+        DriveUtil.CreateDirectoryGP(strDir);
+        string strVorlage = File.ReadAllText(DriveUtil.DbVorlageNameXML())
+          .Replace("&lt;Io_Adr Wert=\"0\" /&gt;", "&lt;Io_Adr Wert=\"1\" /&gt;&lt;FtpPort Wert=\"" + FtpPort + "\" /&gt;");
+        File.WriteAllText(strDir + "\\Komm.xml", strVorlage);
+        typeof(GrafPro2.AppMainForm).GetMethod("ProgFileOpen", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form, new object[] { strDir + "\\Komm.xml" });
+      }
+
+      /// <summary>A parameter (value 50) of Plan1 of the controller; its ID.</summary>
+      protected string Parameter()
+      {
+        return Ui(() =>
+        {
+          IXRIRIO.GrafPro.DataBase.Anlage anl = Daten.CurrentProjekt;
+          string strPara = GpConvert.ToHex(anl.GetNextFreeID(IDKenner.KENNER_ANALOG_CONST));
+          anl.FbCfg.PARA.WriteRow(new Dictionary<string, string> { { "id", strPara }, { "name", "Sollwert" }, { "Eigenschaften", "<ANALOG_VALUE />" }, { "Wert", "50" } });
+          new IXRIRIO.GrafPro.Datentypen.CSaGProParaVerbindungen(anl.TurboDS).WriteRow(new Dictionary<string, string> { { "id", strPara }, { "Sequence", "1" }, { "idPM", "0x80000002" }, { "EA", "2" } });
+          return strPara;
+        });
+      }
+
+      /// <summary>The job, run on the driver thread.</summary>
+      protected virtual void Job() { }
+
+      public void Run()
+      {
+        Thread t = new Thread(delegate ()
+        {
+          try
+          {
+            Application.ThreadException += delegate (object s, ThreadExceptionEventArgs e) { Fehler.Add(e.Exception.ToString()); };
+            Form = new GrafPro2.AppMainForm();
+            // message boxes are noted and answered with their default button (Enter); an error report is an error
+            System.Windows.Forms.Timer schliessen = new System.Windows.Forms.Timer { Interval = 200 };
+            schliessen.Tick += delegate
+            {
+              foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && (f is GrafPro2.FrmGpErrorText || f.GetType().Name.Contains("MessageBox") || f.Controls["buttons"] != null)).ToList())
+              {
+                FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                string strText = f.Text + ": " + (fi != null ? fi.GetValue(f) : string.Join(" ", f.Controls.Cast<Control>().Where(c => c.Name != "buttons").Select(c => c.Text)));
+                (f is GrafPro2.FrmGpErrorText ? Fehler : Meldungen).Add(strText);
+                if (f.AcceptButton != null) f.AcceptButton.PerformClick(); else f.Close();
+              }
+            };
+            schliessen.Start();
+            Form.Shown += delegate
+            {
+              new Thread(delegate ()
+              {
+                try
+                {
+                  Thread.Sleep(500);
+                  Ui(AnlageOeffnen);
+                  Job();
+                }
+                catch (Exception e)
+                {
+                  Fehler.Add(e.ToString());
+                }
+                UiAsync(() => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != Form).ToList()) f.Close(); });
+                Thread.Sleep(2000);
+                UiAsync(() => { Daten.RemoveProjekt("Komm"); Form.Close(); });
+              }) { IsBackground = true }.Start();
+            };
+            Application.Run(Form);
+            if (Form.FatalException != null) Fehler.Add(Form.FatalException.ToString());
+          }
+          catch (Exception e)
+          {
+            Fehler.Add(e.ToString());
+          }
+        });
+        t.SetApartmentState(ApartmentState.STA);
+        t.IsBackground = true;
+        t.Start();
+        if (!t.Join(90000))
+          Fehler.Add("the main window did not close; done: " + string.Join(", ", Ergebnis.Select(kv => kv.Key + "=" + kv.Value)));
+      }
+    }
+
+    /// <summary>J13: online shows the station online; a parameter written online is saved when going offline.</summary>
+    public class Online : Lauf
+    {
+      protected override void Job()
+      {
+        string strPara = Parameter();
+        Ui(() =>
+        {
+          ((ToolStrip)Form.Controls["toolStrip"]).Items["toolBtnToggleOnline"].PerformClick();
+        });
+        Warten(() => Ui(() => StationStatus() != HwStationStatus.CAsStatus.AS_UNDEFINED), 10);
+        Ergebnis["online"] = Ui(() => Globals.OnlineBetrieb + " " + StationStatus());
+        // the value changed online, as the data-point dialog sends it
+        Ui(() =>
+        {
+          IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter para = (IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter)Daten.CurrentProjekt.FbCfg.GetParameter(GpConvert.ToUInt(strPara));
+          para.Wert = "70";
+          Ergebnis["gesendet"] = Form.SendParaToPlanStation(para, 0x80000002, 3000, SaPluginInterface.SendParaToStation.NoSaveStation, null).ToString();
+        });
+        Warten(() => Ui(() => Daten.CurrentProjekt.OnlineParamChanged), 5);
+        Menue("Onlinebetrieb");
+        Warten(() => Ui(() => !Globals.OnlineBetrieb), 5);
+        Ergebnis["offline"] = Ui(() => Globals.OnlineBetrieb + " " + StationStatus());
+        string strFile = Ui(() => Daten.CurrentProjekt.ProjektPfad + "/Komm.xml");
+        Ergebnis["gespeichert"] = System.Xml.Linq.XDocument.Load(strFile).Descendants("Row").Where(r => (string)r.Attribute("id") == strPara && r.Attribute("Wert") != null).Select(r => (string)r.Attribute("Wert")).FirstOrDefault();
+      }
+    }
+
+    /// <summary>J14: system start from the Commissioning menu: the station is checked, its symbol tables are
+    /// backed up, built and uploaded, the process-view files go by FTP and the clock is set.</summary>
+    public class Systemstart : Lauf
+    {
+      protected override void Job()
+      {
+        Ergebnis["para"] = Parameter();
+        Ui(() =>
+        {
+          Directory.CreateDirectory(DriveUtil.WebProzessView(1));
+          File.WriteAllText(Path.Combine(DriveUtil.WebProzessView(1), "ixririo_project.json"), "{}");
+        });
+        Menue("Systemstart");
+        GrafPro2.FormUploadCpu dlg = Dialog<GrafPro2.FormUploadCpu>();
+        IXRIRIO.MSGrid.CMSGrid grid = (IXRIRIO.MSGrid.CMSGrid)dlg.Controls.Find("cmsGrid", true)[0];
+        Button upload = (Button)dlg.Controls.Find("btnUploadSymbTab", true)[0];
+        Func<string> zeile = () => Ui(() => grid.rows.Count == 0 ? "" : string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Take(5).Select(MsGridUtils.GetValue)));
+        Warten(() => zeile().Contains("ONLINE"), 10);
+        Ui(() => grid.editCell(grid.rows[0].cells[0]));
+        Ergebnis["vorher"] = zeile() + " " + Ui(() => upload.Enabled);
+        if (!Ui(() => upload.Enabled)) return;
+        Ui(() => upload.PerformClick());
+        Warten(() => zeile().Contains("|[1]- Komm"), 15);
+        Ergebnis["nachher"] = zeile();
+        Ui(() => typeof(GrafPro2.FormUploadCpu).GetMethod("PCZeitAlle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, null }));
+        Ergebnis["backup"] = Ui(() => string.Join(",", Directory.GetFiles(DriveUtil.BackupPfad(1)).Select(Path.GetFileName).OrderBy(n => n)));
+      }
+    }
+
+    /// <summary>J15: after the system start the parameters are exported from the station (by station
+    /// and by IP address) into the plant's ParaExport folder.</summary>
+    public class ParaExport : Systemstart
+    {
+      protected override void Job()
+      {
+        base.Job();
+        UiAsync(() => Application.OpenForms.OfType<GrafPro2.FormUploadCpu>().First().Close());
+        Warten(() => Ui(() => !Application.OpenForms.OfType<GrafPro2.FormUploadCpu>().Any()), 10);
+        Menue("HW.MenueParaExport");
+        GrafPro2.Dlg.FormParaExportFromStation dlg = Dialog<GrafPro2.Dlg.FormParaExportFromStation>();
+        IXRIRIO.MSGrid.CMSGrid grid = (IXRIRIO.MSGrid.CMSGrid)dlg.Controls.Find("cmsGrid", true)[0];
+        Button export = (Button)dlg.Controls.Find("btnParaExport", true)[0];
+        Func<string> zeile = () => Ui(() => grid.rows.Count == 0 ? "" : string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Take(5).Select(MsGridUtils.GetValue)));
+        Warten(() => zeile().Contains("ONLINE"), 10);
+        if (!zeile().StartsWith("1")) Ui(() => grid.editCell(grid.rows[0].cells[0]));
+        Ergebnis["export"] = zeile() + " " + Ui(() => export.Enabled);
+        Ui(() => export.PerformClick());
+        Func<string[]> dateien = () => Ui(() => Directory.Exists(DriveUtil.ExportParaPfad()) ? Directory.GetFiles(DriveUtil.ExportParaPfad(), "*_BKUP_PARA.txt", SearchOption.AllDirectories) : new string[0]);
+        Warten(() => dateien().Length > 0, 20);
+        Ergebnis["zeile"] = Ui(() => string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Select(MsGridUtils.GetValue)));
+        Ergebnis["station"] = string.Join(",", dateien().Select(f => f.Substring(f.IndexOf("ParaExport"))));
+        Ergebnis["datei"] = dateien().Length == 0 ? "" : File.ReadAllText(dateien()[0]);
+      }
+    }
+
+    /// <summary>J16: the backup of the export is imported into the open plant (the station's node of the backup tree).</summary>
+    public class ParaImport : ParaExport
+    {
+      protected override void Job()
+      {
+        base.Job();
+        UiAsync(() => Application.OpenForms.OfType<GrafPro2.Dlg.FormParaExportFromStation>().First().Close());
+        Warten(() => Ui(() => !Application.OpenForms.OfType<GrafPro2.Dlg.FormParaExportFromStation>().Any()), 10);
+        Menue("HW.MenueParaImport");
+        GrafPro2.Dlg.FormParaImport dlg = Dialog<GrafPro2.Dlg.FormParaImport>();
+        UiAsync(() => ((Button)dlg.Controls.Find("btnOpen", true)[0]).PerformClick());
+        // the folder dialog opens at the plant's ParaExport folder: OK
+        Form ordner = null;
+        Warten(() => (ordner = Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f != dlg && f.AcceptButton != null))) != null, 10);
+        Ergebnis["ordner"] = ordner == null ? "" : Ui(() => ordner.GetType().Name);
+        if (ordner != null) Ui(() => ordner.AcceptButton.PerformClick());
+        TreeView tree = (TreeView)dlg.Controls.Find("tViewImportData", true)[0];
+        Warten(() => Ui(() => tree.Nodes.Count > 0), 10);
+        Ergebnis["baum"] = Ui(() => string.Join(",", tree.Nodes.Cast<TreeNode>().Select(n => n.Text + "(" + string.Join(",", n.Nodes.Cast<TreeNode>().Select(d => d.Nodes.Count + " " + (d.Nodes.Count > 0 ? d.Nodes[0].Text : ""))) + ")")));
+        if (Ergebnis["station"] == "") return;
+        Ui(() =>
+        {
+          TreeNode station = tree.Nodes[0].Nodes[0].Nodes[0];
+          typeof(GrafPro2.Dlg.FormParaImport).GetMethod("doStartImportParaStation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { new ToolStripMenuItem { Tag = station.Tag }, EventArgs.Empty });
+        });
+        Ergebnis["protokoll"] = Ui(() => dlg.Controls.Find("tbImportProtokoll", true)[0].Text);
+      }
+    }
+
+    /// <summary>Runs the job in the main window of another application domain; its errors, messages and results.</summary>
+    private static Tuple<List<string>, List<string>, Dictionary<string, string>> Laufen<T>(int iPort, int iFtpPort) where T : Lauf
+    {
+      AppDomain domain = AppDomain.CreateDomain("GrafPro2", null, AppDomain.CurrentDomain.SetupInformation);
+      T lauf = null;
+      try
+      {
+        lauf = (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
+        lauf.Port = iPort;
+        lauf.FtpPort = iFtpPort;
+        lauf.Run();
+        return Tuple.Create(lauf.Fehler, lauf.Meldungen, lauf.Ergebnis);
+      }
+      finally
+      {
+        string strDir = lauf != null ? lauf.Dir : null;
+        AppDomain.Unload(domain);
+        if (strDir != null && Directory.Exists(strDir)) Directory.Delete(strDir, true);
+      }
+    }
+
+    [Fact]
+    public void OnlineShowsStationAndOfflineSavesParameters()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<Online>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal(new[] { "online=True AS_ONLINE", "gesendet=True", "offline=False AS_ONLINE", "gespeichert=70" }, r.Item3.Select(kv => kv.Key + "=" + kv.Value));
+        Assert.Empty(r.Item2);
+      }
+    }
+
+    [Fact]
+    public void OnlineWithoutControllerShowsStationNotReachable()
+    {
+      {
+        var r = Laufen<Online>(Steuerung.FreePort(), 21);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal(new[] { "online=True AS_OFFLINE", "offline=False AS_OFFLINE", "gespeichert=50" }, r.Item3.Where(kv => kv.Key != "gesendet").Select(kv => kv.Key + "=" + kv.Value));
+      }
+    }
+  
+    [Fact]
+    public void SystemStartUploadsSymbolTables()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<Systemstart>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal("1|127.0.0.1|ONLINE|RUN|[1]- Default, undef True", r.Item3["vorher"]);
+        Assert.Equal("1|127.0.0.1|ONLINE|Upload|[1]- Komm, undef", r.Item3["nachher"]);
+        Assert.Equal("symtab_dyn,symtab_sta", r.Item3["backup"]);
+        Assert.True(File.Exists(ftp.PathOf("/mnt/www/prozessview/ixririo_project.json")));
+        Assert.DoesNotContain(r.Item2, m => m.Contains("ERROR"));
+      }
+    }
+
+    [Fact]
+    public void SystemStartWithoutControllerOffersNoUpload()
+    {
+      var r = Laufen<Systemstart>(Steuerung.FreePort(), 21);
+      Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+      Assert.Equal("0|127.0.0.1|OFFLINE|| False", r.Item3["vorher"]);
+      Assert.Equal(2, r.Item3.Count);
+    }
+  
+    [Fact]
+    public void ParameterExportFromStation()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<ParaExport>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal("1|127.0.0.1|ONLINE|| True", r.Item3["export"]);
+        Assert.Equal("1|127.0.0.1|ONLINE|ParaExport.StateSuccess|", r.Item3["zeile"]);
+        Assert.Matches(@"^ParaExport/\d{8}_\d{6}/Komm/01/CPC_BKUP_PARA.txt$", r.Item3["station"]);
+        Assert.StartsWith("[0x01000000]\nSTATION=1\nNAME=Komm\n", r.Item3["datei"]);
+      }
+    }
+
+    [Fact]
+    public void ParameterExportWithoutControllerOffersNoExport()
+    {
+      var r = Laufen<ParaExport>(Steuerung.FreePort(), 21);
+      Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+      Assert.Equal("0|127.0.0.1|OFFLINE|| False", r.Item3["export"]);
+      Assert.Equal("", r.Item3["station"]);
+    }
+  
+    [Fact]
+    public void ParameterImportFromBackup()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<ParaImport>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.StartsWith("Komm(1 ", r.Item3["baum"]);
+        Assert.True(r.Item3.ContainsKey("protokoll"));
+      }
+    }
+
+    [Fact]
+    public void ParameterImportWithoutBackupShowsNone()
+    {
+      var r = Laufen<ParaImport>(Steuerung.FreePort(), 21);
+      Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+      Assert.Equal("", r.Item3["baum"]);
+      Assert.False(r.Item3.ContainsKey("protokoll"));
+    }
+  }
+}
