@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -34,6 +35,9 @@ namespace GrafPro.Tests
               Fehler = e.Exception.ToString();
               Application.ExitThread();
             };
+            // no last plant for the second start phase to open again
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\IXRIRIO AG\GrafPro"))
+              key.DeleteValue("Open1", false);
             GrafPro2.AppMainForm form = new GrafPro2.AppMainForm();
             if (form.FatalException != null)
             {
@@ -43,6 +47,10 @@ namespace GrafPro.Tests
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 1000 };
             timer.Tick += delegate
             {
+              // the message box of the second start phase (no plug-ins) is closed first
+              List<Form> boxes = Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList();
+              boxes.ForEach(f => f.Close());
+              if (boxes.Count > 0) return;
               timer.Stop();
               ToolStripMenuItem[] menues = form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Where(m => m.Available).ToArray();
               Menues = menues.Select(m => m.Text).ToArray();
@@ -51,7 +59,7 @@ namespace GrafPro.Tests
               DemoText = LangUtils.Translate("$DemoMode") + " 0";
               form.Close();
             };
-            form.Shown += delegate { timer.Start(); };
+            timer.Start();
             Application.Run(form);
             if (form.FatalException != null)
               Fehler = form.FatalException.ToString();

@@ -65,6 +65,7 @@ namespace GrafPro2
                     case EventHint.Texteditor_EditText:
                         toolBtnSysStart.Image = ImageLib.GetInstanceImage("24_transform_I.png");
                         break;
+                    case EventHint.SplashSetTitelHide: // raised (async) at the end of Load: second start phase
                     // Hint, um z.B. beim Displayview wieder den Fokus auf den Editor zu bekommen bei
                     // Klick auf das PG-Icon-Toolbutton.
                     case EventHint.WorkSpace_PutFocus_OnEditor:

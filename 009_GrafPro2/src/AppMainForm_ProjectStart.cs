@@ -511,7 +511,7 @@ namespace GrafPro2
                 if (!xReg.Error)
                 {
                     int i = 1;
-                    ArrayList tbPfad = IXRIRIO.GrafPro.Daten.EnumProjekte(IXRIRIO.GrafPro.Daten.State.ReadOnly);
+                    ArrayList tbPfad = IXRIRIO.GrafPro.Daten.EnumProjekte(IXRIRIO.GrafPro.Daten.State.Opened);
                     foreach (IXRIRIO.GrafPro.DataBase.Anlage is_Pfad in tbPfad)
                     {
                         // Entries are numbered from 1 in the order EnumProjekte returns the

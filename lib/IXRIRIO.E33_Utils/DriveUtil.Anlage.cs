@@ -5,7 +5,8 @@ namespace IXRIRIO.E33_Utils
 {
   /// <summary>
   /// The folders of the plants: all plants lie in <see cref="AnlagenPfad"/>, each in its own
-  /// folder named after the plant, with the plant file &lt;name&gt;.xml in it. A new plant starts
+  /// folder named after the plant, with the plant file &lt;name&gt;.xml and the plant's sub-folders
+  /// in its sub-folder <see cref="AnlagenPfadPart2"/> (&lt;plants&gt;\&lt;name&gt;\GrafPro\&lt;name&gt;.xml). A new plant starts
   /// as a copy of the template <see cref="DbVorlageNameXML"/>.
   /// </summary>
   public static partial class DriveUtil
@@ -29,13 +30,13 @@ namespace IXRIRIO.E33_Utils
     }
 
     /// <summary>
-    /// The folder of the named plant (the plants' folder when the name is empty).
+    /// The folder of the named plant's file (the plants' folder when the name is empty).
     /// </summary>
     public static string ProjektDirectoryVorlage(string strName)
     {
       if (string.IsNullOrEmpty(strName))
         return AnlagenPfad();
-      return AnlagenPfad() + "\\" + strName;
+      return AnlagenPfad() + "\\" + strName + "\\" + AnlagenPfadPart2;
     }
 
     /// <summary>

@@ -12,9 +12,10 @@ namespace IXRIRIO.E33_Utils
     private static string m_strUserBibPfad = "";
 
     /// <summary>
-    /// The sub-folder of an application (library entry) that holds its plant data.
+    /// The sub-folder of a plant's folder (and of an application's folder in a library) that holds
+    /// its plant data: setting GrafPro/ApplicationPathPart2, "GrafPro" when not set.
     /// </summary>
-    public static string AnlagenPfadPart2 = "$APP";
+    public static string AnlagenPfadPart2 = "GrafPro";
 
     public static void SetAnlagenPfadPart2(string strPart)
     {

@@ -640,7 +640,7 @@ namespace IXRIRIO.GrafPro.DataBase
             m_strNameDB = strNameDB;
             int iStart = -1;
             // Without a backslash iEnd is -1, the path stays "" and the name is the whole string.
-            int iEnd = m_strNameDB.LastIndexOf('\\', m_strNameDB.Length - 1);
+            int iEnd = m_strNameDB.LastIndexOfAny(new char[] { '\\', '/' }, m_strNameDB.Length - 1);
 
             if (!(iEnd < 0))
             {

@@ -69,7 +69,7 @@ namespace IXRIRIO.GrafPro.DataBase
             int iposProj     = -1;
             int iposPunkt       = -1;
             // Projektnamee ermitteln
-            iposProj = m_strNameDB.LastIndexOf('\\', m_strNameDB.Length-1);
+            iposProj = m_strNameDB.LastIndexOfAny(new char[] { '\\', '/' }, m_strNameDB.Length-1);
             if(iposProj >= 0)
             {
                 m_strProjektPfad = m_strNameDB.Substring(0, iposProj);
