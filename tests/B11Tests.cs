@@ -68,6 +68,7 @@ namespace GrafPro.Tests
           try
           {
             Application.ThreadException += delegate (object s, ThreadExceptionEventArgs e) { Fehler.Add(e.Exception.ToString()); };
+            Hauptfenster.OhneLetzteAnlage();
             m_form = new GrafPro2.AppMainForm();
             bool bFertig = false, bZu = false;
             Form f = null;

@@ -40,6 +40,7 @@ namespace GrafPro.Tests
           try
           {
             Application.ThreadException += delegate (object s, ThreadExceptionEventArgs e) { m_strFehler = e.Exception.ToString(); };
+            Hauptfenster.OhneLetzteAnlage();
             m_Form = new GrafPro2.AppMainForm();
             if (m_Form.FatalException != null) { m_strFehler = m_Form.FatalException.ToString(); shown.Set(); return; }
             // the filter of the data-point list is taken as it is (OK); message boxes are closed

@@ -104,6 +104,7 @@ namespace GrafPro.Tests
           try
           {
             Application.ThreadException += delegate (object s, ThreadExceptionEventArgs e) { Fehler.Add(e.Exception.ToString()); };
+            Hauptfenster.OhneLetzteAnlage();
             m_form = new GrafPro2.AppMainForm();
             System.Windows.Forms.Timer antworten = new System.Windows.Forms.Timer { Interval = 200 };
             antworten.Tick += delegate
@@ -182,6 +183,7 @@ namespace GrafPro.Tests
             Klick("GrafPro.MenuExtraPasswortManager", f => { Eingabe(f, 0, "Geheim1"); Druecken(f, "m_ctrlOKButton"); return true; });
             // harmless mistake: 999999 ms lies above Maxwert and is clamped
             Klick("GrafPro.MenuExtraTimeout", f => { Eingabe(f, 0, "999999"); Druecken(f, "m_ctrlOKButton"); return true; });
+            Werte["RegTimeout"] = Registry.Daten.CmdM_SendCmdTimeout.ToString();
             Werte["Modified"] = Daten.CurrentProjekt.Modified.ToString();
             Daten.CurrentProjekt.SaveToDB();
             Daten.RemoveProjekt("Extras");
@@ -341,6 +343,8 @@ namespace GrafPro.Tests
         Assert.Equal("True", lauf.Werte["Modified"]);
         Assert.Equal("Geheim1", lauf.Werte["PWD1"]);
         Assert.Equal("120000", lauf.Werte["CmdM_SendCmdTimeout"]);
+        // the communication takes the new timeout at once
+        Assert.Equal("120000", lauf.Werte["RegTimeout"]);
         Assert.Equal("True", lauf.Werte["OnlineLabel"]);
         // the settings the next start reads
         Assert.Equal("eng", lauf.Werte["Language"]);

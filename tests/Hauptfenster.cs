@@ -41,6 +41,13 @@ namespace GrafPro.Tests
       }
     }
 
+    /// <summary>No last plant for the second start phase to open again.</summary>
+    public static void OhneLetzteAnlage()
+    {
+      using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\IXRIRIO AG\GrafPro"))
+        key.DeleteValue("Open1", false);
+    }
+
     /// <summary>Starts the program with the plants' folder given; returns after its second start phase.</summary>
     protected void Starten(string strAnlagenPfad, bool bLetzteAnlage = false)
     {

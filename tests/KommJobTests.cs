@@ -120,6 +120,7 @@ namespace GrafPro.Tests
           try
           {
             Application.ThreadException += delegate (object s, ThreadExceptionEventArgs e) { Fehler.Add(e.Exception.ToString()); };
+            Hauptfenster.OhneLetzteAnlage();
             Form = new GrafPro2.AppMainForm();
             // message boxes are noted and answered with their default button (Enter); an error report is an error
             System.Windows.Forms.Timer schliessen = new System.Windows.Forms.Timer { Interval = 200 };
@@ -311,7 +312,8 @@ namespace GrafPro.Tests
         var r = Laufen<Online>(s.Port, ftp.Port);
         Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
         Assert.Equal(new[] { "online=True AS_ONLINE", "gesendet=True", "offline=False AS_ONLINE", "gespeichert=70" }, r.Item3.Select(kv => kv.Key + "=" + kv.Value));
-        Assert.Empty(r.Item2);
+        // the start's note of the visualisation plug-in not shipped aside, no message
+        Assert.Empty(r.Item2.Where(m => !m.Contains("GProAnlageVisualization.dll")));
       }
     }
 

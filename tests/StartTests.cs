@@ -35,9 +35,7 @@ namespace GrafPro.Tests
               Fehler = e.Exception.ToString();
               Application.ExitThread();
             };
-            // no last plant for the second start phase to open again
-            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\IXRIRIO AG\GrafPro"))
-              key.DeleteValue("Open1", false);
+            Hauptfenster.OhneLetzteAnlage();
             GrafPro2.AppMainForm form = new GrafPro2.AppMainForm();
             if (form.FatalException != null)
             {

@@ -114,9 +114,7 @@ namespace GrafPro.Tests
           try
           {
             Application.ThreadException += delegate (object s, ThreadExceptionEventArgs e) { Fehler.Add(e.Exception.ToString()); };
-            // no last plant for the second start phase to open again
-            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\IXRIRIO AG\GrafPro"))
-              key.DeleteValue("Open1", false);
+            Hauptfenster.OhneLetzteAnlage();
             m_form = new GrafPro2.AppMainForm();
             // message boxes and the error report are closed; an error report is an error
             System.Windows.Forms.Timer schliessen = new System.Windows.Forms.Timer { Interval = 100 };

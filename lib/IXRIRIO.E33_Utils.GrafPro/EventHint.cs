@@ -90,7 +90,6 @@ namespace IXRIRIO.E33_Utils.GrafPro
     EH_PathChanged,
     EH_ReDrawTree,
     EH_SaApp_BlätterNaviHide,
-    EH_TimeoutChanged,
     EVENT_REFRESH_BACNET,
     EVENT_REFRESH_MODBUS,
     EventPlugAPP_Navigate,
@@ -149,5 +148,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     ViewRedratAll,
     WorkSpace_PutFocus_OnEditor,
     Changed_Modbus_EA_Daten,
+    /// <summary>The timeout dialog changed the plant's timeouts: the main window copies them into the settings.</summary>
+    EH_TimeoutChanged = DataManager_Anlage_ProjektSpezifischeDaten_Changed,
   }
 }
