@@ -81,7 +81,7 @@ namespace GrafPro.Tests
               if (f != null)
               {
                 FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                if (fi != null) { Gesehen.Add("" + fi.GetValue(f)); f.Close(); }
+                if (fi != null) { if (!("" + fi.GetValue(f)).Contains("GProAnlageVisualization.dll")) Gesehen.Add("" + fi.GetValue(f)); f.Close(); } // the start's plug-in note aside
                 else if (f is GrafPro2.FrmGpErrorText) { Fehler.Add("error report"); f.Close(); }
                 else if (!bFertig) bFertig = m_schritt(f);
               }
