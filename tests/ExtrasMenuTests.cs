@@ -183,6 +183,18 @@ namespace GrafPro.Tests
             Klick("GrafPro.MenuExtraPasswortManager", f => { Eingabe(f, 0, "Geheim1"); Druecken(f, "m_ctrlOKButton"); return true; });
             // harmless mistake: 999999 ms lies above Maxwert and is clamped
             Klick("GrafPro.MenuExtraTimeout", f => { Eingabe(f, 0, "999999"); Druecken(f, "m_ctrlOKButton"); return true; });
+            Klick("GrafPro.MenuExtraModbusGeraete", f =>
+            {
+              if (!(f is IXRIRIO.GrafPro.HwForms.FormModbusProCfg)) return false;
+              Druecken(f, "btnNeu");
+              f.Controls.Find("txtName", true)[0].Text = "Zaehler Halle";
+              // harmless mistake: register 2 (Leistung) typed for Status is refused
+              Eingabe(f, 0, "2");
+              Druecken(f, "btnOK");
+              return true;
+            });
+            Klick("GrafPro.MenuExtraDimensionsliste", f => Hinzufuegen(f, "txtEinheit", "kW", "m³"));
+            Klick("GrafPro.MenuExtraErsatztextliste", f => Hinzufuegen(f, "txtNeu", "Ein", "Stoerung"));
             Werte["RegTimeout"] = Registry.Daten.CmdM_SendCmdTimeout.ToString();
             Werte["Modified"] = Daten.CurrentProjekt.Modified.ToString();
             Daten.CurrentProjekt.SaveToDB();
@@ -218,9 +230,10 @@ namespace GrafPro.Tests
             });
             Klick("GrafPro.FlagOnlineLabel", f => false);
             Werte["OnlineLabel"] = Globals.ShowOnlineLabel.ToString();
-            Klick("GrafPro.MenuExtraModbusGeraete", f => false);
-            Klick("GrafPro.MenuExtraDimensionsliste", f => false);
-            Klick("GrafPro.MenuExtraErsatztextliste", f => false);
+            XML_ModbusGeraet mb = Daten.HwLibrary.Find("1001") as XML_ModbusGeraet;
+            Werte["Modbus"] = mb != null ? mb.NameBibl + " " + mb.FindRegister(1).Bezeichnung : "";
+            Werte["Dim"] = string.Join(" ", ((SaDimensionListe)Globals.DimensionList).Select(d => d.Text));
+            Werte["Ersatztext"] = string.Join(" ", (IXRIRIO.GrafPro.Bibliothek.Ersatztexte)Globals.Ersatztexte(0));
             Daten.RemoveProjekt("Extras");
           });
         RegDaten neu = Laden();
@@ -228,6 +241,19 @@ namespace GrafPro.Tests
         Werte["Bib"] = neu.ApplicationLibraryDirectory;
         Werte["Editor"] = neu.GProProp.ExtEditoren[".txt"] as string;
         Zuruecksetzen();
+      }
+
+      /// <summary>Adds a unit or replacement text in the plant's list (first one that exists, refused) and presses OK.</summary>
+      private static bool Hinzufuegen(Form f, string strFeld, string strVorhanden, string strNeu)
+      {
+        if (!(f is IXRIRIO.GrafPro.FormUtils.DlgDimVerwaltung || f is IXRIRIO.GrafPro.FormUtils.DlgErsatztextVerwaltung)) return false;
+        foreach (string strText in new[] { strVorhanden, strNeu })
+        {
+          f.Controls.Find(strFeld, true)[0].Text = strText;
+          Druecken(f, "btnHinzufuegen");
+        }
+        Druecken(f, "btnOK");
+        return true;
       }
 
       /// <summary>Answers a common dialog of Mono: the file or folder is chosen and OK pressed.</summary>
@@ -350,6 +376,12 @@ namespace GrafPro.Tests
         Assert.Equal("eng", lauf.Werte["Language"]);
         Assert.Equal(lauf.Dir, lauf.Werte["Bib"]);
         Assert.Equal("/usr/bin/editor", lauf.Werte["Editor"]);
+        // the plant's Modbus device, unit and replacement text after it was loaded again; what exists is refused
+        Assert.Equal("Zaehler Halle Status", lauf.Werte["Modbus"]);
+        Assert.Equal("- °C K % bar kW m³/h s min h m³", lauf.Werte["Dim"]);
+        Assert.Equal("Aus Ein Stoerung", lauf.Werte["Ersatztext"]);
+        Assert.Contains(lauf.Gesehen, g => g.Contains("„kW“ ist schon vorhanden."));
+        Assert.Contains(lauf.Gesehen, g => g.Contains("„Ein“ ist schon vorhanden."));
       }
       finally
       {
