@@ -57,6 +57,12 @@ namespace GrafPro.Tests
         return grid.rows.Select(r => string.Join("|", r.cells.OfType<CGridTextCell>().Select(c => c.Value))).ToList();
       }
 
+      /// <summary>The Modbus slave register of the data point in the hardware data (0: none).</summary>
+      private int ModbusReg(uint uiId)
+      {
+        return IXRIRIO.GrafPro.HwUtils.HwInfo.GetModbusSlaveReg((IXRIRIO.GrafPro.BACnet.IBACnet_Object)m_anl.FbCfg.DP(uiId));
+      }
+
       public IXRIRIO.GrafPro.DataBase.Anlage Anlage { get { return m_anl; } }
 
       /// <summary>Opens the plant, clicks the menu item; schritt handles each open window until it returns true.</summary>
@@ -99,6 +105,7 @@ namespace GrafPro.Tests
               DriveUtil.CreateDirectoryGP(strDir);
               File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Lueftung.xml"), strDir + "\\Lueftung.xml");
               m_anl = Daten.LoadProjekt(null, strDir + "\\Lueftung.xml", false, true);
+              Globals.GrafProMessenger.RaiseSyncNotify(m_form, new SaPlugInEventArgs(EventHint.ProjektChanged, m_anl));  // as the program's open does
               m_form.UpdateToolButton(null);
               timer.Start();
               Item(m_form.MainMenuStrip.Items, strMenu).PerformClick();
@@ -120,7 +127,8 @@ namespace GrafPro.Tests
 
       /// <summary>
       /// J10: analog signals are listed; the filter T_* keeps two; both get the export flag in bulk
-      /// (right click, Export, set); T_Zuluft is edited through its dialog (comment); a filter that
+      /// (right click, Export, set); T_Zuluft is edited through its dialog (comment, Modbus register
+      /// 40001 -> 40005: station 1's controller is a Modbus slave); a filter that
       /// matches nothing lists none; OK. Returns the comment and export flags as the plant holds them.
       /// </summary>
       public string Datenpunkte()
@@ -133,6 +141,7 @@ namespace GrafPro.Tests
           {
             GrafPro2.Dlg_DpProp edit = (GrafPro2.Dlg_DpProp)f;
             ((IXRIRIO.GrafPro.Datentypen.CSaGPItemDatenpunkt)edit.WorkingCopy).Kommentar = "Zuluft neu";
+            ((IXRIRIO.GrafPro.Datentypen.CSaGPItemDatenpunkt)edit.WorkingCopy).Properties = ((IXRIRIO.GrafPro.Datentypen.CSaGPItemDatenpunkt)edit.WorkingCopy).Properties.Replace("ModbusReg=\"40001\"", "ModbusReg=\"40005\"");
             // Under Mono the editor page (plug-in 002) is not loaded in this second domain once the
             // test run's first domain has loaded the plug-in (BacnetFormTests); the dialog then keeps
             // OK disabled. The program itself loads the page (seen when these tests run alone).
@@ -162,6 +171,7 @@ namespace GrafPro.Tests
             case 2:
               int i = grid.rows.ToList().FindIndex(r => ((IXRIRIO.GrafPro.DataBase.DpInfo.DpData)r.tag).Name == "T_Zuluft");
               grid.selectedRowIndex = i;
+              Gesehen.Add("Modbus vorher: " + ModbusReg(0x5A000001));
               Rufe(dlg, "msGrid_MouseClick", grid, new MouseEventArgs(MouseButtons.Right, 1, 40, grid.columnHeaderHeight + i * grid.rowHeight + 2, 0));
               ((ContextMenuStrip)Feld(dlg, "m_popup")).Close();
               // the edit dialog is modal: opened after this tick, the timer answers it
@@ -170,6 +180,7 @@ namespace GrafPro.Tests
               return false;
             case 3:
               Gesehen.Add("bearbeitet: " + string.Join(";", Zeilen(grid)));
+              Gesehen.Add("Modbus nachher: " + ModbusReg(0x5A000001));
               such.Text = "Gibt_es_nicht*";
               return false;
             default:
@@ -274,9 +285,13 @@ namespace GrafPro.Tests
       Assert.StartsWith("alle: 0x5A000004", gesehen[0]);
       Assert.Equal(3, gesehen[0].Split(';').Length);
       Assert.Equal(new[] { "0x5A000004", "0x5A000001" }, gesehen[1].Substring(5).Split(';').Select(z => z.Split('|')[0]));
-      Assert.Equal("kein Treffer: 0 / 0", gesehen[3]);
+      // the register moved in the dialog reaches the controller's Modbus slave table (HwInfo.UpdateModDpkt) and the grid
+      Assert.Equal("Modbus vorher: 40001", gesehen[2]);
+      Assert.Contains("0x5A000001|Zuluft neu|0.0|°C|nein|0.0|0.0|nein||ja|-20.0|60.0|nein|0.0|40005|", gesehen[3]);
+      Assert.Equal("Modbus nachher: 40005", gesehen[4]);
+      Assert.Equal("kein Treffer: 0 / 0", gesehen[5]);
       // export set in bulk on both, the comment edited in the dialog, in the plant's data
-      Assert.Equal("Stoerung_Ventilator=Ventilatorstoerung,False;T_Reserve=nicht verwendet,True;T_Zuluft=Zuluft neu,True;Y_Heizregister=Stellsignal Heizregister,False", gesehen[4]);
+      Assert.Equal("Stoerung_Ventilator=Ventilatorstoerung,False;T_Reserve=nicht verwendet,True;T_Zuluft=Zuluft neu,True;Y_Heizregister=Stellsignal Heizregister,False", gesehen[6]);
     }
   
     [Fact]
