@@ -308,6 +308,8 @@ namespace GrafPro.Tests
       Assert.Contains("* Funktionsbausteine\n Baustein MW_Abluft: der Eingang \"Eingang\" muss verbunden sein [Error,CanEP]\n"
         + "* Signale\n Das Signal T_Reserve (0x5A000004) ist mit keinem Baustein verbunden [Warning,CanRepair]\n"
         + "* Parameter\n Der Parameter Sollwert_alt (0xA8000003) ist mit keinem Baustein verbunden [Warning,CanRepair]", gesehen[1]);
+      // station 1's controller is a Modbus slave by the mode of its interface 3: its two slave registers are no finding
+      Assert.DoesNotContain("Modbus-Slave", gesehen[1]);
       Assert.Equal("Die Anlage wurde repariert.\r\nEntfernt: Sig.:1 / Para.:1 / Para.FeldElemente:0", gesehen[2]);
       // checked again: the error stays, the repaired warnings are gone; navigating reported nothing
       Assert.Contains("MW_Abluft", gesehen[3]);

@@ -30,7 +30,8 @@ namespace IXRIRIO.GrafPro.DataBase
 
     /// <summary>
     /// Data points the controller offers as Modbus-slave registers need a controller that is a
-    /// Modbus slave (RTU slave or TCP server); otherwise the check reports them.
+    /// Modbus slave (RTU slave or TCP server, in its Modbus extension or by the mode of interface 3);
+    /// otherwise the check reports them.
     /// </summary>
     private void CheckDpModbusSlaveDevice(Zentralgeraet centralDevice, List<CheckGroup> listGroup)
     {
@@ -38,6 +39,9 @@ namespace IXRIRIO.GrafPro.DataBase
       if (cpu == null || m_oAnlage.FbCfg == null || m_oAnlage.FbCfg.SIG == null) return;
       ModbusExtension modExt = cpu.m_oModbusExt;
       if (modExt != null && (IsRTUSlaveActive(modExt) || IsTCPCServerActive(modExt))) return;
+      // the plain mode of interface 3 (Schnittstelle3) "Modbus RTU Slave", as CpuInfo.ModbusSlave reads it
+      string strMode = cpu.Eigenschaften.GetValue("Schnittstelle3");
+      if (strMode == "2" || strMode == "Modbus RTU Slave") return;
 
       int iCount = 0;
       foreach (CSaGPItemDatenpunkt dp in m_oAnlage.FbCfg.SIG.GetListAllSig())
