@@ -57,10 +57,16 @@ namespace GrafPro.Tests
         return grid.rows.Select(r => string.Join("|", r.cells.OfType<CGridTextCell>().Select(c => c.Value))).ToList();
       }
 
+      /// <summary>The Modbus slave register of the data point in the hardware data (0: none).</summary>
+      private int ModbusReg(uint uiId)
+      {
+        return IXRIRIO.GrafPro.HwUtils.HwInfo.GetModbusSlaveReg((IXRIRIO.GrafPro.BACnet.IBACnet_Object)m_anl.FbCfg.DP(uiId));
+      }
+
       public IXRIRIO.GrafPro.DataBase.Anlage Anlage { get { return m_anl; } }
 
       /// <summary>Opens the plant, clicks the menu item; schritt handles each open window until it returns true.</summary>
-      public void Run(string strMenu, Func<Form, bool> schritt)
+      public void Run(string strMenu, Func<Form, bool> schritt, bool bBACnet = false)
       {
         m_schritt = schritt;
         Thread t = new Thread(delegate ()
@@ -98,7 +104,10 @@ namespace GrafPro.Tests
               string strDir = DriveUtil.ProjektDirectoryVorlage("Lueftung");
               DriveUtil.CreateDirectoryGP(strDir);
               File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Lueftung.xml"), strDir + "\\Lueftung.xml");
+              if (bBACnet)  // the plant as a BACnet project (its project property BACnetProjekt)
+                File.WriteAllText(strDir + "\\Lueftung.xml", File.ReadAllText(strDir + "\\Lueftung.xml").Replace("Bezeichnung=\"BACnet-Projekt\" Wert=\"0\"", "Bezeichnung=\"BACnet-Projekt\" Wert=\"1\""));
               m_anl = Daten.LoadProjekt(null, strDir + "\\Lueftung.xml", false, true);
+              Globals.GrafProMessenger.RaiseSyncNotify(m_form, new SaPlugInEventArgs(EventHint.ProjektChanged, m_anl));  // as the program's open does
               m_form.UpdateToolButton(null);
               timer.Start();
               Item(m_form.MainMenuStrip.Items, strMenu).PerformClick();
@@ -120,7 +129,8 @@ namespace GrafPro.Tests
 
       /// <summary>
       /// J10: analog signals are listed; the filter T_* keeps two; both get the export flag in bulk
-      /// (right click, Export, set); T_Zuluft is edited through its dialog (comment); a filter that
+      /// (right click, Export, set); T_Zuluft is edited through its dialog (comment, Modbus register
+      /// 40001 -> 40005: station 1's controller is a Modbus slave); a filter that
       /// matches nothing lists none; OK. Returns the comment and export flags as the plant holds them.
       /// </summary>
       public string Datenpunkte()
@@ -133,6 +143,7 @@ namespace GrafPro.Tests
           {
             GrafPro2.Dlg_DpProp edit = (GrafPro2.Dlg_DpProp)f;
             ((IXRIRIO.GrafPro.Datentypen.CSaGPItemDatenpunkt)edit.WorkingCopy).Kommentar = "Zuluft neu";
+            ((IXRIRIO.GrafPro.Datentypen.CSaGPItemDatenpunkt)edit.WorkingCopy).Properties = ((IXRIRIO.GrafPro.Datentypen.CSaGPItemDatenpunkt)edit.WorkingCopy).Properties.Replace("ModbusReg=\"40001\"", "ModbusReg=\"40005\"");
             // Under Mono the editor page (plug-in 002) is not loaded in this second domain once the
             // test run's first domain has loaded the plug-in (BacnetFormTests); the dialog then keeps
             // OK disabled. The program itself loads the page (seen when these tests run alone).
@@ -162,6 +173,7 @@ namespace GrafPro.Tests
             case 2:
               int i = grid.rows.ToList().FindIndex(r => ((IXRIRIO.GrafPro.DataBase.DpInfo.DpData)r.tag).Name == "T_Zuluft");
               grid.selectedRowIndex = i;
+              Gesehen.Add("Modbus vorher: " + ModbusReg(0x5A000001));
               Rufe(dlg, "msGrid_MouseClick", grid, new MouseEventArgs(MouseButtons.Right, 1, 40, grid.columnHeaderHeight + i * grid.rowHeight + 2, 0));
               ((ContextMenuStrip)Feld(dlg, "m_popup")).Close();
               // the edit dialog is modal: opened after this tick, the timer answers it
@@ -170,6 +182,7 @@ namespace GrafPro.Tests
               return false;
             case 3:
               Gesehen.Add("bearbeitet: " + string.Join(";", Zeilen(grid)));
+              Gesehen.Add("Modbus nachher: " + ModbusReg(0x5A000001));
               such.Text = "Gibt_es_nicht*";
               return false;
             default:
@@ -201,13 +214,15 @@ namespace GrafPro.Tests
       }
 
       /// <summary>
-      /// J11: the check window lists the findings; the signal without connection is repaired (the
+      /// J11, on the plant as a BACnet project (its BACnet checks run, the BACnet tool plug-in is not
+      /// there): the check window lists the findings; the signal without connection is repaired (the
       /// repair removes it and the unused parameter), the check runs again, the block with the open
       /// input is navigated to; the window is closed.
       /// </summary>
       public string Konsistenz()
       {
         int iSchritt = 0;
+        bool bBACnet = false;
         Run("GrafPro.Konsistenzprüfung", delegate (Form f)
         {
           GrafPro2.FormConsistencyCheck dlg = f as GrafPro2.FormConsistencyCheck;
@@ -216,6 +231,7 @@ namespace GrafPro.Tests
           switch (iSchritt++)
           {
             case 0:
+              bBACnet = Globals.BACnetProject;
               Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
               ToolStripMenuItem repair = new ToolStripMenuItem { Tag = Befund(tree, "T_Reserve") };
               dlg.BeginInvoke((MethodInvoker)delegate { dlg.doRepair(repair, EventArgs.Empty); });
@@ -229,8 +245,8 @@ namespace GrafPro.Tests
               ((Button)Feld(dlg, "btn_ok")).PerformClick();
               return true;
           }
-        });
-        return string.Join(";", m_anl.FbCfg.SIG.GetListAllSig().Select(d => d.Name).Concat(m_anl.FbCfg.PARA.GetListAllPara().Select(p => p.Name)).OrderBy(n => n));
+        }, true);
+        return "BACnet=" + bBACnet + ";" + string.Join(";", m_anl.FbCfg.SIG.GetListAllSig().Select(d => d.Name).Concat(m_anl.FbCfg.PARA.GetListAllPara().Select(p => p.Name)).OrderBy(n => n));
       }
 
       /// <summary>J28: the cross-station info of the plant (its tree), closed with OK.</summary>
@@ -274,9 +290,13 @@ namespace GrafPro.Tests
       Assert.StartsWith("alle: 0x5A000004", gesehen[0]);
       Assert.Equal(3, gesehen[0].Split(';').Length);
       Assert.Equal(new[] { "0x5A000004", "0x5A000001" }, gesehen[1].Substring(5).Split(';').Select(z => z.Split('|')[0]));
-      Assert.Equal("kein Treffer: 0 / 0", gesehen[3]);
+      // the register moved in the dialog reaches the controller's Modbus slave table (HwInfo.UpdateModDpkt) and the grid
+      Assert.Equal("Modbus vorher: 40001", gesehen[2]);
+      Assert.Contains("0x5A000001|Zuluft neu|0.0|°C|nein|0.0|0.0|nein||ja|-20.0|60.0|nein|0.0|40005|", gesehen[3]);
+      Assert.Equal("Modbus nachher: 40005", gesehen[4]);
+      Assert.Equal("kein Treffer: 0 / 0", gesehen[5]);
       // export set in bulk on both, the comment edited in the dialog, in the plant's data
-      Assert.Equal("Stoerung_Ventilator=Ventilatorstoerung,False;T_Reserve=nicht verwendet,True;T_Zuluft=Zuluft neu,True;Y_Heizregister=Stellsignal Heizregister,False", gesehen[4]);
+      Assert.Equal("Stoerung_Ventilator=Ventilatorstoerung,False;T_Reserve=nicht verwendet,True;T_Zuluft=Zuluft neu,True;Y_Heizregister=Stellsignal Heizregister,False", gesehen[6]);
     }
   
     [Fact]
@@ -288,12 +308,14 @@ namespace GrafPro.Tests
       Assert.Contains("* Funktionsbausteine\n Baustein MW_Abluft: der Eingang \"Eingang\" muss verbunden sein [Error,CanEP]\n"
         + "* Signale\n Das Signal T_Reserve (0x5A000004) ist mit keinem Baustein verbunden [Warning,CanRepair]\n"
         + "* Parameter\n Der Parameter Sollwert_alt (0xA8000003) ist mit keinem Baustein verbunden [Warning,CanRepair]", gesehen[1]);
+      // station 1's controller is a Modbus slave by the mode of its interface 3: its two slave registers are no finding
+      Assert.DoesNotContain("Modbus-Slave", gesehen[1]);
       Assert.Equal("Die Anlage wurde repariert.\r\nEntfernt: Sig.:1 / Para.:1 / Para.FeldElemente:0", gesehen[2]);
       // checked again: the error stays, the repaired warnings are gone; navigating reported nothing
       Assert.Contains("MW_Abluft", gesehen[3]);
       Assert.DoesNotContain("T_Reserve", gesehen[3]);
       Assert.DoesNotContain("Sollwert_alt", gesehen[3]);
-      Assert.Equal("Freigabe_ZU;GW_Zuluft;Sollwert_Zuluft;Stoerung_Ventilator;T_Zuluft;Y_Heizregister", gesehen[4]);
+      Assert.Equal("BACnet=True;Freigabe_ZU;GW_Zuluft;Sollwert_Zuluft;Stoerung_Ventilator;T_Zuluft;Y_Heizregister", gesehen[4]);
     }
 
     [Fact]
