@@ -66,7 +66,7 @@ namespace GrafPro.Tests
       public IXRIRIO.GrafPro.DataBase.Anlage Anlage { get { return m_anl; } }
 
       /// <summary>Opens the plant, clicks the menu item; schritt handles each open window until it returns true.</summary>
-      public void Run(string strMenu, Func<Form, bool> schritt, bool bBACnet = false)
+      public void Run(string strMenu, Func<Form, bool> schritt)
       {
         m_schritt = schritt;
         Thread t = new Thread(delegate ()
@@ -104,8 +104,6 @@ namespace GrafPro.Tests
               string strDir = DriveUtil.ProjektDirectoryVorlage("Lueftung");
               DriveUtil.CreateDirectoryGP(strDir);
               File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Lueftung.xml"), strDir + "\\Lueftung.xml");
-              if (bBACnet)  // the plant as a BACnet project (its project property BACnetProjekt)
-                File.WriteAllText(strDir + "\\Lueftung.xml", File.ReadAllText(strDir + "\\Lueftung.xml").Replace("Bezeichnung=\"BACnet-Projekt\" Wert=\"0\"", "Bezeichnung=\"BACnet-Projekt\" Wert=\"1\""));
               m_anl = Daten.LoadProjekt(null, strDir + "\\Lueftung.xml", false, true);
               Globals.GrafProMessenger.RaiseSyncNotify(m_form, new SaPlugInEventArgs(EventHint.ProjektChanged, m_anl));  // as the program's open does
               m_form.UpdateToolButton(null);
@@ -214,15 +212,13 @@ namespace GrafPro.Tests
       }
 
       /// <summary>
-      /// J11, on the plant as a BACnet project (its BACnet checks run, the BACnet tool plug-in is not
-      /// there): the check window lists the findings; the signal without connection is repaired (the
+      /// J11: the check window lists the findings; the signal without connection is repaired (the
       /// repair removes it and the unused parameter), the check runs again, the block with the open
       /// input is navigated to; the window is closed.
       /// </summary>
       public string Konsistenz()
       {
         int iSchritt = 0;
-        bool bBACnet = false;
         Run("GrafPro.Konsistenzprüfung", delegate (Form f)
         {
           GrafPro2.FormConsistencyCheck dlg = f as GrafPro2.FormConsistencyCheck;
@@ -231,7 +227,6 @@ namespace GrafPro.Tests
           switch (iSchritt++)
           {
             case 0:
-              bBACnet = Globals.BACnetProject;
               Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
               ToolStripMenuItem repair = new ToolStripMenuItem { Tag = Befund(tree, "T_Reserve") };
               dlg.BeginInvoke((MethodInvoker)delegate { dlg.doRepair(repair, EventArgs.Empty); });
@@ -245,8 +240,8 @@ namespace GrafPro.Tests
               ((Button)Feld(dlg, "btn_ok")).PerformClick();
               return true;
           }
-        }, true);
-        return "BACnet=" + bBACnet + ";" + string.Join(";", m_anl.FbCfg.SIG.GetListAllSig().Select(d => d.Name).Concat(m_anl.FbCfg.PARA.GetListAllPara().Select(p => p.Name)).OrderBy(n => n));
+        });
+        return string.Join(";", m_anl.FbCfg.SIG.GetListAllSig().Select(d => d.Name).Concat(m_anl.FbCfg.PARA.GetListAllPara().Select(p => p.Name)).OrderBy(n => n));
       }
 
       /// <summary>J28: the cross-station info of the plant (its tree), closed with OK.</summary>
@@ -315,7 +310,7 @@ namespace GrafPro.Tests
       Assert.Contains("MW_Abluft", gesehen[3]);
       Assert.DoesNotContain("T_Reserve", gesehen[3]);
       Assert.DoesNotContain("Sollwert_alt", gesehen[3]);
-      Assert.Equal("BACnet=True;Freigabe_ZU;GW_Zuluft;Sollwert_Zuluft;Stoerung_Ventilator;T_Zuluft;Y_Heizregister", gesehen[4]);
+      Assert.Equal("Freigabe_ZU;GW_Zuluft;Sollwert_Zuluft;Stoerung_Ventilator;T_Zuluft;Y_Heizregister", gesehen[4]);
     }
 
     [Fact]

@@ -244,15 +244,15 @@ namespace IXRIRIO.GrafPro.DataBase
         public CheckGroup BACnetDataConsistencyCheck()
         {
             // The checker is loaded from GProBACnet.dll in the plugin folder; if it cannot be
-            // loaded the "as" cast gives null and only the function-block check below runs (as
-            // the process-view check skips a missing plug-in).
+            // loaded the "as" cast gives null and the call below throws, which
+            // DataConsistencyCheck catches, logs and rethrows.
             SaInterface.IBACnetMBSToolLib iterater = SFU.GetInterfaceFromDLL("SaInterface.IBACnetMBSToolLib", DriveUtil.PluginPfad(), "GProBACnet.dll") as SaInterface.IBACnetMBSToolLib;
 
             List<SaInterface.IItemBACnetObject> listBACnetObj = this.BACnet.GetListAllBACnetObjects(); // this are all BAC-Objects
-            List<string> listSoftware = new List<string>();
+            List<string> listSoftware;
             bool bError;
             // Device ID 0 is passed to both checks.
-            if (iterater != null) iterater.BACnetDataConsistencyCheck(0, listBACnetObj, out listSoftware, out bError);
+            iterater.BACnetDataConsistencyCheck(0, listBACnetObj, out listSoftware, out bError);
             
             List<string> listFbKonsistenz;
             bool bErrorFbKonsistenz;
