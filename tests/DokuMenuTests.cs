@@ -31,6 +31,7 @@ namespace GrafPro.Tests
     {
       private GrafPro2.AppMainForm m_Form;
       private string m_strFehler;
+      private Thread m_thread;
 
       public string Start()
       {
@@ -62,7 +63,12 @@ namespace GrafPro.Tests
         t.SetApartmentState(ApartmentState.STA);
         t.IsBackground = true;
         t.Start();
+        m_thread = t;
         if (!shown.WaitOne(120000)) return "the main window did not open";
+        // the second start phase (the welcome panel hides at its end) may show a message: the window
+        // is not closed inside that message's loop, whose end would keep the UI thread running
+        for (int i = 0; m_strFehler == null && i < 1200 && (bool)m_Form.Invoke(new Func<bool>(() => m_Form.Controls.OfType<GrafPro2.MainForm.ctrlWelcome>().Any(c => c.Visible))); i++)
+          Thread.Sleep(100);
         return m_strFehler;
       }
 
@@ -107,7 +113,11 @@ namespace GrafPro.Tests
 
       public string Ende()
       {
-        m_Form.Invoke(new MethodInvoker(m_Form.Close));
+        // the plant is taken out first: its save prompt would keep the window open
+        m_Form.Invoke(new MethodInvoker(delegate { IXRIRIO.GrafPro.Daten.RemoveProjekt(IXRIRIO.GrafPro.Daten.CurrentProjektName); m_Form.Close(); }));
+        // the domain is unloaded only after the UI thread ended: an abort inside the X pointer
+        // query would leave the X server grabbed for every later window
+        if (!m_thread.Join(60000)) return "the main window did not close";
         return m_strFehler;
       }
     }
