@@ -235,11 +235,17 @@ namespace GrafPro.Tests
             Werte["Dim"] = string.Join(" ", ((SaDimensionListe)Globals.DimensionList).Select(d => d.Text));
             Werte["Ersatztext"] = string.Join(" ", (IXRIRIO.GrafPro.Bibliothek.Ersatztexte)Globals.Ersatztexte(0));
             Daten.RemoveProjekt("Extras");
+            // the project drive (the drives are the items of its submenu)
+            ToolStripMenuItem laufwerke = (ToolStripMenuItem)Item(m_form.MainMenuStrip.Items, "GrafPro.Projektlaufwerk");
+            ToolStripItem laufwerk = laufwerke.DropDownItems[laufwerke.DropDownItems.Count - 1];
+            laufwerk.PerformClick();
+            Werte["LW"] = laufwerk.Text;
           });
         RegDaten neu = Laden();
         Werte["Language"] = neu.Language;
         Werte["Bib"] = neu.ApplicationLibraryDirectory;
         Werte["Editor"] = neu.GProProp.ExtEditoren[".txt"] as string;
+        Werte["LWneu"] = neu.ApplicationLW;
         Zuruecksetzen();
       }
 
@@ -376,6 +382,7 @@ namespace GrafPro.Tests
         Assert.Equal("eng", lauf.Werte["Language"]);
         Assert.Equal(lauf.Dir, lauf.Werte["Bib"]);
         Assert.Equal("/usr/bin/editor", lauf.Werte["Editor"]);
+        Assert.Equal(lauf.Werte["LW"], lauf.Werte["LWneu"]);
         // the plant's Modbus device, unit and replacement text after it was loaded again; what exists is refused
         Assert.Equal("Zaehler Halle Status", lauf.Werte["Modbus"]);
         Assert.Equal("- °C K % bar kW m³/h s min h m³", lauf.Werte["Dim"]);
