@@ -126,7 +126,7 @@ namespace GrafPro.Tests
             System.Windows.Forms.Timer schliessen = new System.Windows.Forms.Timer { Interval = 200 };
             schliessen.Tick += delegate
             {
-              foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && (f is GrafPro2.FrmGpErrorText || f.GetType().Name.Contains("MessageBox") || f.Controls["buttons"] != null)).ToList())
+              foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && (f is GrafPro2.FrmGpErrorText || f is IXRIRIO.GrafPro.Utils.FormError || f.GetType().Name.Contains("MessageBox") || f.Controls["buttons"] != null)).ToList())
               {
                 FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 string strText = f.Text + ": " + (fi != null ? fi.GetValue(f) : string.Join(" ", f.Controls.Cast<Control>().Where(c => c.Name != "buttons").Select(c => c.Text)));
@@ -253,6 +253,26 @@ namespace GrafPro.Tests
       }
     }
 
+    /// <summary>J15 by IP address: the station's tables and values are read by FTP (export of a single station).</summary>
+    public class ParaExportIp : ParaExport
+    {
+      protected override void Job()
+      {
+        base.Job();
+        GrafPro2.Dlg.FormParaExportFromStation dlg = Dialog<GrafPro2.Dlg.FormParaExportFromStation>();
+        int iMeldungen = Meldungen.Count;
+        UiAsync(() => ((Button)dlg.Controls.Find("btnParaExportSingleStation", true)[0]).PerformClick());
+        IXRIRIO.GrafPro.HwForms.FormIpAdr ip = Dialog<IXRIRIO.GrafPro.HwForms.FormIpAdr>(10);
+        Ui(() => { ip.Controls.OfType<TextBox>().First().Text = "127.0.0.1"; ip.AcceptButton.PerformClick(); });
+        // the export ends when its message is answered
+        Warten(() => Meldungen.Skip(iMeldungen).Any(m => m.StartsWith("Parameter-Export")), 30);
+        Warten(() => Ui(() => !Application.OpenForms.Cast<Form>().Any(f => f.Modal && f.GetType().Name.Contains("MessageBox"))), 10);
+        Ergebnis["ip"] = string.Join("|", Meldungen.Skip(iMeldungen));
+        string[] dateien = Ui(() => Directory.Exists(DriveUtil.ExportParaPfad()) ? Directory.GetFiles(DriveUtil.ExportParaPfad(), "FTP_BKUP_PARA.txt", SearchOption.AllDirectories) : new string[0]);
+        Ergebnis["ipdatei"] = dateien.Length == 0 ? "" : dateien[0].Substring(dateien[0].IndexOf("ParaExport")) + "\n" + File.ReadAllText(dateien[0]);
+      }
+    }
+
     /// <summary>J16: the backup of the export is imported into the open plant (the station's node of the backup tree).</summary>
     public class ParaImport : ParaExport
     {
@@ -370,12 +390,28 @@ namespace GrafPro.Tests
     [Fact]
     public void ParameterExportWithoutControllerOffersNoExport()
     {
-      var r = Laufen<ParaExport>(Steuerung.FreePort(), 21);
+      var r = Laufen<ParaExportIp>(Steuerung.FreePort(), 21);
       Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
       Assert.Equal("0|127.0.0.1|OFFLINE|| False", r.Item3["export"]);
       Assert.Equal("", r.Item3["station"]);
+      // the FTP window names the refused connection, then the export reports its failure
+      Assert.Matches("(?s)^IXRIRIO Grafische Projektierung: FTP - login: Connection refused.*\\|Parameter-Export: Der Parameter-Export der Station 127.0.0.1 ist fehlgeschlagen:", r.Item3["ip"]);
+      Assert.Equal("", r.Item3["ipdatei"]);
     }
   
+    [Fact]
+    public void ParameterExportByIpAddress()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<ParaExportIp>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal("Parameter-Export: Die Parameter der Station 127.0.0.1 wurden exportiert.", r.Item3["ip"]);
+        Assert.Matches(@"^ParaExport/\d{8}_\d{6}/Komm/01/FTP_BKUP_PARA.txt\n\[0x01000000\]\nSTATION=1\nNAME=Komm\n", r.Item3["ipdatei"]);
+      }
+    }
+
     [Fact]
     public void ParameterImportFromBackup()
     {

@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Text;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.GrafPro.SymTab.Build;
@@ -20,6 +21,7 @@ namespace ControllerStandIn
     internal static string Version = "9.99";
     internal static string Revision = "9999";
     internal static string Modules = "";
+    internal static string FtpRoot = null;
 
     static readonly Dictionary<uint, Controller> s_tab = new Dictionary<uint, Controller>();
 
@@ -47,6 +49,19 @@ namespace ControllerStandIn
       m_staList = new SaPropertyList("[0x01000000]\nSTATION=" + uiStation + "\nNAME=Default\nPROJEKT=undef\n[0x01000002]\nCRC_32=0x00000000\n", "\n");
       new SymTabStatic6610().ConvertToBin(ref m_staSymTab, m_staList);
       new SymTabDynamic6610().ConvertToBin(ref m_dynSymTab, m_dynList);
+      Save();
+    }
+
+    /// <summary>
+    /// The symbol tables as files of the controller's FTP server (when it has one).
+    /// </summary>
+    void Save()
+    {
+      if (FtpRoot == null) return;
+      Directory.CreateDirectory(Path.Combine(FtpRoot, "mnt/dataflash/anlage"));
+      Directory.CreateDirectory(Path.Combine(FtpRoot, "mnt/sram/dat"));
+      File.WriteAllBytes(Path.Combine(FtpRoot, "mnt/dataflash/anlage/symtab_bin"), m_staSymTab);
+      File.WriteAllBytes(Path.Combine(FtpRoot, "mnt/sram/dat/symtab_dynamic"), m_dynSymTab);
     }
 
     internal static Controller Get(uint uiStation)
@@ -89,6 +104,7 @@ namespace ControllerStandIn
           foreach (SaProperty prop in list) m_tabSection.Remove(prop.Name);
           if (uiCmd == 3) { m_staSymTab = data; m_staList = list; }
           else { m_dynSymTab = data; m_dynList = list; }
+          Save();
           break;
         case 13: return m_dynSymTab;
         case 27: return m_bSarTabBin ? new byte[0] : m_sarTab;

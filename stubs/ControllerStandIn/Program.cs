@@ -13,7 +13,8 @@
 //               controller has, sections 0x82......)
 //   --ftp-root  root folder of the FTP server that serves the controller's files: an uploaded
 //               firmware update (mnt/sd_mmc/install_enc/update/update_*.enc) is "installed": its
-//               progress is written to mnt/sd_mmc/install_enc/log/progress_bar.log
+//               progress is written to mnt/sd_mmc/install_enc/log/progress_bar.log; the symbol
+//               tables are kept there (mnt/dataflash/anlage/symtab_bin, mnt/sram/dat/symtab_dynamic)
 using System;
 using System.IO;
 using System.Net;
@@ -38,7 +39,7 @@ namespace ControllerStandIn
           case "--version": Controller.Version = args[i + 1]; break;
           case "--revision": Controller.Revision = args[i + 1]; break;
           case "--modules": Controller.Modules = File.ReadAllText(args[i + 1]).Replace("\r\n", "\n"); break;
-          case "--ftp-root": strFtpRoot = args[i + 1]; break;
+          case "--ftp-root": strFtpRoot = Controller.FtpRoot = args[i + 1]; break;
           default: Console.Error.WriteLine("unknown option " + args[i]); return 1;
         }
       }
