@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using IXRIRIO.E33_Utils;
@@ -281,6 +282,7 @@ namespace GrafPro.Tests
         base.Job();
         UiAsync(() => Application.OpenForms.OfType<GrafPro2.Dlg.FormParaExportFromStation>().First().Close());
         Warten(() => Ui(() => !Application.OpenForms.OfType<GrafPro2.Dlg.FormParaExportFromStation>().Any()), 10);
+        Sicherung();
         Menue("HW.MenueParaImport");
         GrafPro2.Dlg.FormParaImport dlg = Dialog<GrafPro2.Dlg.FormParaImport>();
         UiAsync(() => ((Button)dlg.Controls.Find("btnOpen", true)[0]).PerformClick());
@@ -299,6 +301,35 @@ namespace GrafPro.Tests
           typeof(GrafPro2.Dlg.FormParaImport).GetMethod("doStartImportParaStation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { new ToolStripMenuItem { Tag = station.Tag }, EventArgs.Empty });
         });
         Ergebnis["protokoll"] = Ui(() => dlg.Controls.Find("tbImportProtokoll", true)[0].Text);
+      }
+
+      /// <summary>Between export and import (the backup as the export wrote it).</summary>
+      protected virtual void Sicherung() { }
+    }
+
+    /// <summary>J16, the import's checks: the backup holds the value 500 of an analog parameter of the plant
+    /// (range 0..100, value 20) and a parameter the plant does not have.</summary>
+    public class ParaImportPruefung : ParaImport
+    {
+      protected override void Sicherung()
+      {
+        long lJetzt = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+        Ergebnis["id"] = Ui(() =>
+        {
+          IXRIRIO.GrafPro.DataBase.Anlage anl = Daten.CurrentProjekt;
+          string strPara = GpConvert.ToHex(anl.GetNextFreeID(IDKenner.Analog_Input_Item));
+          anl.FbCfg.PARA.WriteRow(new Dictionary<string, string> { { "id", strPara }, { "name", "Grenze" }, { "Eigenschaften", "<ANALOG_VALUE Min_Pres_Value=\"0\" Max_Pres_Value=\"100\" />" }, { "Wert", "20" }, { "WertGeaendert", lJetzt.ToString() } });
+          return strPara;
+        });
+        // the controller's values, as its symbol table gives them
+        string strDatei = Ui(() => Directory.GetFiles(DriveUtil.ExportParaPfad(), "CPC_BKUP_PARA.txt", SearchOption.AllDirectories).FirstOrDefault());
+        if (strDatei != null) File.AppendAllText(strDatei, "[" + Ergebnis["id"] + "]\nv=500\nt=" + (lJetzt + 60) + "\n\n[0x0B0000FF]\nv=1\nt=" + lJetzt + "\n\n");
+      }
+
+      protected override void Job()
+      {
+        base.Job();
+        Ergebnis["wert"] = Ui(() => ((IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter)Daten.CurrentProjekt.FbCfg.GetParameter(GpConvert.ToUInt(Ergebnis["id"]))).Wert);
       }
     }
 
@@ -422,6 +453,21 @@ namespace GrafPro.Tests
         Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
         Assert.StartsWith("Komm(1 ", r.Item3["baum"]);
         Assert.True(r.Item3.ContainsKey("protokoll"));
+      }
+    }
+
+    [Fact]
+    public void ParameterImportReportsWhatItDoesNotTake()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<ParaImportPruefung>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        // the unknown parameter is named; the analog value (a kind the import does not take) is refused
+        Assert.Contains("Der Parameter 0x0B0000FF der Sicherung ist in der Anlage nicht vorhanden.", r.Item3["protokoll"]);
+        Assert.Contains("Grenze (0x0B000001): der Wert dieses Parametertyps wird nicht übernommen.", r.Item3["protokoll"]);
+        Assert.Equal("20", r.Item3["wert"]);
       }
     }
 
