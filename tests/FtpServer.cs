@@ -24,7 +24,8 @@ namespace GrafPro.Tests
       m_strDir = Path.Combine(Path.GetTempPath(), "GrafProFtp_" + Guid.NewGuid().ToString("N"));
       Root = Path.Combine(m_strDir, "root");
       Directory.CreateDirectory(Path.Combine(m_strDir, "empty"));
-      foreach (string strSub in new string[] { "mnt/www/wctrl", "mnt/www/prozessview", "mnt/dataflash/anlage", "mnt/dataflash/config", "mnt/sram/dat" })
+      foreach (string strSub in new string[] { "mnt/www/wctrl", "mnt/www/prozessview", "mnt/dataflash/anlage", "mnt/dataflash/config", "mnt/sram/dat",
+        "mnt/sd_mmc/install_enc/update", "mnt/sd_mmc/install_enc/log" })
         Directory.CreateDirectory(Path.Combine(Root, strSub));
       // the anonymous root itself must not be writable; its folders are
       Run("chmod", "755 " + m_strDir + " " + Root);

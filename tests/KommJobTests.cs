@@ -333,6 +333,51 @@ namespace GrafPro.Tests
       }
     }
 
+    /// <summary>J17: an I/O firmware file (.wup) is chosen, uploaded to the controller by FTP, and the
+    /// controller's progress is read back until it is done.</summary>
+    public class Firmware : Lauf
+    {
+      protected override void Job()
+      {
+        string strWup = Ui(() => Path.Combine(DriveUtil.ProjektPfad(), "STM32IOUpdate6620_9.99.wup"));
+        File.WriteAllBytes(strWup, new byte[1000]);
+        Menue("GrafPro.MenuExtraUpdateFirmware");
+        GrafPro2.Dlg.FormUpdateFirmware dlg = Dialog<GrafPro2.Dlg.FormUpdateFirmware>();
+        IXRIRIO.MSGrid.CMSGrid grid = (IXRIRIO.MSGrid.CMSGrid)dlg.Controls.Find("cmsGrid", true)[0];
+        Func<string> zeile = () => Ui(() => grid.rows.Count == 0 ? "" : string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Select(MsGridUtils.GetValue)));
+        Warten(() => zeile().Contains("ONLINE"), 10);
+        // the template's controller (6620) takes the I/O firmware (the CPU firmware is for 6610 only)
+        Ui(() => ((RadioButton)dlg.Controls.Find("rdIO", true)[0]).PerformClick());
+        Warten(() => Ui(() => grid.rows[0].cells[0].enabled), 20);
+        if (!zeile().StartsWith("1")) Ui(() => grid.editCell(grid.rows[0].cells[0]));
+        Button upload = (Button)dlg.Controls.Find("btnUploadFirmware", true)[0];
+        Ergebnis["vorher"] = zeile() + " " + Ui(() => upload.Enabled);
+        if (!Ui(() => upload.Enabled)) return;
+        UiAsync(() => upload.PerformClick());
+        // the file dialog (Mono's: its form's owner is the OpenFileDialog): the file's name, Open
+        Form datei = null;
+        Warten(() => (datei = Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm"))) != null, 10);
+        if (datei == null) return;
+        Ui(() =>
+        {
+          object owner = datei.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(datei);
+          ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner)).Text = strWup;
+          datei.AcceptButton.PerformClick();
+        });
+        // the progress the controller writes, as the row shows it, until the update is done
+        List<string> fortschritt = new List<string>();
+        Warten(() =>
+        {
+          string z = zeile();
+          string p = z.Split('|')[5];
+          if (p.Length > 0 && !fortschritt.Contains(p)) fortschritt.Add(p);
+          return fortschritt.Any(f => f.StartsWith("100")) && p == "";
+        }, 60);
+        Ergebnis["fortschritt"] = string.Join(",", fortschritt);
+        Ergebnis["nachher"] = zeile();
+      }
+    }
+
     /// <summary>Runs the job in the main window of another application domain; its errors, messages and results.</summary>
     private static Tuple<List<string>, List<string>, Dictionary<string, string>> Laufen<T>(int iPort, int iFtpPort) where T : Lauf
     {
@@ -478,6 +523,32 @@ namespace GrafPro.Tests
       Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
       Assert.Equal("", r.Item3["baum"]);
       Assert.False(r.Item3.ContainsKey("protokoll"));
+    }
+
+    [Fact]
+    public void FirmwareUpdateUploadsAndReadsProgress()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<Firmware>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal("1|127.0.0.1|ONLINE|S_D_Kernel:stand-in / S_D_Version:9.99 (9999)|| True", r.Item3["vorher"]);
+        Assert.Contains(r.Item2, m => m.StartsWith("Firmware-Update: Die Firmware der gewählten Stationen wird aktualisiert."));
+        // upload started (0%), the controller's progress read back up to its end
+        Assert.StartsWith("0%,", r.Item3["fortschritt"]);
+        Assert.EndsWith(",100.00% done", r.Item3["fortschritt"]);
+        Assert.Equal("1|127.0.0.1|ONLINE||Update finished.|", r.Item3["nachher"]);
+      }
+    }
+
+    [Fact]
+    public void FirmwareUpdateWithoutControllerOffersNoUpload()
+    {
+      var r = Laufen<Firmware>(Steuerung.FreePort(), 21);
+      Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+      Assert.Equal("0|127.0.0.1|OFFLINE||| False", r.Item3["vorher"]);
+      Assert.Single(r.Item3);
     }
   }
 }
