@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using IXRIRIO.E33_Utils;
@@ -126,7 +127,7 @@ namespace GrafPro.Tests
             System.Windows.Forms.Timer schliessen = new System.Windows.Forms.Timer { Interval = 200 };
             schliessen.Tick += delegate
             {
-              foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && (f is GrafPro2.FrmGpErrorText || f.GetType().Name.Contains("MessageBox") || f.Controls["buttons"] != null)).ToList())
+              foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && (f is GrafPro2.FrmGpErrorText || f is IXRIRIO.GrafPro.Utils.FormError || f.GetType().Name.Contains("MessageBox") || f.Controls["buttons"] != null)).ToList())
               {
                 FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 string strText = f.Text + ": " + (fi != null ? fi.GetValue(f) : string.Join(" ", f.Controls.Cast<Control>().Where(c => c.Name != "buttons").Select(c => c.Text)));
@@ -253,6 +254,26 @@ namespace GrafPro.Tests
       }
     }
 
+    /// <summary>J15 by IP address: the station's tables and values are read by FTP (export of a single station).</summary>
+    public class ParaExportIp : ParaExport
+    {
+      protected override void Job()
+      {
+        base.Job();
+        GrafPro2.Dlg.FormParaExportFromStation dlg = Dialog<GrafPro2.Dlg.FormParaExportFromStation>();
+        int iMeldungen = Meldungen.Count;
+        UiAsync(() => ((Button)dlg.Controls.Find("btnParaExportSingleStation", true)[0]).PerformClick());
+        IXRIRIO.GrafPro.HwForms.FormIpAdr ip = Dialog<IXRIRIO.GrafPro.HwForms.FormIpAdr>(10);
+        Ui(() => { ip.Controls.OfType<TextBox>().First().Text = "127.0.0.1"; ip.AcceptButton.PerformClick(); });
+        // the export ends when its message is answered
+        Warten(() => Meldungen.Skip(iMeldungen).Any(m => m.StartsWith("Parameter-Export")), 30);
+        Warten(() => Ui(() => !Application.OpenForms.Cast<Form>().Any(f => f.Modal && f.GetType().Name.Contains("MessageBox"))), 10);
+        Ergebnis["ip"] = string.Join("|", Meldungen.Skip(iMeldungen));
+        string[] dateien = Ui(() => Directory.Exists(DriveUtil.ExportParaPfad()) ? Directory.GetFiles(DriveUtil.ExportParaPfad(), "FTP_BKUP_PARA.txt", SearchOption.AllDirectories) : new string[0]);
+        Ergebnis["ipdatei"] = dateien.Length == 0 ? "" : dateien[0].Substring(dateien[0].IndexOf("ParaExport")) + "\n" + File.ReadAllText(dateien[0]);
+      }
+    }
+
     /// <summary>J16: the backup of the export is imported into the open plant (the station's node of the backup tree).</summary>
     public class ParaImport : ParaExport
     {
@@ -261,6 +282,7 @@ namespace GrafPro.Tests
         base.Job();
         UiAsync(() => Application.OpenForms.OfType<GrafPro2.Dlg.FormParaExportFromStation>().First().Close());
         Warten(() => Ui(() => !Application.OpenForms.OfType<GrafPro2.Dlg.FormParaExportFromStation>().Any()), 10);
+        Sicherung();
         Menue("HW.MenueParaImport");
         GrafPro2.Dlg.FormParaImport dlg = Dialog<GrafPro2.Dlg.FormParaImport>();
         UiAsync(() => ((Button)dlg.Controls.Find("btnOpen", true)[0]).PerformClick());
@@ -279,6 +301,80 @@ namespace GrafPro.Tests
           typeof(GrafPro2.Dlg.FormParaImport).GetMethod("doStartImportParaStation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { new ToolStripMenuItem { Tag = station.Tag }, EventArgs.Empty });
         });
         Ergebnis["protokoll"] = Ui(() => dlg.Controls.Find("tbImportProtokoll", true)[0].Text);
+      }
+
+      /// <summary>Between export and import (the backup as the export wrote it).</summary>
+      protected virtual void Sicherung() { }
+    }
+
+    /// <summary>J16, the import's checks: the backup holds the value 500 of an analog parameter of the plant
+    /// (range 0..100, value 20) and a parameter the plant does not have.</summary>
+    public class ParaImportPruefung : ParaImport
+    {
+      protected override void Sicherung()
+      {
+        long lJetzt = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+        Ergebnis["id"] = Ui(() =>
+        {
+          IXRIRIO.GrafPro.DataBase.Anlage anl = Daten.CurrentProjekt;
+          string strPara = GpConvert.ToHex(anl.GetNextFreeID(IDKenner.Analog_Input_Item));
+          anl.FbCfg.PARA.WriteRow(new Dictionary<string, string> { { "id", strPara }, { "name", "Grenze" }, { "Eigenschaften", "<ANALOG_VALUE Min_Pres_Value=\"0\" Max_Pres_Value=\"100\" />" }, { "Wert", "20" }, { "WertGeaendert", lJetzt.ToString() } });
+          return strPara;
+        });
+        // the controller's values, as its symbol table gives them
+        string strDatei = Ui(() => Directory.GetFiles(DriveUtil.ExportParaPfad(), "CPC_BKUP_PARA.txt", SearchOption.AllDirectories).FirstOrDefault());
+        if (strDatei != null) File.AppendAllText(strDatei, "[" + Ergebnis["id"] + "]\nv=500\nt=" + (lJetzt + 60) + "\n\n[0x0B0000FF]\nv=1\nt=" + lJetzt + "\n\n");
+      }
+
+      protected override void Job()
+      {
+        base.Job();
+        Ergebnis["wert"] = Ui(() => ((IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter)Daten.CurrentProjekt.FbCfg.GetParameter(GpConvert.ToUInt(Ergebnis["id"]))).Wert);
+      }
+    }
+
+    /// <summary>J17: an I/O firmware file (.wup) is chosen, uploaded to the controller by FTP, and the
+    /// controller's progress is read back until it is done.</summary>
+    public class Firmware : Lauf
+    {
+      protected override void Job()
+      {
+        string strWup = Ui(() => Path.Combine(DriveUtil.ProjektPfad(), "STM32IOUpdate6620_9.99.wup"));
+        File.WriteAllBytes(strWup, new byte[1000]);
+        Menue("GrafPro.MenuExtraUpdateFirmware");
+        GrafPro2.Dlg.FormUpdateFirmware dlg = Dialog<GrafPro2.Dlg.FormUpdateFirmware>();
+        IXRIRIO.MSGrid.CMSGrid grid = (IXRIRIO.MSGrid.CMSGrid)dlg.Controls.Find("cmsGrid", true)[0];
+        Func<string> zeile = () => Ui(() => grid.rows.Count == 0 ? "" : string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Select(MsGridUtils.GetValue)));
+        Warten(() => zeile().Contains("ONLINE"), 10);
+        // the template's controller (6620) takes the I/O firmware (the CPU firmware is for 6610 only)
+        Ui(() => ((RadioButton)dlg.Controls.Find("rdIO", true)[0]).PerformClick());
+        Warten(() => Ui(() => grid.rows[0].cells[0].enabled), 20);
+        if (!zeile().StartsWith("1")) Ui(() => grid.editCell(grid.rows[0].cells[0]));
+        Button upload = (Button)dlg.Controls.Find("btnUploadFirmware", true)[0];
+        Ergebnis["vorher"] = zeile() + " " + Ui(() => upload.Enabled);
+        if (!Ui(() => upload.Enabled)) return;
+        UiAsync(() => upload.PerformClick());
+        // the file dialog (Mono's: its form's owner is the OpenFileDialog): the file's name, Open
+        Form datei = null;
+        Warten(() => (datei = Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm"))) != null, 10);
+        if (datei == null) return;
+        Ui(() =>
+        {
+          object owner = datei.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(datei);
+          ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner)).Text = strWup;
+          datei.AcceptButton.PerformClick();
+        });
+        // the progress the controller writes, as the row shows it, until the update is done
+        List<string> fortschritt = new List<string>();
+        Warten(() =>
+        {
+          string z = zeile();
+          string p = z.Split('|')[5];
+          if (p.Length > 0 && !fortschritt.Contains(p)) fortschritt.Add(p);
+          return fortschritt.Any(f => f.StartsWith("100")) && p == "";
+        }, 60);
+        Ergebnis["fortschritt"] = string.Join(",", fortschritt);
+        Ergebnis["nachher"] = zeile();
       }
     }
 
@@ -370,12 +466,28 @@ namespace GrafPro.Tests
     [Fact]
     public void ParameterExportWithoutControllerOffersNoExport()
     {
-      var r = Laufen<ParaExport>(Steuerung.FreePort(), 21);
+      var r = Laufen<ParaExportIp>(Steuerung.FreePort(), 21);
       Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
       Assert.Equal("0|127.0.0.1|OFFLINE|| False", r.Item3["export"]);
       Assert.Equal("", r.Item3["station"]);
+      // the FTP window names the refused connection, then the export reports its failure
+      Assert.Matches("(?s)^IXRIRIO Grafische Projektierung: FTP - login: Connection refused.*\\|Parameter-Export: Der Parameter-Export der Station 127.0.0.1 ist fehlgeschlagen:", r.Item3["ip"]);
+      Assert.Equal("", r.Item3["ipdatei"]);
     }
   
+    [Fact]
+    public void ParameterExportByIpAddress()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<ParaExportIp>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal("Parameter-Export: Die Parameter der Station 127.0.0.1 wurden exportiert.", r.Item3["ip"]);
+        Assert.Matches(@"^ParaExport/\d{8}_\d{6}/Komm/01/FTP_BKUP_PARA.txt\n\[0x01000000\]\nSTATION=1\nNAME=Komm\n", r.Item3["ipdatei"]);
+      }
+    }
+
     [Fact]
     public void ParameterImportFromBackup()
     {
@@ -390,12 +502,53 @@ namespace GrafPro.Tests
     }
 
     [Fact]
+    public void ParameterImportReportsWhatItDoesNotTake()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<ParaImportPruefung>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        // the unknown parameter is named; the analog value (a kind the import does not take) is refused
+        Assert.Contains("Der Parameter 0x0B0000FF der Sicherung ist in der Anlage nicht vorhanden.", r.Item3["protokoll"]);
+        Assert.Contains("Grenze (0x0B000001): der Wert dieses Parametertyps wird nicht übernommen.", r.Item3["protokoll"]);
+        Assert.Equal("20", r.Item3["wert"]);
+      }
+    }
+
+    [Fact]
     public void ParameterImportWithoutBackupShowsNone()
     {
       var r = Laufen<ParaImport>(Steuerung.FreePort(), 21);
       Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
       Assert.Equal("", r.Item3["baum"]);
       Assert.False(r.Item3.ContainsKey("protokoll"));
+    }
+
+    [Fact]
+    public void FirmwareUpdateUploadsAndReadsProgress()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<Firmware>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        Assert.Equal("1|127.0.0.1|ONLINE|S_D_Kernel:stand-in / S_D_Version:9.99 (9999)|| True", r.Item3["vorher"]);
+        Assert.Contains(r.Item2, m => m.StartsWith("Firmware-Update: Die Firmware der gewählten Stationen wird aktualisiert."));
+        // upload started (0%), the controller's progress read back up to its end
+        Assert.StartsWith("0%,", r.Item3["fortschritt"]);
+        Assert.EndsWith(",100.00% done", r.Item3["fortschritt"]);
+        Assert.Equal("1|127.0.0.1|ONLINE||Update finished.|", r.Item3["nachher"]);
+      }
+    }
+
+    [Fact]
+    public void FirmwareUpdateWithoutControllerOffersNoUpload()
+    {
+      var r = Laufen<Firmware>(Steuerung.FreePort(), 21);
+      Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+      Assert.Equal("0|127.0.0.1|OFFLINE||| False", r.Item3["vorher"]);
+      Assert.Single(r.Item3);
     }
   }
 }
