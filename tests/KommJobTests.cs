@@ -314,22 +314,28 @@ namespace GrafPro.Tests
       protected override void Sicherung()
       {
         long lJetzt = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+        // three analog parameters 0..100 at 20; the controller's values: 30 newer, 50 older, 500 out of range
+        string[] namen = { "Kurve", "Sollwert", "Grenze" };
         Ergebnis["id"] = Ui(() =>
         {
           IXRIRIO.GrafPro.DataBase.Anlage anl = Daten.CurrentProjekt;
-          string strPara = GpConvert.ToHex(anl.GetNextFreeID(IDKenner.Analog_Input_Item));
-          anl.FbCfg.PARA.WriteRow(new Dictionary<string, string> { { "id", strPara }, { "name", "Grenze" }, { "Eigenschaften", "<ANALOG_VALUE Min_Pres_Value=\"0\" Max_Pres_Value=\"100\" />" }, { "Wert", "20" }, { "WertGeaendert", lJetzt.ToString() } });
-          return strPara;
+          return string.Join(",", namen.Select(n =>
+          {
+            string strPara = GpConvert.ToHex(anl.GetNextFreeID(IDKenner.Analog_Input_Item));
+            anl.FbCfg.PARA.WriteRow(new Dictionary<string, string> { { "id", strPara }, { "name", n }, { "Eigenschaften", "<ANALOG_VALUE Min_Pres_Value=\"0\" Max_Pres_Value=\"100\" />" }, { "Wert", "20" }, { "WertGeaendert", lJetzt.ToString() } });
+            return strPara;
+          }));
         });
+        string[] ids = Ergebnis["id"].Split(',');
         // the controller's values, as its symbol table gives them
         string strDatei = Ui(() => Directory.GetFiles(DriveUtil.ExportParaPfad(), "CPC_BKUP_PARA.txt", SearchOption.AllDirectories).FirstOrDefault());
-        if (strDatei != null) File.AppendAllText(strDatei, "[" + Ergebnis["id"] + "]\nv=500\nt=" + (lJetzt + 60) + "\n\n[0x0B0000FF]\nv=1\nt=" + lJetzt + "\n\n");
+        if (strDatei != null) File.AppendAllText(strDatei, "[" + ids[0] + "]\nv=30\nt=" + (lJetzt + 60) + "\n\n[" + ids[1] + "]\nv=50\nt=" + (lJetzt - 60) + "\n\n[" + ids[2] + "]\nv=500\nt=" + (lJetzt + 60) + "\n\n[0x0B0000FF]\nv=1\nt=" + lJetzt + "\n\n");
       }
 
       protected override void Job()
       {
         base.Job();
-        Ergebnis["wert"] = Ui(() => ((IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter)Daten.CurrentProjekt.FbCfg.GetParameter(GpConvert.ToUInt(Ergebnis["id"]))).Wert);
+        Ergebnis["wert"] = Ui(() => string.Join(",", Ergebnis["id"].Split(',').Select(id => ((IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter)Daten.CurrentProjekt.FbCfg.GetParameter(GpConvert.ToUInt(id))).Wert)));
       }
     }
 
@@ -509,10 +515,11 @@ namespace GrafPro.Tests
       {
         var r = Laufen<ParaImportPruefung>(s.Port, ftp.Port);
         Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
-        // the unknown parameter is named; the analog value (a kind the import does not take) is refused
+        // the newer value is taken; the older one and the one out of range are not; the unknown parameter is named
+        Assert.Equal("30,20,20", r.Item3["wert"]);
+        Assert.Contains("Sollwert (", r.Item3["protokoll"].Split('\n').Single(z => z.Contains("ist älter als")));
+        Assert.Contains("Grenze (", r.Item3["protokoll"].Split('\n').Single(z => z.Contains("außerhalb des Bereichs")));
         Assert.Contains("Der Parameter 0x0B0000FF der Sicherung ist in der Anlage nicht vorhanden.", r.Item3["protokoll"]);
-        Assert.Contains("Grenze (0x0B000001): der Wert dieses Parametertyps wird nicht übernommen.", r.Item3["protokoll"]);
-        Assert.Equal("20", r.Item3["wert"]);
       }
     }
 

@@ -284,11 +284,11 @@ namespace GrafPro2.Dlg {
             object value = paraDB.Present_Value;
             if (value != null) {
                 string strName = paraDB.Name;
-                // Floating values are handled only for ANALOG_INPUT objects. Other types are
-                // logged with MsgProt5 and not imported.
+                // Floating values are handled for analog input and value objects (as CheckRange
+                // checks them). Other types are logged with MsgProt5 and not imported.
                 if (value is float || value is double) {
                     string strLoadKey = "";
-                    if (paraDB.Object_Type == BACnet_Object_Type.ANALOG_INPUT) {
+                    if (paraDB.Object_Type == BACnet_Object_Type.ANALOG_INPUT || paraDB.Object_Type == BACnet_Object_Type.ANALOG_VALUE) {
                         strLoadKey = (bZeitWert ? "PWA" : "v");
                     }
                     else
@@ -323,10 +323,10 @@ namespace GrafPro2.Dlg {
                 }
                 else if (value is int) {
                     string strLoadKey = "";
-                    if (paraDB.Object_Type == BACnet_Object_Type.BINARY_INPUT) {
+                    if (paraDB.Object_Type == BACnet_Object_Type.BINARY_INPUT || paraDB.Object_Type == BACnet_Object_Type.BINARY_VALUE) {
                         strLoadKey = (bZeitWert ? "PWB" : "v");
                     }
-                    else if (paraDB.Object_Type == BACnet_Object_Type.MULTISTATE_INPUT) {
+                    else if (paraDB.Object_Type == BACnet_Object_Type.MULTISTATE_INPUT || paraDB.Object_Type == BACnet_Object_Type.MULTISTATE_VALUE) {
                         strLoadKey = (bZeitWert ? "PWM" : "v");
                     }
                     else
