@@ -37,11 +37,7 @@ namespace GrafPro.Tests
       }
       finally
       {
-        // a UI thread left in a modal loop keeps the domain from unloading: the test fails, not hangs
-        Thread unload = new Thread(() => { try { AppDomain.Unload(domain); } catch (CannotUnloadAppDomainException) { } });
-        unload.IsBackground = true;
-        unload.Start();
-        unload.Join(30000);
+        AppDomain.Unload(domain);
       }
     }
 
