@@ -462,7 +462,7 @@ namespace GrafPro.Tests
         var r = Laufen<ParaExport>(s.Port, ftp.Port);
         Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
         Assert.Equal("1|127.0.0.1|ONLINE|| True", r.Item3["export"]);
-        Assert.Equal("1|127.0.0.1|ONLINE|ParaExport.StateSuccess|", r.Item3["zeile"]);
+        Assert.Equal("1|127.0.0.1|ONLINE|Export abgeschlossen|", r.Item3["zeile"]);
         Assert.Matches(@"^ParaExport/\d{8}_\d{6}/Komm/01/CPC_BKUP_PARA.txt$", r.Item3["station"]);
         Assert.StartsWith("[0x01000000]\nSTATION=1\nNAME=Komm\n", r.Item3["datei"]);
       }
@@ -539,7 +539,7 @@ namespace GrafPro.Tests
       {
         var r = Laufen<Firmware>(s.Port, ftp.Port);
         Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
-        Assert.Equal("1|127.0.0.1|ONLINE|S_D_Kernel:stand-in / S_D_Version:9.99 (9999)|| True", r.Item3["vorher"]);
+        Assert.Equal("1|127.0.0.1|ONLINE|Kernel:stand-in / Version:9.99 (9999)|| True", r.Item3["vorher"]);
         Assert.Contains(r.Item2, m => m.StartsWith("Firmware-Update: Die Firmware der gewählten Stationen wird aktualisiert."));
         // upload started (0%), the controller's progress read back up to its end
         Assert.StartsWith("0%,", r.Item3["fortschritt"]);
