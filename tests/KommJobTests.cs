@@ -97,15 +97,17 @@ namespace GrafPro.Tests
         typeof(GrafPro2.AppMainForm).GetMethod("ProgFileOpen", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form, new object[] { strDir + "\\Komm.xml" });
       }
 
-      /// <summary>A parameter (value 50) of Plan1 of the controller; its ID.</summary>
-      protected string Parameter()
+      /// <summary>A parameter of Plan1 of the controller at input strEA, of the kind the program gives its
+      /// BACnet type; its ID.</summary>
+      protected string Parameter(string strName = "Sollwert", string strEigenschaften = "<ANALOG_VALUE Min_Pres_Value=\"0\" Max_Pres_Value=\"100\" />", string strWert = "50", string strEA = "2")
       {
         return Ui(() =>
         {
           IXRIRIO.GrafPro.DataBase.Anlage anl = Daten.CurrentProjekt;
-          string strPara = GpConvert.ToHex(anl.GetNextFreeID(IDKenner.KENNER_ANALOG_CONST));
-          anl.FbCfg.PARA.WriteRow(new Dictionary<string, string> { { "id", strPara }, { "name", "Sollwert" }, { "Eigenschaften", "<ANALOG_VALUE />" }, { "Wert", "50" } });
-          new IXRIRIO.GrafPro.Datentypen.CSaGProParaVerbindungen(anl.TurboDS).WriteRow(new Dictionary<string, string> { { "id", strPara }, { "Sequence", "1" }, { "idPM", "0x80000002" }, { "EA", "2" } });
+          IDKenner k = IXRIRIO.GrafPro.Datentypen.CSaGProParameter.KennerFromTyp(new IXRIRIO.GrafPro.BACnet.Ixririo_BACnetXmlAtt(strEigenschaften).GetBACnetTyp());
+          string strPara = GpConvert.ToHex(anl.GetNextFreeID(k));
+          anl.FbCfg.PARA.WriteRow(new Dictionary<string, string> { { "id", strPara }, { "name", strName }, { "Eigenschaften", strEigenschaften }, { "Wert", strWert } });
+          new IXRIRIO.GrafPro.Datentypen.CSaGProParaVerbindungen(anl.TurboDS).WriteRow(new Dictionary<string, string> { { "id", strPara }, { "Sequence", "1" }, { "idPM", "0x80000002" }, { "EA", strEA } });
           return strPara;
         });
       }
@@ -204,7 +206,8 @@ namespace GrafPro.Tests
     {
       protected override void Job()
       {
-        Ergebnis["para"] = Parameter();
+        // an analog and a binary parameter, as the export and import take them
+        Ergebnis["para"] = Parameter() + "," + Parameter("Freigabe", "<BINARY_VALUE />", "1", "3");
         Ui(() =>
         {
           Directory.CreateDirectory(DriveUtil.WebProzessView(1));
@@ -294,47 +297,59 @@ namespace GrafPro.Tests
         Warten(() => Ui(() => tree.Nodes.Count > 0), 10);
         Ergebnis["baum"] = Ui(() => string.Join(",", tree.Nodes.Cast<TreeNode>().Select(n => n.Text + "(" + string.Join(",", n.Nodes.Cast<TreeNode>().Select(d => d.Nodes.Count + " " + (d.Nodes.Count > 0 ? d.Nodes[0].Text : ""))) + ")")));
         if (Ergebnis["station"] == "") return;
-        Ui(() =>
-        {
-          TreeNode station = tree.Nodes[0].Nodes[0].Nodes[0];
-          typeof(GrafPro2.Dlg.FormParaImport).GetMethod("doStartImportParaStation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { new ToolStripMenuItem { Tag = station.Tag }, EventArgs.Empty });
-        });
-        Ergebnis["protokoll"] = Ui(() => dlg.Controls.Find("tbImportProtokoll", true)[0].Text);
+        Ergebnis["protokoll"] = Importieren(dlg);
       }
 
       /// <summary>Between export and import (the backup as the export wrote it).</summary>
       protected virtual void Sicherung() { }
+
+      /// <summary>Imports the backup's station (its node's menu item); the import's log.</summary>
+      protected string Importieren(GrafPro2.Dlg.FormParaImport dlg)
+      {
+        return Ui(() =>
+        {
+          TreeNode station = ((TreeView)dlg.Controls.Find("tViewImportData", true)[0]).Nodes[0].Nodes[0].Nodes[0];
+          typeof(GrafPro2.Dlg.FormParaImport).GetMethod("doStartImportParaStation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { new ToolStripMenuItem { Tag = station.Tag }, EventArgs.Empty });
+          return dlg.Controls.Find("tbImportProtokoll", true)[0].Text;
+        });
+      }
     }
 
-    /// <summary>J16, the import's checks: the backup holds the value 500 of an analog parameter of the plant
-    /// (range 0..100, value 20) and a parameter the plant does not have.</summary>
+    /// <summary>J16, the import's checks: after the export both parameters are changed in the plant (60, 0),
+    /// so the backup's values (50, 1) are older; the backup also names a parameter the plant does not have.
+    /// The import is run without and then with the option to take older values.</summary>
     public class ParaImportPruefung : ParaImport
     {
+      private string Werte()
+      {
+        return Ui(() => string.Join(",", Ergebnis["para"].Split(',').Select(id => ((IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter)Daten.CurrentProjekt.FbCfg.GetParameter(GpConvert.ToUInt(id))).Wert)));
+      }
+
       protected override void Sicherung()
       {
-        long lJetzt = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
-        // three analog parameters 0..100 at 20; the controller's values: 30 newer, 50 older, 500 out of range
-        string[] namen = { "Kurve", "Sollwert", "Grenze" };
-        Ergebnis["id"] = Ui(() =>
+        string strJetzt = ((long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds).ToString();
+        string[] ids = Ergebnis["para"].Split(',');
+        Ui(() =>
         {
-          IXRIRIO.GrafPro.DataBase.Anlage anl = Daten.CurrentProjekt;
-          return string.Join(",", namen.Select(n =>
+          foreach (string id in ids)
           {
-            string strPara = GpConvert.ToHex(anl.GetNextFreeID(IDKenner.Analog_Input_Item));
-            anl.FbCfg.PARA.WriteRow(new Dictionary<string, string> { { "id", strPara }, { "name", n }, { "Eigenschaften", "<ANALOG_VALUE Min_Pres_Value=\"0\" Max_Pres_Value=\"100\" />" }, { "Wert", "20" }, { "WertGeaendert", lJetzt.ToString() } });
-            return strPara;
-          }));
+            IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter para = (IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter)Daten.CurrentProjekt.FbCfg.GetParameter(GpConvert.ToUInt(id));
+            para.Wert = id == ids[0] ? "60" : "0";
+            para.WertGeaendert = strJetzt;
+          }
         });
-        string[] ids = Ergebnis["id"].Split(',');
-        // the controller's values, as its symbol table gives them
         string strDatei = Ui(() => Directory.GetFiles(DriveUtil.ExportParaPfad(), "CPC_BKUP_PARA.txt", SearchOption.AllDirectories).FirstOrDefault());
-        if (strDatei != null) File.AppendAllText(strDatei, "[" + ids[0] + "]\nv=30\nt=" + (lJetzt + 60) + "\n\n[" + ids[1] + "]\nv=50\nt=" + (lJetzt - 60) + "\n\n[" + ids[2] + "]\nv=500\nt=" + (lJetzt + 60) + "\n\n[0x0B0000FF]\nv=1\nt=" + lJetzt + "\n\n");
+        if (strDatei != null) File.AppendAllText(strDatei, "[0xA80000FF]\nv=1\nt=" + strJetzt + "\n\n");
       }
 
       protected override void Job()
       {
         base.Job();
-        Ergebnis["wert"] = Ui(() => string.Join(",", Ergebnis["id"].Split(',').Select(id => ((IXRIRIO.GrafPro.Datentypen.CSaGPItemParameter)Daten.CurrentProjekt.FbCfg.GetParameter(GpConvert.ToUInt(id))).Wert)));
+        Ergebnis["wert"] = Werte();
+        GrafPro2.Dlg.FormParaImport dlg = Dialog<GrafPro2.Dlg.FormParaImport>();
+        Ui(() => ((CheckBox)dlg.Controls.Find("chkBoxOverwriteWithOlderPara", true)[0]).Checked = true);
+        Ergebnis["protokoll2"] = Importieren(dlg);
+        Ergebnis["wert2"] = Werte();
       }
     }
 
@@ -465,6 +480,10 @@ namespace GrafPro.Tests
         Assert.Equal("1|127.0.0.1|ONLINE|ParaExport.StateSuccess|", r.Item3["zeile"]);
         Assert.Matches(@"^ParaExport/\d{8}_\d{6}/Komm/01/CPC_BKUP_PARA.txt$", r.Item3["station"]);
         Assert.StartsWith("[0x01000000]\nSTATION=1\nNAME=Komm\n", r.Item3["datei"]);
+        // the value sections of the analog and the binary parameter, as the controller gives them
+        string[] ids = r.Item3["para"].Split(',');
+        Assert.Matches("\\[" + ids[0] + "\\]\n(.+\n)*v=50\n", r.Item3["datei"]);
+        Assert.Matches("\\[" + ids[1] + "\\]\n(.+\n)*v=1\n", r.Item3["datei"]);
       }
     }
 
@@ -507,18 +526,21 @@ namespace GrafPro.Tests
     }
 
     [Fact]
-    public void ParameterImportReportsWhatItDoesNotTake()
+    public void ParameterImportTakesOlderValuesOnlyWhenChosen()
     {
       using (FtpServer ftp = new FtpServer())
       using (Steuerung s = new Steuerung(ftp.Root))
       {
         var r = Laufen<ParaImportPruefung>(s.Port, ftp.Port);
         Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
-        // the newer value is taken; the older one and the one out of range are not; the unknown parameter is named
-        Assert.Equal("30,20,20", r.Item3["wert"]);
-        Assert.Contains("Sollwert (", r.Item3["protokoll"].Split('\n').Single(z => z.Contains("ist älter als")));
-        Assert.Contains("Grenze (", r.Item3["protokoll"].Split('\n').Single(z => z.Contains("außerhalb des Bereichs")));
-        Assert.Contains("Der Parameter 0x0B0000FF der Sicherung ist in der Anlage nicht vorhanden.", r.Item3["protokoll"]);
+        // without the option neither older value is taken; the unknown parameter is named
+        Assert.Equal("60,0", r.Item3["wert"]);
+        Func<string, string, string> namen = (p, t) => string.Join(",", r.Item3[p].Split('\n').Where(z => z.Contains(t)).Select(z => z.Trim().Split(' ')[0]).OrderBy(n => n));
+        Assert.Equal("Freigabe,Sollwert", namen("protokoll", "ist älter als"));
+        Assert.Contains("Der Parameter 0xA80000FF der Sicherung ist in der Anlage nicht vorhanden.", r.Item3["protokoll"]);
+        // with it both are taken back
+        Assert.Equal("50,1", r.Item3["wert2"]);
+        Assert.Equal("Freigabe,Sollwert", namen("protokoll2", "übernommen (bisher"));
       }
     }
 

@@ -5,7 +5,10 @@ namespace IXRIRIO.E33_Utils.GrafPro
   /// stays below 256. The kinds of BACnet data points are 186 + their BACnet object type
   /// (AI_DP = 186 + 0, ..., PGM_DP = 186 + 17 the schedule, ..., BACnetChannelDp = 186 + 53). Admin_Objekt is 0x10, BINAER_PARAMETER 0x18 and
   /// INFO_OBJEKTE 0x45, the values the plant load converts older plants to; Datenpunkt is 0x5A and Calendar
-  /// 0x5E, the kinds the schedule and calendar references are completed with.
+  /// 0x5E, the kinds the schedule and calendar references are completed with. The parameter import and
+  /// export name the plant's parameter kinds otherwise: *_Input_Item, MWA, MWA_PT, MWA_LRK are the values
+  /// ParameterAnalog/Binaer/MultiState, Software_*_Input_Item, MWA_CH, MWA_LRE, MWA_LRK_CH their list
+  /// entries' HistorieAnalog/HistorieBinaer/Page (ToString gives either name of such a value).
   /// </summary>
   public enum IDKenner : uint
   {
@@ -20,7 +23,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     ANLAGENOBJEKT = 8,
     AdminObj = 9,
     BACnetAnalogOutput = 10,
-    Analog_Input_Item = 11,
+    Analog_Input_Item = ParameterAnalog,
     AnbaugruppeObjekt = 12,
     BACNetHmil_BIT = 13,
     BACNetHonoff_BIT = 14,
@@ -54,7 +57,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     BIN_OUT = 42,
     BIN_VAL = 43,
     Bibliothek = 44,
-    Binary_Input_Item = 45,
+    Binary_Input_Item = ParameterBinaer,
     BitFieldInfo = 46,
     CALENDAR = 47,
     CFC_InstanzExtern = 48,
@@ -152,13 +155,13 @@ namespace IXRIRIO.E33_Utils.GrafPro
     MULT_IN = 140,
     MULT_OUT = 141,
     MULT_VAL = 142,
-    MWA = 143,
-    MWA_CH = 144,
-    MWA_LRE = 145,
-    MWA_LRK = 146,
-    MWA_LRK_CH = 147,
-    MWA_PT = 148,
-    Multi_State_Input_Item = 149,
+    MWA = ParameterAnalog,
+    MWA_CH = HistorieAnalog,
+    MWA_LRE = HistorieBinaer,
+    MWA_LRK = ParameterMultiState,
+    MWA_LRK_CH = Page,
+    MWA_PT = ParameterBinaer,
+    Multi_State_Input_Item = ParameterMultiState,
     PARA_ANALOG = 150,
     PARA_ASC_ANALOG = 151,
     PARA_ASC_TEXT = 152,
@@ -206,12 +209,12 @@ namespace IXRIRIO.E33_Utils.GrafPro
     Schedule = 194,
     Signal_ANALOG = 195,
     Signal_BINAER = 196,
-    Software_Analog_Input_Item = 197,
+    Software_Analog_Input_Item = HistorieAnalog,
     PID_DP = 198,
-    Software_Binary_Input_Item = 199,
+    Software_Binary_Input_Item = HistorieBinaer,
     BACnetMultiStateOutputDp = 200,
     BACnetNotificationClassDp = 201,
-    Software_Multi_State_Input_Item = 202,
+    Software_Multi_State_Input_Item = Page,
     PGM_DP = 203,
     Status_DP = 204,
     BACnetMultiStateValueDp = 205,
