@@ -235,6 +235,14 @@ namespace GrafPro.Tests
     }
 
     [Fact]
+    public void EmptySettingsTakeTheWorkingFoldersRootAsProjectDrive()
+    {
+      RegDaten daten = new RegDaten();
+      daten.Load(null);
+      Assert.Equal(Path.GetPathRoot(Directory.GetCurrentDirectory()), daten.ApplicationLW);
+    }
+
+    [Fact]
     public void SettingsAreSavedAndLoaded()
     {
       Plants.Init();

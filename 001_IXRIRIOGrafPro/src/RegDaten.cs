@@ -551,7 +551,7 @@ namespace IXRIRIO.GrafPro
             }
 
             // Derives the root the default paths hang under. "\\srv\share\dir" gives "\\srv\",
-            // "D:\Work" gives "D:\", and anything else gives "C:\".
+            // "D:\Work" gives "D:\", "/home/dir" gives "/", and anything else gives "C:\".
             if (m_strAppLW.Trim().Length == 0)
             {
                 string strVerzeichnis = DriveUtil.GetCwd();
@@ -563,6 +563,7 @@ namespace IXRIRIO.GrafPro
                     if (pos > 0) m_strAppLW = strVerzeichnis.Substring(0, pos + 1);
                     else m_strAppLW = @"C:\";
                 }
+                else if (strVerzeichnis.StartsWith("/")) m_strAppLW = "/";
                 else if (strVerzeichnis[1] == ':')
                 {
                     m_strAppLW = strVerzeichnis.Substring(0, 3);
