@@ -189,6 +189,35 @@ namespace GrafPro.Tests
       }
     }
 
+    /// <summary>The question of the Modbus slave export as shown: its text and buttons lie in the box, the text not cut.</summary>
+    [Fact]
+    public void ModbusSlaveQuestionShowsItsTextAndButtons()
+    {
+      HwPlant p = HwPlant.Neu("Export7");
+      try
+      {
+        List<string> abgeschnitten = null;
+        Modal(() => new GrafPro2.ExportModbusSlaveProfil(p.Anlage, "9.99 [1051]", null).DoIt(Encoding.UTF8), f =>
+        {
+          Control[] panel = f.Controls.Find("buttons", false);
+          if (panel.Length == 0) return false;
+          Label text = f.Controls.OfType<Label>().Single();
+          abgeschnitten = panel[0].Controls.Cast<Control>().Concat(new[] { text })
+            .Where(c => !f.ClientRectangle.Contains(f.RectangleToClient(c.RectangleToScreen(c.ClientRectangle))))
+            .Select(c => c.Text).ToList();
+          if (TextRenderer.MeasureText(text.Text, text.Font, new System.Drawing.Size(text.ClientSize.Width, 0), TextFormatFlags.WordBreak).Height > text.ClientSize.Height - text.Padding.Vertical)
+            abgeschnitten.Add("text cut: " + text.Text);
+          return Revision(false)(f);
+        });
+        Assert.NotNull(abgeschnitten);
+        Assert.Empty(abgeschnitten);
+      }
+      finally
+      {
+        p.Close();
+      }
+    }
+
     [Fact]
     public void WebCtrlExportWritesTheStationFiles()
     {

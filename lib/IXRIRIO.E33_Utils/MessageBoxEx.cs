@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using IXRIRIO.E33_Utils.GrafPro;
 
@@ -103,6 +104,14 @@ namespace IXRIRIO.E33_Utils
       }
       Label label = new Label { Text = strText, AutoSize = true, MaximumSize = new Size(500, 0), Dock = DockStyle.Top, Padding = new Padding(0, 0, 0, 10) };
       frm.Controls.Add(label);
+      // Mono sizes an auto-sized form without the width of its docked controls and wraps no label text: the box is sized when shown
+      frm.Load += delegate
+      {
+        label.AutoSize = frm.AutoSize = false;
+        Size text = TextRenderer.MeasureText(strText, label.Font, label.MaximumSize, TextFormatFlags.WordBreak);
+        label.Height = text.Height + label.Padding.Vertical;
+        frm.ClientSize = new Size(frm.Controls.Cast<Control>().Max(c => c == label ? text.Width : c.PreferredSize.Width), frm.Controls.Cast<Control>().Sum(c => c.Height)) + frm.Padding.Size;
+      };
       return frm;
     }
   }
