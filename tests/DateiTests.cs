@@ -7,6 +7,7 @@ using System.Xml;
 using IXRIRIO.E33_Utils;
 using IXRIRIO.GrafPro;
 using IXRIRIO.GrafPro.DataBase;
+using IXRIRIO.GrafPro.Datentypen;
 using Xunit;
 
 namespace GrafPro.Tests
@@ -36,11 +37,15 @@ namespace GrafPro.Tests
       return res;
     }
 
-    /// <summary>The plant in work; its parameter "Sollwert_HK" set as an editor does (undo state kept).</summary>
+    /// <summary>The plant in work; its parameter "Sollwert_HK" changed as its sheet does (the working copy's value and change time, taken over; undo state kept).</summary>
     private static Anlage Aendern(string strWert, string strZeit)
     {
       Anlage anlage = Daten.CurrentProjekt;
-      anlage.FbCfg.PARA.GetParameter(ID_SOLLWERT).SetValue(strWert, strZeit);
+      CSaGPItemParameter para = anlage.FbCfg.PARA.GetParameter(ID_SOLLWERT);
+      CSaGPItemDP copy = (CSaGPItemDP)para.CreateWorkingCopy();
+      copy.Present_Value = GpConvert.ToDouble(strWert);
+      copy.Present_Value_Changed = strZeit;
+      para.UpdateWithWorkingCopy(copy);
       anlage.DataChanged();
       anlage.store("Sollwert");
       return anlage;

@@ -20,7 +20,6 @@ namespace IXRIRIO.GrafPro.Datentypen
   {
     [NonSerialized]
     private object m_oBACnetObj;
-    private string m_strPresentValueChanged = "";
 
     protected CSaGPItemDP(CSaGProTabelle owner, Dictionary<string, string> werte)
       : base(owner, werte)
@@ -137,11 +136,11 @@ namespace IXRIRIO.GrafPro.Datentypen
       set { Wert = value == null ? "" : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture); }
     }
 
-    /// <summary>A value entered but not yet written to the controller.</summary>
+    /// <summary>When the value was last changed: the object's <see cref="WertGeaendert"/>.</summary>
     public string Present_Value_Changed
     {
-      get { return m_strPresentValueChanged; }
-      set { m_strPresentValueChanged = value ?? ""; }
+      get { return WertGeaendert; }
+      set { WertGeaendert = value; }
     }
 
     public string Properties
