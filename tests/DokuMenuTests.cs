@@ -237,9 +237,12 @@ namespace GrafPro.Tests
     {
       MitProgramm("MenuHilfe", delegate (Programm prog, HwPlant p)
       {
-        Pdf(prog, "GrafPro.MenuHifeInfo", "HELP", new[] { "Revisionsinformation", "Demo-Modus", "GrafPro2.exe", "3.91.3.449", GProProgrammInfo.VersionDef.ReleaseVersion });
+        Pdf(prog, "GrafPro.MenuHifeInfo", "HELP", new[] { "Revisionsinformation", "Demo-Modus", "GrafPro.exe", "3.91.3.449", GProProgrammInfo.VersionDef.ReleaseVersion });
+        // the large-address flag is read from GrafPro.exe in the folder of the process's program (here the
+        // test platform's host, so the PDF says "undef"); in the program's own folder that file gives it
+        Assert.True(IXRIRIO.E33_Utils.SFU.LargeAware(Path.Combine(IXRIRIO.E33_Utils.DriveUtil.ProgrammPfad(), "GrafPro.exe")) >= 0);
         // asked twice (the harmless mistake): the report is written again over the first
-        Pdf(prog, "GrafPro.MenuHifeInfo", "HELP", new[] { "GrafPro2.exe" });
+        Pdf(prog, "GrafPro.MenuHifeInfo", "HELP", new[] { "GrafPro.exe" });
         s_Gezeigt.Clear();
         prog.Klick("Hilfetext1");
         Assert.Equal("DOC", s_Gezeigt.Single().Key);
