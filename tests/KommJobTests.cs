@@ -209,6 +209,9 @@ namespace GrafPro.Tests
         {
           Directory.CreateDirectory(DriveUtil.WebProzessView(1));
           File.WriteAllText(Path.Combine(DriveUtil.WebProzessView(1), "ixririo_project.json"), "{}");
+          // a graphic file a mask of the controller's library entry names (PV_*.svg), and one no mask names
+          File.WriteAllText(Path.Combine(DriveUtil.WebProzessView(1), "PV_Kessel.svg"), "<svg/>");
+          File.WriteAllText(Path.Combine(DriveUtil.WebProzessView(1), "Kessel.svg"), "<svg/>");
         });
         Menue("Systemstart");
         GrafPro2.FormUploadCpu dlg = Dialog<GrafPro2.FormUploadCpu>();
@@ -440,6 +443,8 @@ namespace GrafPro.Tests
         Assert.Equal("1|127.0.0.1|ONLINE|Upload|[1]- Komm, undef", r.Item3["nachher"]);
         Assert.Equal("symtab_dyn,symtab_sta", r.Item3["backup"]);
         Assert.True(File.Exists(ftp.PathOf("/mnt/www/prozessview/ixririo_project.json")));
+        Assert.True(File.Exists(ftp.PathOf("/mnt/www/prozessview/PV_Kessel.svg")));
+        Assert.False(File.Exists(ftp.PathOf("/mnt/www/prozessview/Kessel.svg")));
         Assert.DoesNotContain(r.Item2, m => m.Contains("ERROR"));
       }
     }

@@ -281,7 +281,7 @@ namespace GProHwUtils.UploadViaFtp.Helper
             break;
           case "Grafik":
             if (data.SupportGrafikFiles == null) data.SupportGrafikFiles = new List<SaProperty>();
-            data.SupportGrafikFiles.Add(new SaProperty("Grafik", el.GetAttribute("Wert")));
+            data.SupportGrafikFiles.Add(new SaProperty(el));      // the mask is its item "Wert" (UploadFiles_66xx reads it so)
             break;
         }
       }
