@@ -23,7 +23,7 @@ namespace GrafPro.Tests
   }
 
   /// <summary>
-  /// The start of the program as far as the plant jobs need it: settings, libraries (Daten.InitDaten),
+  /// The start of the program as far as the plant jobs need it: settings, texts, libraries (Daten.InitDaten),
   /// a main window that shows nothing, and a folder of its own for the plants.
   /// </summary>
   internal static class Plants
@@ -86,6 +86,7 @@ namespace GrafPro.Tests
       DriveUtil.SetAnlagenPfad(Dir);
       Globals.AppForm = new AppForm();
       Registry.Daten.Load(null);
+      LangUtils.Init();
       Daten.InitDaten();
     }
   }

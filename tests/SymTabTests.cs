@@ -22,7 +22,8 @@ namespace GrafPro.Tests
   /// analog input block on channel 1, a binary input block on channel 3, an analog output block on
   /// channel 5, a measured value, a PID controller and a collective fault message in Plan1, their
   /// signals, an analog and a binary parameter and an analog list parameter with two entries. The
-  /// controller is a BACnet device; the BACnet tool (GProBACnet.dll) is not there.
+  /// controller is a BACnet device with a BACnet object of its own (the BACnet tool GProBACnet.dll
+  /// in the plug-in folder gives its sections).
   /// </summary>
   [Collection("Anlage")]
   public class SymTabTests
@@ -31,6 +32,8 @@ namespace GrafPro.Tests
     {
       public Anlage Anlage;
       public uint IdTA, IdSollwert, IdFreigabe, IdListe, IdEintrag2, IdFbAe, IdFbMw, IdFbPid;
+      public SaBACnetGrafProContainer Device;
+      public SaInterface.IItemBACnetObject Aussen;
       private const int ID_PLAN = unchecked((int)0x80000002);
 
       private uint Row(CSaGProTabelle tab, IDKenner kenner, params string[] werte)
@@ -79,6 +82,11 @@ namespace GrafPro.Tests
         ((SaProjektInfo)Globals.ProjektInfo).SetEigenschaft("BACnetProjekt", "1");
         zg.BACnetDevice = true;
         zg.BACnetID = p.Row(p.Anlage.FbCfg.BACnet, IDKenner.BACnetDevice, "idGPro", "0x34000002", "idDevice", "0x0001E240", "Station", "1", "Typ", "8", "ObjectName", "Heizung");
+        // a BACnet object of the device, made as the program's BACnet container makes one
+        p.Device = new SaBACnetGrafProContainer(p.Anlage.BACnet[zg.BACnetID]);
+        p.Aussen = p.Device.CreateNewBACnetObject(SaInterface.InterfaceType.Bacnet4_1, false);
+        p.Aussen.ObjectName = "Aussen";
+        p.Aussen.SetObjectProperties("Units", "°C");
         zg.EaListe["3"].FB = uiBe;
         zg.EaListe["5"].FB = uiAa;
 
@@ -132,7 +140,6 @@ namespace GrafPro.Tests
         AnlagenSymtabs tabs = new AnlagenSymtabs();
         SymTabCPU tab = tabs.GetSymTab(1);
         Assert.True(tab.IsBACnetStation());
-        Assert.False(tab.CreateSymTabBACnet());
         string strDir = p.Anlage.ProjektPfad + "\\SYMTAB\\" + tab.LogAdr.ToString("D2");
         Assert.True(tab.SymTabToTextFile(strDir + "\\symtab.ini"));
         byte[] bin;
@@ -165,6 +172,8 @@ namespace GrafPro.Tests
         Assert.Equal("1", all[GpConvert.ToHex(uiPio)].GetItemString("KANAL"));
         Assert.Equal(GpConvert.ToHex(p.IdTA), all[GpConvert.ToHex(uiPio)].GetItemString("LINK"));
         Assert.Contains(GpConvert.ToHex(p.IdFbPid), all["0x91000000"].Items.Select(i => i.Wert));
+        SaProperty bac = all[GpConvert.ToHex(p.Aussen.IdBACnet)];
+        Assert.Equal("Object_Name=Aussen;Object_Description=;Units=°C", string.Join(";", bac.Items.Select(i => i.Bezeichnung + "=" + i.Wert)));
 
         // back from the binary file: the same sections
         byte[] gelesen;
@@ -276,6 +285,55 @@ namespace GrafPro.Tests
         StrList listChg = new StrList(), listErr = new StrList();
         Assert.Equal(1, SymTabIO.UpdateParameters(1, station, listChg, listErr, new SortedIdList(), null));
         Assert.Equal("23", p.Anlage.FbCfg.PARA.GetParameter(p.IdSollwert).Wert);
+      }
+      finally
+      {
+        p.Close();
+      }
+    }
+
+    [Fact]
+    public void BACnetCheckFindsANameTwiceInTheDeviceAndAnObjectWithoutName()
+    {
+      Plant p = Plant.Neu("SymTab5");
+      try
+      {
+        SaInterface.IItemBACnetObject zweites = p.Device.CreateNewBACnetObject(SaInterface.InterfaceType.Bacnet4_1, false);
+        zweites.ObjectName = "Aussen";
+        SaInterface.IItemBACnetObject ohneName = p.Device.CreateNewBACnetObject(SaInterface.InterfaceType.Bacnet4_1, false);
+        ohneName.ObjectName = "";
+
+        List<IXRIRIO.GrafPro.Consistence.CheckItem> items = p.Anlage.BACnetDataConsistencyCheck().ToList();
+        Assert.Equal(2, items.Count);
+        Assert.All(items, i => Assert.Equal(IXRIRIO.GrafPro.Consistence.CheckTyp.Error, i.Typ));
+        Assert.Equal("Aussen [der Objektname von " + GpConvert.ToHex(zweites.IdBACnet) + " ist im Device 0x0001E240 schon an "
+          + GpConvert.ToHex(p.Aussen.IdBACnet) + " vergeben]", items[0].Text);
+        Assert.Equal(p.Aussen.IdBACnet, items[0].ID);
+        Assert.Equal("[das Objekt " + GpConvert.ToHex(ohneName.IdBACnet) + " hat keinen Objektnamen]", items[1].Text);
+      }
+      finally
+      {
+        p.Close();
+      }
+    }
+
+    [Fact]
+    public void BACnetValuesReadBackFromTheControllerAreMerged()
+    {
+      Plant p = Plant.Neu("SymTab6");
+      try
+      {
+        // the station's BACnet sections as the controller gives them back, one value changed
+        SaPropertyList_MBS gelesen = new SaPropertyList_MBS();
+        gelesen.Add(new SaProperty(new AnlagenSymtabs().GetSymTab(1).SymTabDaten[GpConvert.ToHex(p.Aussen.IdBACnet)]));
+        gelesen[0].SetItemString("Units", "°F");
+        StrList log = new StrList();
+        Steuerung.Init();
+        Assert.Equal(1, new SymTabDyn().UpdateBACnetData(1, gelesen, log));
+        string strUnits;
+        Assert.True(p.Anlage.BACnet[p.Aussen.IdBACnet].GetObjectProperties(out strUnits, "Units"));
+        Assert.Equal("°F", strUnits);
+        Assert.Equal("[" + GpConvert.ToHex(p.Aussen.IdBACnet) + "] Aussen: Units °C -> °F", log.Single());
       }
       finally
       {

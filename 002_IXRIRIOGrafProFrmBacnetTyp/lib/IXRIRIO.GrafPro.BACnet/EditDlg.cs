@@ -16,8 +16,9 @@ namespace IXRIRIO.GrafPro.BACnet
   /// The dialog that edits the BACnet object of a data point or parameter of the plant (the object
   /// a SaBACnetGrafProContainer holds; IdGPro names the data point). Its sheets are the form of the
   /// object's type (FrmEditDlg.FrmTyp) and, for an external reference (the object has the property
-  /// ExternRefErw), the sheet of its request data (FrmEditDlg.FrmExternTyp). The sheets change a
-  /// working copy of the data point; Apply and OK take it into the plant, OK closes with
+  /// ExternRefErw), the sheet of its request data (FrmEditDlg.FrmExternTyp); above them the BACnet
+  /// object's name. The sheets change a working copy of the data point; Apply and OK take it and
+  /// the name into the plant, OK closes with
   /// DialogResult.Yes, Cancel drops what was not applied.
   /// </summary>
   public class EditDlg : Form, IDlgEditDP, IGoObjectInfo, IFbGraphDoc, IDpHelper
@@ -31,6 +32,7 @@ namespace IXRIRIO.GrafPro.BACnet
     private Button m_btnOK = new Button();
     private Button m_btnCancel = new Button();
     private Button m_btnApply = new Button();
+    private TextBox m_tbObjectName = new TextBox();
     private Timer m_timerOnline;
     private AccessHandleDpManager m_dpManager;
 
@@ -91,7 +93,15 @@ namespace IXRIRIO.GrafPro.BACnet
         CancelButton = m_btnCancel;
       }
       panel.Controls.Add(m_btnApply);
+      Label lblObjectName = new Label { Text = LangUtils.Translate("GrafPro.EditDlg_ObjectName"), AutoSize = true, Location = new System.Drawing.Point(6, 9) };
+      m_tbObjectName.Text = m_oBACnet.ObjectName;
+      m_tbObjectName.SetBounds(160, 6, 300, 20);
+      m_tbObjectName.TextChanged += delegate { m_btnApply.Enabled = true; };
+      Panel panelName = new Panel { Dock = DockStyle.Top, Height = 32 };
+      panelName.Controls.Add(lblObjectName);
+      panelName.Controls.Add(m_tbObjectName);
       Controls.Add(m_tab);
+      Controls.Add(panelName);
       Controls.Add(panel);
       FormClosed += delegate { StopOnline(); };
     }
@@ -126,6 +136,11 @@ namespace IXRIRIO.GrafPro.BACnet
       {
         HwInfo.UpdateModDpkt(IdCPU, (object)m_oDP);
         Daten.CurrentProjekt.store("EditBACnetObject");
+      }
+      if (m_oBACnet.ObjectName != m_tbObjectName.Text)
+      {
+        m_oBACnet.ObjectName = m_tbObjectName.Text;
+        m_container.ApplyButtonUpdate();
       }
       foreach (Form sheet in m_listSheets)
         ((ISheetEditDP)sheet).DoPostApplyButtonClick();
