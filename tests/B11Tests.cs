@@ -30,6 +30,7 @@ namespace GrafPro.Tests
       private GrafPro2.AppMainForm m_form;
       private IXRIRIO.GrafPro.DataBase.Anlage m_anl;
       private Func<Form, bool> m_schritt;
+      private string m_strAnlage = "Lueftung";
 
       private static ToolStripItem Item(ToolStripItemCollection col, string strTal)
       {
@@ -65,8 +66,9 @@ namespace GrafPro.Tests
 
       public IXRIRIO.GrafPro.DataBase.Anlage Anlage { get { return m_anl; } }
 
-      /// <summary>Opens the plant, clicks the menu item; schritt handles each open window until it returns true.</summary>
-      public void Run(string strMenu, Func<Form, bool> schritt)
+      /// <summary>Opens the plant (vorher: what the user made in it first, saved), clicks the menu item; schritt handles each
+      /// open window until it returns true.</summary>
+      public void Run(string strMenu, Func<Form, bool> schritt, Action vorher = null)
       {
         m_schritt = schritt;
         Thread t = new Thread(delegate ()
@@ -94,17 +96,25 @@ namespace GrafPro.Tests
               if (bFertig && !bZu && f == null)
               {
                 bZu = true;
-                Daten.RemoveProjekt("Lueftung");
+                Daten.RemoveProjekt(m_strAnlage);
                 m_form.Close();
               }
             };
             m_form.Shown += delegate
             {
               DriveUtil.SetAnlagenPfad(Dir);
-              string strDir = DriveUtil.ProjektDirectoryVorlage("Lueftung");
+              string strDir = DriveUtil.ProjektDirectoryVorlage(m_strAnlage);
               DriveUtil.CreateDirectoryGP(strDir);
-              File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Lueftung.xml"), strDir + "\\Lueftung.xml");
-              m_anl = Daten.LoadProjekt(null, strDir + "\\Lueftung.xml", false, true);
+              File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", m_strAnlage + ".xml"), strDir + "\\" + m_strAnlage + ".xml");
+              m_anl = Daten.LoadProjekt(null, strDir + "\\" + m_strAnlage + ".xml", false, true);
+              if (vorher != null)
+              {
+                // what the user made in the plant, saved; the plant opened again
+                vorher();
+                m_anl.SaveToDB();
+                Daten.RemoveProjekt(m_strAnlage);
+                m_anl = Daten.LoadProjekt(null, strDir + "\\" + m_strAnlage + ".xml", false, true);
+              }
               Globals.GrafProMessenger.RaiseSyncNotify(m_form, new SaPlugInEventArgs(EventHint.ProjektChanged, m_anl));  // as the program's open does
               m_form.UpdateToolButton(null);
               timer.Start();
@@ -244,6 +254,58 @@ namespace GrafPro.Tests
         return string.Join(";", m_anl.FbCfg.SIG.GetListAllSig().Select(d => d.Name).Concat(m_anl.FbCfg.PARA.GetListAllPara().Select(p => p.Name)).OrderBy(n => n));
       }
 
+      /// <summary>
+      /// J12: Data/Heizung.xml (one controller, as the demo licence opens it) made a BACnet plant whose signals TA and
+      /// Y_HK have BACnet objects of one name at the controller: the check lists the name twice; its edit opens the BACnet object's editor (002), where the
+      /// object gets a new name and OK; the check runs again, the window is closed, the plant saved (Datei > Speichern).
+      /// Returns the plant's file.
+      /// </summary>
+      public string BACnetName()
+      {
+        int iSchritt = 0;
+        m_strAnlage = "Heizung";
+        Run("GrafPro.Konsistenzprüfung", delegate (Form f)
+        {
+          if (f.GetType().Name == "EditDlg")
+          {
+            Gesehen.Add("Editor: " + f.Text);
+            ((TextBox)Feld(f, "m_tbObjectName")).Text = "Aussentemperatur";
+            ((Button)Feld(f, "m_btnOK")).PerformClick();
+            return false;
+          }
+          GrafPro2.FormConsistencyCheck dlg = f as GrafPro2.FormConsistencyCheck;
+          if (dlg == null) { Fehler.Add("unexpected window " + f.GetType().Name); return true; }
+          TreeView tree = (TreeView)Feld(dlg, "treeControl1");
+          switch (iSchritt++)
+          {
+            case 0:
+              Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
+              ToolStripMenuItem edit = new ToolStripMenuItem { Tag = Befund(tree, "Temperatur [") };
+              dlg.BeginInvoke((MethodInvoker)delegate { dlg.doEditBACnet(edit, EventArgs.Empty); });
+              return false;
+            case 1:
+              ((Button)Feld(dlg, "btn_ReCheck")).PerformClick();
+              Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
+              ((Button)Feld(dlg, "btn_ok")).PerformClick();
+              Item(m_form.MainMenuStrip.Items, "GrafPro.MenuSpeichern").PerformClick();
+              return true;
+          }
+          return true;
+        }, delegate
+        {
+          ((IXRIRIO.GrafPro.WmBibliothek.SaProjektInfo)Globals.ProjektInfo).SetEigenschaft("BACnetProjekt", "1");
+          foreach (uint uiIdDP in new uint[] { 0x5A000001, 0x5A000002 })
+          {
+            uint uiIdBACnet = m_anl.GetNextFreeID(IDKenner.AV_DP);
+            ((IXRIRIO.GrafPro.Datentypen.CSaGPItemDP)m_anl.FbCfg.DP(uiIdDP)).IdBACnet = uiIdBACnet;
+            m_anl.FbCfg.BACnet.WriteRow(new Dictionary<string, string> { { "idBACnet", GpConvert.ToHex(uiIdBACnet) },
+              { "idGPro", GpConvert.ToHex(uiIdDP) }, { "idDevice", "0x34000002" }, { "Station", "1" },
+              { "Typ", ((int)SaInterface.InterfaceType.DataPoint).ToString() }, { "ObjectName", "Temperatur" } });
+          }
+        });
+        return m_anl != null ? File.ReadAllText(m_anl.XMLBasisFileName) : "";
+      }
+
       /// <summary>J28: the cross-station info of the plant (its tree), closed with OK.</summary>
       public string Querverbindungen()
       {
@@ -311,6 +373,17 @@ namespace GrafPro.Tests
       Assert.DoesNotContain("T_Reserve", gesehen[3]);
       Assert.DoesNotContain("Sollwert_alt", gesehen[3]);
       Assert.Equal("Freigabe_ZU;GW_Zuluft;Sollwert_Zuluft;Stoerung_Ventilator;T_Zuluft;Y_Heizregister", gesehen[4]);
+    }
+
+    [Fact]
+    public void BACnetObjectNamedTwiceIsRenamedFromTheConsistencyCheck()
+    {
+      List<string> gesehen = Starte(l => l.BACnetName());
+      Assert.Contains("* BACnet-Objekte\n Temperatur [der Objektname von 0xBC000002 ist im Device 0x34000002 schon an 0xBC000001 vergeben] [Error,CanEP]", gesehen[1]);
+      // the finding names the first object of the name: TA's, renamed in its editor
+      Assert.Equal("Editor: TA (ANALOG_VALUE)", gesehen[2]);
+      Assert.DoesNotContain("BACnet", gesehen[3]);
+      Assert.Contains("ObjectName=\"Aussentemperatur\"", gesehen[4]);
     }
 
     [Fact]

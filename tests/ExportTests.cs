@@ -230,7 +230,7 @@ namespace GrafPro.Tests
           ((Button)Ctrl(f, "btnOK")).PerformClick();
           return true;
         });
-        Assert.Equal("DlgExport", Assert.Single(meldungen).Split(':')[0]);
+        Assert.Equal("Datenpunkte exportieren", Assert.Single(meldungen).Split(':')[0]);
         string strDir = Path.Combine(p.Anlage.ProjektPfad, "WebCtrl", "01");
         string[] werte = File.ReadAllLines(Path.Combine(strDir, "Werte.ppo"), Encoding.GetEncoding("iso-8859-9"));
         Assert.Equal(new[] { "[Werte]", "// Projektname: Export3 " }, werte.Take(2));
@@ -269,17 +269,17 @@ namespace GrafPro.Tests
         Modal(() => doku.Invoke(form, new object[] { true }), null);
 
         // the file is written; opening it in the editor fails here (no notepad.exe in reach) and is reported
-        Assert.Equal("$GrafPro.SvgVektorEditor", Assert.Single(meldungen).Split(':')[0]);
+        Assert.Equal("Prozessansicht", Assert.Single(meldungen).Split(':')[0]);
         string[] txt = File.ReadAllLines(Path.Combine(p.Anlage.ProjektPfad, "LIST", "Export4_ProcessViewDoc.txt"));
         Assert.Equal(new[] { "Export4", "=======" }, txt.Take(2));
-        int i = Array.IndexOf(txt, "$ProzView_CoustomHierarchy | Heizung");
-        Assert.Equal("------------------------------------", txt[i + 1]);
+        int i = Array.IndexOf(txt, "Benutzerhierarchie | Heizung");
+        Assert.Equal(new string('-', "Benutzerhierarchie | Heizung".Length), txt[i + 1]);
         Assert.StartsWith("Vorlauf                                 Vorlauftemperatur       ", txt[i + 4]);
         Assert.Contains("ANALOG_VALUE                  min=-20.000,max=120.000,unit=°C", txt[i + 4]);
-        Assert.Contains("$ProzView_CoustomHierarchy | Lueftung | Stufen", txt);
+        Assert.Contains("Benutzerhierarchie | Lueftung | Stufen", txt);
         string[] csv = File.ReadAllLines(Path.Combine(p.Anlage.ProjektPfad, "LIST", "Export4_ProcessViewDoc.csv"));
-        Assert.Contains("$ProzView_CoustomHierarchy | Lueftung;", csv);
-        Assert.Contains("Stufe;Lueftungsstufe;GrafPro.SecurityRole.Default;$PDF_Flag_Nein;$PDF_Flag_Nein;;MULTISTATE_VALUE;0=Aus,1=Stufe 1,2=Stufe 2;", csv);
+        Assert.Contains("Benutzerhierarchie | Lueftung;", csv);
+        Assert.Contains("Stufe;Lueftungsstufe;Standard;nein;nein;;MULTISTATE_VALUE;0=Aus,1=Stufe 1,2=Stufe 2;", csv);
       }
       finally
       {

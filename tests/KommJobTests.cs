@@ -252,8 +252,10 @@ namespace GrafPro.Tests
         Ergebnis["export"] = zeile() + " " + Ui(() => export.Enabled);
         Ui(() => export.PerformClick());
         Func<string[]> dateien = () => Ui(() => Directory.Exists(DriveUtil.ExportParaPfad()) ? Directory.GetFiles(DriveUtil.ExportParaPfad(), "*_BKUP_PARA.txt", SearchOption.AllDirectories) : new string[0]);
-        Warten(() => dateien().Length > 0, 20);
-        Ergebnis["zeile"] = Ui(() => string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Select(MsGridUtils.GetValue)));
+        Func<string> ganzeZeile = () => Ui(() => string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Select(MsGridUtils.GetValue)));
+        // the row shows its state after the file is written
+        Warten(() => dateien().Length > 0 && !ganzeZeile().Contains(LangUtils.Translate("ParaExport.StateWriteFile")), 20);
+        Ergebnis["zeile"] = ganzeZeile();
         Ergebnis["station"] = string.Join(",", dateien().Select(f => f.Substring(f.IndexOf("ParaExport"))));
         Ergebnis["datei"] = dateien().Length == 0 ? "" : File.ReadAllText(dateien()[0]);
       }
