@@ -222,6 +222,27 @@ namespace GrafPro.Tests
       }
 
       /// <summary>
+      /// The check window's steps: it lists the findings, tun acts on the one of the text (a window that opens is
+      /// answered meanwhile); then the check runs again, lists the findings, and dann says whether all is done.
+      /// </summary>
+      private bool Pruefung(Form f, int iSchritt, string strBefund, Action<GrafPro2.FormConsistencyCheck, ToolStripMenuItem> tun,
+                            Func<GrafPro2.FormConsistencyCheck, TreeView, bool> dann)
+      {
+        GrafPro2.FormConsistencyCheck dlg = f as GrafPro2.FormConsistencyCheck;
+        if (dlg == null) { Fehler.Add("unexpected window " + f.GetType().Name); return true; }
+        TreeView tree = (TreeView)Feld(dlg, "treeControl1");
+        if (iSchritt == 1)
+          ((Button)Feld(dlg, "btn_ReCheck")).PerformClick();
+        if (iSchritt <= 1)
+          Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
+        if (iSchritt > 0)
+          return dann(dlg, tree);
+        ToolStripMenuItem item = new ToolStripMenuItem { Tag = Befund(tree, strBefund) };
+        dlg.BeginInvoke((MethodInvoker)delegate { tun(dlg, item); });
+        return false;
+      }
+
+      /// <summary>
       /// J11: the check window lists the findings; the signal without connection is repaired (the
       /// repair removes it and the unused parameter), the check runs again, the block with the open
       /// input is navigated to; the window is closed.
@@ -229,35 +250,24 @@ namespace GrafPro.Tests
       public string Konsistenz()
       {
         int iSchritt = 0;
-        Run("GrafPro.Konsistenzprüfung", delegate (Form f)
+        Run("GrafPro.Konsistenzprüfung", f => Pruefung(f, iSchritt++, "T_Reserve", (dlg, item) => dlg.doRepair(item, EventArgs.Empty), (dlg, tree) =>
         {
-          GrafPro2.FormConsistencyCheck dlg = f as GrafPro2.FormConsistencyCheck;
-          if (dlg == null) { Fehler.Add("unexpected window " + f.GetType().Name); return true; }
-          TreeView tree = (TreeView)Feld(dlg, "treeControl1");
-          switch (iSchritt++)
+          if (iSchritt == 2)
           {
-            case 0:
-              Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
-              ToolStripMenuItem repair = new ToolStripMenuItem { Tag = Befund(tree, "T_Reserve") };
-              dlg.BeginInvoke((MethodInvoker)delegate { dlg.doRepair(repair, EventArgs.Empty); });
-              return false;
-            case 1:
-              ((Button)Feld(dlg, "btn_ReCheck")).PerformClick();
-              Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
-              dlg.doNavTo(new ToolStripMenuItem { Tag = Befund(tree, "MW_Abluft") }, EventArgs.Empty);
-              return false;
-            default:
-              ((Button)Feld(dlg, "btn_ok")).PerformClick();
-              return true;
+            dlg.doNavTo(new ToolStripMenuItem { Tag = Befund(tree, "MW_Abluft") }, EventArgs.Empty);
+            return false;
           }
-        });
+          ((Button)Feld(dlg, "btn_ok")).PerformClick();
+          return true;
+        }));
         return string.Join(";", m_anl.FbCfg.SIG.GetListAllSig().Select(d => d.Name).Concat(m_anl.FbCfg.PARA.GetListAllPara().Select(p => p.Name)).OrderBy(n => n));
       }
 
       /// <summary>
       /// J12: Data/Heizung.xml (one controller, as the demo licence opens it) made a BACnet plant whose signals TA and
-      /// Y_HK have BACnet objects of one name at the controller: the check lists the name twice; its edit opens the BACnet object's editor (002), where the
-      /// object gets a new name and OK; the check runs again, the window is closed, the plant saved (Datei > Speichern).
+      /// Y_HK have BACnet objects of one name at the controller: the check lists the name twice; its edit opens the
+      /// BACnet object's editor (002), where the object gets a new name and OK; the check runs again, the window is
+      /// closed, the plant saved (Datei > Speichern).
       /// Returns the plant's file.
       /// </summary>
       public string BACnetName()
@@ -273,24 +283,12 @@ namespace GrafPro.Tests
             ((Button)Feld(f, "m_btnOK")).PerformClick();
             return false;
           }
-          GrafPro2.FormConsistencyCheck dlg = f as GrafPro2.FormConsistencyCheck;
-          if (dlg == null) { Fehler.Add("unexpected window " + f.GetType().Name); return true; }
-          TreeView tree = (TreeView)Feld(dlg, "treeControl1");
-          switch (iSchritt++)
+          return Pruefung(f, iSchritt++, "Temperatur [", (dlg, item) => dlg.doEditBACnet(item, EventArgs.Empty), (dlg, tree) =>
           {
-            case 0:
-              Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
-              ToolStripMenuItem edit = new ToolStripMenuItem { Tag = Befund(tree, "Temperatur [") };
-              dlg.BeginInvoke((MethodInvoker)delegate { dlg.doEditBACnet(edit, EventArgs.Empty); });
-              return false;
-            case 1:
-              ((Button)Feld(dlg, "btn_ReCheck")).PerformClick();
-              Gesehen.Add(string.Join("\n", Baum(tree.Nodes, "")));
-              ((Button)Feld(dlg, "btn_ok")).PerformClick();
-              Item(m_form.MainMenuStrip.Items, "GrafPro.MenuSpeichern").PerformClick();
-              return true;
-          }
-          return true;
+            ((Button)Feld(dlg, "btn_ok")).PerformClick();
+            Item(m_form.MainMenuStrip.Items, "GrafPro.MenuSpeichern").PerformClick();
+            return true;
+          });
         }, delegate
         {
           ((IXRIRIO.GrafPro.WmBibliothek.SaProjektInfo)Globals.ProjektInfo).SetEigenschaft("BACnetProjekt", "1");
