@@ -34,12 +34,12 @@ namespace GrafPro.Tests
     }
 
     private static Anlage s_anlage;
-    private static Objekt s_av, s_bv, s_msv, s_liste, s_extern;
+    private static Objekt s_av, s_bv, s_msv, s_liste, s_extern, s_ohne;
 
     /// <summary>
     /// A plant made from the template with an analog, a binary and a multi-state parameter, an
     /// analog list parameter with two entries and a signal that is an external reference, each with
-    /// its BACnet object at the template's controller.
+    /// its BACnet object at the template's controller, and an analog parameter in °C without range.
     /// </summary>
     private static Anlage Plant()
     {
@@ -63,6 +63,7 @@ namespace GrafPro.Tests
         ExternReferenceFunc.SetExternalReferenceData(ExternReferenceFunc.InitializeDefaultData(),
           "<ANALOG_VALUE Units=\"$dim_no-units\" Min_Pres_Value=\"-40\" Max_Pres_Value=\"60\" Export=\"0\" />"),
         "idPM", GpConvert.ToHex(ID_PLAN));
+      s_ohne = Add(s_anlage.FbCfg.PARA, IDKenner.ParameterAnalog, IDKenner.AV_DP, "Sollwert_HK", "21", "<ANALOG_VALUE Units=\"$dim_grad-C\" />");
       return s_anlage;
     }
 
@@ -189,6 +190,25 @@ namespace GrafPro.Tests
       double dMax = GpConvert.ToDouble(Eigenschaften(s_av.IdDP).GetBACnetProp("Max_Pres_Value"));
       Assert.True(EditModal(s_av.IdBACnet, dlg => { Edit(Grid(dlg, 0), "GrafPro.AnaVal_TextPresentValue", "150"); OK(dlg); }));
       Assert.Equal(dMax, (double)((IBACnet_Object)Daten.CurrentProjekt.FbCfg.DP(s_av.IdDP)).Present_Value);
+    }
+
+    [Fact]
+    public void AnalogValueUnitShowsItsText()
+    {
+      Plants.Init();
+      Plant();
+      string strEinheit = null;
+      EditModal(s_ohne.IdBACnet, dlg => { strEinheit = ((CGridComboBoxCell)MsGridUtils.FindCellByTag(Grid(dlg, 0), "GrafPro.AnaVal_TextUnits")).Value; dlg.DialogResult = DialogResult.Cancel; });
+      Assert.Equal("°C", strEinheit);
+    }
+
+    [Fact]
+    public void AnalogValueWithoutRangeTakesTypedValue()
+    {
+      Plants.Init();
+      Plant();
+      Assert.True(EditModal(s_ohne.IdBACnet, dlg => { Edit(Grid(dlg, 0), "GrafPro.AnaVal_TextPresentValue", "27"); OK(dlg); }));
+      Assert.Equal(27.0, (double)((IBACnet_Object)Daten.CurrentProjekt.FbCfg.DP(s_ohne.IdDP)).Present_Value);
     }
 
     [Fact]

@@ -385,7 +385,7 @@ namespace GrafPro.Tests
         Assert.Equal(lauf.Werte["LW"], lauf.Werte["LWneu"]);
         // the plant's Modbus device, unit and replacement text after it was loaded again; what exists is refused
         Assert.Equal("Zaehler Halle Status", lauf.Werte["Modbus"]);
-        Assert.Equal("- °C K % bar kW m³/h s min h m³", lauf.Werte["Dim"]);
+        Assert.Equal("$dim_no-units $dim_grad-C K % bar kW m³/h s min h m³", lauf.Werte["Dim"]);
         Assert.Equal("Aus Ein Stoerung", lauf.Werte["Ersatztext"]);
         Assert.Contains(lauf.Gesehen, g => g.Contains("„kW“ ist schon vorhanden."));
         Assert.Contains(lauf.Gesehen, g => g.Contains("„Ein“ ist schon vorhanden."));

@@ -757,9 +757,9 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                             double dVal = GpConvert.ToDouble(strCellValue);
 
                             double dNewVal = dVal;
-                            if (dVal > dMax)
+                            if (m_oBAC.Have_Max_Pres_Value && dVal > dMax)
                                 dNewVal = dMax;
-                            else if (dVal < dMin)
+                            else if (m_oBAC.Have_Min_Pres_Value && dVal < dMin)
                                 dNewVal = dMin;
 
                             string strNewVal = ((SaAnaTextBoxFormat)(cell.tag as SaAnaTextBoxFormat)).BuildFormattedString(dNewVal);
