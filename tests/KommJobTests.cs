@@ -112,6 +112,23 @@ namespace GrafPro.Tests
         });
       }
 
+      /// <summary>A time programme of the controller's station as the program makes it (a new one), switching
+      /// the object strRef, and a calendar; their IDs.</summary>
+      protected string Zeitprogramm(string strRef)
+      {
+        return Ui(() =>
+        {
+          IXRIRIO.GrafPro.DataBase.Anlage anl = Daten.CurrentProjekt;
+          IXRIRIO.GrafPro.Datentypen.CSaGPItemSchedule zp = anl.FbCfg.Schedule.CreateNewSchedule();
+          zp.Station = 1;
+          zp.ListOfObjectPropertyReferences = "((" + strRef + ",85))";
+          zp.WeeklySchedule = "((06:00=1,22:00=NULL),(),(),(),(),(),())||W";
+          string strKal = GpConvert.ToHex(anl.GetNextFreeID(IDKenner.Calendar));
+          anl.FbCfg.Calendar.WriteRow(new Dictionary<string, string> { { "id", strKal }, { "name", "Feiertage" }, { "Station", "1" }, { "DateList", "(DATE,1.1.*)||W" } });
+          return GpConvert.ToHex(zp.ID) + "," + strKal;
+        });
+      }
+
       /// <summary>The job, run on the driver thread.</summary>
       protected virtual void Job() { }
 
@@ -233,12 +250,13 @@ namespace GrafPro.Tests
       }
     }
 
-    /// <summary>J15: after the system start the parameters are exported from the station (by station
-    /// and by IP address) into the plant's ParaExport folder.</summary>
+    /// <summary>J15: after the system start the parameters, time programmes and calendars are exported from
+    /// the station (by station and by IP address) into the plant's ParaExport folder.</summary>
     public class ParaExport : Systemstart
     {
       protected override void Job()
       {
+        Ergebnis["zp"] = Zeitprogramm(Parameter("Pumpe", "<BINARY_VALUE />", "0", "4"));
         base.Job();
         UiAsync(() => Application.OpenForms.OfType<GrafPro2.FormUploadCpu>().First().Close());
         Warten(() => Ui(() => !Application.OpenForms.OfType<GrafPro2.FormUploadCpu>().Any()), 10);
@@ -322,6 +340,7 @@ namespace GrafPro.Tests
 
     /// <summary>J16, the import's checks: after the export both parameters are changed in the plant (60, 0),
     /// so the backup's values (50, 1) are older; the backup also names a parameter the plant does not have.
+    /// The time programme and the calendar are emptied in the plant (not newer than the backup).
     /// The import is run without and then with the option to take older values.</summary>
     public class ParaImportPruefung : ParaImport
     {
@@ -342,6 +361,10 @@ namespace GrafPro.Tests
             para.Wert = id == ids[0] ? "60" : "0";
             para.WertGeaendert = strJetzt;
           }
+          // the time programme and the calendar emptied (their change time kept)
+          string[] zp = Ergebnis["zp"].Split(',');
+          Daten.CurrentProjekt.FbCfg.Schedule[GpConvert.ToUInt(zp[0])].WeeklySchedule = "((),(),(),(),(),(),())||W";
+          Daten.CurrentProjekt.FbCfg.Calendar[GpConvert.ToUInt(zp[1])].DateList = "()||W";
         });
         string strDatei = Ui(() => Directory.GetFiles(DriveUtil.ExportParaPfad(), "CPC_BKUP_PARA.txt", SearchOption.AllDirectories).FirstOrDefault());
         if (strDatei != null) File.AppendAllText(strDatei, "[0xA80000FF]\nv=1\nt=" + strJetzt + "\n\n");
@@ -351,6 +374,7 @@ namespace GrafPro.Tests
       {
         base.Job();
         Ergebnis["wert"] = Werte();
+        Ergebnis["zpwert"] = Ui(() => Daten.CurrentProjekt.FbCfg.Schedule[GpConvert.ToUInt(Ergebnis["zp"].Split(',')[0])].WeeklySchedule + "|" + Daten.CurrentProjekt.FbCfg.Calendar[GpConvert.ToUInt(Ergebnis["zp"].Split(',')[1])].DateList);
         GrafPro2.Dlg.FormParaImport dlg = Dialog<GrafPro2.Dlg.FormParaImport>();
         Ui(() => ((CheckBox)dlg.Controls.Find("chkBoxOverwriteWithOlderPara", true)[0]).Checked = true);
         Ergebnis["protokoll2"] = Importieren(dlg);
@@ -491,6 +515,10 @@ namespace GrafPro.Tests
         string[] ids = r.Item3["para"].Split(',');
         Assert.Matches("\\[" + ids[0] + "\\]\n(.+\n)*v=50\n", r.Item3["datei"]);
         Assert.Matches("\\[" + ids[1] + "\\]\n(.+\n)*v=1\n", r.Item3["datei"]);
+        // the sections of the station's time programme and calendar
+        ids = r.Item3["zp"].Split(',');
+        Assert.Matches("\\[" + ids[0] + "\\]\n(.+\n)*w=\\(\\(06:00=1,22:00=NULL\\),", r.Item3["datei"]);
+        Assert.Matches("\\[" + ids[1] + "\\]\n(.+\n)*c=\\(DATE,1.1.\\*\\)", r.Item3["datei"]);
       }
     }
 
@@ -545,6 +573,9 @@ namespace GrafPro.Tests
         Func<string, string, string> namen = (p, t) => string.Join(",", r.Item3[p].Split('\n').Where(z => z.Contains(t)).Select(z => z.Trim().Split(' ')[0]).OrderBy(n => n));
         Assert.Equal("Freigabe,Sollwert", namen("protokoll", "ist älter als"));
         Assert.Contains("Der Parameter 0xA80000FF der Sicherung ist in der Anlage nicht vorhanden.", r.Item3["protokoll"]);
+        // the time programme and the calendar are taken back
+        Assert.Equal("((06:00=1,22:00=NULL),(),(),(),(),(),())||W|(DATE,1.1.*)||W", r.Item3["zpwert"]);
+        Assert.Contains("Feiertage (" + r.Item3["zp"].Split(',')[1] + "): Datumsliste des Kalenders übernommen.", r.Item3["protokoll"]);
         // with it both are taken back
         Assert.Equal("50,1", r.Item3["wert2"]);
         Assert.Equal("Freigabe,Sollwert", namen("protokoll2", "übernommen (bisher"));

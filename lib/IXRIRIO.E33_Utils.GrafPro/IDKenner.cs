@@ -8,7 +8,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
   /// 0x5E, the kinds the schedule and calendar references are completed with. The parameter import and
   /// export name the plant's parameter kinds otherwise: *_Input_Item, MWA, MWA_PT, MWA_LRK are the values
   /// ParameterAnalog/Binaer/MultiState, Software_*_Input_Item, MWA_CH, MWA_LRE, MWA_LRK_CH their list
-  /// entries' HistorieAnalog/HistorieBinaer/Page (ToString gives either name of such a value).
+  /// entries' HistorieAnalog/HistorieBinaer/Page (ToString gives either name of such a value); likewise
+  /// the schedule and calendar kinds: SCHEDULE, GP_Schedule_Obj are Schedule, CALENDAR, GP_Datelist_Obj Calendar.
   /// </summary>
   public enum IDKenner : uint
   {
@@ -59,7 +60,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     Bibliothek = 44,
     Binary_Input_Item = ParameterBinaer,
     BitFieldInfo = 46,
-    CALENDAR = 47,
+    CALENDAR = Calendar,
     CFC_InstanzExtern = 48,
     CFG_KEY = 49,
     INTEGER_PARAMETER = 50,
@@ -93,8 +94,8 @@ namespace IXRIRIO.E33_Utils.GrafPro
     FELD_SIGNAL = 78,
     FUNKTIONSBAUSTEIN = 79,
     Funktionsbaustein = 80,
-    GP_Datelist_Obj = 81,
-    GP_Schedule_Obj = 82,
+    GP_Datelist_Obj = Calendar,
+    GP_Schedule_Obj = Schedule,
     GrafProCounterDP = 83,
     GrafProEnergyDp = 84,
     GrafProObjekt = 85,
@@ -195,7 +196,7 @@ namespace IXRIRIO.E33_Utils.GrafPro
     PinEA = 180,
     Positiv_Counter_Item = 181,
     RefBinaryT = 182,
-    SCHEDULE = 183,
+    SCHEDULE = Schedule,
     SMF_DP = 184,
     STRING_SIGNAL = 185,
     AI_DP = 186,
