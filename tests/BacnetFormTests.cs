@@ -34,12 +34,13 @@ namespace GrafPro.Tests
     }
 
     private static Anlage s_anlage;
-    private static Objekt s_av, s_bv, s_msv, s_liste, s_extern, s_ohne;
+    private static Objekt s_av, s_bv, s_msv, s_liste, s_extern, s_ohne, s_listeOhne;
 
     /// <summary>
     /// A plant made from the template with an analog, a binary and a multi-state parameter, an
     /// analog list parameter with two entries and a signal that is an external reference, each with
-    /// its BACnet object at the template's controller, and an analog parameter in °C without range.
+    /// its BACnet object at the template's controller, and an analog parameter in °C and an analog list
+    /// parameter with one entry, both without range.
     /// </summary>
     private static Anlage Plant()
     {
@@ -64,6 +65,9 @@ namespace GrafPro.Tests
           "<ANALOG_VALUE Units=\"$dim_no-units\" Min_Pres_Value=\"-40\" Max_Pres_Value=\"60\" Export=\"0\" />"),
         "idPM", GpConvert.ToHex(ID_PLAN));
       s_ohne = Add(s_anlage.FbCfg.PARA, IDKenner.ParameterAnalog, IDKenner.AV_DP, "Sollwert_HK", "21", "<ANALOG_VALUE Units=\"$dim_grad-C\" />");
+      s_listeOhne = Add(s_anlage.FbCfg.PARA, IDKenner.ParameterAnaList, IDKenner.AV_DP, "Kennlinie", "", "<ANALOG_LIST item=\"1\" Units=\"$dim_no-units\" Export=\"0\" />");
+      feld.WriteRow(new Dictionary<string, string> { { "id", GpConvert.ToHex(s_listeOhne.IdDP) }, { "Nr", "1" },
+        { "idItem", GpConvert.ToHex(s_anlage.GetNextFreeID(IDKenner.ListenParameterItem)) }, { "Wert", "5" } });
       return s_anlage;
     }
 
@@ -239,6 +243,16 @@ namespace GrafPro.Tests
       TabParaField feld = ((CSaGPItemListenParameter)Daten.CurrentProjekt.FbCfg.DP(s_liste.IdDP)).WerteFeld;
       Assert.Equal(20.0, GpConvert.ToDouble(((TabParaFieldItem)feld[1u]).Wert));
       Assert.Equal(80.0, GpConvert.ToDouble(((TabParaFieldItem)feld[2u]).Wert));
+    }
+
+    [Fact]
+    public void AnalogListEntryWithoutRangeTakesTypedValue()
+    {
+      Plants.Init();
+      Plant();
+      Assert.True(EditModal(s_listeOhne.IdBACnet, dlg => { Edit(Grid(dlg, 0), "$&§1_001", "27"); OK(dlg); }));
+      TabParaField feld = ((CSaGPItemListenParameter)Daten.CurrentProjekt.FbCfg.DP(s_listeOhne.IdDP)).WerteFeld;
+      Assert.Equal(27.0, GpConvert.ToDouble(((TabParaFieldItem)feld[1u]).Wert));
     }
 
     [Fact]

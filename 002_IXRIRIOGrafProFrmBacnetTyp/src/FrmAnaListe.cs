@@ -732,11 +732,11 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                                 if (oItem != null)
                                 {
 
-                                    // The limits start from the parent point. They are replaced by
-                                    // the item's own Min_Pres_Value or Max_Pres_Value only for
-                                    // Analog_Value items that carry them.
-                                    double fMinValue = GpConvert.ToDouble(m_oBAC.GetBACnetProp("Min_Pres_Value"));
-                                    double fMaxValue = GpConvert.ToDouble(m_oBAC.GetBACnetProp("Max_Pres_Value"));
+                                    // The limits start from the parent point (none where it has
+                                    // none). They are replaced by the item's own Min_Pres_Value or
+                                    // Max_Pres_Value only for Analog_Value items that carry them.
+                                    double fMinValue = m_oBAC.Have_Min_Pres_Value ? GpConvert.ToDouble(m_oBAC.GetBACnetProp("Min_Pres_Value")) : double.MinValue;
+                                    double fMaxValue = m_oBAC.Have_Max_Pres_Value ? GpConvert.ToDouble(m_oBAC.GetBACnetProp("Max_Pres_Value")) : double.MaxValue;
                                     double fValue = GpConvert.ToDouble(pchValue);
                                     if (oItem.Eigenschaften.Trim().Length > 0)
                                     {
