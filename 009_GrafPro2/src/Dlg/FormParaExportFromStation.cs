@@ -1264,7 +1264,7 @@ namespace GrafPro2.Dlg
 
                             if (strState.Length <= 0)
                             {
-                                data.DgCallCompleteNotify.BeginInvoke("", data.LogAdr, data.IpAdr, ThrdData.Result.WRITE_FILE, "", null, null);
+                                data.DgCallCompleteNotify.Invoke("", data.LogAdr, data.IpAdr, ThrdData.Result.WRITE_FILE, "");
                                 // *** 3. Export-File die Request-Parameter schreiben ***
                                 WriteParaRequestList(paraProp, data.PathParaExport, data.LogAdr, strSource);
                                 res = ThrdData.Result.OK;
@@ -1311,7 +1311,8 @@ namespace GrafPro2.Dlg
 			try
 			{
 				// Workers call this through delegate BeginInvoke, so the call first arrives on a
-				// pool thread. Invoke moves it to the UI thread and blocks that pool thread until
+				// pool thread (WRITE_FILE through Invoke, on the worker, so that it cannot arrive after
+				// OK). Invoke moves it to the UI thread and blocks that pool thread until
 				// the grid is updated.
 				if (this.InvokeRequired)
 				{
