@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using IXRIRIO.E33_Utils;
@@ -344,6 +345,25 @@ namespace GrafPro.Tests
         });
         Menue("GrafPro.ZipSaveAs");
         Dictionary<string, string> res = new Dictionary<string, string>();
+        // restored through "Suchen...": the archive chosen in the file dialog (Mono's: its form's owner
+        // is the OpenFileDialog), its project information shown, OK, overwrite? yes
+        string strArchiv = Directory.GetFiles(strZiel).FirstOrDefault() ?? "";
+        Antwort("FormOpenAnlage", f => f.BeginInvoke((Action)(() => ((Button)Element(f, "btnSearch")).PerformClick())));
+        Antwort("DialogForm", f =>
+        {
+          object owner = f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+          ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner)).Text = strArchiv;
+          f.AcceptButton.PerformClick();
+        });
+        Antwort("FormProjektInfo", f =>
+        {
+          IXRIRIO.GrafPro.WmBibliothek.SaProjektInfo info = ((GrafPro2.FormProjektInfo)f).ProjektInfo;
+          res["Info"] = info == null ? "" : info.Projektname + "|" + info.Projektverzeichnis;
+          ((Button)Element(f, "btnOK")).PerformClick();
+        });
+        Antwort(DialogResult.Yes);
+        Menue("GrafPro.ZipRestore");
+        res["Anlage"] = Daten.CurrentProjektName;
         res["Beendet"] = Beenden().ToString();
         return Ergebnis(res);
       }
@@ -359,6 +379,8 @@ namespace GrafPro.Tests
       {
         Dictionary<string, string> res = Ohne(h.Run(Plants.Dir, strZiel));
         Assert.Contains("ZipAs3_", res["Meldungen"]);
+        Assert.Equal("ZipAs3|" + Path.GetDirectoryName(Plants.Datei("ZipAs3")), res["Info"]);
+        Assert.Equal("ZipAs3", res["Anlage"]);
       });
       Assert.Single(Directory.GetFiles(strZiel, "ZipAs3_*_Abnahme_ZipV02.arc"));
     }

@@ -141,16 +141,21 @@ namespace GrafPro.Tests
             Application.ThreadException += delegate (object s, ThreadExceptionEventArgs e) { Fehler.Add(e.Exception.ToString()); };
             Hauptfenster.OhneLetzteAnlage();
             Form = new GrafPro2.AppMainForm();
-            // message boxes are noted and answered with their default button (Enter); an error report is an error
+            // message boxes are noted and answered with their default button (the program's own boxes with
+            // the key Enter, as the user does); an error report is an error
             System.Windows.Forms.Timer schliessen = new System.Windows.Forms.Timer { Interval = 200 };
+            HashSet<Form> beantwortet = new HashSet<Form>();
             schliessen.Tick += delegate
             {
-              foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && (f is GrafPro2.FrmGpErrorText || f is IXRIRIO.GrafPro.Utils.FormError || f.GetType().Name.Contains("MessageBox") || f.Controls["buttons"] != null)).ToList())
+              foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !beantwortet.Contains(f) && (f is GrafPro2.FrmGpErrorText || f is IXRIRIO.GrafPro.Utils.FormError || f.GetType().Name.Contains("MessageBox") || f.Controls["buttons"] != null)).ToList())
               {
                 FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 string strText = f.Text + ": " + (fi != null ? fi.GetValue(f) : string.Join(" ", f.Controls.Cast<Control>().Where(c => c.Name != "buttons").Select(c => c.Text)));
                 (f is GrafPro2.FrmGpErrorText ? Fehler : Meldungen).Add(strText);
-                if (f.AcceptButton != null) f.AcceptButton.PerformClick(); else f.Close();
+                beantwortet.Add(f);
+                // the key Enter as the box gets it (the focused button or else the box's AcceptButton)
+                if (f.Controls["buttons"] != null) typeof(Form).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { Keys.Enter });
+                else if (f.AcceptButton != null) f.AcceptButton.PerformClick(); else f.Close();
               }
             };
             schliessen.Start();
@@ -233,20 +238,47 @@ namespace GrafPro.Tests
           File.WriteAllText(Path.Combine(DriveUtil.WebProzessView(1), "PV_Kessel.svg"), "<svg/>");
           File.WriteAllText(Path.Combine(DriveUtil.WebProzessView(1), "Kessel.svg"), "<svg/>");
         });
+        // the user's upload timeout: the row is no longer "active" 2 s after the upload
+        Registry.Daten.UpLoadSymTab_Timeout = 2000;
+        if (!Starten("")) return;
+        Ergebnis["backup"] = Ui(() => string.Join(",", Directory.GetFiles(DriveUtil.BackupPfad(1)).Select(Path.GetFileName).OrderBy(n => n)));
+      }
+
+      /// <summary>One system start; once the row is back at RUN the dialog is closed with its button. False
+      /// when the dialog offers no start.</summary>
+      protected bool Starten(string strNr)
+      {
         Menue("Systemstart");
         GrafPro2.FormUploadCpu dlg = Dialog<GrafPro2.FormUploadCpu>();
         IXRIRIO.MSGrid.CMSGrid grid = (IXRIRIO.MSGrid.CMSGrid)dlg.Controls.Find("cmsGrid", true)[0];
         Button upload = (Button)dlg.Controls.Find("btnUploadSymbTab", true)[0];
         Func<string> zeile = () => Ui(() => grid.rows.Count == 0 ? "" : string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Take(5).Select(MsGridUtils.GetValue)));
         Warten(() => zeile().Contains("ONLINE"), 10);
-        Ui(() => grid.editCell(grid.rows[0].cells[0]));
-        Ergebnis["vorher"] = zeile() + " " + Ui(() => upload.Enabled);
-        if (!Ui(() => upload.Enabled)) return;
+        if (!zeile().StartsWith("1")) Ui(() => grid.editCell(grid.rows[0].cells[0]));
+        Ergebnis["vorher" + strNr] = zeile() + " " + Ui(() => upload.Enabled);
+        if (!Ui(() => upload.Enabled)) return false;
         Ui(() => upload.PerformClick());
         Warten(() => zeile().Contains("|[1]- Komm"), 15);
-        Ergebnis["nachher"] = zeile();
+        Ergebnis["nachher" + strNr] = zeile();
         Ui(() => typeof(GrafPro2.FormUploadCpu).GetMethod("PCZeitAlle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, null }));
-        Ergebnis["backup"] = Ui(() => string.Join(",", Directory.GetFiles(DriveUtil.BackupPfad(1)).Select(Path.GetFileName).OrderBy(n => n)));
+        Warten(() => zeile().Contains("|RUN|"), 20);
+        UiAsync(() => ((Button)dlg.Controls.Find("m_ctrlOKButton", true)[0]).PerformClick());
+        Ergebnis["geschlossen" + strNr] = Warten(() => Ui(() => !Application.OpenForms.OfType<GrafPro2.FormUploadCpu>().Any()), 10).ToString();
+        return true;
+      }
+    }
+
+    /// <summary>J14 again: the backup of the first start exists; the question whether to overwrite it is
+    /// answered with Enter.</summary>
+    public class SystemstartNochmal : Systemstart
+    {
+      protected override void Job()
+      {
+        base.Job();
+        Func<DateTime> gesichert = () => Ui(() => File.GetLastWriteTimeUtc(Path.Combine(DriveUtil.BackupPfad(1), "symtab_sta")));
+        DateTime dtErste = gesichert();
+        Starten("2");
+        Ergebnis["behalten"] = (gesichert() == dtErste).ToString();
       }
     }
 
@@ -258,8 +290,6 @@ namespace GrafPro.Tests
       {
         Ergebnis["zp"] = Zeitprogramm(Parameter("Pumpe", "<BINARY_VALUE />", "0", "4"));
         base.Job();
-        UiAsync(() => Application.OpenForms.OfType<GrafPro2.FormUploadCpu>().First().Close());
-        Warten(() => Ui(() => !Application.OpenForms.OfType<GrafPro2.FormUploadCpu>().Any()), 10);
         Menue("HW.MenueParaExport");
         GrafPro2.Dlg.FormParaExportFromStation dlg = Dialog<GrafPro2.Dlg.FormParaExportFromStation>();
         IXRIRIO.MSGrid.CMSGrid grid = (IXRIRIO.MSGrid.CMSGrid)dlg.Controls.Find("cmsGrid", true)[0];
@@ -483,10 +513,28 @@ namespace GrafPro.Tests
         Assert.Equal("1|127.0.0.1|ONLINE|RUN|[1]- Default, undef True", r.Item3["vorher"]);
         Assert.Equal("1|127.0.0.1|ONLINE|Upload|[1]- Komm, undef", r.Item3["nachher"]);
         Assert.Equal("symtab_dyn,symtab_sta", r.Item3["backup"]);
+        // closed at RUN after the upload: no question whether the start still runs
+        Assert.Equal("True", r.Item3["geschlossen"]);
+        Assert.DoesNotContain(r.Item2, m => m.Contains("Der Systemstart läuft noch"));
         Assert.True(File.Exists(ftp.PathOf("/mnt/www/prozessview/ixririo_project.json")));
         Assert.True(File.Exists(ftp.PathOf("/mnt/www/prozessview/PV_Kessel.svg")));
         Assert.False(File.Exists(ftp.PathOf("/mnt/www/prozessview/Kessel.svg")));
         Assert.DoesNotContain(r.Item2, m => m.Contains("ERROR"));
+      }
+    }
+
+    [Fact]
+    public void SystemStartAgainKeepsTheBackupOnEnter()
+    {
+      using (FtpServer ftp = new FtpServer())
+      using (Steuerung s = new Steuerung(ftp.Root))
+      {
+        var r = Laufen<SystemstartNochmal>(s.Port, ftp.Port);
+        Assert.True(r.Item1.Count == 0, string.Join("\n", r.Item1));
+        // the backup question's default for a backup of today is No: Enter keeps the backup, the start goes on
+        Assert.Contains(r.Item2, m => m.Contains("Soll sie überschrieben werden?"));
+        Assert.Equal("True", r.Item3["behalten"]);
+        Assert.Equal("1|127.0.0.1|ONLINE|Upload|[1]- Komm, undef", r.Item3["nachher2"]);
       }
     }
 

@@ -146,19 +146,20 @@ namespace IXRIRIO.E33_Utils.GrafPro
       cell.backColor = bReadOnly ? CELL_COLOR_ReadOnly : ROW_COLOR_Background;
     }
 
-    /// <summary>Greys out the row's cells; they take no edit.</summary>
+    /// <summary>Greys out the row's cells (the read-only colour); they take no edit.</summary>
     public static void Disable(CGridRow row)
     {
       if (row == null) return;
       foreach (CGridCell cell in row.cells)
-        if (cell != null) cell.enabled = false;
+        if (cell != null) { cell.enabled = false; cell.backColor = CELL_COLOR_ReadOnly; }
     }
 
+    /// <summary>The row's cells take edits again, in the colour of an editable cell (a highlight ends).</summary>
     public static void Enable(CGridRow row)
     {
       if (row == null) return;
       foreach (CGridCell cell in row.cells)
-        if (cell != null) cell.enabled = true;
+        if (cell != null) { cell.enabled = true; cell.backColor = ROW_COLOR_Background; }
     }
 
     public static void SetBackColor(CGridCell cell, Color color)

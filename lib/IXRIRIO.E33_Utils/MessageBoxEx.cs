@@ -72,7 +72,12 @@ namespace IXRIRIO.E33_Utils
         {
           Button btn = new Button { Text = results[i].ToString(), DialogResult = results[i], AutoSize = true };
           panel.Controls.Add(btn);
-          if (i == iDefault) frm.AcceptButton = btn;
+          if (i == iDefault)
+          {
+            frm.AcceptButton = btn;
+            // the default button has the focus: Enter answers it
+            frm.ActiveControl = btn;
+          }
           if (results[i] == DialogResult.Cancel || results.Length == 1) frm.CancelButton = btn;
         }
         res = frm.ShowDialog(Globals.AppForm as IWin32Window);

@@ -25,7 +25,8 @@ namespace IXRIRIO.E33_Utils
   {
     /// <summary>
     /// Reads the text form of an answer or settings file: sections "[NAME]" (a property each)
-    /// followed by lines "item=value"; the lines are separated by strSeparator.
+    /// followed by lines "item=value"; a line "name = value" before the first section is a property
+    /// of its own (the form of ToStrList). The lines are separated by strSeparator.
     /// </summary>
     public SaPropertyList(string strData, string strSeparator)
     {
@@ -43,7 +44,15 @@ namespace IXRIRIO.E33_Utils
           continue;
         }
         int i = strLine.IndexOf('=');
-        if (prop == null || i <= 0) continue;
+        if (i <= 0) continue;
+        if (prop == null)
+        {
+          // a line outside a section is a property "name = value" (as ToStrList writes it)
+          SaProperty propLine = new SaProperty(strLine.Substring(0, i).Trim());
+          propLine.Wert = strLine.Substring(i + 1).Trim();
+          Add(propLine);
+          continue;
+        }
         prop.Items.Add(new SaPropertyItem(strLine.Substring(0, i).Trim(), strLine.Substring(i + 1)));
       }
     }
