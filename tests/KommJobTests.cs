@@ -252,17 +252,22 @@ namespace GrafPro.Tests
         GrafPro2.FormUploadCpu dlg = Dialog<GrafPro2.FormUploadCpu>();
         IXRIRIO.MSGrid.CMSGrid grid = (IXRIRIO.MSGrid.CMSGrid)dlg.Controls.Find("cmsGrid", true)[0];
         Button upload = (Button)dlg.Controls.Find("btnUploadSymbTab", true)[0];
+        Button schliessen = (Button)dlg.Controls.Find("m_ctrlOKButton", true)[0];
         Func<string> zeile = () => Ui(() => grid.rows.Count == 0 ? "" : string.Join("|", grid.rows[0].cells.Cast<IXRIRIO.MSGrid.CGridCell>().Take(5).Select(MsGridUtils.GetValue)));
         Warten(() => zeile().Contains("ONLINE"), 10);
         if (!zeile().StartsWith("1")) Ui(() => grid.editCell(grid.rows[0].cells[0]));
         Ergebnis["vorher" + strNr] = zeile() + " " + Ui(() => upload.Enabled);
-        if (!Ui(() => upload.Enabled)) return false;
+        if (!Ui(() => upload.Enabled))
+        {
+          Ui(() => schliessen.PerformClick());
+          return false;
+        }
         Ui(() => upload.PerformClick());
         Warten(() => zeile().Contains("|[1]- Komm"), 15);
         Ergebnis["nachher" + strNr] = zeile();
         Ui(() => typeof(GrafPro2.FormUploadCpu).GetMethod("PCZeitAlle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, null }));
         Warten(() => zeile().Contains("|RUN|"), 20);
-        UiAsync(() => ((Button)dlg.Controls.Find("m_ctrlOKButton", true)[0]).PerformClick());
+        UiAsync(() => schliessen.PerformClick());
         Ergebnis["geschlossen" + strNr] = Warten(() => Ui(() => !Application.OpenForms.OfType<GrafPro2.FormUploadCpu>().Any()), 10).ToString();
         return true;
       }
