@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using IXRIRIO.E33_Utils;
@@ -345,16 +344,11 @@ namespace GrafPro.Tests
         });
         Menue("GrafPro.ZipSaveAs");
         Dictionary<string, string> res = new Dictionary<string, string>();
-        // restored through "Suchen...": the archive chosen in the file dialog (Mono's: its form's owner
-        // is the OpenFileDialog), its project information shown, OK, overwrite? yes
+        // restored through "Suchen...": the archive chosen in the file dialog, its project information
+        // shown, OK, overwrite? yes
         string strArchiv = Directory.GetFiles(strZiel).FirstOrDefault() ?? "";
         Antwort("FormOpenAnlage", f => f.BeginInvoke((Action)(() => ((Button)Element(f, "btnSearch")).PerformClick())));
-        Antwort("DialogForm", f =>
-        {
-          object owner = f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
-          ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner)).Text = strArchiv;
-          f.AcceptButton.PerformClick();
-        });
+        Antwort("DialogForm", f => DateiWaehlen(f, strArchiv));
         Antwort("FormProjektInfo", f =>
         {
           IXRIRIO.GrafPro.WmBibliothek.SaProjektInfo info = ((GrafPro2.FormProjektInfo)f).ProjektInfo;

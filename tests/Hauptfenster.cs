@@ -240,6 +240,14 @@ namespace GrafPro.Tests
       return fi != null ? fi.GetValue(f) as string ?? "" : string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text));
     }
 
+    /// <summary>Chooses the file in the file dialog (Mono's: its form's owner is the FileDialog): its name, then Open.</summary>
+    public static void DateiWaehlen(Form datei, string strDatei)
+    {
+      object owner = datei.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(datei);
+      ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner)).Text = strDatei;
+      datei.AcceptButton.PerformClick();
+    }
+
     protected static Control Element(Form f, string strName)
     {
       return f.Controls.Find(strName, true).First();

@@ -438,16 +438,11 @@ namespace GrafPro.Tests
         Ergebnis["vorher"] = zeile() + " " + Ui(() => upload.Enabled);
         if (!Ui(() => upload.Enabled)) return;
         UiAsync(() => upload.PerformClick());
-        // the file dialog (Mono's: its form's owner is the OpenFileDialog): the file's name, Open
+        // the file dialog: the file chosen
         Form datei = null;
         Warten(() => (datei = Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.GetType().FullName == "System.Windows.Forms.CommonDialog+DialogForm"))) != null, 10);
         if (datei == null) return;
-        Ui(() =>
-        {
-          object owner = datei.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(datei);
-          ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner)).Text = strWup;
-          datei.AcceptButton.PerformClick();
-        });
+        Ui(() => Hauptfenster.DateiWaehlen(datei, strWup));
         // the progress the controller writes, as the row shows it, until the update is done
         List<string> fortschritt = new List<string>();
         Warten(() =>

@@ -83,6 +83,9 @@ namespace GrafPro.Tests
       s_bInit = true;
       Dir = Path.Combine(Path.GetTempPath(), "GrafProTests_" + System.Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(Dir);
+      // a user's home has a desktop: Mono's file dialog opens there when the folder it used last (a
+      // test's folder) is gone
+      Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory));
       DriveUtil.SetAnlagenPfad(Dir);
       Globals.AppForm = new AppForm();
       Registry.Daten.Load(null);
