@@ -304,7 +304,13 @@ namespace GrafPro.Tests
         Menue("GrafPro.MenuSpeichern");
         // restore: the plant, its archive, the archive's project info, overwrite? yes
         Antwort("FormOpenAnlage", f => ZeileDoppelklicken((IXRIRIO.MSGrid.CMSGrid)Element(f, "cmsGrid"), "Zip3"));
-        Antwort("FormOpenAnlage", f => ZeileDoppelklicken((IXRIRIO.MSGrid.CMSGrid)Element(f, "cmsGrid"), null));
+        Antwort("FormOpenAnlage", f =>
+        {
+          // the archive's row: its "Erstellt" and "Letzte Änderung"
+          IXRIRIO.MSGrid.CMSGrid grid = (IXRIRIO.MSGrid.CMSGrid)Element(f, "cmsGrid");
+          res["Zeile"] = string.Join("|", grid.rows[0].cells.Skip(1).Take(2).Select(c => ((IXRIRIO.MSGrid.CGridTextCell)c).Value));
+          ZeileDoppelklicken(grid, null);
+        });
         Antwort("FormProjektInfo", f => ((Button)Element(f, "btnOK")).PerformClick());
         Antwort(DialogResult.Yes);
         Menue("GrafPro.ZipRestore");
@@ -319,10 +325,14 @@ namespace GrafPro.Tests
     public void PlantIsZippedAndRestoredFromItsArchive()
     {
       string strDatei = Heizung("Zip3");
+      // created and last changed long before it is archived
+      string strErstellt = new DateTime(2020, 2, 1, 10, 0, 0).ToString(), strGeaendert = new DateTime(2020, 3, 1, 11, 0, 0).ToString();
+      File.WriteAllText(strDatei, File.ReadAllText(strDatei).Replace("Bezeichnung=\"Erstellt\"", "Bezeichnung=\"Erstellt\" Wert=\"" + strErstellt + "\"").Replace("Bezeichnung=\"Geändert\"", "Bezeichnung=\"Geändert\" Wert=\"" + strGeaendert + "\""));
       Hauptfenster.Ausfuehren<ZipSichernWiederherstellen>(h =>
       {
         Dictionary<string, string> res = Ohne(h.Run(Plants.Dir));
         Assert.Equal("1", res["Archive"]);
+        Assert.Equal(strErstellt + "|" + strGeaendert, res["Zeile"]);
         Assert.Equal("Zip3", res["Anlage"]);
         Assert.Equal("21", res["Sollwert"]);
       });

@@ -25,8 +25,8 @@ namespace IXRIRIO.E33_Utils
   {
     /// <summary>
     /// Reads the text form of an answer or settings file: sections "[NAME]" (a property each)
-    /// followed by lines "item=value"; a line "name = value" before the first section is a property
-    /// of its own (the form of ToStrList). The lines are separated by strSeparator.
+    /// followed by lines "item=value"; a line "name (display text) = value" or "name = value" before
+    /// the first section is a property of its own (the form of ToStrList). The lines are separated by strSeparator.
     /// </summary>
     public SaPropertyList(string strData, string strSeparator)
     {
@@ -47,8 +47,12 @@ namespace IXRIRIO.E33_Utils
         if (i <= 0) continue;
         if (prop == null)
         {
-          // a line outside a section is a property "name = value" (as ToStrList writes it)
-          SaProperty propLine = new SaProperty(strLine.Substring(0, i).Trim());
+          // a line outside a section is a property "name (display text) = value" or "name = value"
+          // (as ToStrList writes it)
+          string strName = strLine.Substring(0, i).Trim();
+          int j = strName.IndexOf(" (");
+          SaProperty propLine = new SaProperty(j > 0 && strName.EndsWith(")") ? strName.Substring(0, j) : strName);
+          if (j > 0 && strName.EndsWith(")")) propLine.Bezeichnung = strName.Substring(j + 2, strName.Length - j - 3);
           propLine.Wert = strLine.Substring(i + 1).Trim();
           Add(propLine);
           continue;

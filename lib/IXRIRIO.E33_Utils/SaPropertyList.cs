@@ -164,13 +164,14 @@ namespace IXRIRIO.E33_Utils
     }
 
     /// <summary>
-    /// One line per property: "display text (or name) = value".
+    /// One line per property: "name (display text) = value", "name = value" when it has no
+    /// display text of its own; SaPropertyList(text, separator) reads it back.
     /// </summary>
     public StrList ToStrList()
     {
       StrList list = new StrList();
       foreach (SaProperty prop in this)
-        list.Add((prop.Bezeichnung.Length > 0 ? prop.Bezeichnung : prop.Name) + " = " + prop.Wert);
+        list.Add(prop.Name + (prop.Bezeichnung.Length > 0 && prop.Bezeichnung != prop.Name ? " (" + prop.Bezeichnung + ")" : "") + " = " + prop.Wert);
       return list;
     }
 
