@@ -50,9 +50,9 @@ namespace IXRIRIO.E33_Utils
           // a line outside a section is a property "name (display text) = value" or "name = value"
           // (as ToStrList writes it)
           string strName = strLine.Substring(0, i).Trim();
-          int j = strName.IndexOf(" (");
-          SaProperty propLine = new SaProperty(j > 0 && strName.EndsWith(")") ? strName.Substring(0, j) : strName);
-          if (j > 0 && strName.EndsWith(")")) propLine.Bezeichnung = strName.Substring(j + 2, strName.Length - j - 3);
+          int j = strName.EndsWith(")") ? strName.IndexOf(" (") : -1;
+          SaProperty propLine = new SaProperty(j > 0 ? strName.Substring(0, j) : strName);
+          if (j > 0) propLine.Bezeichnung = strName.Substring(j + 2, strName.Length - j - 3);
           propLine.Wert = strLine.Substring(i + 1).Trim();
           Add(propLine);
           continue;
