@@ -28,6 +28,9 @@ namespace IXRIRIO.GrafPro.Utils
       tb.ScrollBars = ScrollBars.Both;
       tb.Dock = DockStyle.Fill;
       tb.Text = sbErrors != null ? sbErrors.ToString() : "";
+      // the window opens with OK focused, not the text: the upload and export threads show it on a
+      // thread of their own, and Mono's one text caret of all windows is not safe between two threads
+      tb.TabStop = false;
 
       Button btnOK = new Button();
       btnOK.Text = "OK";
