@@ -31,15 +31,23 @@ namespace GrafPro.Tests
     {
       Plants.Init();
       AppDomain domain = AppDomain.CreateDomain(typeof(T).Name, null, AppDomain.CurrentDomain.SetupInformation);
+      T h = (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
       try
       {
-        schritte((T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName));
+        schritte(h);
       }
       finally
       {
+        // a program still open (Beenden timed out) keeps its UI thread in the X message loop, where Mono's
+        // unload may never abort it and waits for ever: its domain stays loaded and the test fails
+        if (h.Laeuft)
+          throw new InvalidOperationException("the program did not end: " + string.Join(" | ", h.Fehler()));
         AppDomain.Unload(domain);
       }
     }
+
+    /// <summary>True while the program's UI thread runs.</summary>
+    public bool Laeuft { get { return m_thread != null && m_thread.IsAlive; } }
 
     /// <summary>No last plant for the second start phase to open again.</summary>
     public static void OhneLetzteAnlage()
@@ -140,7 +148,7 @@ namespace GrafPro.Tests
     }
 
     /// <summary>Faults: exceptions of the UI thread, dialogs nobody expected, answers left over.</summary>
-    protected string[] Fehler()
+    public string[] Fehler()
     {
       List<string> list;
       lock (m_listFehler) list = new List<string>(m_listFehler);
