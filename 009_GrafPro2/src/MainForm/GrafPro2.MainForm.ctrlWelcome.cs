@@ -34,7 +34,7 @@ namespace GrafPro2.MainForm
             Image pic = null;
             try
             {
-                pic = Image.FromFile(IXRIRIO.E33_Utils.DriveUtil.IMGPfad() + @"\Welcome.jpg");
+                pic = Image.FromFile(System.IO.Path.Combine(IXRIRIO.E33_Utils.DriveUtil.IMGPfad(), "Welcome.jpg"));
             }
             catch (Exception ex)
             {
