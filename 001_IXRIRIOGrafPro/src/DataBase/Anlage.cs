@@ -858,9 +858,10 @@ namespace IXRIRIO.GrafPro.DataBase
                     // process all with Settings GrafPro and FbDesc
                     SaProperty dsf = prjInfo.GetEigenschaft("GrafProVersion");
                     SaProperty dsf2 = prjInfo.GetEigenschaft("GrafProFbVersion");
-                    // The result is not used; a refused function-block version does not stop the
-                    // load, which still returns true.
+                    // A refused function-block version stops the load, which then returns false.
                     bool bToDo = ToDoAfterLoad(prjInfo, dsf != null ? dsf.Wert : "", dsf2 != null ? dsf2.Wert : "");
+                    if (!bToDo)
+                        return false;
                 }
                 catch (System.Exception e)
                 {
