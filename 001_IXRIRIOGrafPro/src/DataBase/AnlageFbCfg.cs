@@ -1153,7 +1153,8 @@ namespace IXRIRIO.GrafPro.DataBase
                         {
                           uint uiNewDpId = (uint)tabOldIdToNewId[(uint)itemDpToModbus.IdDP];
                           KeyValuePair<uint, uint> kvp = new KeyValuePair<uint, uint>((uint)itemDpToModbus.Register, (uint)itemDpToModbus.NumRegister);
-                          tabDPNr2Reg.Add(uiNewDpId, kvp);
+                          if (uiNewDpId != 0)
+                            tabDPNr2Reg.Add(uiNewDpId, kvp);
                         }
                       }
                     }
@@ -2624,7 +2625,7 @@ namespace IXRIRIO.GrafPro.DataBase
           if (es != null && es.Length >= 2)
           {
             // von außen auf den SIG
-            if ((es[1].IdQuelleFB & 0xFF000000) == ((long)IDKenner.Admin_Objekt << 24))
+            if (es[1] != null && (es[1].IdQuelleFB & 0xFF000000) == ((long)IDKenner.Admin_Objekt << 24))
             {
               CSaGPItemAdminObjekt itemAdmin = AdminObj.GetItem((long)es[1].IdQuelleFB);
               if (itemAdmin != null && itemAdmin.BauPlan.StartsWith("QuelleExternObj"))
@@ -2637,7 +2638,7 @@ namespace IXRIRIO.GrafPro.DataBase
               // vom SIG zum ext.-Obj.
               for (int i = 1; i < es.Length; ++i)
               {
-                if ((es[i].IdZielFB & 0xFF000000) == ((long)IDKenner.Admin_Objekt << 24))
+                if (es[i] != null && (es[i].IdZielFB & 0xFF000000) == ((long)IDKenner.Admin_Objekt << 24))
                 {
                   CSaGPItemAdminObjekt itemAdmin = AdminObj.GetItem((long)es[i].IdZielFB);
                   if (itemAdmin != null && itemAdmin.BauPlan.StartsWith("ZielExternObj"))
