@@ -604,9 +604,9 @@ namespace IXRIRIO.GrafPro.DataBase
                 {
                     item.ID_Plan = tab.getItemInt("idPlan", row);
 
-                    // uiIdAs is read from extDaten before extDaten is overwritten with the value
-                    // from the row, so IdAS takes the value held in memory before this reload.
-                    uint uiIdAs = GpConvert.ToUInt(item.extDaten);
+                    // uiIdAs is read from the row's extDaten, so IdAS takes the stored value of
+                    // this reload.
+                    uint uiIdAs = GpConvert.ToUInt(strExtDaten);
 
                     item.Geraet.IdGeraet = idHW;
                     item.Geraet.IdAS = uiIdAs;
@@ -739,6 +739,7 @@ namespace IXRIRIO.GrafPro.DataBase
                             {
                                 SaPropertyListList listOptions = new SaPropertyListList("Verbindungen");
                                 listOptions.FromXmlString(strOptions2);
+                                ((XML_Modem)item.Geraet).Verbindungen.Update(listOptions);
                             }
                             catch (SystemException)
                             {
