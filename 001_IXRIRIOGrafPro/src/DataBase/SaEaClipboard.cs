@@ -146,6 +146,7 @@ namespace IXRIRIO.GrafPro.DataBase
 
                 // Clipboard channels carry no function block link.
                 ea.FB = 0;
+                ea.SetPIO(uiIdPIO);
                 // Runs before the stored options are merged, so properties restored from Options
                 // stay on the channel.
                 ea.RemoveUnused();
