@@ -254,6 +254,8 @@ namespace GrafPro.Tests
         daten.Raster = 10;
         daten.TransportPath = Plants.Dir;
         daten.BACnetTabPageObjectFilterExt[3] = false;
+        // a display property changed before the first save
+        daten.GProPropVisu["Test"] = "1";
         QuickRegistry reg = new QuickRegistry();
         Assert.True(reg.CreateKey("HKEY_CURRENT_USER", strKey));
         daten.Save(reg);
@@ -268,6 +270,7 @@ namespace GrafPro.Tests
         Assert.Equal(10, geladen.Raster);
         Assert.Equal(Plants.Dir, geladen.TransportPath);
         Assert.False(geladen.BACnetTabPageObjectFilterExt[3]);
+        Assert.Equal("1", geladen.GProPropVisu["Test"]);
         Assert.True(geladen.BACnetTabPageObjectFilterExt[4]);
         // from GrafProIni.xml
         Assert.Equal("Archiv", geladen.PathDef.GetXmlProp("Arch", "ProjectArchieve", "Path"));

@@ -128,6 +128,12 @@ namespace IXRIRIO.GrafPro
         /// </summary>
         SaGProPropertiesALL m_oGProPropALL = new SaGProPropertiesALL();
 
+        public RegDaten()
+        {
+            m_oGProPropALL.PropEx = m_oGProProp;
+            m_oGProPropALL.PropVisu = m_oGProPropVisu;
+        }
+
         SaGProPropertiesEx m_oGProProp = new SaGProPropertiesEx();
         SaGProPropertiesVisu m_oGProPropVisu = new SaGProPropertiesVisu();
         string m_strAppLW = "";
@@ -617,11 +623,11 @@ namespace IXRIRIO.GrafPro
                 reg.SetValue("BACnetTabPageObjectFilterExt", byteArray);
 
                 reg.SetValue("TransportPath", m_transportPath);
-                // The encoders and the theme are written only when they differ from the default.
-                // Load supplies that default when the value is absent.
-                if(m_strWebCtrlEncoder != "iso-8859-9") reg.SetValue("WebCtrlEncoder", m_strWebCtrlEncoder);
-                if(m_strWebCtrlEncoderAlarm != "iso-8859-9") reg.SetValue("WebCtrlEncoderAlarming", m_strWebCtrlEncoderAlarm);
-                if (((int)Globals.GrafProTheme) != 0) reg.SetValue("Themes", (int)Globals.GrafProTheme);
+                // The encoders and the theme are always written, so a return to the default
+                // replaces an older stored value. Load supplies that default when the value is absent.
+                reg.SetValue("WebCtrlEncoder", m_strWebCtrlEncoder);
+                reg.SetValue("WebCtrlEncoderAlarming", m_strWebCtrlEncoderAlarm);
+                reg.SetValue("Themes", (int)Globals.GrafProTheme);
 
 
                 MemoryStream memoryStream = new MemoryStream();
