@@ -247,7 +247,7 @@ namespace IXRIRIO.GrafPro
                                        string strName, string strDescription)
         {
             // Editieren eines  BACnet-Calendar Objektes
-            strDateList               = "";
+            strDateList               = strDateList ?? "";
             string     eff_per        = "";   // unbenutzt
             string     weekly_sched   = "";   // unbenutzt
             string     except_sched   = "";   // unbenutzt
