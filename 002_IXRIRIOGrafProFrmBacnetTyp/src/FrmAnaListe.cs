@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 using IXRIRIO.MSGrid;
@@ -817,12 +818,12 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                                         // Binary and multistate values are stored as the combo
                                         // index. The list order built in CreateMyGrid therefore
                                         // defines the stored value.
-                                        int iOldIndex = (int)(double.Parse(oItem.Wert) + 0.5);
+                                        int iOldIndex = (int)(double.Parse(oItem.Wert, CultureInfo.InvariantCulture) + 0.5);
                                         if (iNewIndex != iOldIndex)
                                         {
                                             // The index is stored with one decimal, so index 2
                                             // becomes "2.0".
-                                            oItem.Wert = ((double)iNewIndex).ToString("F1");
+                                            oItem.Wert = ((double)iNewIndex).ToString("F1", CultureInfo.InvariantCulture);
                                             oItem.WertGeaendert = TimeUtils.GetUnixTimeStamp(DateTime.Now).ToString();
                                             if (m_IFinfo.View.OnlineBetrieb())
                                             {
