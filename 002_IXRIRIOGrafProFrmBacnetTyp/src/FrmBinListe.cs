@@ -803,6 +803,7 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
 										// Wenn abweichend einfärben
 										CGridCell cell = MsGridUtils.FindCellByTag(cmsGrid, "$&§1_" + ulIdx.ToString("D3"));
 										CGridTextCell cellOn = MsGridUtils.FindCellByTag(cmsGrid, "$&§2_" + ulIdx.ToString("D3")) as CGridTextCell;
+										if (cell == null || cellOn == null) continue;
 
 										string sItem = "";
 										if (cell is CGridComboBoxCell)
