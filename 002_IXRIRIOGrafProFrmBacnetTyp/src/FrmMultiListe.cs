@@ -851,13 +851,13 @@ namespace IXRIRIO.GrafPro.FrmBacnetTyp
                                         // A differing online value turns the cell yellow and adds
                                         // the entry index to the difference set. A matching value
                                         // clears both.
-                                        if (cell.Value != szTexte)
+                                        if (cell != null && cell.Value != szTexte)
                                         {
                                             cell.backColor = System.Drawing.Color.Yellow;
                                             if (!m_tabDetectDiff.ContainsKey(i))
                                                 m_tabDetectDiff.Add(i, null);
                                         }
-                                        else
+                                        else if (cell != null)
                                         {
                                             cell.backColor = GridTextCell.ROW_COLOR_Background;
                                             if (m_tabDetectDiff.ContainsKey(i))
