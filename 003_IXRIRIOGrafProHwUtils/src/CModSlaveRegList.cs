@@ -133,10 +133,10 @@ namespace IXRIRIO.GrafPro.HwUtils
         }
         public void UpdateModDpkt(uint a_uIDDpkt, int a_Register, bool a_Extended, bool a_IsSignal, int a_Laenge)
         {
-            // This check always uses length 1, whatever a_Laenge is. The new start register is
+            // This check covers the whole length a_Laenge. The new range is
             // checked before the old entry is deleted, and registers the ID already holds count as
             // free.
-            if (IsValid(a_uIDDpkt, a_Register, a_Extended) != true)
+            if (IsValid(a_uIDDpkt, a_Register, a_Extended, a_Laenge) != true)
                 return;
             if (m_DpktTab.ContainsKey(a_uIDDpkt))
             {
@@ -251,16 +251,16 @@ namespace IXRIRIO.GrafPro.HwUtils
 
             //  noch nicht gefunden, dann nach dem letzten verwendeten Register suchen
             int last = m_Reglist.Count - 1;
-            // Resumes just after the highest register in use. This step assumes the list is not
-            // empty.
-            newReg = m_Reglist.Keys[last];
+            // Resumes just after the highest register in use, or at the area minimum when the
+            // list is empty.
+            newReg = (last >= 0) ? m_Reglist.Keys[last] : m_MinReg - 1;
             while (newReg <= m_MaxReg)          // Schleife über die restlichen Register
             {
                 if (IsValid(a_DpktID, ++newReg, a_bErw, a_Laenge) == true)
                     return newReg;
             }
             // noch nicht gefunden, dann vom kleinsten Register bis zum letzten verwendeten Register suchen
-            int first = m_Reglist.Keys[last];
+            int first = (last >= 0) ? m_Reglist.Keys[last] : m_MinReg - 1;
             newReg = m_MinReg - 1;
             while (newReg <= first)
             {
