@@ -160,6 +160,7 @@ namespace IXRIRIO.GrafPro.HwUtils
         {
             get
             {
+                if (Properties == null) return 0;
                 return Properties.GetItemInt("Export");
             }
         }
