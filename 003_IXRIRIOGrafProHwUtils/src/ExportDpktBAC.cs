@@ -74,6 +74,9 @@ namespace IXRIRIO.GrafPro.HwUtils
             this.m_Name = src.Name;
             this.m_Stationen = src.m_Stationen;
             this.m_BACnetDpkt = src.m_BACnetDpkt;
+            this.m_BACnetObjectTyp = src.m_BACnetObjectTyp;
+            this.m_BACnetObjectIdentifier = src.m_BACnetObjectIdentifier;
+            this.m_BACnetItemName = src.m_BACnetItemName;
         }
 
 		public ExportDpktBAC (ExportDpkt src)
