@@ -482,13 +482,15 @@ namespace GProHwUtils.UploadViaFtp
 
             if (!m_tabCacheFileList.ContainsKey(strPath))
             {
+                string strActDir = null;
                 while (iRepeat >= 0)
                 {
                     try
                     {
                         // The current folder is restored after reading so later relative calls
                         // still resolve against it. A failed restore counts as a failed attempt.
-                        string strActDir = m_ftpClient.GetCurrentRemoteDir();
+                        if (strActDir == null)
+                            strActDir = m_ftpClient.GetCurrentRemoteDir();
 
                         // chdir logs its own failures, so Errors can hold entries even when a
                         // later attempt succeeds.
@@ -520,6 +522,8 @@ namespace GProHwUtils.UploadViaFtp
                     }
                     catch (Exception ex)
                     {
+                        if (strActDir != null)
+                            m_ftpClient.ChangeRemoteDir(strActDir);
                         if (iRepeat <= 0)
                         {
                             m_listErrors.Add(ex.Message);
