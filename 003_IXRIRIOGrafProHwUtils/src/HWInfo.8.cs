@@ -314,7 +314,7 @@ namespace IXRIRIO.GrafPro.HwUtils
                                                     // A register whose merged key has two different
                                                     // values is collected in iExceptSymtabKng3; the
                                                     // first value stays in iExceptKeys, and the section
-                                                    // is still written at the end.
+                                                    // is left out at the end.
                                                     iExceptSymtabKng3.Add(itmdicSllst.Key);
                                                 }
                                             }
@@ -331,6 +331,8 @@ namespace IXRIRIO.GrafPro.HwUtils
                 // add symtab def at the end
                 foreach (KeyValuePair<uint, Dictionary<string, string>> itmSym in iExceptKeys)
                 {
+                    if (iExceptSymtabKng3.Contains(itmSym.Key))
+                        continue;
                     // Duplicates of the same key within the merge keep the first value, so the
                     // output never holds the same key twice within a section.
                     List.Add("[" + ("0x" + itmSym.Key.ToString("X8")) + "]");
@@ -644,9 +646,11 @@ namespace IXRIRIO.GrafPro.HwUtils
 
                     uint uiIndex = coil.Option_LfdNr;
 
-                    // Unlike the holding case, this index is not checked against WerteFeld.Count
-                    // and is not inside try.
+                    // Unlike the holding case, this index is not inside try; a coil whose entry
+                    // is missing is left out.
                     TabParaFieldItem obj = item.WerteFeld[uiIndex] as TabParaFieldItem;
+                    if (obj == null)
+                        continue;
 
                     coil.dpLink				= obj.ItemId;
                     coil.Kng				= 1;
@@ -654,9 +658,9 @@ namespace IXRIRIO.GrafPro.HwUtils
                 else if(obj2 is CSaGPItemParameter)
                     coil.Kng				= 1;
 
-                // This overwrites dpLink set from the list parameter, so only Kng = 1 stays from
-                // that branch.
-                coil.dpLink = modObj.IdLinkDP; // Register wird spaeter mit der Startregister-Adresse verrechnet
+                // dpLink set from the list parameter is kept; other coils link to the Modbus object's data point.
+                if (!(obj2 is CSaGPItemListenParameter))
+                    coil.dpLink = modObj.IdLinkDP; // Register wird spaeter mit der Startregister-Adresse verrechnet
 
                 newCoils.Add(coil.Register, coil);
             }
