@@ -350,9 +350,12 @@ namespace IXRIRIO.GrafPro.HwUtils
 
 		  // The status manager is unadvised before it is deleted, so no new advise is started for
 		  // a manager that no longer exists.
-		  m_StatusMgr.UnAdviseAll();
-		  CpuConnectionManager.ModulConnectionManager.DeleteAccessManager(m_StatusMgr);
-		  m_StatusMgr = null;
+		  if (m_StatusMgr != null)
+		  {
+		    m_StatusMgr.UnAdviseAll();
+		    CpuConnectionManager.ModulConnectionManager.DeleteAccessManager(m_StatusMgr);
+		    m_StatusMgr = null;
+		  }
 		  //Ein kurzes warten, da der Thread noch einen TaskMessage in die Mailbox schaufeln kann.
 		  System.Threading.Thread.Sleep(Registry.Daten.WaitAfterDeleteAccessManager);
 		}
