@@ -404,12 +404,15 @@ namespace IXRIRIO.GrafPro.HwUtils
 
                     uint uiStation = item.Geraet.StationUInt;
                     // Hashtable.Add throws on a duplicate key. Two central devices with the same
-                    // id or the same station number abort the update partway through.
+                    // id abort the update partway through. For a repeated station number only the
+                    // first device is entered in the station tables.
                     CpuTabID.Add(item.Geraet.IdGeraet, item);
-                    CpuTabNr.Add(uiStation, item);
+                    if (!CpuTabNr.ContainsKey(uiStation))
+                        CpuTabNr.Add(uiStation, item);
 
                     CpuInfo cpu = new CpuInfo(item);
-                    CpuInfoTab.Add(uiStation, cpu);
+                    if (!CpuInfoTab.ContainsKey(uiStation))
+                        CpuInfoTab.Add(uiStation, cpu);
 
                 }
             }
