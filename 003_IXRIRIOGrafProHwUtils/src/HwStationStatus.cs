@@ -441,13 +441,12 @@ namespace IXRIRIO.GrafPro.HwUtils
                     }
                     else
                     {
-                        // On the two error branches below, hstatus keeps the status the central
-                        // device had before this pass.
+                        // On the two error branches below, hstatus becomes a configuration error.
                         ModulInfo mi2 = m_OnlineModule.FindHw(mi.io_addr_UI);
                         if (mi2 == null)
                         {
                             m_AsStatus = CAsStatus.AS_CFG_ERROR;
-                            mi.status = CModStatus.MOD_CFG_ERROR;
+                            hstatus = mi.status = CModStatus.MOD_CFG_ERROR;
                             kstatus = mi.status;
                             continue;
                         }
@@ -455,7 +454,7 @@ namespace IXRIRIO.GrafPro.HwUtils
                         if (GpConvert.ToInt(mi.nr) != GpConvert.ToInt(mi2.nr))
                         {
                             m_AsStatus = CAsStatus.AS_CFG_ERROR;
-                            mi.status = CModStatus.MOD_CFG_ERROR;
+                            hstatus = mi.status = CModStatus.MOD_CFG_ERROR;
                             if (kstatus != CModStatus.MOD_OFFLINE)
                             {
                                 kstatus = mi.status;
