@@ -301,7 +301,7 @@ namespace IXRIRIO.GrafPro.HwUtils.UploadViaFtp
                                 else 
                                 {
                                     string lang = GrafProDpTextProperties.ParseKennerSupportedLanguage(sFileName);
-                                    if (lang.Length == 0)
+                                    if (lang.Length > 0)
                                     {
                                         if (lang == "de")
                                         {
@@ -1102,7 +1102,7 @@ namespace IXRIRIO.GrafPro.HwUtils.UploadViaFtp
                         if((bFileAlreadyLoaded == true) && (strAccess.Length > 0))                      // muss nur beim erstmaligem Kopieren verändert werden
                             ftp.chmod(strAccess, System.IO.Path.GetFileName(ffi.FileName));
                     }
-                    catch (Exception) { }
+                    catch (Exception e) { sb.AppendLine("FTP - upload <" + ffi.FileName + ">: " + e.Message); }
                 }
 
                 ftp.close();
