@@ -267,10 +267,10 @@ namespace IXRIRIO.GrafPro.GProPDFModbusDPList
             m_tabGridTextElement.Add(4, new List<string>() { "StationAutomationsstation", "Projektinformationen" });
             m_tabGridTextElement.Add(5, new List<string>() { "Kommentar", "Automationsstationen" });
             m_tabGridTextElement.Add(6, new List<string>() { "StationModbusGeräte", "Zentralgeräte" });
-            // string.Empty here does not behave like null. It leads to an empty element list and
-            // not to a blank cell of span 2.
-            m_tabGridTextElement.Add(7, new List<string>() { string.Empty, "Unterstationen" });
-            // From row 8 on, a null left-hand cell produces one blank element with span 2, which
+            // The left-hand cell here is null and not string.Empty, because string.Empty leads to
+            // an empty element list and not to a blank cell of span 2.
+            m_tabGridTextElement.Add(7, new List<string>() { null, "Unterstationen" });
+            // From row 7 on, a null left-hand cell produces one blank element with span 2, which
             // keeps the right-hand column in place.
             m_tabGridTextElement.Add(8, new List<string>() { null, "AnzBediengeräte" });
             m_tabGridTextElement.Add(9, new List<string>() { null, "ProjektModbusGeräte" });
