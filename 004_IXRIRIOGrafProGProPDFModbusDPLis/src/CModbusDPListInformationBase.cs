@@ -182,9 +182,10 @@ namespace IXRIRIO.GrafPro.GProPDFModbusDPList
             // FONTSIZE
             fFontSize = float.NaN;
             // Invariant culture makes "8.5" parse the same on every system; "8,5" fails. On
-            // failure TryParse leaves 0, not NaN, so the font gets size 0.
+            // failure the font size is set back to NaN.
             if (float.TryParse(strFontSize, NumberStyles.Float, CultureInfo.InvariantCulture, out fFontSize) == false)
             {
+                fFontSize = float.NaN;
                 string strErrorMsg = "Fehler in Funktion makeTextElemnt():" + "\r\n" +
                                      "Der Wert \"" + strFontSize + "\" ist für die Eigenschaft \"FontSize\" nicht erlaubt. Er konnte nicht in ein Wert des Typs float geparst werden.";
                 SaEventLog.Do.WriteLog(MethodBase.GetCurrentMethod(), System.Diagnostics.EventLogEntryType.Error, strErrorMsg);
