@@ -1038,9 +1038,14 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                                 continue;
                             }
 
-                            // Unlike the terminal rows, these extra rows ignore the "Sichtbar"
-                            // flag. Every inner column gets a cell, and only KLEMME, TYP and
-                            // SIGNALNAME carry text.
+                            if (column.GetItemString("Sichtbar").ToUpper() != "TRUE")
+                            {
+                                continue;
+                            }
+
+                            // Like the terminal rows, these extra rows skip columns whose
+                            // "Sichtbar" flag is not set. Only KLEMME, TYP and SIGNALNAME
+                            // carry text.
                             switch (column.Name.ToUpper())
                             {
                                 case "KLEMME":
