@@ -165,10 +165,12 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 // Rows may be split across pages, and no forced page break follows a row.
                 l_TableRow.pageBreakAfterRow = false;
                 List<CPDFBaseTextElement> l_Cells = new List<CPDFBaseTextElement>();
-                // Cells are built from all configured columns regardless of "Sichtbar", so hidden
-                // columns with a known name still produce cells, and unknown names produce none.
+                // Cells are built only from columns whose "Sichtbar" value is "true", matching the
+                // header; unknown names produce none.
                 for (int j = 0; j < l_xmlListColumns.Count; j++)
                 {
+                    if (((SaProperty)l_xmlListColumns[j]).GetItemString("Sichtbar").ToUpper() != "TRUE")
+                        continue;
                     switch ((l_xmlListColumns[j]).Name)
                     {
                         case "Gerät":
