@@ -41,17 +41,18 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
         }
 
         /// <summary>
-        /// Children are handled before the parent. The foreach casts every child to
-        /// ToolStripDropDownItem, so a separator or other non-drop-down child in the menu throws
-        /// InvalidCastException.
+        /// Children are handled before the parent. Only ToolStripDropDownItem children are
+        /// handled; a separator or other non-drop-down child in the menu is skipped.
         /// </summary>
         public static void recursiveEnableOrDisableToolstripDropDownItem(ToolStripDropDownItem a_Item, Boolean a_bEnable)
         {
             if (a_Item.HasDropDownItems)
             {
-                foreach (ToolStripDropDownItem a_SubItem in a_Item.DropDownItems)
+                foreach (ToolStripItem a_SubItem in a_Item.DropDownItems)
                 {
-                    recursiveEnableOrDisableToolstripDropDownItem(a_SubItem, a_bEnable);
+                    ToolStripDropDownItem oDropDownSubItem = a_SubItem as ToolStripDropDownItem;
+                    if (oDropDownSubItem != null)
+                        recursiveEnableOrDisableToolstripDropDownItem(oDropDownSubItem, a_bEnable);
                 }
             }
             a_Item.Enabled = a_bEnable;
