@@ -36,6 +36,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             // The font, alignment and header text come from the same property entry as the width,
             // so one XML entry describes one whole column.
             CPDFBaseTextElement textElement = CCommonManagerFunctions.makeTextElement(a_Property);
+            if (textElement == null) return null;
 
             CPDFBaseTableColumn col = new CPDFBaseTableColumn(textElement.text, textElement.font,
                                                                 textElement.vertikalAlignment, textElement.horizontalAlignment,
@@ -319,10 +320,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             }
             
             float size = float.NaN;
-            // TryParse sets size to 0 when parsing fails, replacing the NaN preset, so the font is
-            // then built with size 0. The invariant culture requires "8.5", not "8,5".
+            // On failure the size is set back to NaN. The invariant culture requires "8.5", not
+            // "8,5".
             if (!float.TryParse(strFontSize, NumberStyles.Float, CultureInfo.InvariantCulture, out size))
             {
+                size = float.NaN;
                 string strErrorMessage = "Fehler in Funktion makeTextElemnt():\r\n" +
                                             "Der Wert \"" + strFontSize + "\" ist für die Eigenschaft \"FontSize\" nicht erlaubt. Er konnte nicht in ein Wert des Typs float geparst werden.";
                 SaEventLog.Do.WriteLog(MethodInfo.GetCurrentMethod(), EventLogEntryType.Error, strErrorMessage);
