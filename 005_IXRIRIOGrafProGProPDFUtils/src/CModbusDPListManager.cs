@@ -1637,6 +1637,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
 
             CModbusDPListDocument docModbusList = makeModbusList(null, a_CurrDevice, false, true, a_bPrintCheckColumns, a_strPath); ;
 
+            if (docModbusList == null)
+            {
+                return;
+            }
+
             // A device with no linked data points gets a message and no file is written.
             if (docModbusList.listTableRows.Count == 0)
             {
@@ -1708,6 +1713,11 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
             m_strPath = a_strPath;
 
             CModbusDPListStationDocument docStationList = makeStationList(a_nStationNumber, a_bPrintCheckColumns, a_strPath);
+
+            if (docStationList == null)
+            {
+                return;
+            }
 
             // An exception without a message is thrown when the station gave no documents. It is
             // raised outside the try below, so the caller sees it.
