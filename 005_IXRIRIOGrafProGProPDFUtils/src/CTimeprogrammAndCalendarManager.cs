@@ -653,7 +653,7 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                 references = CBACnetAndGrafProScheduleParser.parser.parseReference(a_Schedule.ListOfObjectPropertyReferences, TWriteability.neutral); // Konvertiere den BACnet String in ein .NET Liste mit Referenzobject Eintrag Datenobjecten.
             } // End if
 
-            for (int i = 0; i < references.Count; i++)
+            for (int i = 0; i < references.Count && i < lstHelper.Count; i++)
             {
                 IReference reference = references[i];
                 uint targetID = (uint)reference.targetObjectInstanceNumber;
