@@ -1266,6 +1266,8 @@ namespace IXRIRIO.GrafPro.SymTab
                 {
                     var iFbId = (int)val.FbID;
                     var objFB = tabAccFB[iFbId] as CSymbTabInfoFunktionsbaustein;
+                    if (objFB == null)
+                        continue;
                     var pmFb = anl.FbCfg.PM[objFB.IdPM];
 
                     if (pmFb.IdCPU == (int)symbTab.IdCPU)
@@ -2000,9 +2002,9 @@ namespace IXRIRIO.GrafPro.SymTab
         /// <returns>true = Datum gesetzt, false = Datum nicht gesetz</returns>
         public bool SetProjectDate(DateTime date)
         {
-            if (m_PListAnlage != null)
+            if (m_PListAnlageOpt != null)
             {
-                SaProperty pEntry = m_PListAnlage["0x01000000"];
+                SaProperty pEntry = m_PListAnlageOpt["0x01000000"];
 
                 if (pEntry != null)
                 {
