@@ -91,10 +91,12 @@ namespace IXRIRIO.GrafPro.SymTab
                     sts.m_status = 0;
                     sts.m_tn = m_tn;
 
-                    // A station already in tnTab keeps its old status object, so the new
-                    // transaction number is not recorded for it.
+                    // A station already in tnTab gets the new status object, so the new
+                    // transaction number is recorded for it.
                     if (!tnTab.ContainsKey(uiStation))
                         tnTab.Add(uiStation, sts);
+                    else
+                        tnTab[uiStation] = sts;
                 }
             }
             long tStart = DateTime.Now.Ticks;
@@ -617,6 +619,10 @@ namespace IXRIRIO.GrafPro.SymTab
                             sPara = GpConvert.ToHex(uiParaNo) + ":" + para1.Name + "[" + uiIndex.ToString("D2") + "] ";
                             Ixririo_BACnetXmlAtt inx_att = new Ixririo_BACnetXmlAtt(para1.Eigenschaften);
                             itemIndex = part1.WerteFeld[uiIndex] as TabParaFieldItem;
+                            if (itemIndex == null)
+                            {
+                                continue;
+                            }
                             sPWN = prop.GetItemString("PWA");
                             sPWT = prop.GetItemString("ZEIT");
                             // The raw controller value may be adjusted for this list field before
@@ -731,6 +737,10 @@ namespace IXRIRIO.GrafPro.SymTab
                             sPara = GpConvert.ToHex(uiParaNo) + ":" + para2.Name + "[" + uiIndex.ToString("D2") + "] ";
                             CSaGPItemListenParameter part2 = para2 as CSaGPItemListenParameter;
                             itemIndex = part2.WerteFeld[uiIndex] as TabParaFieldItem;
+                            if (itemIndex == null)
+                            {
+                                continue;
+                            }
                             sPWN = prop.GetItemString("PWB");
                             sPWT = prop.GetItemString("ZEIT");
                             sPWE = AnlagenSymtabs.CheckParameterWithTimestampIsValid(AnlagenSymtabs.CreateRelevantBACnetXmlAttFromLPara(para2.Eigenschaften, itemIndex.Eigenschaften), sPWN, sPWT);
@@ -831,6 +841,10 @@ namespace IXRIRIO.GrafPro.SymTab
                             Ixririo_BACnetXmlAtt inx3_att = new Ixririo_BACnetXmlAtt(para3.Eigenschaften);
                             CSaGPItemListenParameter part3 = para3 as CSaGPItemListenParameter;
                             itemIndex = part3.WerteFeld[uiIndex] as TabParaFieldItem;
+                            if (itemIndex == null)
+                            {
+                                continue;
+                            }
                             sPWN = prop.GetItemString("PWM");
                             sPWT = prop.GetItemString("ZEIT");
                             sPWE = AnlagenSymtabs.CheckParameterWithTimestampIsValid(AnlagenSymtabs.CreateRelevantBACnetXmlAttFromLPara(para3.Eigenschaften, itemIndex.Eigenschaften), sPWN, sPWT);
