@@ -394,6 +394,7 @@ namespace IXRIRIO.GrafPro.SymTab {
 							strLog += GpConvert.ToHex( id ) + ":" + listenParam.Name + "[" + wertIndex.ToString( "D2" ) + "] ";
 							CSaGPItemListenParameter lItem = (CSaGPItemListenParameter)listenParam;
 							hParaItem = lItem.WerteFeld[ wertIndex ] as TabParaFieldItem;
+							if( hParaItem == null ) continue;
 							hValue = aProperty.GetItemString( "PWA" );
 							jValue = aProperty.GetItemString( "ZEIT" );
 
@@ -427,11 +428,11 @@ namespace IXRIRIO.GrafPro.SymTab {
 										strMin_Pres_Value = att.Min_Pres_Value.ToString();
 									}
 									if(GpConvert.CmpFloatString(hValue, strMax_Pres_Value)==1) {
-										hValue = att.Max_Pres_Value.ToString();
+										hValue = strMax_Pres_Value;
 										strLog += "! >>> ! ";
 									}
 									else if(GpConvert.CmpFloatString(hValue, strMin_Pres_Value) == -1) {
-										hValue = att.Min_Pres_Value.ToString();
+										hValue = strMin_Pres_Value;
 										strLog += "! <<< ! ";
 									}
 									string unit = " " + listenParam.Einheit;
@@ -483,6 +484,7 @@ namespace IXRIRIO.GrafPro.SymTab {
 							strLog += GpConvert.ToHex( id ) + ":" + listenParam.Name + "[" + wertIndex.ToString( "D2" ) + "] ";
 							CSaGPItemListenParameter lItem = (CSaGPItemListenParameter)listenParam;
 							hParaItem = lItem.WerteFeld[ wertIndex ] as TabParaFieldItem;
+							if( hParaItem == null ) continue;
 							hValue = aProperty.GetItemString( "PWB" );
 							jValue = aProperty.GetItemString( "ZEIT" );
 							// Prüfung nach neuem Muster vornehmen
