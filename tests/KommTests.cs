@@ -186,6 +186,8 @@ namespace GrafPro.Tests
           Assert.Equal(1, gelesen.ReadSymtab(new List<uint> { 1 }));
           Assert.Equal(sta, gelesen.GetData(1));
           Assert.Equal("Komm5", gelesen.GetPropList(1)["0x01000000"].GetItemString("NAME"));
+          // read again: the station's new request is the one waited for
+          Assert.Equal(1, gelesen.ReadSymtab(new List<uint> { 1 }));
           Assert.Equal(1, tabs.ReadSyncSections());
           Assert.Equal(tab.CRC_32, tabs.OnlineCRC(1));
 
@@ -229,6 +231,7 @@ namespace GrafPro.Tests
           Assert.Equal(1, new SymTabDyn().ReadDynSymtab(1, out list));
           Assert.Equal("30.5", list[strId].GetItemString("PWA"));
           SymTabDyn gelesen = new SymTabDyn();
+          Assert.Equal(1, gelesen.ReadDynSymtab(new List<uint> { 1 }));
           Assert.Equal(1, gelesen.ReadDynSymtab(new List<uint> { 1 }));
           Assert.Equal(dyn, gelesen.GetData(1));
           SaProperty wert = new SaPropertyList(Senden(new HwKommUtil(1), GpConvert.ToSection(p.IdSollwert) + "\n[]"), "\n").Find(strId);

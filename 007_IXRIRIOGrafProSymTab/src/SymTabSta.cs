@@ -49,9 +49,9 @@ namespace IXRIRIO.GrafPro.SymTab
                     SymTabStatus ts = new SymTabStatus(station);
                     ts.m_status = 0;
                     ts.m_tn = m_tn;
-                    // A station already in tnTab keeps its earlier entry, so the new transaction
-                    // number is dropped for it.
-                    if (!tnTab.ContainsKey(station)) tnTab.Add(station, ts);
+                    // A station already in tnTab gets its entry replaced, so the new transaction
+                    // number is polled for it.
+                    tnTab[station] = ts;
                 }
             }
 
