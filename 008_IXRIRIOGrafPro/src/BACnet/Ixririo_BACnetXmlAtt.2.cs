@@ -53,9 +53,9 @@ namespace IXRIRIO.GrafPro.BACnet
                 // Auslese loop
                 for (int i = 0; i < strLine.Length; i++)
                 {
-                    // Example with ',' and '"': a,"b,c",d gives a | b,c | d. The text identifier
-                    // itself is never appended. Each one only toggles text mode, so a doubled
-                    // identifier inside text toggles out and back in and adds nothing.
+                    // Example with ',' and '"': a,"b,c",d gives a | b,c | d. A single text
+                    // identifier only toggles text mode, while a doubled identifier inside text
+                    // adds one identifier character.
                     char c = strLine[i];
 
 
@@ -93,8 +93,17 @@ namespace IXRIRIO.GrafPro.BACnet
                     // Text-Kennung
                     else if (c == cIdentText)
                     {
-                        // Text-Modus wechseln
-                        bText = !bText;
+                        if (bText && (i + 1 < strLine.Length) && (strLine[i + 1] == cIdentText))
+                        {
+                            // verdoppelte Text-Kennung als Zeichen übernehmen
+                            strActSeg += c;
+                            i++;
+                        }
+                        else
+                        {
+                            // Text-Modus wechseln
+                            bText = !bText;
+                        }
                     }
                     else
                     {   // alle anderen Zeichen analysieren
