@@ -311,12 +311,12 @@ namespace GrafPro2
                     string curObjName = ibacnetObj.Object_Name;
                     // Only object names starting with "AS" are reset, and only when they have "_M"
                     // at offset 4 or "M" at offset 3. Other names keep what the user set.
-                    // Substring throws on a name shorter than six characters, so such a name ends
-                    // the whole pass through the catch below.
-                    if ((curObjName.Substring (0, 2) == "AS") && (curObjName.Substring (4, 2) == "_M") || // AS_XX_Mbb_........
-                        (curObjName.Substring (0, 2) == "AS") && (curObjName.Substring (3, 1) == "M"))    // AS_XX_McbbAZR_.....
+                    // A name too short for the checked offsets is left as it is.
+                    if ((curObjName.Length >= 6) && (curObjName.Substring (0, 2) == "AS") && (curObjName.Substring (4, 2) == "_M") || // AS_XX_Mbb_........
+                        (curObjName.Length >= 4) && (curObjName.Substring (0, 2) == "AS") && (curObjName.Substring (3, 1) == "M"))    // AS_XX_McbbAZR_.....
                     {
                       ibacnetObj.Object_Name = SymbTabValue.CreateDpDefaultName (ibacnetObj.Object_Identifier);
+                      iCntChgsPrjData++;
                     }
                   }
                 }
