@@ -374,7 +374,7 @@ namespace GrafPro2
                 Anlage oOpenAnlage = Daten.CurrentProjekt;
 
                 // The saving steps below run only when the check lets a current project through.
-                // Any exception is logged instead of being shown.
+                // Any exception is logged and shown to the user.
                 Func.CHECK(oOpenAnlage == null, 10000);
 
                 WriteStatusMessage(LangUtils.Manager["GrafPro.Txt_ProjektdatenSpeichern"]);
@@ -385,17 +385,18 @@ namespace GrafPro2
                 oOpenAnlage.DataSetProjekt.deleteAllStates();
                 oOpenAnlage.store("DoSaveAs");
                 WriteStatusMessage("");
+                // SavedProject is raised only after saving succeeded.
+                Globals.GrafProMessenger.RaiseSyncNotify(this, new SaPlugInEventArgs(EventHint.SavedProject));
             }
             catch (Exception ex)
             {
                 GPException GPEx = GPException.CastException(ex);
                 SaEventLog.Do.WriteToErrLog(MethodBase.GetCurrentMethod(), GPEx);
+                WriteStatusMessage("");
+                MessageBox.Show(this, ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
-                // SavedProject is raised in the finally block, so listeners receive it even when
-                // saving failed.
-                Globals.GrafProMessenger.RaiseSyncNotify(this, new SaPlugInEventArgs(EventHint.SavedProject));
                 this.Cursor = Cursors.Default;
                
             }
