@@ -411,6 +411,7 @@ namespace GrafPro2
                             int iCbu = 0;
 
                             var tAtt = new Ixririo_BACnetXmlAtt(((CSaGPItemDatenpunkt)infoDp.Value).Eigenschaften);
+                            bool bTextEmpty = ((CSaGPItemDatenpunkt)infoDp.Value).Text == "";
                             if (bConvertComments)
                             {
                                 var convertkommentar = AddCommentToText(ref iCnt, tAtt, ((CSaGPItemDatenpunkt)infoDp.Value).Text, ((CSaGPItemDatenpunkt)infoDp.Value).ConvertKommentarToText, info, tabFindReverseLangUtils, iEnum.Current.Value);
@@ -425,7 +426,7 @@ namespace GrafPro2
                                 // This runs after the comment step and reads the possibly just
                                 // written text, so both entries can end up in the same text.
                                 var convertBeschreibung = AddBeschreibungToText(ref iCbu, tAtt, ((CSaGPItemDatenpunkt)infoDp.Value).Text, info, tabFindReverseLangUtils, iEnum.Current.Value);
-                                if (((CSaGPItemDatenpunkt)infoDp.Value).Text == "" && convertBeschreibung != "") ((CSaGPItemDatenpunkt)infoDp.Value).Text = convertBeschreibung;
+                                if (bTextEmpty && convertBeschreibung != "") ((CSaGPItemDatenpunkt)infoDp.Value).Text = convertBeschreibung;
                             }
 
                             iCountCvtKommentarToText += iCnt;
@@ -437,6 +438,7 @@ namespace GrafPro2
                             int iCbu = 0;
 
                             var tAtt = new Ixririo_BACnetXmlAtt(((CSaGPItemParameter)infoDp.Value).Eigenschaften);
+                            bool bTextEmpty = ((CSaGPItemParameter)infoDp.Value).Text == "";
                             if (bConvertComments)
                             {
                                 var convertkommentar = AddCommentToText(ref iCnt, tAtt, ((CSaGPItemParameter)infoDp.Value).Text, ((CSaGPItemParameter)infoDp.Value).ConvertKommentarToText, info, tabFindReverseLangUtils, iEnum.Current.Value);
@@ -446,7 +448,7 @@ namespace GrafPro2
                             if (bUpdateBeschreibung)
                             {
                                 var convertBeschreibung = AddBeschreibungToText(ref iCbu, tAtt, ((CSaGPItemParameter)infoDp.Value).Text, info, tabFindReverseLangUtils, iEnum.Current.Value);
-                                if (((CSaGPItemParameter)infoDp.Value).Text == "" && convertBeschreibung != "") ((CSaGPItemParameter)infoDp.Value).Text = convertBeschreibung;
+                                if (bTextEmpty && convertBeschreibung != "") ((CSaGPItemParameter)infoDp.Value).Text = convertBeschreibung;
                             }
 
                             // List parameters are also parameters, so the parameter's own text is
@@ -462,6 +464,7 @@ namespace GrafPro2
                                     var tabPFItem = DE.Value as TabParaFieldItem;
                                     if (tabPFItem != null)
                                     {
+                                        bool bEntryTextEmpty = tabPFItem.Text == "";
                                         if (bConvertComments)
                                         {
                                             var convertkommentar = AddCommentToTextLParaElem(ref iCntListEntry, tabPFItem.Nr, tabPFItem.Text, tabPFItem.ConvertKommentarToText, info, tabFindReverseLangUtils, iEnum.Current.Value);
@@ -472,7 +475,7 @@ namespace GrafPro2
                                         if (bUpdateBeschreibung)
                                         {
                                             var convertBeschreibung = AddBeschreibungToTextLParaElem(ref iCbuListEntry, tabPFItem.Nr, tabPFItem.Text, info, tabFindReverseLangUtils, iEnum.Current.Value);
-                                            if (tabPFItem.Text == "" && convertBeschreibung != "") tabPFItem.Text = convertBeschreibung;
+                                            if (bEntryTextEmpty && convertBeschreibung != "") tabPFItem.Text = convertBeschreibung;
                                         }
                                     }
                                 }
@@ -493,6 +496,7 @@ namespace GrafPro2
                             int iCbu = 0;
 
                             var tAtt = new Ixririo_BACnetXmlAtt(((CSaGPItemSchedule)infoDp.Value).Eigenschaften);
+                            bool bTextEmpty = ((CSaGPItemSchedule)infoDp.Value).Text == "";
                             if (bConvertComments)
                             {
                                 var convertkommentar = AddCommentToText(ref iCnt, tAtt, ((CSaGPItemSchedule)infoDp.Value).Text, ((CSaGPItemSchedule)infoDp.Value).ConvertKommentarToText, info, tabFindReverseLangUtils, iEnum.Current.Value);
@@ -502,7 +506,7 @@ namespace GrafPro2
                             if (bUpdateBeschreibung)
                             {
                                 var convertBeschreibung = AddBeschreibungToText(ref iCbu, tAtt, ((CSaGPItemSchedule)infoDp.Value).Text, info, tabFindReverseLangUtils, iEnum.Current.Value);
-                                if (((CSaGPItemSchedule)infoDp.Value).Text == "" && convertBeschreibung != "") ((CSaGPItemSchedule)infoDp.Value).Text = convertBeschreibung;
+                                if (bTextEmpty && convertBeschreibung != "") ((CSaGPItemSchedule)infoDp.Value).Text = convertBeschreibung;
                             }
 
                             iCountCvtKommentarToText += iCnt;
@@ -514,6 +518,7 @@ namespace GrafPro2
                             int iCbu = 0;
 
                             var tAtt = new Ixririo_BACnetXmlAtt(((CSaGPItemCalendar)infoDp.Value).Eigenschaften);
+                            bool bTextEmpty = ((CSaGPItemCalendar)infoDp.Value).Text == "";
                             if (bConvertComments)
                             {
                                 var convertkommentar = AddCommentToText(ref iCnt, tAtt, ((CSaGPItemCalendar)infoDp.Value).Text, ((CSaGPItemCalendar)infoDp.Value).ConvertKommentarToText, info, tabFindReverseLangUtils, iEnum.Current.Value);
@@ -523,7 +528,7 @@ namespace GrafPro2
                             if (bUpdateBeschreibung)
                             {
                                 var convertBeschreibung = AddBeschreibungToText(ref iCbu, tAtt, ((CSaGPItemCalendar)infoDp.Value).Text, info, tabFindReverseLangUtils, iEnum.Current.Value);
-                                if (((CSaGPItemCalendar)infoDp.Value).Text == "" && convertBeschreibung != "") ((CSaGPItemCalendar)infoDp.Value).Text = convertBeschreibung;
+                                if (bTextEmpty && convertBeschreibung != "") ((CSaGPItemCalendar)infoDp.Value).Text = convertBeschreibung;
                             }
 
                             iCountCvtKommentarToText += iCnt;
@@ -541,6 +546,7 @@ namespace GrafPro2
                                 int iCbu = 0;
 
                                 var tAtt = new Ixririo_BACnetXmlAtt(((CSaGProItemKennlinie)objInfo).Eigenschaften);
+                                bool bTextEmpty = ((CSaGProItemKennlinie)objInfo).Text == "";
                                 if (bConvertComments)
                                 {
                                     var convertkommentar = AddCommentToText(ref iCnt, tAtt, ((CSaGProItemKennlinie)objInfo).Text, ((CSaGProItemKennlinie)objInfo).ConvertKommentarToText, info, tabFindReverseLangUtils, iEnum.Current.Value);
@@ -550,7 +556,7 @@ namespace GrafPro2
                                 if (bUpdateBeschreibung)
                                 {
                                     var convertBeschreibung = AddBeschreibungToText(ref iCbu, tAtt, ((CSaGProItemKennlinie)objInfo).Text, info, tabFindReverseLangUtils, iEnum.Current.Value);
-                                    if (((CSaGProItemKennlinie)objInfo).Text == "" && convertBeschreibung != "") ((CSaGProItemKennlinie)objInfo).Text = convertBeschreibung;
+                                    if (bTextEmpty && convertBeschreibung != "") ((CSaGProItemKennlinie)objInfo).Text = convertBeschreibung;
                                 }
 
                                 iCountCvtKommentarToText += iCnt;
