@@ -173,8 +173,8 @@ namespace GrafPro2
                 //  1. get grafik from hierarchie and visu datablocks
                 List<CSaGPItemVisuObjektEnum> listVisuObjekte = project.VISUAL_ENUM.GetListVisuObjects();
 
-                // If there is not exactly one visualisation object, nothing is marked as used, so
-                // every graphic returned below is deleted.
+                // If there is no visualisation object, nothing is marked as used, so every graphic
+                // returned below is deleted. With more than one, nothing is deleted.
                 if ( listVisuObjekte.Count == 1 )
                 {
                     ArrayList arlistReferenzen = GProFormAnlageVisualization.TreeViewVisuPMHierarchie.DeserializeVisuHierarchie(
@@ -262,7 +262,7 @@ namespace GrafPro2
                     // Graphics not referenced by the hierarchy or the data blocks are collected
                     // here and deleted in a separate pass, so the enumeration does not run while
                     // items are being removed.
-                    if ( !dictVisuGrifik.ContainsKey( itemGrafik.Key ) )
+                    if ( listVisuObjekte.Count <= 1 && !dictVisuGrifik.ContainsKey( itemGrafik.Key ) )
                         listUseGrafik.Add( itemGrafik.Key );
                 }
 
@@ -668,10 +668,11 @@ namespace GrafPro2
 
                         int iRefChange = 0;
 
-                        string strCfg, strMulLang;
+                        string strCfg = null, strMulLang = null;
 
                         //  datapoints
-                        proxyData.GetEditorManagerData( out strCfg, out strMulLang );
+                        if ( proxyData != null )
+                            proxyData.GetEditorManagerData( out strCfg, out strMulLang );
 
                         // A null value means the editor supplied no data. Any non-null value
                         // counts as a change, even if it is unchanged.
