@@ -299,8 +299,9 @@ namespace GrafPro2
         /// </summary>
         public void ResetProgressBar()
         {
-            // Value goes to 0 before the range is reset, so it stays inside the old range whatever
-            // minimum had been set.
+            // Minimum goes to 0 before Value, so 0 is inside the range whatever minimum had been
+            // set.
+            toolStripProgressBar.Minimum = 0;
             toolStripProgressBar.Value = 0;
             toolStripProgressBar.Visible = false;
             toolStripProgressBar.Minimum = 0;
