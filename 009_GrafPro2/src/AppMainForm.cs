@@ -147,6 +147,12 @@ namespace GrafPro2
       // key is the column name and the value is its resource key, e.g. "eng" gives
       // "GrafPro.Lang.eng".
       int iLangStart = dsLanguage.Tables[idxTable].Columns.IndexOf("deu");
+      if (iLangStart == -1)
+      {
+        dicDefSupportedLanguage.Add("deu", "GrafPro.Lang.deu");
+        dicDefSupportedLanguage.Add("eng", "GrafPro.Lang.eng");
+        return dicDefSupportedLanguage;
+      }
       for (int am = iLangStart; am < dsLanguage.Tables[idxTable].Columns.Count; am++)
       {
         string strLangName = dsLanguage.Tables[idxTable].Columns[am].ColumnName;
@@ -191,6 +197,11 @@ namespace GrafPro2
       // only when the project selects "da". Any other column is enabled only when the project
       // selects it, and its name is used as its culture.
       int iLangStart = dsLanguage.Tables[idxTable].Columns.IndexOf("deu");
+      if (iLangStart == -1)
+      {
+        CreateStandardProjectLanguages(dicDefSupportedLanguage);
+        return;
+      }
       for (int am = iLangStart; am < dsLanguage.Tables[idxTable].Columns.Count; am++)
       {
         if (dsLanguage.Tables[idxTable].Columns[am].ColumnName == "deu")
