@@ -441,10 +441,11 @@ namespace GrafPro2
 			}
 			catch (System.Exception excp)
 			{
-				// Errors during close are only logged, not shown; the caller cannot tell whether
-				// the project was actually closed.
+				// Errors during close are logged and shown to the user; callers can check
+				// Daten.CurrentProjekt to see whether the project was actually closed.
 				GPException	gpe = GPException.CastException(excp);
 				SaEventLog.Do.WriteToErrLog(MethodBase.GetCurrentMethod(), gpe);
+				SaErrorMessageBox.DisplayError(gpe);
 			}
 			finally
 			{
@@ -605,6 +606,7 @@ namespace GrafPro2
 				{
 					GPException	gpe = GPException.CastException(excp);
 					SaEventLog.Do.WriteToErrLog(MethodBase.GetCurrentMethod(), gpe);
+					SaErrorMessageBox.DisplayError(gpe);
 				}
 				finally
 				{
@@ -704,6 +706,8 @@ namespace GrafPro2
                 // changes the save prompt still appears, so declining it discards those changes
                 // before extraction.
                 this.menuFileClose_Click(true, null);
+                if (Daten.CurrentProjekt == anl)
+                    return;
 			}
 
 			string strZip  = sFullPathName;
