@@ -1459,10 +1459,11 @@ namespace GrafPro2.Dlg
         protected void ThrdWaitAllTerminated()
 		{
 			// This method is started via BeginInvoke from FormClosing, so it arrives on a pool
-			// thread and moves itself to the UI thread.
-			if (this.InvokeRequired)
+			// thread and waits there. Only Close is passed to the UI thread, which stays free
+			// for the completion callbacks.
+			if (!this.InvokeRequired)
 			{
-				this.Invoke(new OnWaitAllThreadsTerminate(this.ThrdWaitAllTerminated), new object[] {});
+				new OnWaitAllThreadsTerminate(this.ThrdWaitAllTerminated).BeginInvoke(null, null);
 				return;
 			}
 
@@ -1492,7 +1493,7 @@ namespace GrafPro2.Dlg
 
 				if (bCheck == true)
 				{
-					Close();// Dialog schliessen
+					this.Invoke(new MethodInvoker(this.Close));// Dialog schliessen
 
                     IXRIRIO.E33_Utils.Trace.GProTraceMsg.Debug.Send("ThrdWaitAllTerminated - ENDE (alle Thread(s) beendet)");
                     return;	// gewartet bis alle Threads terminiert worden sind
@@ -1525,7 +1526,7 @@ namespace GrafPro2.Dlg
             m_tabActiveThreads.Clear();
             Monitor.Exit(m_tabActiveThreads);
            
-			Close();// Dialog schliessen
+			this.Invoke(new MethodInvoker(this.Close));// Dialog schliessen
 
             IXRIRIO.E33_Utils.Trace.GProTraceMsg.Debug.Send("ThrdWaitAllTerminated - ENDE (Timeout)");
         }//ThrdWaitAllTerminated
