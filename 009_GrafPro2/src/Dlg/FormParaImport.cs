@@ -85,7 +85,7 @@ namespace GrafPro2.Dlg {
                                         // path, so at least five segments are needed. Example:
                                         // "C:\B\<stamp>\X\Y\042_BKUP_PARA.txt" splits into six
                                         // parts, and segment 6 - 4 = 2 is the stamp.
-                                        if (strSuffix.Length >= 4 && strSuffix.Length - 4 > 0) {
+                                        if (strSuffix.Length >= 4 && strSuffix.Length - 4 > 0 && string.Equals(strProjektnameString, projekt.Name, StringComparison.OrdinalIgnoreCase)) {
                                             string strDateTime = strSuffix[strSuffix.Length - 4];
                                             string[] strDateSuffix = strDateTime.Split('_');
                                             if (strDateSuffix.Length == 2) {
@@ -174,10 +174,10 @@ namespace GrafPro2.Dlg {
             ToolStripMenuItem tsmAll = sender as ToolStripMenuItem;
             if (tsmAll != null && tsmAll.Tag != null && tsmAll.Tag is List<KeyValuePair<string, KeyValuePair<string, SaPropertyList>>>) {
                 List<KeyValuePair<string, KeyValuePair<string, SaPropertyList>>> listProp = (List<KeyValuePair<string, KeyValuePair<string, SaPropertyList>>>)tsmAll.Tag;
+                StringBuilder sbAllSb = new StringBuilder();
                 try {
                     Anlage projekt = Daten.CurrentProjekt;
                     if (projekt != null) {
-                        StringBuilder sbAllSb = new StringBuilder();
                         foreach (KeyValuePair<string, KeyValuePair<string, SaPropertyList>> prop in listProp) {
                             SaProperty stationInfo = prop.Value.Value.Find("0x01000000");
                             sbAllSb.AppendLine(LangUtils.Translate("ParaImport.TextTvNodeImport2", stationInfo.GetItemString("STATION")));
@@ -187,7 +187,9 @@ namespace GrafPro2.Dlg {
                         this.tabPageImportProtokoll.Text = LangUtils.Translate("ParaImport.TextTvNodeImport4");
                     }
                 }
-                catch (Exception) {
+                catch (Exception ex) {
+                    sbAllSb.AppendLine(ex.Message);
+                    tbImportProtokoll.Text = sbAllSb.ToString();
                 }
             }
         }
@@ -201,7 +203,8 @@ namespace GrafPro2.Dlg {
                     SaProperty stationInfo = prop.Value.Find("0x01000000");
                     this.tabPageImportProtokoll.Text = LangUtils.Translate("ParaImport.TextTvNodeImport2", stationInfo.GetItemString("STATION"));
                 }
-                catch (Exception) {
+                catch (Exception ex) {
+                    this.tbImportProtokoll.Text = ex.Message;
                 }
             }
         }
