@@ -1,7 +1,7 @@
 // Stand-in for the controller device, written for this project: the firmware update. The program
 // uploads update_*.enc by FTP into the controller's update folder; the stand-in "installs" it and
 // writes the progress where the program reads it (progress_bar.log, first line
-// "<percent>% done | | <text>").
+// "[ | <percent>% done | <text> ]").
 using System;
 using System.Globalization;
 using System.IO;
@@ -26,7 +26,7 @@ namespace ControllerStandIn
           for (int p = 0; p <= 100; p += 20)
           {
             File.WriteAllText(Path.Combine(strLog, "progress_bar.log"),
-              string.Format(CultureInfo.InvariantCulture, "{0,6:F2}% done | | {1}\n", p, p < 100 ? "Installing firmware update." : "Update finished."));
+              string.Format(CultureInfo.InvariantCulture, "[ | {0,6:F2}% done | {1} ]\n", p, p < 100 ? "Installing firmware update." : "Update finished."));
             Thread.Sleep(1000);
           }
           File.Delete(strFile);

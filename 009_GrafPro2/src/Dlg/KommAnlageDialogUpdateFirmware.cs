@@ -863,12 +863,13 @@ namespace GrafPro2.Dlg
                 }
 
                 // A notification is sent only when the body completes without an exception. On the
-                // exception path nothing is reported back, and the check-thread counter is not
-                // decremented for this station.
+                // exception path nothing is reported back, and the catch decrements the
+                // check-thread counter for this station itself.
                 s.DgCallCheckFWUpdateNotify.BeginInvoke(s.LogAdr, s.IpAdr, res, null, null);
             }
             catch (Exception ex)
             {
+                m_tsVar.CheckThreadsDecrement();
                 GProTraceMsg.Debug.Send("EXCEPTION-ThrdCheckFirmwareUpdateActive: " + ex.Message);
             }
         }
@@ -988,17 +989,18 @@ namespace GrafPro2.Dlg
                                         {
                                             // [                                |          69.00% done | Processing application archive.           ]
                                             char[] trimChars = { '|', '[', ']' };
-                                            // Splits on '|', '[' and ']'. For a line "A|B|C", info
-                                            // holds "A", "B", "C". info[0] feeds the percent
-                                            // column and the "100" end test, and info[2] feeds the
-                                            // description column.
+                                            // Splits on '|', '[' and ']'. info[0] holds the field
+                                            // with '%' (else the first field) and feeds the percent
+                                            // column and the "100" end test; info[2] holds the field
+                                            // after it (else the third) and feeds the description.
                                             string[] strArr = strInfo.Split(trimChars);
 
                                             List<string> info = new List<string>();
 
-                                            info.Add((strArr.GetLength(0) >= 1) ? strArr[0].Trim() : "");
+                                            int iPct = Array.FindIndex(strArr, x => x.Contains("%"));
+                                            info.Add((iPct >= 0) ? strArr[iPct].Trim() : ((strArr.GetLength(0) >= 1) ? strArr[0].Trim() : ""));
                                             info.Add((strArr.GetLength(0) >= 2) ? strArr[1].Trim() : "");
-                                            info.Add((strArr.GetLength(0) >= 3) ? strArr[2].Trim() : "");
+                                            info.Add((iPct >= 0) ? ((iPct + 1 < strArr.GetLength(0)) ? strArr[iPct + 1].Trim() : "") : ((strArr.GetLength(0) >= 3) ? strArr[2].Trim() : ""));
 
                                             if (info.Count >= 3)
                                             {
