@@ -551,9 +551,11 @@ namespace GrafPro2
 							// in accNamesBACnet wird zur benutzenden Station der Devicename abgelegt
 							string deviceName = "Dev"+ deviceObject.IdDevice.ToString();
 							// The list is keyed by station, so each station can hold only one
-							// device name. If two devices report the same using station, Add runs
-							// into a duplicate key.
-							accNamesBACnet.Add(deviceObject.LastUsingInStation, deviceName);
+							// device name. If two devices report the same using station, the
+							// first one is kept.
+							string existingName;
+							if (!accNamesBACnet.TryGetValue(deviceObject.LastUsingInStation, out existingName))
+								accNamesBACnet.Add(deviceObject.LastUsingInStation, deviceName);
 						}
 
 						foreach (KeyValuePair<uint, string> item in accNamesBACnet)
