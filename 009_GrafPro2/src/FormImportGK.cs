@@ -1451,7 +1451,7 @@ namespace GrafPro2
         {
             if (m_bTerminate == false)
             {
-                e.Cancel = false;
+                e.Cancel = true;
                 MessageBox.Show(LangUtils.Translate("Import6500_CannotAbortCreatePMdata"), LangUtils.Translate("GrafPro.FullTitle"), MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
