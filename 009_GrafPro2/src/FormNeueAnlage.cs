@@ -161,6 +161,8 @@ namespace GrafPro2
 			{
 				// Marking the key handled keeps the carriage return out of the text box.
 				e.Handled = true;
+				if(this.textBoxName.Text == "")
+					return;
 				this.m_strAnlagenName = this.textBoxName.Text;
 				this.DialogResult = DialogResult.OK;
 				this.Close();
