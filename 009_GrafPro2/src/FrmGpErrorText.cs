@@ -506,7 +506,7 @@ namespace GrafPro2
                 // entry trailer and the central directory.
                 zos.Close();
 
-                byte[] data = ms.GetBuffer();
+                byte[] data = ms.ToArray();
                 // The mail body is the zip as hex, two characters per byte, so the body is twice
                 // the length of the byte array.
                 StringBuilder hex = new StringBuilder();
