@@ -42,7 +42,7 @@ namespace GrafPro2
 
         /// <summary>
         /// Reuses the first running GrafProPDFViewer process if one exists, otherwise starts it
-        /// from m_strProgPath. In the reuse case m_hWND is not updated and no Exited handler is
+        /// from m_strProgPath. In the reuse case m_hWND is not updated, but the Exited handler is
         /// attached.
         /// </summary>
         protected void StartProcess()
@@ -53,6 +53,8 @@ namespace GrafPro2
             if (pArr != null && pArr.GetLength(0) > 0 && pArr[0] != null)
             {
                 m_oProcess = pArr[0];
+                m_oProcess.EnableRaisingEvents = true;
+                m_oProcess.Exited += new EventHandler(this.ExitProcessMsg);
                 return;
             }
 
