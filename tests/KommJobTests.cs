@@ -238,8 +238,8 @@ namespace GrafPro.Tests
           File.WriteAllText(Path.Combine(DriveUtil.WebProzessView(1), "PV_Kessel.svg"), "<svg/>");
           File.WriteAllText(Path.Combine(DriveUtil.WebProzessView(1), "Kessel.svg"), "<svg/>");
         });
-        // the user's upload timeout: the row is no longer "active" 2 s after the upload
-        Registry.Daten.UpLoadSymTab_Timeout = 2000;
+        // the user's upload timeout: the row is no longer "active" 6 s after the upload began
+        Registry.Daten.UpLoadSymTab_Timeout = 6000;
         if (!Starten("")) return;
         Ergebnis["backup"] = Ui(() => string.Join(",", Directory.GetFiles(DriveUtil.BackupPfad(1)).Select(Path.GetFileName).OrderBy(n => n)));
       }
