@@ -9,8 +9,8 @@ using Xunit;
 namespace GrafPro.Tests
 {
   /// <summary>
-  /// The PDF lists as the main window's Documentation menu (AppMainForm.14) and the BACnet
-  /// containers' CSV export (AppMainForm.16 MakePDFfromCSVfile) start them: a manager handed to
+  /// The PDF lists as the main window's Documentation menu (AppMainForm_Dokumentation.cs) and the BACnet
+  /// containers' CSV export (AppMainForm_Toolbar.cs MakePDFfromCSVfile) start them: a manager handed to
   /// CPDFManagerThread with its viewer group; the file the viewer is given is read back with
   /// pdftotext. The plant is PdfPlant's.
   /// </summary>
