@@ -16,7 +16,7 @@ using Xunit;
 namespace GrafPro.Tests
 {
   /// <summary>
-  /// Editing a BACnet object as the program does it (J12): 001's SaBACnetGrafProContainer loads
+  /// Editing a BACnet object as the program does it: 001's SaBACnetGrafProContainer loads
   /// GProFrmBacnetTypSil.dll from the plug-in folder, opens the dialog for the object (modal), the
   /// test edits a cell of the sheet of the object's type and presses OK, and the change is found in
   /// the data point's property string in the plant.

@@ -13,7 +13,7 @@ using Xunit;
 namespace GrafPro.Tests
 {
   /// <summary>
-  /// The plant file jobs run from the main window (J2-J9): the File and Edit menu items and toolbar
+  /// The plant file jobs run from the main window: the File and Edit menu items and toolbar
   /// buttons, the dialogs they open answered as a user does, the result on disk and in the program.
   /// The plants are the heating plant of tests/Data (two plans, six blocks, signals, parameters,
   /// three devices) in the plants' folder of the tests.
@@ -63,7 +63,7 @@ namespace GrafPro.Tests
       return ro.FbCfg.PARA.GetParameter(ID_SOLLWERT).Wert;
     }
 
-    // J2 ------------------------------------------------------------------------------------------
+    // --------------------------------------------------------------------------------------------
 
     public class NeueAnlage : Hauptfenster
     {
@@ -116,7 +116,7 @@ namespace GrafPro.Tests
       Assert.Equal(vorher, File.ReadAllBytes(strDatei));
     }
 
-    // J3 ------------------------------------------------------------------------------------------
+    // --------------------------------------------------------------------------------------------
 
     public class Oeffnen : Hauptfenster
     {
@@ -186,7 +186,7 @@ namespace GrafPro.Tests
       });
     }
 
-    // J4 ------------------------------------------------------------------------------------------
+    // --------------------------------------------------------------------------------------------
 
     public class SpeichernSchliessen : Hauptfenster
     {
@@ -250,7 +250,7 @@ namespace GrafPro.Tests
       Assert.Equal("24", SollwertInDatei(strDatei));
     }
 
-    // J5 ------------------------------------------------------------------------------------------
+    // --------------------------------------------------------------------------------------------
 
     public class SpeichernUnter : Hauptfenster
     {
@@ -288,7 +288,7 @@ namespace GrafPro.Tests
       Assert.Equal("21", SollwertInDatei(strOrig));
     }
 
-    // J6 ------------------------------------------------------------------------------------------
+    // --------------------------------------------------------------------------------------------
 
     public class ZipSichernWiederherstellen : Hauptfenster
     {
@@ -389,7 +389,7 @@ namespace GrafPro.Tests
       Assert.Single(Directory.GetFiles(strZiel, "ZipAs3_*_Abnahme_ZipV02.arc"));
     }
 
-    // J7 ------------------------------------------------------------------------------------------
+    // --------------------------------------------------------------------------------------------
 
     public class ParameterUebernahme : Hauptfenster
     {
@@ -429,7 +429,7 @@ namespace GrafPro.Tests
       });
     }
 
-    // J8 ------------------------------------------------------------------------------------------
+    // --------------------------------------------------------------------------------------------
 
     public class RueckgaengigWiederholen : Hauptfenster
     {
@@ -461,7 +461,7 @@ namespace GrafPro.Tests
       });
     }
 
-    // J9 ------------------------------------------------------------------------------------------
+    // --------------------------------------------------------------------------------------------
 
     public class PlanKopieren : Hauptfenster
     {

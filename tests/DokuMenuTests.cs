@@ -17,7 +17,7 @@ using Xunit;
 namespace GrafPro.Tests
 {
   /// <summary>
-  /// The Documentation and Help menus of the main window (J23-J25): the program runs in an
+  /// The Documentation and Help menus of the main window: the program runs in an
   /// application domain of its own (as in StartTests), opens a plant made by PdfPlant, and the
   /// menu items are clicked; the PDFs the program hands to its PDF viewer are read back with
   /// pdftotext. The test plays the viewer: it publishes the viewer's remoting object
@@ -174,7 +174,7 @@ namespace GrafPro.Tests
       return str;
     }
 
-    /// <summary>J23: each Documentation menu item writes its list of the open plant; without a
+    /// <summary>Each Documentation menu item writes its list of the open plant; without a
     /// plant open (the harmless mistake) no PDF is shown and the status line says so.</summary>
     [Fact]
     public void DocumentationMenuWritesEachList()
@@ -211,7 +211,7 @@ namespace GrafPro.Tests
       });
     }
 
-    /// <summary>J24: the BACnet reference and property lists from the CSV files the BACnet
+    /// <summary>The BACnet reference and property lists from the CSV files the BACnet
     /// containers export, through the main window (MakePDFfromCSVfile).</summary>
     [Fact]
     public void BACnetListsFromCsv()
@@ -230,7 +230,7 @@ namespace GrafPro.Tests
       });
     }
 
-    /// <summary>J25: Help -> Info writes the revision information with the program's version and
+    /// <summary>Help -> Info writes the revision information with the program's version and
     /// licence text (demo mode: the licence stand-in refuses), also when asked again; Help -> document 1 hands the document's PDF from the documents folder to the viewer.</summary>
     [Fact]
     public void HelpInfoAndDocuments()

@@ -16,7 +16,7 @@ using Xunit;
 namespace GrafPro.Tests
 {
   /// <summary>
-  /// The exports of the Extras menu (J18-J22) through the classes the main window's handlers run,
+  /// The exports of the Extras menu through the classes the main window's handlers run,
   /// on the export plant (ExportPlant); the files are read back.
   /// </summary>
   [Collection("Anlage")]

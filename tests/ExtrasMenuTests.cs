@@ -14,8 +14,8 @@ using Xunit;
 namespace GrafPro.Tests
 {
   /// <summary>
-  /// The Extras menu run from the main window (as StartTests, in a domain of its own): settings (J26),
-  /// licence install (J27), diagnostics (J28). The dialogs the items open are answered by a timer.
+  /// The Extras menu run from the main window (as StartTests, in a domain of its own): settings,
+  /// licence install, diagnostics. The dialogs the items open are answered by a timer.
   /// </summary>
   [Collection("Anlage")]
   public class ExtrasMenuTests

@@ -14,7 +14,7 @@ using Xunit;
 namespace GrafPro.Tests
 {
   /// <summary>
-  /// The controller jobs (J13-J17) from the main window: the main window runs as in StartTests (own
+  /// The controller jobs from the main window: the main window runs as in StartTests (own
   /// application domain), the template plant is opened with its controller at 127.0.0.1, the
   /// controller stand-in and vsftpd run as the README says (ports of this test run); a driver thread
   /// clicks the menu items and answers the dialogs.
@@ -194,7 +194,7 @@ namespace GrafPro.Tests
       }
     }
 
-    /// <summary>J13: online shows the station online; a parameter written online is saved when going offline.</summary>
+    /// <summary>Online shows the station online; a parameter written online is saved when going offline.</summary>
     public class Online : Lauf
     {
       protected override void Job()
@@ -222,7 +222,7 @@ namespace GrafPro.Tests
       }
     }
 
-    /// <summary>J14: system start from the Commissioning menu: the station is checked, its symbol tables are
+    /// <summary>System start from the Commissioning menu: the station is checked, its symbol tables are
     /// backed up, built and uploaded, the process-view files go by FTP and the clock is set.</summary>
     public class Systemstart : Lauf
     {
@@ -273,7 +273,7 @@ namespace GrafPro.Tests
       }
     }
 
-    /// <summary>J14 again: the backup of the first start exists; the question whether to overwrite it is
+    /// <summary>A second system start: the backup of the first start exists; the question whether to overwrite it is
     /// answered with Enter.</summary>
     public class SystemstartNochmal : Systemstart
     {
@@ -287,7 +287,7 @@ namespace GrafPro.Tests
       }
     }
 
-    /// <summary>J15: after the system start the parameters, time programmes and calendars are exported from
+    /// <summary>After the system start the parameters, time programmes and calendars are exported from
     /// the station (by station and by IP address) into the plant's ParaExport folder.</summary>
     public class ParaExport : Systemstart
     {
@@ -314,7 +314,7 @@ namespace GrafPro.Tests
       }
     }
 
-    /// <summary>J15 by IP address: the station's tables and values are read by FTP (export of a single station).</summary>
+    /// <summary>The export by IP address: the station's tables and values are read by FTP (export of a single station).</summary>
     public class ParaExportIp : ParaExport
     {
       protected override void Job()
@@ -334,7 +334,7 @@ namespace GrafPro.Tests
       }
     }
 
-    /// <summary>J16: the backup of the export is imported into the open plant (the station's node of the backup tree).</summary>
+    /// <summary>The backup of the export is imported into the open plant (the station's node of the backup tree).</summary>
     public class ParaImport : ParaExport
     {
       protected override void Job()
@@ -373,7 +373,7 @@ namespace GrafPro.Tests
       }
     }
 
-    /// <summary>J16, the import's checks: after the export both parameters are changed in the plant (60, 0),
+    /// <summary>The import's checks: after the export both parameters are changed in the plant (60, 0),
     /// so the backup's values (50, 1) are older; the backup also names a parameter the plant does not have.
     /// The time programme and the calendar are emptied in the plant (not newer than the backup).
     /// The import is run without and then with the option to take older values.</summary>
@@ -417,7 +417,7 @@ namespace GrafPro.Tests
       }
     }
 
-    /// <summary>J17: an I/O firmware file (.wup) is chosen, uploaded to the controller by FTP, and the
+    /// <summary>An I/O firmware file (.wup) is chosen, uploaded to the controller by FTP, and the
     /// controller's progress is read back until it is done.</summary>
     public class Firmware : Lauf
     {

@@ -16,7 +16,7 @@ using Xunit;
 namespace GrafPro.Tests
 {
   /// <summary>
-  /// The program and its controller (job J13 and the commands the other controller jobs send):
+  /// The program and its controller (going online and the commands the other controller jobs send):
   /// going online and offline, commands to the I/O channels, a parameter written online, the
   /// symbol tables and the SarTab written to the controller and read back, a station that does not
   /// answer. The controller is the stand-in (see Steuerung), the plant the one of

@@ -9,7 +9,7 @@ using Xunit;
 namespace GrafPro.Tests
 {
   /// <summary>
-  /// The program's start (J1): the main window is created, shown with its menus and closed, as
+  /// The program's start: the main window is created, shown with its menus and closed, as
   /// GrafProApp.Main runs it. It runs in an application domain of its own, since the main window
   /// sets the program's globals (paths, settings, Globals.AppForm) that the plant tests set their way.
   /// </summary>

@@ -15,18 +15,18 @@ using Xunit;
 namespace GrafPro.Tests
 {
   /// <summary>
-  /// Data points (J10), consistency check (J11) and cross-station info (J28) run from the started
+  /// Data points, consistency check and cross-station info run from the started
   /// main window (as in StartTests, in a domain of its own) on Data/Lueftung.xml (two stations).
   /// A timer answers the windows the menu item opens; message boxes are closed and their texts kept.
   /// </summary>
   [Collection("Anlage")]
-  public class B11Tests
+  public class DataPointAndCheckTests
   {
     public class Lauf : MarshalByRefObject
     {
       public List<string> Fehler = new List<string>();
       public List<string> Gesehen = new List<string>();
-      public string Dir = Path.Combine(Path.GetTempPath(), "GrafProB11_" + Guid.NewGuid().ToString("N"));
+      public string Dir = Path.Combine(Path.GetTempPath(), "GrafProDataPoints_" + Guid.NewGuid().ToString("N"));
       private GrafPro2.AppMainForm m_form;
       private IXRIRIO.GrafPro.DataBase.Anlage m_anl;
       private Func<Form, bool> m_schritt;
@@ -136,7 +136,7 @@ namespace GrafPro.Tests
       }
 
       /// <summary>
-      /// J10: analog signals are listed; the filter T_* keeps two; both get the export flag in bulk
+      /// Analog signals are listed; the filter T_* keeps two; both get the export flag in bulk
       /// (right click, Export, set); T_Zuluft is edited through its dialog (comment, Modbus register
       /// 40001 -> 40005: station 1's controller is a Modbus slave); a filter that
       /// matches nothing lists none; OK. Returns the comment and export flags as the plant holds them.
@@ -243,7 +243,7 @@ namespace GrafPro.Tests
       }
 
       /// <summary>
-      /// J11: the check window lists the findings; the signal without connection is repaired (the
+      /// The check window lists the findings; the signal without connection is repaired (the
       /// repair removes it and the unused parameter), the check runs again, the block with the open
       /// input is navigated to; the window is closed.
       /// </summary>
@@ -264,7 +264,7 @@ namespace GrafPro.Tests
       }
 
       /// <summary>
-      /// J12: Data/Heizung.xml (one controller, as the demo licence opens it) made a BACnet plant whose signals TA and
+      /// Data/Heizung.xml (one controller, as the demo licence opens it) made a BACnet plant whose signals TA and
       /// Y_HK have BACnet objects of one name at the controller: the check lists the name twice; its edit opens the
       /// BACnet object's editor (002), where the object gets a new name and OK; the check runs again, the window is
       /// closed, the plant saved (Datei > Speichern).
@@ -304,7 +304,7 @@ namespace GrafPro.Tests
         return m_anl != null ? File.ReadAllText(m_anl.XMLBasisFileName) : "";
       }
 
-      /// <summary>J28: the cross-station info of the plant (its tree), closed with OK.</summary>
+      /// <summary>The cross-station info of the plant (its tree), closed with OK.</summary>
       public string Querverbindungen()
       {
         Run("GrafPro.MenuExtraQV", delegate (Form f)
