@@ -83,8 +83,7 @@ namespace IXRIRIO.GrafPro.SymTab
         {
             foreach (uint uiStation in uiStationen)
             {
-                // The literal 13 is the same value as ReadCommand set in the constructor.
-                m_tn = hwKommUtil.SendCommand("", 13, uiStation);
+                m_tn = hwKommUtil.SendCommand("", ReadCommand, uiStation);
                 if (m_tn != 0)
                 {
                     SymTabStatus sts = new SymTabStatus(uiStation);

@@ -71,8 +71,8 @@ namespace IXRIRIO.GrafPro.SymTab
                 if (tnTab.ContainsKey(station))
                     tnTab.Remove(station);
                 string ReadText = "[0x01000002]\r\n";
-                // The literal 8 equals ReadCommand. The request text names the section to read.
-                m_tn = hwKommUtil.SendCommand(ReadText, 8, station);
+                // The request text names the section to read.
+                m_tn = hwKommUtil.SendCommand(ReadText, ReadCommand, station);
 
                 if (m_tn != 0)
                 {
