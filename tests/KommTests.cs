@@ -65,7 +65,8 @@ namespace GrafPro.Tests
           Assert.Equal(1u, ms.Onl_Station);
           Assert.Equal("RUN", ms.Onl_State);
           Assert.Equal("9.99", ms.m_Version.FirmwareVersion);
-          Assert.Equal(2, ms.m_OnlineModule.Count);
+          // the status thread refills the list under its lock
+          lock (ms.m_OnlineModule) Assert.Equal(2, ms.m_OnlineModule.Count);
           Assert.All(ms.m_ProjektModule, m => Assert.Equal(HwStationStatus.CModStatus.MOD_ONLINE, m.status));
           Assert.Equal(1u, status.FindFirstModulOnline());
           Assert.Contains("127.0.0.1:" + s.Port + " verbunden", Steuerung.Manager.CreateStatistik());
