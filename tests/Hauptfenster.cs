@@ -20,7 +20,7 @@ namespace GrafPro.Tests
     /// <summary>The texts of the message boxes shown.</summary>
     protected List<string> Meldungen = new List<string>();
     private readonly Queue<KeyValuePair<string, Action<Form>>> m_queueAntworten = new Queue<KeyValuePair<string, Action<Form>>>();
-    private readonly HashSet<Form> m_setBeantwortet = new HashSet<Form>();
+    private readonly Dictionary<Form, KeyValuePair<int, Action<Form>>> m_tabBeantwortet = new Dictionary<Form, KeyValuePair<int, Action<Form>>>();
     private readonly HashSet<Form> m_setGesehen = new HashSet<Form>();
     private readonly List<string> m_listFehler = new List<string>();
     private Thread m_thread;
@@ -143,6 +143,9 @@ namespace GrafPro.Tests
     /// <summary>Closes the program as with File, Exit; false when it stayed open.</summary>
     protected bool Beenden()
     {
+      // as a user, only once the dialogs of the last step are answered: Mono's form ignores a close while a modal dialog is open
+      for (int i = 0; i < 300 && Ui(() => Application.OpenForms.Cast<Form>().Any(f => f != Form && f.Visible && f.Modal)); i++)
+        Thread.Sleep(100);
       Menue("GrafPro.MenuBeenden");
       return m_thread.Join(60000);
     }
@@ -200,18 +203,24 @@ namespace GrafPro.Tests
     {
       List<Form> forms = Application.OpenForms.Cast<Form>().Where(f => f != Form && !(f is SplashFrm) && f.TopLevel && f.Visible).ToList();
       // a wait window (not modal) is open while a dialog is still being filled
-      if (forms.Any(f => !f.Modal))
+      if (forms.Any(f => !f.Modal && !m_tabBeantwortet.ContainsKey(f)))
         return;
       foreach (Form f in forms)
       {
-        if (m_setBeantwortet.Contains(f))
+        KeyValuePair<int, Action<Form>> beantwortet;
+        if (m_tabBeantwortet.TryGetValue(f, out beantwortet))
+        {
+          // Mono's message box may miss an answer given as its modal loop starts: still open after a second, it gets it again
+          m_tabBeantwortet[f] = new KeyValuePair<int, Action<Form>>(beantwortet.Key + 1, beantwortet.Value);
+          if (beantwortet.Key % 10 == 9 && f.Modal && f.GetType().Name.Contains("MessageBox"))
+            beantwortet.Value(f);
           continue;
+        }
         if (!m_setGesehen.Contains(f))
         {
           m_setGesehen.Add(f);
           continue;
         }
-        m_setBeantwortet.Add(f);
         bool bMeldung = f.GetType().Name.Contains("MessageBox");
         if (bMeldung)
           Meldungen.Add(MeldungsText(f));
@@ -221,17 +230,13 @@ namespace GrafPro.Tests
           if (m_queueAntworten.Count > 0 && (m_queueAntworten.Peek().Key == f.GetType().Name || bMeldung && m_queueAntworten.Peek().Key == "MessageBox"))
             antwort = m_queueAntworten.Dequeue();
         }
+        if (antwort.Value == null && !bMeldung)
+          lock (m_listFehler) m_listFehler.Add("unexpected dialog " + f.GetType().Name + " " + f.Text);
+        Action<Form> aktion = antwort.Value ?? (d => d.Close());
+        m_tabBeantwortet[f] = new KeyValuePair<int, Action<Form>>(0, aktion);
         try
         {
-          if (antwort.Value != null)
-            antwort.Value(f);
-          else if (bMeldung)
-            f.Close();
-          else
-          {
-            lock (m_listFehler) m_listFehler.Add("unexpected dialog " + f.GetType().Name + " " + f.Text);
-            f.Close();
-          }
+          aktion(f);
         }
         catch (Exception e)
         {
