@@ -968,9 +968,8 @@ namespace IXRIRIO.GrafPro.HwUtils
                 SaPropertyList Ptmp = Conns.Find("BACNET_PTP_DIAL_IN");
                 SaPropertyList Pdtd = Conns.Find("BACNET_PTP_DIAL_OUT");
 
-                // Dial-in and dial-out are checked first. The direct connection is considered only
-                // when one of the two dial entries is missing. If both dial entries exist but
-                // neither is active, the result is ohneModem.
+                // Dial-in and dial-out are checked first. The direct connection is considered when
+                // neither dial entry is active, or one of the two is missing.
                 if ((Ptmp != null) && (Pdtd != null))
                 {
                     bool aktiv_Ptmp = GpConvert.ToBool(Ptmp.GetValue("Aktiv"));
@@ -985,7 +984,7 @@ namespace IXRIRIO.GrafPro.HwUtils
                         return ModemTyp.PtmpPdtd;
 
                 }
-                else if (PtpDir != null)
+                if (PtpDir != null)
                 {
                     bool aktiv_direkt = GpConvert.ToBool(PtpDir.GetValue("Aktiv"));
                     if (aktiv_direkt)

@@ -422,10 +422,8 @@ namespace IXRIRIO.GrafPro.GProPDFUtils
                                 case TColumnValueSource.iD:
                                     {
 
-                                        // The ID is written in hex only for a plain analogValue or
-                                        // a grpArrayVAnalog array. An analogInput_Ref parameter
-                                        // passes the row filter but matches neither branch, so its
-                                        // cell keeps the single blank it was created with.
+                                        // The ID is written in hex for a plain ANALOG_VALUE and,
+                                        // with its element IDs, for an ANALOG_LIST array.
                                         if ((BACnet_Object_Type)Convert.ToInt16(item.Object_Type) == (BACnet_Object_Type.ANALOG_VALUE))
                                         {
                                             cellElement.text = GpConvert.ToHex(item.Id);
